@@ -62,8 +62,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
     // Function-permission check against the current form's business object; a user who fails it
     // sees the form name in the message and nothing else runs.
     PermissionAuthResult permissionAuthResult = PermissionServiceHelper.FuncPermissionAuth(context, businessObject, "c69b26423c8a4ceeb256d3bffe6e0344");
-    bool noFuncPermission = !permissionAuthResult.Passed;
-    if (noFuncPermission)
+    if (!permissionAuthResult.Passed)
     {
      this.View.ShowMessage(string.Format(ResManager.LoadKDString("您没有“{0}”的“预留释放”权限！", "015065000013584", SubSystemType.MFG, new object[0]), this.View.OpenParameter.FormMetaData.Name), MessageBoxType.Notice);
      result = false;
@@ -76,11 +75,9 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      if (isBillView)
      {
       object primaryKeyValue = OrmUtils.GetPrimaryKeyValue(this.View.Model.DataObject, true);
-      bool isStringKey = primaryKeyValue.GetType() == typeof(string);
-      if (isStringKey)
+      if (primaryKeyValue.GetType() == typeof(string))
       {
-       bool blankStringKey = string.IsNullOrWhiteSpace(primaryKeyValue.ToString());
-       if (blankStringKey)
+       if (string.IsNullOrWhiteSpace(primaryKeyValue.ToString()))
        {
         result = false;
         return result;
@@ -88,8 +85,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
       }
       else
       {
-       bool unsavedKey = Convert.ToInt64(primaryKeyValue) <= 0L;
-       if (unsavedKey)
+       if (Convert.ToInt64(primaryKeyValue) <= 0L)
        {
         result = false;
         return result;
@@ -99,8 +95,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      // The operation parameter must list at least one matching field; without it there is no way
      // to locate the material field, so the release is refused.
      OperationParmListParameter operationParmListParameter = (OperationParmListParameter)this.FormOperation.Parmeter;
-     bool noMatchFields = operationParmListParameter == null || operationParmListParameter.InParamFieldList == null || operationParmListParameter.InParamFieldList.Count < 1;
-     if (noMatchFields)
+     if (operationParmListParameter == null || operationParmListParameter.InParamFieldList == null || operationParmListParameter.InParamFieldList.Count < 1)
      {
       this.View.ShowWarnningMessage(ResManager.LoadKDString("手工释放预留操作未配置任何匹配字段，不能进行手工预留的释放！", "015065000003362", SubSystemType.MFG, new object[0]), "", MessageBoxOptions.OK, null, MessageBoxType.Advise);
       result = false;
@@ -117,8 +112,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
       // The bill field mapped to the material decides which entity (header or an entry) the
       // release works on; every later step is passed materail.Entity.
       Field materail = this.View.BillBusinessInfo.GetField(text);
-      bool noMaterialField = materail == null;
-      if (noMaterialField)
+      if (materail == null)
       {
        this.View.ShowErrMessage(ResManager.LoadKDString("物料字段为空，请确认!", "015065000003363", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
        result = false;
@@ -127,8 +121,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
       // A null result means there was nothing to validate (a list with no current row, or a view
       // that is neither list nor bill); the operation ends quietly.
       IOperationResult operationResult = this.ExecuteValidation();
-      bool nothingValidated = operationResult == null;
-      if (nothingValidated)
+      if (operationResult == null)
       {
        result = false;
       }
@@ -136,11 +129,9 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
       {
        // ReserveValidation may already have added messages to resultCollection; they are shown
        // only when validation stops the operation.
-       bool reserveInvalid = !this.ReserveValidation(materail.Entity, operationResult);
-       if (reserveInvalid)
+       if (!this.ReserveValidation(materail.Entity, operationResult))
        {
-        bool hasInvalidResults = !ListUtils.IsEmpty<OperateResult>(this.resultCollection);
-        if (hasInvalidResults)
+        if (!ListUtils.IsEmpty<OperateResult>(this.resultCollection))
         {
          this.View.ShowOperateResult(this.resultCollection, "BOS_BatchTips");
         }
@@ -155,11 +146,9 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
         lstReleaseRow.RemoveAll((ReleaseRowInfo p) => lstFailRow.Any((OriBillInfo c) => StringUtils.EqualsIgnoreCase(c.GetPkKey(), p.GetPkKey())));
         // When every selected row failed, the collected failure messages are shown and nothing is
         // released.
-        bool noRowsToRelease = ListUtils.IsEmpty<ReleaseRowInfo>(lstReleaseRow);
-        if (noRowsToRelease)
+        if (ListUtils.IsEmpty<ReleaseRowInfo>(lstReleaseRow))
         {
-         bool hasFailResults = !ListUtils.IsEmpty<OperateResult>(this.resultCollection);
-         if (hasFailResults)
+         if (!ListUtils.IsEmpty<OperateResult>(this.resultCollection))
          {
           this.View.ShowOperateResult(this.resultCollection, "BOS_BatchTips");
          }
@@ -171,8 +160,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
          // Answering No releases nothing, yet the operation still counts as executed.
          this.View.ShowMessage("请确认是否释放预留？", MessageBoxOptions.YesNo, delegate (MessageBoxResult messageBoxResult)
          {
-          bool releaseConfirmed = messageBoxResult == MessageBoxResult.Yes;
-          if (releaseConfirmed)
+          if (messageBoxResult == MessageBoxResult.Yes)
           {
            this.ReleaseReserveLink(materail.Entity, lstReleaseRow);
           }
@@ -193,9 +181,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   /// </summary>
   public void ReleaseReserveLink(Entity opEntry, List<ReleaseRowInfo> lstReleaseRow)
   {
-   bool flag = ListUtils.IsEmpty<ReleaseRowInfo>(lstReleaseRow);
-   bool noRowsSelected = flag;
-   if (!noRowsSelected)
+   if (!(ListUtils.IsEmpty<ReleaseRowInfo>(lstReleaseRow)))
    {
     // lstLinkKey collects every bill row that takes part in any returned link (source, parent,
     // demand, and each supply row). It decides whether a selected row has a reservation relation
@@ -222,8 +208,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
       // GetDynamicValue defaults to null here, so a link entry with no LinkType would throw on
       // Equals.
       string value = linkEntry.GetDynamicValue<string>("LinkType", null);
-      bool isLinkTypeZero = value.Equals("0");
-      if (isLinkTypeZero)
+      if (value.Equals("0"))
       {
        hasLinkTypeZero = true;
       }
@@ -231,8 +216,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      // All rows of a link are added whatever the LinkType; the LinkType "0" flag only affects
      // hsLinkKeys.
      lstLinkKey.AddRange(values);
-     bool writeBackLink = hasLinkTypeZero;
-     if (writeBackLink)
+     if (hasLinkTypeZero)
      {
       values.ForEach(delegate (OriBillInfo i)
       {
@@ -253,8 +237,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      // The label is empty when GetBillNOAndSeqNo found no bill number for the row, so the message
      // then starts directly with the fixed text.
      string text = string.Empty;
-     bool hasBillLabel = billNOAndSeqNo.Keys.Contains(strKey);
-     if (hasBillLabel)
+     if (billNOAndSeqNo.Keys.Contains(strKey))
      {
       text = billNOAndSeqNo[strKey];
      }
@@ -274,8 +257,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
        Message = string.Format(ResManager.LoadKDString("{0}手工释放预留成功", "015065000003365", SubSystemType.MFG, new object[0]), text)
       };
       this.resultCollection.Add(successResult);
-      bool inLinkTypeZero = hsLinkKeys.Contains(strKey);
-      if (inLinkTypeZero)
+      if (hsLinkKeys.Contains(strKey))
       {
        list.Add(releaseRowInfo);
       }
@@ -303,13 +285,10 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   /// </summary>
   private void WriteBackReserveTypeField(Context ctx, List<ReleaseRowInfo> updReleaseRows)
   {
-   bool flag = ListUtils.IsEmpty<ReleaseRowInfo>(updReleaseRows);
-   bool hasRowsToWriteBack = !flag;
-   if (hasRowsToWriteBack)
+   if (!(ListUtils.IsEmpty<ReleaseRowInfo>(updReleaseRows)))
    {
     OperationParmListParameter operationParmListParameter = (OperationParmListParameter)this.FormOperation.Parmeter;
-    bool hasMatchFields = operationParmListParameter != null && operationParmListParameter.InParamFieldList != null && operationParmListParameter.InParamFieldList.Count >= 1;
-    if (hasMatchFields)
+    if (operationParmListParameter != null && operationParmListParameter.InParamFieldList != null && operationParmListParameter.InParamFieldList.Count >= 1)
     {
      Dictionary<string, IGrouping<string, ParmValue>> parmValues = (from g in operationParmListParameter.InParamFieldList
                                                                     group g by g.FieldKey.ToUpperInvariant() into d
@@ -320,8 +299,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      string fieldkeyFReserveType = "FReserveType";
      string id = this.View.BillBusinessInfo.GetForm().Id;
      BusinessInfo billBusinessInfo = this.View.BillBusinessInfo;
-     bool isProductionOrder = StringUtils.EqualsIgnoreCase(id, "PRD_MO");
-     if (isProductionOrder)
+     if (StringUtils.EqualsIgnoreCase(id, "PRD_MO"))
      {
       billBusinessInfo = (MetaDataServiceHelper.Load(this.View.Context, "PRD_PPBOM", true) as FormMetadata).BusinessInfo;
       text = "FMaterialID2";
@@ -331,8 +309,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      }
      else
      {
-      bool isSubcontractOrder = StringUtils.EqualsIgnoreCase(id, "SUB_SUBREQORDER");
-      if (isSubcontractOrder)
+      if (StringUtils.EqualsIgnoreCase(id, "SUB_SUBREQORDER"))
       {
        billBusinessInfo = (MetaDataServiceHelper.Load(this.View.Context, "SUB_PPBOM", true) as FormMetadata).BusinessInfo;
        text = "FMaterialID2";
@@ -341,9 +318,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      }
      // The write-back is skipped silently when the target form lacks either the material field or
      // FReserveType.
-     bool fieldsMissing = ObjectUtils.IsNullOrEmpty(billBusinessInfo.GetField(text)) || ObjectUtils.IsNullOrEmpty(billBusinessInfo.GetField(fieldkeyFReserveType));
-     bool fieldsPresent = !fieldsMissing;
-     if (fieldsPresent)
+     if (!(ObjectUtils.IsNullOrEmpty(billBusinessInfo.GetField(text)) || ObjectUtils.IsNullOrEmpty(billBusinessInfo.GetField(fieldkeyFReserveType))))
      {
       ReserveViewServiceHelper.WriteBackReserveTypeByMtrl(this.View.Context, billBusinessInfo, text, fieldkeyFReserveType, updReleaseRows);
      }
@@ -433,8 +408,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
     // Bill IDs are de-duplicated so several entries of one bill load it only once.
     DynamicObject[] array = BusinessDataServiceHelper.LoadFromCache(base.View.Context, (from o in listInterIDS
                                                                                         select o).Distinct<object>().ToArray<object>(), this.View.BillBusinessInfo.GetDynamicObjectType());
-    bool noBillsLoaded = ListUtils.IsEmpty<DynamicObject>(array);
-    if (noBillsLoaded)
+    if (ListUtils.IsEmpty<DynamicObject>(array))
     {
      result = dictionary;
     }
@@ -446,18 +420,15 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      foreach (ReleaseRowInfo releaseRowInfo in lstReleaseRow)
      {
       string value = string.Empty;
-      bool billFound = billsById.TryGetValue(releaseRowInfo.InterID, out var list) && !ListUtils.IsEmpty<DynamicObject>(list);
-      if (billFound)
+      if (billsById.TryGetValue(releaseRowInfo.InterID, out var list) && !ListUtils.IsEmpty<DynamicObject>(list))
       {
        DynamicObject dynamicObject = list.FirstOrDefault<DynamicObject>();
        string billNo = string.Empty;
        billNo = dynamicObject[billNoField.PropertyName].ToString();
-       bool hasBillNo = !string.IsNullOrWhiteSpace(billNo);
-       if (hasBillNo)
+       if (!string.IsNullOrWhiteSpace(billNo))
        {
         value = string.Format(ResManager.LoadKDString("单据编号:{0}", "015065000003366", SubSystemType.MFG, new object[0]), billNo);
-        bool isEntryRelease = opEntry is EntryEntity;
-        if (isEntryRelease)
+        if (opEntry is EntryEntity)
         {
          // For entry-level releases the entry sequence number is appended. When the entry row is
          // missing the bill number is kept; when the row is null the continue skips the row, so it
@@ -467,18 +438,15 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
                                                                              group g by g["Id"].ToString() into d
                                                                              select d).ToDictionary((IGrouping<string, DynamicObject> d) => d.Key, (IGrouping<string, DynamicObject> d) => d);
          IGrouping<string, DynamicObject> source;
-         bool entryFound = entriesById.TryGetValue(releaseRowInfo.EntryID, out source);
-         if (entryFound)
+         if (entriesById.TryGetValue(releaseRowInfo.EntryID, out source))
          {
           DynamicObject entryRow = source.FirstOrDefault<DynamicObject>();
-          bool noEntryRow = entryRow == null;
-          if (noEntryRow)
+          if (entryRow == null)
           {
            continue;
           }
           object entrySeq = opEntry.SeqDynamicProperty.GetValue(entryRow);
-          bool hasEntrySeq = entrySeq != null;
-          if (hasEntrySeq)
+          if (entrySeq != null)
           {
            int num = Convert.ToInt32(entrySeq);
            value += string.Format(ResManager.LoadKDString(",第{0}分录", "015065000003367", SubSystemType.MFG, new object[0]), num);
@@ -503,8 +471,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   private List<ReleaseRowInfo> GetReleaseRows(Entity opEntity)
   {
    List<ReleaseRowInfo> list = new List<ReleaseRowInfo>();
-   bool flag = this.View is IListView;
-   if (flag)
+   if (this.View is IListView)
    {
     foreach (ListSelectedRow row in this.SelectedRows)
     {
@@ -522,18 +489,15 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
     string text = billModel.GetPKValue().ToString();
     Field billNoField = this.View.BusinessInfo.GetBillNoField();
     string billNoValue = string.Empty;
-    bool hasBillNoField = billNoField != null;
-    if (hasBillNoField)
+    if (billNoField != null)
     {
      billNoValue = Convert.ToString(billModel.GetValue(billNoField.Key));
     }
-    bool blankBillNo = string.IsNullOrWhiteSpace(billNoValue);
-    if (blankBillNo)
+    if (string.IsNullOrWhiteSpace(billNoValue))
     {
      billNoValue = string.Empty;
     }
-    bool isHeadRelease = opEntity is HeadEntity;
-    if (isHeadRelease)
+    if (opEntity is HeadEntity)
     {
      ReleaseRowInfo headRow = new ReleaseRowInfo(id, text, string.Empty)
      {
@@ -549,8 +513,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      {
       // A negative index means no grid row is selected, so it is skipped instead of being used to
       // index the entry collection.
-      bool noRowSelected = num < 0;
-      if (!noRowSelected)
+      if (!(num < 0))
       {
        DynamicObject dynamicObject = dynamicObjectCollection[num];
        ReleaseRowInfo entryReleaseRow = new ReleaseRowInfo(id, text, OrmUtils.GetPrimaryKeyValue(dynamicObject, true).ToString())
@@ -582,8 +545,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
    else
    {
     string id = this.View.BillBusinessInfo.GetForm().Id;
-    bool isHeadFail = opEntry is HeadEntity;
-    if (isHeadFail)
+    if (opEntry is HeadEntity)
     {
      foreach (ValidationErrorInfo validationErrorInfo in opResult.ValidationErrors)
      {
@@ -593,8 +555,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
     }
     else
     {
-     bool isListFail = this.View is IListView;
-     if (isListFail)
+     if (this.View is IListView)
      {
       // In a list, RowIndex is resolved against the entry collection of the bill loaded from
       // cache, not against the grid, to get the failing entry's key.
@@ -607,17 +568,14 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
       foreach (ValidationErrorInfo listError in opResult.ValidationErrors)
       {
        IGrouping<string, DynamicObject> source;
-       bool failBillFound = dictionary.TryGetValue(listError.BillPKID, out source);
-       if (failBillFound)
+       if (dictionary.TryGetValue(listError.BillPKID, out source))
        {
         DynamicObject dynamicObject = source.ToList<DynamicObject>().FirstOrDefault<DynamicObject>();
         DynamicObjectCollection dynamicObjectCollection = dynamicObject[opEntry.EntryName] as DynamicObjectCollection;
-        bool hasFailEntries = dynamicObjectCollection != null;
-        if (hasFailEntries)
+        if (dynamicObjectCollection != null)
         {
          DynamicObject failEntryRow = dynamicObjectCollection[listError.RowIndex];
-         bool hasFailEntryRow = failEntryRow != null;
-         if (hasFailEntryRow)
+         if (failEntryRow != null)
          {
           OriBillInfo failEntryInfo = new OriBillInfo(id, listError.BillPKID, OrmUtils.GetPrimaryKeyValue(failEntryRow, true).ToString());
           list.Add(failEntryInfo);
@@ -650,12 +608,10 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   private bool ReserveValidation(Entity opEntity, IOperationResult opResult)
   {
    bool flag = false;
-   bool isListView = this.View is IListView;
-   if (isListView)
+   if (this.View is IListView)
    {
     flag = this.ListValidation(opEntity);
-    bool listValid = flag;
-    if (listValid)
+    if (flag)
     {
      List<ValidationErrorInfo> matchChooseErrInfo = this.GetListMatchChooseErrInfo(opResult, opEntity);
      this.ShowValidationMessage(matchChooseErrInfo);
@@ -695,22 +651,18 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
     foreach (ValidationErrorInfo validationErrorInfo in result.ValidationErrors)
     {
      IGrouping<string, DynamicObject> source;
-     bool errorBillFound = dictionary.TryGetValue(validationErrorInfo.BillPKID, out source);
-     if (errorBillFound)
+     if (dictionary.TryGetValue(validationErrorInfo.BillPKID, out source))
      {
       DynamicObject dynamicObject = source.ToList<DynamicObject>().FirstOrDefault<DynamicObject>();
       DynamicObjectCollection dynamicObjectCollection = dynamicObject[opEntry.EntryName] as DynamicObjectCollection;
-      bool hasErrorEntries = dynamicObjectCollection != null;
-      if (hasErrorEntries)
+      if (dynamicObjectCollection != null)
       {
        DynamicObject errorEntryRow = dynamicObjectCollection[validationErrorInfo.RowIndex];
-       bool hasErrorEntryRow = errorEntryRow != null;
-       if (hasErrorEntryRow)
+       if (errorEntryRow != null)
        {
         string text = OrmUtils.GetPrimaryKeyValue(errorEntryRow, true).ToString();
         IGrouping<string, ListSelectedRow> selectedGroup;
-        bool entrySelected = selectedByEntryId.TryGetValue(text, out selectedGroup);
-        if (entrySelected)
+        if (selectedByEntryId.TryGetValue(text, out selectedGroup))
         {
          selectedErrors.Add(validationErrorInfo);
         }
@@ -729,15 +681,13 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
    IOperationResult result;
    if (flag)
    {
-    bool hasCurrentRow = (base.View as IListView).CurrentSelectedRowInfo != null;
-    if (hasCurrentRow)
+    if ((base.View as IListView).CurrentSelectedRowInfo != null)
     {
      IListView listView = this.View as IListView;
      ListSelectedRowCollection canDealWithRows = listView.CanDealWithRows;
      // PassIds is computed once from the rows the list can work on and then reused when it is
      // already set.
-     bool noPassIds = PassIds == null;
-     if (noPassIds)
+     if (PassIds == null)
      {
       PassIds = canDealWithRows.GetPrimaryKeyValues();
      }
@@ -752,8 +702,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
    }
    else
    {
-    bool viewIsBill = this.View is IBillView;
-    if (viewIsBill)
+    if (this.View is IBillView)
     {
      IBillView billView = this.View as IBillView;
      object pKValue = billView.Model.GetPKValue();
@@ -783,8 +732,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
    {
     // On an entry entity the list must show that entry's rows; only the first selected row's
     // EntryEntityKey is checked against it.
-    bool wrongEntryShown = opEntity is EntryEntity && !StringUtils.EqualsIgnoreCase(opEntity.Key, this.SelectedRows.FirstOrDefault<ListSelectedRow>().EntryEntityKey);
-    if (wrongEntryShown)
+    if (opEntity is EntryEntity && !StringUtils.EqualsIgnoreCase(opEntity.Key, this.SelectedRows.FirstOrDefault<ListSelectedRow>().EntryEntityKey))
     {
      this.View.ShowMessage(string.Format(ResManager.LoadKDString("预留释放是针对{0}表体的数据行，请在过滤界面中勾上{0}表体", "015065000003369", SubSystemType.MFG, new object[0]), opEntity.Name), MessageBoxType.Notice);
      result = false;
@@ -812,12 +760,9 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
    }
    else
    {
-    bool isHeadEntity = opEntity is HeadEntity;
-    if (isHeadEntity)
+    if (opEntity is HeadEntity)
     {
-     bool headSucceeded = opResult.IsSuccess;
-     bool headFailed = !headSucceeded;
-     if (headFailed)
+     if (!opResult.IsSuccess)
      {
       this.ShowOperateValidationResult(opResult);
       result = false;
@@ -830,16 +775,14 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
      int[] selectedRows = this.View.GetControl<EntryGrid>(opEntity.Key).GetSelectedRows();
      foreach (ValidationErrorInfo validationErrorInfo in opResult.ValidationErrors)
      {
-      bool rowSelected = selectedRows.Contains(validationErrorInfo.RowIndex);
-      if (rowSelected)
+      if (selectedRows.Contains(validationErrorInfo.RowIndex))
       {
        list.Add(validationErrorInfo);
       }
      }
      // This compares counts, so two errors on one selected row can equal the number of selected
      // rows even when other rows passed.
-     bool allRowsFailed = list.Count == selectedRows.Length;
-     if (allRowsFailed)
+     if (list.Count == selectedRows.Length)
      {
       this.ShowValidationMessage(list);
       result = false;
@@ -854,12 +797,9 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
 
   public void ShowOperateValidationResult(IOperationResult result)
   {
-   bool flag = result == null;
-   bool hasResult = !flag;
-   if (hasResult)
+   if (!(result == null))
    {
-    bool hasErrors = result.ValidationErrors.Count != 0;
-    if (hasErrors)
+    if (result.ValidationErrors.Count != 0)
     {
      this.ShowValidationMessage(result.ValidationErrors);
     }
@@ -872,9 +812,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   /// </summary>
   public void ShowValidationMessage(List<ValidationErrorInfo> errInfo)
   {
-   bool flag = ListUtils.IsEmpty<ValidationErrorInfo>(errInfo);
-   bool hasErrInfo = !flag;
-   if (hasErrInfo)
+   if (!(ListUtils.IsEmpty<ValidationErrorInfo>(errInfo)))
    {
     StringBuilder stringBuilder = new StringBuilder();
     List<object> lstPkId = (from p in errInfo
@@ -884,8 +822,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
     {
      string text = string.Empty;
      billNoDic.TryGetValue(validationErrorInfo.BillPKID, out text);
-     bool hasBillNoText = !string.IsNullOrWhiteSpace(text);
-     if (hasBillNoText)
+     if (!string.IsNullOrWhiteSpace(text))
      {
       OperateResult item = new OperateResult
       {
@@ -924,8 +861,7 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
    else
    {
     Field billNoField = this.View.BillBusinessInfo.GetBillNoField();
-    bool noBillNoField = billNoField == null;
-    if (noBillNoField)
+    if (billNoField == null)
     {
      result = dictionary;
     }
