@@ -28,8 +28,7 @@ namespace IxbeNo.FIN.Core
         {
             // Subclasses override GetListData to supply rows. Override this method only to
             // post-process the table; the base version returns the list data unchanged.
-            DataTable dt = GetListData(filterdata, dictParameters);
-            return dt;
+            return GetListData(filterdata, dictParameters);
         }
 
         protected Context Context
