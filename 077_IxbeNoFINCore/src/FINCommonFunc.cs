@@ -56,8 +56,7 @@ namespace IxbeNo.FIN.Core
         {
             DynamicObject exchangeTypeObject = ((IDynamicFormModel)view.Model).GetValue(exchangeType, row) as DynamicObject;
             short scale = 0;
-            bool hasExchangeType = exchangeTypeObject != null;
-            if (hasExchangeType)
+            if (exchangeTypeObject != null)
             {
                 scale = Convert.ToInt16(exchangeTypeObject["Digits"]);
                 DecimalFieldAppearance decimalFieldAppearance = (DecimalFieldAppearance)((IDynamicFormView)view).GetFieldEditor<FieldEditor>(exchangeRate, row).ControlAppearance;
@@ -78,8 +77,7 @@ namespace IxbeNo.FIN.Core
 
         public static void DeleteEntryNullRow(DynamicObjectCollection entry, string[] fields)
         {
-            bool isEmptyInput = entry == null || entry.Count == 0 || fields == null || fields.Length == 0;
-            if (!isEmptyInput)
+            if (!(entry == null || entry.Count == 0 || fields == null || fields.Length == 0))
             {
                 int rowCount = entry.Count;
                 int fieldCount = fields.Length;
@@ -90,8 +88,7 @@ namespace IxbeNo.FIN.Core
                     {
                         values[i] = entry[rowCount - 1][fields[i]];
                     }
-                    bool isEmptyRow = FINCommonFunc.IsNullOrEmpty(values);
-                    if (!isEmptyRow)
+                    if (!FINCommonFunc.IsNullOrEmpty(values))
                     {
                         break;
                     }
@@ -142,15 +139,13 @@ namespace IxbeNo.FIN.Core
         private static bool IsNullOrEmpty(object[] data)
         {
             bool result = true;
-            bool isEmptyData = data == null || data.Length == 0;
-            if (isEmptyData)
+            if (data == null || data.Length == 0)
             {
                 return result;
             }
             foreach (object value in data)
             {
-                bool hasValue = value != null && !string.IsNullOrEmpty(value.ToString()) && !string.IsNullOrWhiteSpace(value.ToString()) && Convert.ToDecimal(value) != 0m;
-                if (hasValue)
+                if (value != null && !string.IsNullOrEmpty(value.ToString()) && !string.IsNullOrWhiteSpace(value.ToString()) && Convert.ToDecimal(value) != 0m)
                 {
                     result = false;
                     break;
@@ -168,8 +163,7 @@ namespace IxbeNo.FIN.Core
             }
             string format = "n" + scale.ToString();
             string value = obj.ToString();
-            bool isNumeric = FINCommonFunc.IsNumeric(value);
-            if (isNumeric)
+            if (FINCommonFunc.IsNumeric(value))
             {
                 result = decimal.Parse(value).ToString(format).Replace(",", "");
             }
@@ -494,8 +488,7 @@ namespace IxbeNo.FIN.Core
                                 }
                                 else
                                 {
-                                    bool hasPayAmount = rowPayAmount != 0m;
-                                    if (hasPayAmount)
+                                    if (rowPayAmount != 0m)
                                     {
                                         lastRowIndex = i;
                                         lastPayAmount = rowPayAmount;
@@ -508,8 +501,7 @@ namespace IxbeNo.FIN.Core
                         }
                     }
                 }
-                bool nothingToAdjust = i == 0 && payRateSum == 0m;
-                if (!nothingToAdjust)
+                if (!(i == 0 && payRateSum == 0m))
                 {
                     amountDiff = entryGroup.allAmount - payAmountSum;
                     amountForDiff = entryGroup.allAmountFor - payAmountForSum;
@@ -740,8 +732,7 @@ namespace IxbeNo.FIN.Core
         public static void ProportionalityApportionBase(IEnumerable<DynamicObject> data, decimal allNeedAmount, int amountDigits, BOSEnums.Enu_RoundType roundType, string entryIDKey, string amountKey, string usedAmountKey, Action<long, decimal> outFunc, bool allowOverLimit)
         {
             decimal dataSumAmount = data.Sum((DynamicObject d) => Convert.ToDecimal(d[amountKey]));
-            bool isZeroSum = dataSumAmount == 0m;
-            if (!isZeroSum)
+            if (!(dataSumAmount == 0m))
             {
                 decimal apportionAmount = 0m;
                 List<Tuple<Tuple<decimal, decimal>, DynamicObject>> positiveOtherData = new List<Tuple<Tuple<decimal, decimal>, DynamicObject>>();
@@ -776,8 +767,7 @@ namespace IxbeNo.FIN.Core
                 Dictionary<long, decimal> adjustedAmounts = FINCommonFunc.AddDifferenceAmount(isSurplusAmount ? positiveOtherData : negativeOtherData, differenceAmount, isSurplusAmount, entryIDKey, amountKey, usedAmountKey, allowOverLimit);
                 foreach (KeyValuePair<long, decimal> keyValuePair in dataRESET)
                 {
-                    bool isAdjusted = adjustedAmounts.ContainsKey(keyValuePair.Key);
-                    if (isAdjusted)
+                    if (adjustedAmounts.ContainsKey(keyValuePair.Key))
                     {
                         outFunc(keyValuePair.Key, adjustedAmounts[keyValuePair.Key]);
                     }
@@ -841,8 +831,7 @@ namespace IxbeNo.FIN.Core
                 dictionary.Add(Convert.ToInt64(tuple.Item2[entryIDKey]), value);
                 differenceAmount -= value - baseAmount;
             }
-            bool hasRemainder = Math.Abs(differenceAmount) >= 0.01m;
-            if (hasRemainder)
+            if (Math.Abs(differenceAmount) >= 0.01m)
             {
                 throw new Exception(string.Format(ResManager.LoadKDString("尾差{0}没有可以分摊的对象", "003182030033078", SubSystemType.FIN, new object[0]), differenceAmount));
             }
@@ -871,13 +860,11 @@ namespace IxbeNo.FIN.Core
                     sourceTypeKey = "SOURCETYPE";
                 }
                 DynamicObjectCollection entryRows = dataEntity[field.Entity.EntryName] as DynamicObjectCollection;
-                bool hasEntries = entryRows != null && entryRows.Count > 0;
-                if (hasEntries)
+                if (entryRows != null && entryRows.Count > 0)
                 {
                     foreach (DynamicObject entry in entryRows)
                     {
-                        bool hasJoinField = entry.DynamicObjectType.Properties.Contains(field.PropertyName);
-                        if (hasJoinField)
+                        if (entry.DynamicObjectType.Properties.Contains(field.PropertyName))
                         {
                             ivEntryInfo.AddWithoutExists(Convert.ToInt64(entry["Id"]), Convert.ToDecimal(entry[field.PropertyName]));
                         }
@@ -886,8 +873,7 @@ namespace IxbeNo.FIN.Core
                             decimal matchQty = matchBillEntrys.Where((JoinBillMatch r) => r.EntryId == Convert.ToInt64(entry["Id"])).Select((JoinBillMatch r) => r.MatchQty).Sum();
                             ivEntryInfo.AddWithoutExists(Convert.ToInt64(entry["Id"]), Convert.ToDecimal(matchQty));
                         }
-                        bool isRedSource = entry.DynamicObjectType.Properties.Contains(sourceTypeKey) && "IV_SALESIC,IV_SALESOC,IV_SALEEXINV,IV_SALEEXVATIN,IV_PURCHASEOC,IV_PURCHASEIC,IV_PUREXVATIN,IV_PUREXPINV".Contains(Convert.ToString(entry[sourceTypeKey]));
-                        if (isRedSource)
+                        if (entry.DynamicObjectType.Properties.Contains(sourceTypeKey) && "IV_SALESIC,IV_SALESOC,IV_SALEEXINV,IV_SALEEXVATIN,IV_PURCHASEOC,IV_PURCHASEIC,IV_PUREXVATIN,IV_PUREXPINV".Contains(Convert.ToString(entry[sourceTypeKey])))
                         {
                             redKeys.Add(Convert.ToInt64(entry["Id"]));
                         }
@@ -929,8 +915,7 @@ namespace IxbeNo.FIN.Core
                 {
                     baseDataId
                 }, filed.RefFormDynamicObjectType);
-                bool found = array.Count<DynamicObject>() > 0;
-                if (found)
+                if (array.Count<DynamicObject>() > 0)
                 {
                     result = array[0];
                 }
@@ -956,8 +941,7 @@ namespace IxbeNo.FIN.Core
                 queryBuilderParemeter.FormId = formid;
                 queryBuilderParemeter.FilterClauseWihtKey = string.Format(" {0}= '{1}'", numberKey, numberValue.Replace("'", "''"));
                 DynamicObject[] array = BusinessDataServiceHelper.LoadFromCache(ctx, filed.RefFormDynamicObjectType, queryBuilderParemeter);
-                bool found = array.Count<DynamicObject>() > 0;
-                if (found)
+                if (array.Count<DynamicObject>() > 0)
                 {
                     result = array[0];
                 }
@@ -984,8 +968,7 @@ namespace IxbeNo.FIN.Core
                 {
                     baseDataId
                 }, baseDataField.RefFormDynamicObjectType);
-                bool found = array.Count<DynamicObject>() > 0;
-                if (found)
+                if (array.Count<DynamicObject>() > 0)
                 {
                     result = array[0];
                 }
@@ -1012,8 +995,7 @@ namespace IxbeNo.FIN.Core
                 {
                     baseDataId
                 }, baseDataField.RefFormDynamicObjectType);
-                bool found = array.Count<DynamicObject>() > 0;
-                if (found)
+                if (array.Count<DynamicObject>() > 0)
                 {
                     result = array[0];
                 }
@@ -1039,8 +1021,7 @@ namespace IxbeNo.FIN.Core
                 {
                     baseDataId
                 }, filed.RefFormDynamicObjectType);
-                bool found = array.Count<DynamicObject>() > 0;
-                if (found)
+                if (array.Count<DynamicObject>() > 0)
                 {
                     result = array[0];
                 }
@@ -1078,8 +1059,7 @@ namespace IxbeNo.FIN.Core
         {
             bool result = false;
             object paramter = SystemParameterServiceHelper.GetParamter(ctx, orgID, 0L, "CN_SystemParameter", "SendAudit", 0L);
-            bool hasParamter = paramter != null;
-            if (hasParamter)
+            if (paramter != null)
             {
                 result = (bool)paramter;
             }
@@ -1092,19 +1072,16 @@ namespace IxbeNo.FIN.Core
             string text = string.Empty;
             bool flag = SMSServiceHelper.DoSMSValidate(ctxt, View, funTitle, ref text, delegate (FormResult result)
             {
-                bool noReturnData = result.ReturnData == null;
-                if (!noReturnData)
+                if (!(result.ReturnData == null))
                 {
                     bCancel = !(bool)result.ReturnData;
-                    bool auditCancelled = bCancel;
-                    if (!auditCancelled)
+                    if (!bCancel)
                     {
                         View.InvokeFormOperation("Audit");
                     }
                 }
             });
-            bool validateFailed = !flag;
-            if (validateFailed)
+            if (!flag)
             {
                 View.ShowErrMessage(text, "", MessageBoxType.Notice);
             }
@@ -1175,18 +1152,15 @@ namespace IxbeNo.FIN.Core
                     baseDataFieldName
                 });
                 string permissionSwitch = FINCommonFunc.GetParamterFromSystemprofile(ctx, "AR", "GetPermissionSwitch").Trim();
-                bool useMasterPermission = (baseDataFormId != "BD_Supplier" && baseDataFormId != "BD_Customer" && baseDataFormId != "ORG_Organizations") || permissionSwitch == "1";
-                if (useMasterPermission)
+                if ((baseDataFormId != "BD_Supplier" && baseDataFormId != "BD_Customer" && baseDataFormId != "ORG_Organizations") || permissionSwitch == "1")
                 {
                     FormMetadata formMetadata = (FormMetadata)MetaDataServiceHelper.Load(ctx, baseDataFormId, true);
-                    bool isSharedStrategy = formMetadata != null && formMetadata.BusinessInfo.GetForm().StrategyType == 2;
-                    if (isSharedStrategy)
+                    if (formMetadata != null && formMetadata.BusinessInfo.GetForm().StrategyType == 2)
                     {
                         string masterPKFieldName = formMetadata.BusinessInfo.GetForm().MasterPKFieldName;
                         string pkFieldName = formMetadata.BusinessInfo.GetForm().PkFieldName;
                         string tableName = formMetadata.BusinessInfo.GetEntity("FBillHead").TableName;
-                        bool hasNames = !masterPKFieldName.IsNullOrEmptyOrWhiteSpace() && !pkFieldName.IsNullOrEmptyOrWhiteSpace() && !tableName.IsNullOrEmptyOrWhiteSpace();
-                        if (hasNames)
+                        if (!masterPKFieldName.IsNullOrEmptyOrWhiteSpace() && !pkFieldName.IsNullOrEmptyOrWhiteSpace() && !tableName.IsNullOrEmptyOrWhiteSpace())
                         {
                             filterSql = string.Format(" \r\nAND EXISTS (\r\n    SELECT 1 FROM {0} PermissionTemp1 \r\n    INNER JOIN {1} PermissionTemp2 ON PermissionTemp1.{2} = PermissionTemp2.{3}\r\n    INNER JOIN {1} PermissionTemp3 ON PermissionTemp2.{4} = PermissionTemp3.{4}\r\n    WHERE PermissionTemp3.{3} = {5}.{6}\r\n) ", new object[]
                             {
@@ -1201,8 +1175,7 @@ namespace IxbeNo.FIN.Core
                         }
                     }
                 }
-                bool hasContactUnitType = !contactUnitTypeTableAlias.IsNullOrEmptyOrWhiteSpace() && !contactUnitTypeFieldName.IsNullOrEmptyOrWhiteSpace();
-                if (hasContactUnitType)
+                if (!contactUnitTypeTableAlias.IsNullOrEmptyOrWhiteSpace() && !contactUnitTypeFieldName.IsNullOrEmptyOrWhiteSpace())
                 {
                     filterSql = string.Format(" AND ({0}.{1} <> '{2}' OR ({0}.{1} = '{2}' {3})) ", new object[]
                     {
@@ -1219,8 +1192,7 @@ namespace IxbeNo.FIN.Core
         public static List<DetailItemObject> ConvertBorrowAmount(Dictionary<long, decimal> dctDebit, Dictionary<long, decimal> dctCredit, List<MatchLimitItem> debitLimit, List<MatchLimitItem> crediLimit, Dictionary<long, long> dctCreditEntryAndFid, Dictionary<long, long> dctDebitEntryAndFid, bool isByFid = false)
         {
             List<DetailItemObject> list = new List<DetailItemObject>();
-            bool isEmptyInput = dctCredit.Count<KeyValuePair<long, decimal>>() == 0 || dctCredit.Count<KeyValuePair<long, decimal>>() == 0 || debitLimit.Count<MatchLimitItem>() == 0 || crediLimit.Count<MatchLimitItem>() == 0;
-            if (isEmptyInput)
+            if (dctCredit.Count<KeyValuePair<long, decimal>>() == 0 || dctCredit.Count<KeyValuePair<long, decimal>>() == 0 || debitLimit.Count<MatchLimitItem>() == 0 || crediLimit.Count<MatchLimitItem>() == 0)
             {
                 return list;
             }
@@ -1671,8 +1643,7 @@ namespace IxbeNo.FIN.Core
                 new SqlParam("@FKEY", KDDbType.String, strPar)
             };
             DynamicObjectCollection rows = DBServiceHelper.ExecuteDynamicObject(ctx, sql, null, null, CommandType.Text, sqlParams);
-            bool hasRows = !ObjectUtils.IsNullOrEmptyOrWhiteSpace(rows) && rows.Count > 0;
-            if (hasRows)
+            if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(rows) && rows.Count > 0)
             {
                 result = Convert.ToString(rows[0]["FVALUE"]);
             }
