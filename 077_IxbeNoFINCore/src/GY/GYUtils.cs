@@ -41,8 +41,7 @@ namespace IxbeNo.FIN.Core.GY
             // Parameters are read from BD_GYParameter with org and account book 0, so this is a
             // global setting.
             object obj = SystemParameterServiceHelper.GetParamter(ctx, 0, 0, "BD_GYParameter", "FGYUrl");
-            string url = obj != null ? obj.ToString() : "";
-            return url;
+            return obj != null ? obj.ToString() : "";
         }
 
         /// <summary>
@@ -53,8 +52,7 @@ namespace IxbeNo.FIN.Core.GY
         public static string GetGYAppId(Context ctx)
         {
             object obj = SystemParameterServiceHelper.GetParamter(ctx, 0, 0, "BD_GYParameter", "FAppId");
-            string appId = obj != null ? obj.ToString() : "";
-            return appId;
+            return obj != null ? obj.ToString() : "";
         }
 
         /// <summary>
@@ -65,8 +63,7 @@ namespace IxbeNo.FIN.Core.GY
         public static string GetGYAppSecret(Context ctx)
         {
             object obj = SystemParameterServiceHelper.GetParamter(ctx, 0, 0, "BD_GYParameter", "FAppSecret");
-            string appId = obj != null ? obj.ToString() : "";
-            return appId;
+            return obj != null ? obj.ToString() : "";
         }
 
         /// <summary>
@@ -77,8 +74,7 @@ namespace IxbeNo.FIN.Core.GY
         public static string GetGYSessionkey(Context ctx)
         {
             object obj = SystemParameterServiceHelper.GetParamter(ctx, 0, 0, "BD_GYParameter", "SessionKey");
-            string sKey = obj != null ? obj.ToString() : "";
-            return sKey;
+            return obj != null ? obj.ToString() : "";
         }
 
         /// <summary>
