@@ -55,8 +55,7 @@ namespace IxbeNo.FIN.Core.Mobile
                 OperateOptionExt.SetIgnoreInteractionFlag(option, true);
                 OperateOptionUtils.SetIgnoreScopeValidateFlag(option, true);
 
-                IOperationResult result = BusinessDataServiceHelper.Delete(ctx, meta.BusinessInfo, ids.Select(x => Convert.ToString(x)).ToArray(), option, "");
-                return result;
+                return BusinessDataServiceHelper.Delete(ctx, meta.BusinessInfo, ids.Select(x => Convert.ToString(x)).ToArray(), option, "");
             }
 
             return null;
