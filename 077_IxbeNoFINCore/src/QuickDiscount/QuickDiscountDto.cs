@@ -147,8 +147,7 @@ namespace IxbeNo.FIN.Core.QuickDiscount
             try
             {
                 //解析返回串
-                BankListResponse result = JsonConvert.DeserializeObject<BankListResponse>(strResult);
-                return result;
+                return JsonConvert.DeserializeObject<BankListResponse>(strResult);
             }
             catch (JsonReaderException)
             {
