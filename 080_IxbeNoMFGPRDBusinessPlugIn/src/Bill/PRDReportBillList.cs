@@ -206,14 +206,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // enough to build the bill-to-organization map.
             DynamicObjectType dynamicObjectType = this.ListView.BillBusinessInfo.GetSubBusinessInfo(this.GetPrdFields()).GetDynamicObjectType();
             Dictionary<long, long> dictionary = BusinessDataServiceHelper.Load(base.Context, array, dynamicObjectType).ToDictionary((DynamicObject x) => x.GetDynamicValue("Id", 0L), (DynamicObject x) => x.GetDynamicValue("PrdOrgId_Id", 0L));
-            BusinessObject businessObject2 = new BusinessObject();
-            businessObject2.Id = "PRD_BackFlush";
-            businessObject2.SubSystemId = this.View.Model.SubSytemId;
+            BusinessObject orgPermissionObject = new BusinessObject();
+            orgPermissionObject.Id = "PRD_BackFlush";
+            orgPermissionObject.SubSystemId = this.View.Model.SubSytemId;
             // Gets the organizations where the user holds the backflush workbench permission.
             // Selected rows are then filtered by their bill's production organization.
-            List<long> permissionOrg = PermissionServiceHelper.GetPermissionOrg(base.Context, businessObject2, "6e44119a58cb4a8e86f6c385e14a17ad");
+            List<long> permissionOrg = PermissionServiceHelper.GetPermissionOrg(base.Context, orgPermissionObject, "6e44119a58cb4a8e86f6c385e14a17ad");
             Dictionary<long, long> permittedOrgs = permissionOrg.ToDictionary((long key) => key);
-            ListSelectedRowCollection listSelectedRowCollection2 = new ListSelectedRowCollection();
+            ListSelectedRowCollection permittedRows = new ListSelectedRowCollection();
             foreach (ListSelectedRow listSelectedRow in listSelectedRowCollection)
             {
                 long num;
@@ -222,12 +222,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 dictionary.TryGetValue(Convert.ToInt64(listSelectedRow.DataRow["FID"]), out num);
                 if (permittedOrgs.ContainsKey(num))
                 {
-                    listSelectedRowCollection2.Add(listSelectedRow);
+                    permittedRows.Add(listSelectedRow);
                 }
             }
             // From here on only rows whose production organization the user may access are used.
             // The empty check below covers both "nothing selected" and "nothing permitted".
-            listSelectedRowCollection = listSelectedRowCollection2;
+            listSelectedRowCollection = permittedRows;
             List<string> list = new List<string>();
             List<string> billIds = new List<string>();
             foreach (ListSelectedRow selectedRow in listSelectedRowCollection)
