@@ -134,10 +134,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				list.Add(issueNoticeElement);
 				List<long> issuePickEntryIds = null;
 				selectRowsKeyOrBill = base.GetSelectRowsKeyList(e.SelectedRows, out issuePickEntryIds);
-				DynamicObjectCollection sourceAndTargetIdsByPickEntryIds2 = IssueMtrlServiceHelper.GetSourceAndTargetIdsByPickEntryIds(this.Context, issuePickEntryIds);
+				DynamicObjectCollection issueLinks = IssueMtrlServiceHelper.GetSourceAndTargetIdsByPickEntryIds(this.Context, issuePickEntryIds);
 				List<string> issuePpbomEntryIds = new List<string>();
 				List<string> issueSrcBizEntryIds = new List<string>();
-				foreach (DynamicObject issueLink in sourceAndTargetIdsByPickEntryIds2)
+				foreach (DynamicObject issueLink in issueLinks)
 				{
 					issuePpbomEntryIds.Add(issueLink["PPBOMENTRYID"].ToString());
 					issueSrcBizEntryIds.Add(issueLink["SRCBIZENTRYID"].ToString());
