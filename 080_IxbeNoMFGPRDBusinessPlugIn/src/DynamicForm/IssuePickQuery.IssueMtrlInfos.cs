@@ -101,10 +101,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
             var selectInvDatasForSmallCount = GetOverInvDatas(invDatas, issueMtrlEntitys, ppbomSumDatas, baseUnitConvertRateList);
             if (!selectInvDatasForSmallCount.IsEmpty())
                 {
-                string message2 = string.Empty;
-                if (!ValidateSurplusQty(selectInvDatasForSmallCount, out message2))
+                string surplusMessage = string.Empty;
+                if (!ValidateSurplusQty(selectInvDatasForSmallCount, out surplusMessage))
                     {
-                    this.View.ShowMessage(message2, MessageBoxType.Notice);
+                    this.View.ShowMessage(surplusMessage, MessageBoxType.Notice);
                     return;
                     }
                 }
