@@ -142,9 +142,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 			group g by DataEntityExtend.GetDynamicValue<long>(g, "ReserveId", 0L)).ToDictionary((IGrouping<long, DynamicObject> d) => d.Key, (IGrouping<long, DynamicObject> d) => d);
 			List<object> reserveIds = (from s in changedRows
 			select DataEntityExtend.GetDynamicValue<object>(s, "ReserveId", null)).ToList<object>();
-			FormMetadata formMetadata2 = (FormMetadata)MetaDataServiceHelper.Load(base.Context, "PLN_RESERVELINK", true);
-			Entity dataEntityByKey = formMetadata2.BusinessInfo.GetEntity("FEntity");
-			DynamicObject[] dyns = BusinessDataServiceHelper.Load(base.Context, reserveIds.ToArray(), formMetadata2.BusinessInfo.GetDynamicObjectType());
+			FormMetadata reserveLinkMetadata = (FormMetadata)MetaDataServiceHelper.Load(base.Context, "PLN_RESERVELINK", true);
+			Entity dataEntityByKey = reserveLinkMetadata.BusinessInfo.GetEntity("FEntity");
+			DynamicObject[] dyns = BusinessDataServiceHelper.Load(base.Context, reserveIds.ToArray(), reserveLinkMetadata.BusinessInfo.GetDynamicObjectType());
 			using (IEnumerator<DynamicObject> reserveLinkEnumerator = ((IEnumerable<DynamicObject>)dyns).GetEnumerator())
 			{
 				while (reserveLinkEnumerator.MoveNext())
