@@ -389,9 +389,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 			select x;
 			if (!notDirectIssueRows.IsEmpty<DynamicObject>())
 			{
-				IEnumerable<string> values2 = from x in notDirectIssueRows
+				IEnumerable<string> notDirectIssueTexts = from x in notDirectIssueRows
 				select string.Format(ResManager.LoadKDString("生产用料清单编号【{0}】序号【{1}】项次【{2}】", "0151515153530030042107", SubSystemType.MFG, new object[0]), x.GetDynamicValue<string>("FBILLNO", null), x.GetDynamicValue("FSEQ", 0), x.GetDynamicValue("FREPLACEGROUP", 0));
-				stringBuilder.AppendLine(string.Join(",", values2) + ResManager.LoadKDString("的物料发料方式不为直接领料或者调拨领料;", "0151515153530030042109", SubSystemType.MFG, new object[0]));
+				stringBuilder.AppendLine(string.Join(",", notDirectIssueTexts) + ResManager.LoadKDString("的物料发料方式不为直接领料或者调拨领料;", "0151515153530030042109", SubSystemType.MFG, new object[0]));
 			}
 			// Drops the rows reported above: material type "2", and issue types other than "1" and
 			// "3". Both filters apply, so a row flagged twice is removed once but appears in both
