@@ -1014,12 +1014,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
             // Only when both scaled values are whole numbers is the fraction reduced, e.g. 6/4
             // becomes 3/2; fractional results are kept as they are.
             var bothWhole = wholeNumerator == scaledNumerator && wholeDenominator == scaledDenominator;
-            var systemProfile2 =
+            var subMtrlAutoNotReFraction =
                 MFGServiceHelper.GetSystemProfile<bool>(base.View.Context, headPrdOrgId, "MFG_EngParameter",
                     "SubMtrlAutoNotReFraction", false);
             // The SubMtrlAutoNotReFraction parameter being true keeps the unreduced fraction even
             // when it is whole.
-            if (bothWhole && (systemProfile2 == false))
+            if (bothWhole && (subMtrlAutoNotReFraction == false))
             {
                 PRDCommonServiceHelper.GetPureDecimalGcb(this.View.Context,
                     subBaseNumerator * baseNumerator / schemeBaseNumerator,
