@@ -163,8 +163,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
                 DynamicObjectCollection dynamicValue = DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(this.Model.DataObject, "BillTypeEntity", null);
                 dynamicValue.FromDataSource(DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(targetDataObject, "BillTypeEntity", null), true, null, null, null);
 
-                DynamicObjectCollection dynamicValue1 = DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(this.Model.DataObject, "LKScopeEntity", null);
-                dynamicValue1.FromDataSource(DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(targetDataObject, "LKScopeEntity", null), true, null, null, null);
+                DynamicObjectCollection lkScopeRows = DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(this.Model.DataObject, "LKScopeEntity", null);
+                lkScopeRows.FromDataSource(DataEntityExtend.GetDynamicValue<DynamicObjectCollection>(targetDataObject, "LKScopeEntity", null), true, null, null, null);
 
                 return;
             }
