@@ -363,8 +363,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				DynamicObject dataObject = this.View.Model.DataObject;
 				dataObject.GetDynamicValue<string>("DocumentStatus", null);
-				DynamicObject dataObject2 = PickMtrlServiceHelper.RefreshInvetoryDatasForUnSave(this.Context, dataObject);
-				this.View.Model.DataObject = dataObject2;
+				DynamicObject refreshedDataObject = PickMtrlServiceHelper.RefreshInvetoryDatasForUnSave(this.Context, dataObject);
+				this.View.Model.DataObject = refreshedDataObject;
 				this.View.UpdateView();
 				this.View.Model.DataChanged = true;
 			}
@@ -853,8 +853,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			List<DynamicObject> movedEntryRows = new List<DynamicObject>();
 			if (splitKeys.Length == 1)
 			{
-				IEnumerable<DynamicObject> dataEntitys2 = dataEntitys.Where((DynamicObject w) => w.GetDynamicValue<long>(splitKeys[0], 0L) != 0L);
-				dictionary = dataEntitys2.GroupBy((DynamicObject g) => g.GetDynamicValue<long>(splitKeys[0], 0L)).ToDictionary((IGrouping<long, DynamicObject> d) => d.Key);
+				IEnumerable<DynamicObject> splitKeyedEntitys = dataEntitys.Where((DynamicObject w) => w.GetDynamicValue<long>(splitKeys[0], 0L) != 0L);
+				dictionary = splitKeyedEntitys.GroupBy((DynamicObject g) => g.GetDynamicValue<long>(splitKeys[0], 0L)).ToDictionary((IGrouping<long, DynamicObject> d) => d.Key);
 			}
 			// This check comes after grouping: a slip that has rows but no warehouse leaves the
 			// dictionary empty, so it passes both checks and creates nothing.
