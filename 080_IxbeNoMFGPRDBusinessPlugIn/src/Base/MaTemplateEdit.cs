@@ -159,9 +159,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
 				// that the property is skipped.
 				param.IsCancel = true;
 			}
-			bool hasSource = param.SourceProperty != null && param.SourceDataEntity != null;
 			object result;
-			if (hasSource)
+			if (param.SourceProperty != null && param.SourceDataEntity != null)
 			{
 				result = param.SourceProperty.GetValue(param.SourceDataEntity);
 			}
