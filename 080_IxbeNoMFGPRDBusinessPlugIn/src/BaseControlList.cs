@@ -21,9 +21,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 		protected BillNode GetReplacedTrackResult(BillNode trackResult, string targetFormKey)
 		{
 			// Only a PPBOM-to-MO trace is redirected. Every other pair returns the node unchanged.
-			bool flag = trackResult.FormKey.Equals("PRD_PPBOM", StringComparison.OrdinalIgnoreCase) && targetFormKey.Equals("PRD_MO", StringComparison.OrdinalIgnoreCase);
 			BillNode result;
-			if (flag)
+			if (trackResult.FormKey.Equals("PRD_PPBOM", StringComparison.OrdinalIgnoreCase) && targetFormKey.Equals("PRD_MO", StringComparison.OrdinalIgnoreCase))
 			{
 				// PPBOM entry ids are turned into their MO entry ids, so the trace opens MO rows
 				// rather than the PPBOM's own ids.
@@ -45,9 +44,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 
 		protected BillNode GetReplacedTrackResultForMoveMtrl(BillNode trackResult, string targetFormKey, List<ReplaceRelation> replaceRelations)
 		{
-			bool flag = trackResult.FormKey.Equals("PRD_PPBOM", StringComparison.OrdinalIgnoreCase) && targetFormKey.Equals("PRD_MOVEMTRL", StringComparison.OrdinalIgnoreCase);
 			BillNode result;
-			if (flag)
+			if (trackResult.FormKey.Equals("PRD_PPBOM", StringComparison.OrdinalIgnoreCase) && targetFormKey.Equals("PRD_MOVEMTRL", StringComparison.OrdinalIgnoreCase))
 			{
 				List<ReplaceRelation> source = replaceRelations;
 				Func<ReplaceRelation, bool> predicate = (ReplaceRelation o) => o.TargetFormId.EqualsIgnoreCase(targetFormKey);
@@ -68,9 +66,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 
 		protected BillNode GetReplacedTrackResultForIssueMtrl(BillNode trackResult, string targetFormKey, List<ReplaceRelation> replaceRelations)
 		{
-			bool flag = trackResult.FormKey.Equals("PRD_PPBOM", StringComparison.OrdinalIgnoreCase) && targetFormKey.Equals("PRD_ISSUEMTRNOTICE", StringComparison.OrdinalIgnoreCase);
 			BillNode result;
-			if (flag)
+			if (trackResult.FormKey.Equals("PRD_PPBOM", StringComparison.OrdinalIgnoreCase) && targetFormKey.Equals("PRD_ISSUEMTRNOTICE", StringComparison.OrdinalIgnoreCase))
 			{
 				List<ReplaceRelation> source = replaceRelations;
 				Func<ReplaceRelation, bool> predicate = (ReplaceRelation o) => o.TargetFormId.EqualsIgnoreCase(targetFormKey);
@@ -94,9 +91,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 		{
 			// The node passes through unless the source is PRD_MO and the target is feeding,
 			// return or stock-in.
-			bool flag = (!targetFormKey.Equals("PRD_FeedMtrl", StringComparison.OrdinalIgnoreCase) && !targetFormKey.Equals("PRD_ReturnMtrl", StringComparison.OrdinalIgnoreCase) && !targetFormKey.Equals("PRD_INSTOCK", StringComparison.OrdinalIgnoreCase)) || !sourceFormKey.Equals("PRD_MO", StringComparison.OrdinalIgnoreCase);
 			BillNode result;
-			if (flag)
+			if ((!targetFormKey.Equals("PRD_FeedMtrl", StringComparison.OrdinalIgnoreCase) && !targetFormKey.Equals("PRD_ReturnMtrl", StringComparison.OrdinalIgnoreCase) && !targetFormKey.Equals("PRD_INSTOCK", StringComparison.OrdinalIgnoreCase)) || !sourceFormKey.Equals("PRD_MO", StringComparison.OrdinalIgnoreCase))
 			{
 				result = trackResult;
 			}
@@ -137,9 +133,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 		protected BillNode GetReplacedTrackResultFORPM(BillNode trackResult, List<string> prepareMtrlFIDLst, string sourceFormKey, string targetFormKey)
 		{
 			// This path only redirects a preparation-material-to-picking trace.
-			bool flag = !targetFormKey.Equals("PRD_PickMtrl", StringComparison.OrdinalIgnoreCase) || !sourceFormKey.Equals("PRD_PREPAREMTRL", StringComparison.OrdinalIgnoreCase);
 			BillNode result;
-			if (flag)
+			if (!targetFormKey.Equals("PRD_PickMtrl", StringComparison.OrdinalIgnoreCase) || !sourceFormKey.Equals("PRD_PREPAREMTRL", StringComparison.OrdinalIgnoreCase))
 			{
 				result = trackResult;
 			}
@@ -173,9 +168,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 		{
 			// The gate guarantees the target is picking or return, so one of the two lookups below
 			// always assigns the list.
-			bool flag = (!targetFormKey.Equals("PRD_PickMtrl", StringComparison.OrdinalIgnoreCase) && !targetFormKey.Equals("PRD_ReturnMtrl", StringComparison.OrdinalIgnoreCase)) || !sourceFormKey.Equals("PRD_MOVEMTRL", StringComparison.OrdinalIgnoreCase);
 			BillNode result;
-			if (flag)
+			if ((!targetFormKey.Equals("PRD_PickMtrl", StringComparison.OrdinalIgnoreCase) && !targetFormKey.Equals("PRD_ReturnMtrl", StringComparison.OrdinalIgnoreCase)) || !sourceFormKey.Equals("PRD_MOVEMTRL", StringComparison.OrdinalIgnoreCase))
 			{
 				result = trackResult;
 			}
@@ -215,11 +209,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 			List<string> list = new List<string>();
 			// The key is compared upper-cased, so callers may pass any casing.
 			string left = targetFormKey.ToUpper();
-			bool flag = left == "PRD_RETURNMTRL";
+			bool keyMatches = left == "PRD_RETURNMTRL";
 			DynamicObjectCollection source;
 			DynamicObjectCollection pickEntryIds;
 			DynamicObjectCollection feedEntryIds;
-			if (flag)
+			if (keyMatches)
 			{
 				source = ReturnMtrServiceHelper.GetRetEntryIdsByPrdEntryIdsForTransfer(this.View.Context, prdEntryList);
 				list.AddRange(from z in source
@@ -227,8 +221,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 			}
 			else
 			{
-				flag = (left == "PRD_PICKMTRL");
-				if (flag)
+				keyMatches = (left == "PRD_PICKMTRL");
+				if (keyMatches)
 				{
 					pickEntryIds = PickMtrlServiceHelper.GetPickEntryIdsByPrdEntryIdsForTransfer(this.View.Context, prdEntryList);
 					list.AddRange(from z in pickEntryIds
@@ -236,8 +230,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 				}
 				else
 				{
-					flag = (left == "PRD_FEEDMTRL");
-					if (flag)
+					keyMatches = (left == "PRD_FEEDMTRL");
+					if (keyMatches)
 					{
 						feedEntryIds = FeedMtrlServiceHelper.GetFeedEntryIdsByPrdEntryIdsForTransfer(this.View.Context, prdEntryList);
 						list.AddRange(from z in feedEntryIds
@@ -256,9 +250,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
 		{
 			// For PPBOM-to-month-end-transfer traces, the caller's entry ids are used as given,
 			// with no service lookup.
-			bool flag = trackResult.FormKey.Equals("PRD_PPBOM", StringComparison.OrdinalIgnoreCase) && targetFormKey.Equals("PRD_MonEndTransfer", StringComparison.OrdinalIgnoreCase);
 			BillNode result;
-			if (flag)
+			if (trackResult.FormKey.Equals("PRD_PPBOM", StringComparison.OrdinalIgnoreCase) && targetFormKey.Equals("PRD_MonEndTransfer", StringComparison.OrdinalIgnoreCase))
 			{
 				trackResult = BillNode.Create("PRD_MonEndTransfer", "", null);
 				trackResult.AddLinkCopyData((from o in entryIds
