@@ -96,9 +96,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.PRDBusinessPlugIn_Class
 				}
 				stringBuilder.Append(ResManager.LoadKDString("每行数量必须大于0", "015078000012033", SubSystemType.MFG, new object[0]));
 			}
-			bool hasErrors = stringBuilder.Length > 0;
 			bool result;
-			if (hasErrors)
+			if (stringBuilder.Length > 0)
 			{
 				this.View.ShowMessage(stringBuilder.ToString(), MessageBoxType.Error);
 				result = false;
