@@ -37,17 +37,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
       long lgPrdOrgId,
       int rowIndex)
     {
-      bool flag = true;
+      bool splitAllowed = true;
       string systemProfile = MFGServiceHelper.GetSystemProfile<string>(this.Context, lgPrdOrgId, "MFG_ProducutonParameter", "SplitRowPickMtrlControl", "1");
       // Profile "1" (the default) means no control, so the pick-quantity query is skipped
       // entirely.
       if (systemProfile == "1")
-        return flag;
+        return splitAllowed;
       string billNo = MFGBillUtil.GetValue<string>(this.Model, "FBillNo", -1, (string) null, (string) null);
       string dynamicValue = moBillEntity.GetDynamicValue<string>("Seq");
       bool pickbom = this.HavePPBomEntryPickMtrlQty(moEntryId);
       if (!pickbom)
-        return flag;
+        return splitAllowed;
       // "2" asks the user and opens the split form only on OK. The method still returns false at
       // once because the answer arrives later through the callback.
       if (systemProfile == "2")
@@ -60,20 +60,20 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             return;
           this.OpenMoBillSplitForm(treeEntity, moBillEntity, rowIndex);
         }));
-        flag = false;
+        splitAllowed = false;
       }
       else if (systemProfile == "3")
       {
         string message = string.Format(ResManager.LoadKDString("生产订单{0}第{1}行已经进行过领料,禁止拆分！", "015078000029025", SubSystemType.MFG, new object[0]), (object) billNo, (object) dynamicValue);
         this.View.ShowErrMessage(message, "");
-        flag = false;
+        splitAllowed = false;
       }
-      return flag;
+      return splitAllowed;
     }
 
     private bool HavePPBomEntryPickMtrlQty(long moEntryId)
     {
-      bool flag = false;
+      bool hasPickedQty = false;
       QueryBuilderParemeter queryBuilderParemeter = new QueryBuilderParemeter();
       queryBuilderParemeter.SelectItems.Add(new SelectorItemInfo("FID"));
       // Only material-list lines with an issued quantity count, and material type '2' lines are
@@ -82,8 +82,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
       queryBuilderParemeter.FormId = "PRD_PPBOM";
       DynamicObjectCollection collection = QueryServiceHelper.GetDynamicObjectCollection(this.Context, queryBuilderParemeter, (List<Kingdee.BOS.SqlParam>) null);
       if (collection != null && ((IEnumerable<DynamicObject>) collection).Count<DynamicObject>() > 0)
-        flag = true;
-      return flag;
+        hasPickedQty = true;
+      return hasPickedQty;
     }
 
     private void OpenMoBillSplitForm(
@@ -170,7 +170,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
       // keep their current state.
       if (!lineProductType.Equals(1.ToString()))
         return;
-      bool flag = false;
+      bool mtoNoEnabled = false;
       bool enabled = false;
       int withoutSrcBill = 1;
       long lockMaterialId = MFGBillUtil.GetValue<long>((IDynamicFormView) this.View, "FMaterialId", (DynamicObject) (DynamicObjectView) row);
@@ -181,7 +181,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         // An empty plan mode counts as "0". Any non-zero plan mode enables FMTONO.
         string objA = ObjectUtils.IsNullOrEmpty((object) materialPlanStratgy["FPLANMODE"]) ? 0.ToString() : materialPlanStratgy["FPLANMODE"].ToString();
         if (!objA.Equals(0.ToString(), StringComparison.Ordinal))
-          flag = true;
+          mtoNoEnabled = true;
         // Priority becomes editable only when the requirement type is "2" and reservation is on.
         // Otherwise, a line with a source bill keeps FMTONO when values are cleared.
         if (lineReqType.Equals(2.ToString()) && this.IsEnableReserve())
@@ -189,13 +189,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         else if (!string.IsNullOrEmpty(MFGBillUtil.GetValue<string>((IDynamicFormView) this.View, "FSrcBillNo", (DynamicObject) (DynamicObjectView) row)))
           withoutSrcBill = 0;
       }
-      MFGBillUtil.SetEnabled(this.View, "FMTONO", (DynamicObject) (DynamicObjectView) row, flag, "");
+      MFGBillUtil.SetEnabled(this.View, "FMTONO", (DynamicObject) (DynamicObjectView) row, mtoNoEnabled, "");
       MFGBillUtil.SetEnabled(this.View, "FPriority", (DynamicObject) (DynamicObjectView) row, enabled, "");
       // The no-argument overload locks every row with clearvalue false, so loading a bill never
       // wipes stored values. Only the single-row path clears them.
       if (!clearvalue)
         return;
-      if (!flag)
+      if (!mtoNoEnabled)
         MFGBillUtil.SetValue(this.View, "FMTONO", (DynamicObject) (DynamicObjectView) row, (object) "");
       // FMTONO is also cleared when priority is locked and the line has no source bill, even if
       // plan mode allows editing.
@@ -213,7 +213,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 
     private bool IsCanDeleteEntrys()
     {
-      bool flag = true;
+      bool canDelete = true;
       List<long> longList = new List<long>();
       int[] selectedRows = this.View.GetControl<EntryGrid>("FTreeEntity").GetSelectedRows();
       DynamicObjectCollection source = this.View.Model.DataObject["TreeEntity"] as DynamicObjectCollection;
@@ -254,16 +254,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
           if (!entrySeqs.IsNullOrEmptyOrWhiteSpace())
           {
             this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("行号为{0}的分录关联了下级生产/委外订单{1}，不允许删除!", "015078000018900", SubSystemType.MFG, new object[0]), (object) entrySeqs.ToString(), (object) childBillNos.ToString()), IxbeNo.Core.MFG.EnumConst.Consts.ERROR_TITLE, MessageBoxType.Notice);
-            flag = false;
+            canDelete = false;
           }
         }
       }
-      return flag;
+      return canDelete;
     }
 
     private bool ValidateIsPpBomPush()
     {
-      bool flag = true;
+      bool pushCheckPassed = true;
       Dictionary<long, int> dictionary = new Dictionary<long, int>();
       int[] selectedRows = this.View.GetControl<EntryGrid>("FTreeEntity").GetSelectedRows();
       DynamicObjectCollection source = this.View.Model.DataObject["TreeEntity"] as DynamicObjectCollection;
@@ -281,10 +281,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
           }
         }
         if (((IEnumerable<KeyValuePair<long, int>>) dictionary).IsEmpty<KeyValuePair<long, int>>())
-          return flag;
+          return pushCheckPassed;
         IDictionary<long, long> ppBomInfo = PPBOGaldeRoHelper.GetPpBomInfo(this.Context, dictionary.Keys.ToList<long>());
         if (((IEnumerable<KeyValuePair<long, long>>) ppBomInfo).IsEmpty<KeyValuePair<long, long>>())
-          return flag;
+          return pushCheckPassed;
         List<long> entryId = PPBOGaldeRoHelper.ValidatePpBomIsPush(this.Context, (FormMetadata) MetaDataServiceHelper.Load(this.Context, "PRD_PPBOM", true), "FEntity", ppBomInfo.Keys.ToList<long>());
         StringBuilder stringBuilder = new StringBuilder();
         foreach (long key in entryId)
@@ -299,10 +299,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         if (!stringBuilder.IsNullOrEmptyOrWhiteSpace())
         {
           this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("行号为{0}的分录对应的用料清单关联了下游单据，不允许删除", "015078000013025", SubSystemType.MFG, new object[0]), (object) stringBuilder.ToString().TrimEnd(',')), "", MessageBoxType.Notice);
-          flag = false;
+          pushCheckPassed = false;
         }
       }
-      return flag;
+      return pushCheckPassed;
     }
 
     /// <summary>
