@@ -368,9 +368,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         /// </summary>
         private void LockBillHeadField()
         {
-            bool flag = this.IsExistData();
-            this.View.GetFieldEditor("FMOVEINTYPE", -1).Enabled = !flag;
-            this.View.GetFieldEditor("FMOVEOUTTYPE", -1).Enabled = !flag;
+            bool hasData = this.IsExistData();
+            this.View.GetFieldEditor("FMOVEINTYPE", -1).Enabled = !hasData;
+            this.View.GetFieldEditor("FMOVEOUTTYPE", -1).Enabled = !hasData;
         }
 
         /// <summary>
@@ -510,11 +510,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // form. A missing parameter object counts as off.
             FormMetadata formMetadata = (FormMetadata)MetaDataServiceHelper.Load(base.Context, "PRD_MOVEMTRL_BILLPARAM", true);
             DynamicObject dynamicObject = UserParamterServiceHelper.Load(base.Context, formMetadata.BusinessInfo, base.Context.UserId, this.View.BillBusinessInfo.GetForm().Id, "UserParameter");
-            bool flag = false;
+            bool autoCleanInvalidEntry = false;
             if (dynamicObject != null) {
-                flag = (dynamicObject["AutoCleanInvalidEntry"] != null && Convert.ToBoolean(dynamicObject["AutoCleanInvalidEntry"]));
+                autoCleanInvalidEntry = (dynamicObject["AutoCleanInvalidEntry"] != null && Convert.ToBoolean(dynamicObject["AutoCleanInvalidEntry"]));
             }
-            if (!flag) {
+            if (!autoCleanInvalidEntry) {
                 return;
             }
             EntryEntity entryEntity = this.View.BusinessInfo.GetEntryEntity("FEntity");
@@ -1136,13 +1136,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         /// </summary>
         private bool ValidatePermission()
         {
-            bool flag = true;
-            flag = MFGCommonUtil.AuthPermissionBeforeShowF7Form(this.View, "PRD_PPBOM", "6e44119a58cb4a8e86f6c385e14a17ad");
-            if (!flag) {
+            bool hasPermission = true;
+            hasPermission = MFGCommonUtil.AuthPermissionBeforeShowF7Form(this.View, "PRD_PPBOM", "6e44119a58cb4a8e86f6c385e14a17ad");
+            if (!hasPermission) {
                 this.View.ShowMessage(ResManager.LoadKDString("没有生产订单的“查看”权限！", "015078000018911", SubSystemType.MFG, new object[0]), MessageBoxType.Notice);
-                flag = false;
+                hasPermission = false;
             }
-            return flag;
+            return hasPermission;
         }
 
         private List<NetworkCtrlResult> NetworkCtrlResults { get; set; }
