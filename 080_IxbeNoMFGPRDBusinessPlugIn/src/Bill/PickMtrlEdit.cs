@@ -281,11 +281,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				{
 					return;
 				}
-				bool flag = false;
+				bool srcPPBomQueried = false;
 				// The edit is refused above, but execution goes on: when no row was found,
 				// dynamicObject is null and this call dereferences it.
 				long dynamicValue = dynamicObject.GetDynamicValue<long>("PPBomEntryId", 0L);
-				this.DicIsSrcPPBOMQueryStock.TryGetValue(dynamicValue, out flag);
+				this.DicIsSrcPPBOMQueryStock.TryGetValue(dynamicValue, out srcPPBomQueried);
 				DynamicObject parameterData = this.View.Model.ParameterData;
 				bool minQtyOn = false;
 				if (!ObjectUtils.IsNullOrEmpty(parameterData))
@@ -294,7 +294,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				}
 				// Marks the row for SetActualQty. Only rows whose source entry took part in
 				// QueryStock while the minimum-quantity parameter is on are marked.
-				if (flag && minQtyOn)
+				if (srcPPBomQueried && minQtyOn)
 				{
 					DynamicObject editedRow = this.View.Model.DataObject.GetDynamicValue<DynamicObjectCollection>("Entity", null)[e.Row];
 					editedRow.GetDynamicValue<decimal>("AppQty", default(decimal));
@@ -323,12 +323,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 		private void HandlerQueryStock(AfterDoOperationEventArgs e)
 		{
 			DynamicObject parameterData = this.View.Model.ParameterData;
-			bool flag = false;
+			bool minQtyEnabled = false;
 			if (!ObjectUtils.IsNullOrEmpty(parameterData))
 			{
-				flag = parameterData.GetDynamicObjectItemValue("IsMinQty", false);
+				minQtyEnabled = parameterData.GetDynamicObjectItemValue("IsMinQty", false);
 			}
-			if (StringUtils.EqualsIgnoreCase(e.Operation.Operation, "QueryStock") && flag)
+			if (StringUtils.EqualsIgnoreCase(e.Operation.Operation, "QueryStock") && minQtyEnabled)
 			{
 				this.DicIsSrcPPBOMQueryStock.Clear();
 				this.DicIsRowQueryStock.Clear();
@@ -567,12 +567,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 						if (formMetadata != null)
 						{
 							DynamicObject dynamicObject = UserParamterServiceHelper.Load(this.View.Context, formMetadata.BusinessInfo, this.View.Context.UserId, form.Id, "UserParameter");
-							bool flag = false;
+							bool hideZeroLots = false;
 							if (dynamicObject.DynamicObjectType.Properties.ContainsKey("HideZeroInvLot") && dynamicObject["HideZeroInvLot"] != null && !string.IsNullOrWhiteSpace(dynamicObject["HideZeroInvLot"].ToString()))
 							{
-								flag = Convert.ToBoolean(dynamicObject["HideZeroInvLot"]);
+								hideZeroLots = Convert.ToBoolean(dynamicObject["HideZeroInvLot"]);
 							}
-							if (flag)
+							if (hideZeroLots)
 							{
 								string invMatchType = "1";
 								if (dynamicObject.DynamicObjectType.Properties.ContainsKey("InvMatchType") && dynamicObject["InvMatchType"] != null && !string.IsNullOrWhiteSpace(dynamicObject["InvMatchType"].ToString()))
@@ -765,17 +765,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					this.View.ShowErrMessage("", ResManager.LoadKDString("分录“明细”是必填项。", "015078000010987", SubSystemType.MFG, new object[0]), MessageBoxType.Notice);
 					return false;
 				}
-				bool flag = false;
+				bool zeroRowRemoved = false;
 				for (int i = dynamicValue.Count - 1; i >= 0; i--)
 				{
 					decimal rowActualQty = dynamicValue[i].GetDynamicValue("ActualQty", default(decimal));
 					if (!(rowActualQty != 0m))
 					{
 						dynamicValue.RemoveAt(i);
-						flag = true;
+						zeroRowRemoved = true;
 					}
 				}
-				if (flag)
+				if (zeroRowRemoved)
 				{
 					MFGBillUtil.UpdateViewAndSeq(this.View, "FEntity", "Entity", true);
 				}
@@ -1121,12 +1121,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				return;
 			}
 			DynamicObject parameterData = this.View.Model.ParameterData;
-			bool flag = false;
+			bool calStockQty = false;
 			bool minQtyOnForRow = false;
 			bool calQtyByInvOn = false;
 			if (!ObjectUtils.IsNullOrEmpty(parameterData))
 			{
-				flag = parameterData.GetDynamicObjectItemValue("IsCalStockQty", false);
+				calStockQty = parameterData.GetDynamicObjectItemValue("IsCalStockQty", false);
 				minQtyOnForRow = parameterData.GetDynamicObjectItemValue("IsMinQty", false);
 				calQtyByInvOn = parameterData.GetDynamicObjectItemValue("CalQtyByInv", false);
 			}
@@ -1167,7 +1167,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				this.Model.SetValue("FStockActualQty", unitConvertRate.ConvertQtyEx(entity.ActualQty, ""), rowIndexAfterCap);
 			}
-			if (unitConvertRate.ConvertType == UnitConvert.EnumConvertType.Unsteady && flag)
+			if (unitConvertRate.ConvertType == UnitConvert.EnumConvertType.Unsteady && calStockQty)
 			{
 				this.Model.SetValue("FStockActualQty", unitConvertRate.ConvertQtyEx(entity.ActualQty, ""), rowIndexAfterCap);
 			}
@@ -1182,7 +1182,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				this.Model.SetValue("FSecActualQty", unitToSecRate.ConvertQtyEx(entity.ActualQty, ""), rowIndexAfterCap);
 			}
-			if (unitToSecRate.ConvertType == UnitConvert.EnumConvertType.Unsteady && flag)
+			if (unitToSecRate.ConvertType == UnitConvert.EnumConvertType.Unsteady && calStockQty)
 			{
 				this.Model.SetValue("FSecActualQty", unitToSecRate.ConvertQtyEx(entity.ActualQty, ""), rowIndexAfterCap);
 			}
@@ -1212,11 +1212,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				return;
 			}
 			DynamicObject parameterData = this.View.Model.ParameterData;
-			bool flag = false;
+			bool calStockQtyOn = false;
 			bool calQtyByInvForSec = false;
 			if (!ObjectUtils.IsNullOrEmpty(parameterData))
 			{
-				flag = parameterData.GetDynamicObjectItemValue("IsCalStockQty", false);
+				calStockQtyOn = parameterData.GetDynamicObjectItemValue("IsCalStockQty", false);
 				calQtyByInvForSec = parameterData.GetDynamicObjectItemValue("CalQtyByInv", false);
 			}
 			GetUnitConvertRateArgs getUnitConvertRateArgs = new GetUnitConvertRateArgs();
@@ -1244,7 +1244,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			{
 				this.Model.SetValue("FActualQty", unitConvertRate.ConvertQtyEx(entity.StockActualQty, ""), num);
 			}
-			if (stockToSecConvert.ConvertType == UnitConvert.EnumConvertType.Unsteady && flag)
+			if (stockToSecConvert.ConvertType == UnitConvert.EnumConvertType.Unsteady && calStockQtyOn)
 			{
 				this.Model.SetValue("FSecActualQty", stockToSecConvert.ConvertQtyEx(entity.StockActualQty, ""), num);
 			}
@@ -1274,16 +1274,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				return;
 			}
 			DynamicObject parameterData = this.View.Model.ParameterData;
-			bool flag = false;
+			bool minQtyParam = false;
 			if (!ObjectUtils.IsNullOrEmpty(parameterData))
 			{
-				flag = parameterData.GetDynamicObjectItemValue("IsMinQty", false);
+				minQtyParam = parameterData.GetDynamicObjectItemValue("IsMinQty", false);
 			}
 			int num = this.Model.GetEntityDataObject(this.Model.BillBusinessInfo.GetEntity("FEntity")).IndexOf(dataEntity);
 			bool secRowQueriedStock = false;
 			this.DicIsRowQueryStock.TryGetValue(num + 1, out secRowQueriedStock);
 			string dynamicValue = dataEntity.GetDynamicValue<string>("QueryStockUpdate", null);
-			if (flag && secRowQueriedStock && dynamicValue == "QueryStockUpdate")
+			if (minQtyParam && secRowQueriedStock && dynamicValue == "QueryStockUpdate")
 			{
 				this.SetActualQty(dataEntity, num, "FSecActualQty");
 				this.isReValue = false;
@@ -1505,13 +1505,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			select w).ToList<DynamicObject>();
 			decimal d = list.Where((DynamicObject w) => w != dataEntity && this.DicIsRowQueryStock.Keys.Contains(w.GetDynamicValue<int>("Seq", 0))).Sum((DynamicObject s) => s.GetDynamicValue<decimal>("ActualQty", default(decimal)));
 			decimal num = appQty - d;
-			bool flag = false;
-			this.DicIsActualFill.TryGetValue(eRow + 1, out flag);
+			bool actualFilled = false;
+			this.DicIsActualFill.TryGetValue(eRow + 1, out actualFilled);
 			if (num >= actualQty)
 			{
 				return;
 			}
-			if (!flag)
+			if (!actualFilled)
 			{
 				return;
 			}
