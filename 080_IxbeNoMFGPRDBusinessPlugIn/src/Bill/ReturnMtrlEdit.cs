@@ -675,11 +675,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         {
             base.BeforeF7Select(e);
             string filter = e.ListFilterParameter.Filter;
-            bool flag = GetF7AndSetNumberEvent(e.FieldKey, e.Row, out filter);
+            bool cancelLookup = GetF7AndSetNumberEvent(e.FieldKey, e.Row, out filter);
 
             // A true flag cancels the lookup; otherwise the extra filter is ANDed with the
             // existing one.
-            if (flag)
+            if (cancelLookup)
             {
                 e.Cancel = true;
             }
@@ -706,7 +706,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             string filter = e.Filter;
             // The flag is not used here: typed numbers are filtered, with " 1 = 0 " blocking all
             // matches, but not cancelled.
-            bool flag = GetF7AndSetNumberEvent(e.BaseDataFieldKey, e.Row, out filter);
+            bool lookupCancelled = GetF7AndSetNumberEvent(e.BaseDataFieldKey, e.Row, out filter);
             if (!string.IsNullOrWhiteSpace(filter))
             {
                 e.Filter = SqlAppendAnd(e.Filter, filter);//添加过滤条件
@@ -877,7 +877,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         /// <returns>true-终止，false-未终止</returns>
         private bool GetF7AndSetNumberEvent(string fieldKey, int eRow, out string filter)
         {
-            bool flag = false;
+            bool cancel = false;
             filter = null;
             switch (fieldKey)
             {
@@ -890,14 +890,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 case "FMaterialId":
                     if (!ValidatePush())
                     {
-                        flag = true;
+                        cancel = true;
                     }
                     break;
                 case "FKeeperId":
                     string keeperTypeId = MFGBillUtil.GetValue<string>(this.Model, "FKeeperTypeId", eRow, string.Empty);
                     if (string.IsNullOrEmpty(keeperTypeId))
                     {
-                        flag = true;
+                        cancel = true;
                         this.View.ShowErrMessage(ResManager.LoadKDString("请先录入保管者类型的内容！",
                             "015078000002384",
                             SubSystemType.MFG));
@@ -910,7 +910,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         -1);
                     if (stockOrgId <= 0)
                     {
-                        flag = true;
+                        cancel = true;
                         this.View.ShowErrMessage(ResManager.LoadKDString("请先录入收料组织的内容！",
                         "015078000002385",
                         SubSystemType.MFG));
@@ -918,7 +918,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     break;
 
                 case "FOwnerId":
-                    flag = GetOwnerFilterStr("FOwnerTypeId", "FStockOrgId",
+                    cancel = GetOwnerFilterStr("FOwnerTypeId", "FStockOrgId",
                         112L, out filter, false, -1);
                     break;
 
@@ -929,27 +929,27 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     // traced to pick or feed bills.
                     if (biType == Enu_BOMChildType.KdBOMChildReturn)
                     {
-                        return flag;
+                        return cancel;
                     }
                     filter = string.Format(@" EXISTS (SELECT 1 FROM T_BD_LOTMASTER t JOIN T_BD_LOTMASTERBILLTRACE te ON t.FLOTID = te.FLOTID WHERE t.FLOTID=FLOTID AND (te.FBILLFORMID = '{0}' OR te.FBILLFORMID = '{1}')) ", 
                         "PRD_PickMtrl", "PRD_FeedMtrl");
                     break;
 
                 case "FStockStatusId":
-                    flag = GetStockStatusFilterStr(eRow, "FStockId", out filter);
+                    cancel = GetStockStatusFilterStr(eRow, "FStockId", out filter);
                     break;
 
                 case "FBomId":
-                    flag = GetBomFilterSql(eRow, out filter);
+                    cancel = GetBomFilterSql(eRow, out filter);
                     break;
 
             }
             // A blocked lookup also returns a filter that matches nothing.
-            if (flag)
+            if (cancel)
             {
                 filter = " 1 = 0 ";
             }
-            return flag;
+            return cancel;
         }
 
         /// <summary>
