@@ -75,9 +75,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Base
             {
                 supply.ForEach(x =>
                 {
-                    bool flag = OtherExtend.ConvertTo<bool>(this.Model.GetValue(match[supply.IndexOf(x)]), false);
+                    bool matchChecked = OtherExtend.ConvertTo<bool>(this.Model.GetValue(match[supply.IndexOf(x)]), false);
 
-                    if (flag)
+                    if (matchChecked)
                     {
                         this.Model.SetValue(x, true);
                     }
