@@ -974,7 +974,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 this.View.ShowMessage(ResManager.LoadKDString("汇总明细中所选行已发料完成，没有可发料数量！", "015078000017899", SubSystemType.MFG, new object[0]));
                 return;
             }
-            bool flag = false;
+            bool unitMismatch = false;
             string text = string.Empty;
             List<object> list = (from s in dynamicObjectCollection select s.GetDynamicValue("ChildMtr_Id", (object)null)).ToList();
             FormMetadata formMetadata = (FormMetadata)MetaDataServiceHelper.Load(base.Context, "BD_MATERIAL", true);
@@ -1001,11 +1001,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     {
                         int mismatchSeq = item.GetDynamicValue("Seq", 0);
                         text = text + mismatchSeq + ",";
-                        flag = true;
+                        unitMismatch = true;
                     }
                 }
             }
-            if (flag)
+            if (unitMismatch)
             {
                 this.View.ShowMessage(string.Format(ResManager.LoadKDString("汇总明细中第{0}行对应的单位与物料的库存单位不一致，请先点击汇总明细菜单上的更新单位按钮，再进行发料操作！", "015078000012564", SubSystemType.MFG, new object[0]), text.Trim(',')));
                 return;
@@ -1229,7 +1229,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             Dictionary<string, decimal> unchangedPlanByGroup = new Dictionary<string, decimal>();
             // Issue type 1 is required, along with a parent row whose notice plus noticed quantity
             // equals its production quantity; other rows are skipped.
-            bool flag = this.Model.DataObject.GetDynamicValue("IssueType", 0) == 1;
+            bool issueTypeOne = this.Model.DataObject.GetDynamicValue("IssueType", 0) == 1;
             Dictionary<string, IGrouping<string, DynamicObject>> parentRowsByMoEntry = (from g in ppbomParentRows
                                                                                 group g by $"{g.GetDynamicValue<string>("MOBILLNO", null)}_{g.GetDynamicValue("MoEntrySeq", 0)}" into d
                                                                                 select d).ToDictionary((IGrouping<string, DynamicObject> x) => x.Key);
@@ -1256,7 +1256,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 if (parentRows.Count() > 0)
                 {
                     DynamicObject firstParentRow = parentRows.FirstOrDefault();
-                    if (firstParentRow.GetDynamicValue("IssueNoticeQty", 0m) + firstParentRow.GetDynamicValue("IssueNoticedQty", 0m) != firstParentRow.GetDynamicValue("PrdQty", 0m) || !flag)
+                    if (firstParentRow.GetDynamicValue("IssueNoticeQty", 0m) + firstParentRow.GetDynamicValue("IssueNoticedQty", 0m) != firstParentRow.GetDynamicValue("PrdQty", 0m) || !issueTypeOne)
                     {
                         continue;
                     }
