@@ -450,8 +450,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                             }
 
                             // 当前单据是否存在无权明细
-                            var flag = MFGCommonUtil.GetAuthDetailDataRulePassed(this.Context, "PRD_PPBOM", new List<long>() { ppBomPKey });
-                            if (!flag)
+                            var dataRulePassed = MFGCommonUtil.GetAuthDetailDataRulePassed(this.Context, "PRD_PPBOM", new List<long>() { ppBomPKey });
+                            if (!dataRulePassed)
                             {
                                 // 显示弹窗提示
                                 string message = "单据内容存在无权限明细数据，不允许查看，请从列表查看。";
