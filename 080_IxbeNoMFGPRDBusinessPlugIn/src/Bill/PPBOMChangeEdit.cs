@@ -2142,9 +2142,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         /// <returns></returns>
         private bool ValidateMustInputField()
         {
-            bool flag = true;
-            flag = this.ValidatePrdOrg();
-            return flag;
+            bool prdOrgValid = true;
+            prdOrgValid = this.ValidatePrdOrg();
+            return prdOrgValid;
         }
 
         /// <summary>
@@ -2201,14 +2201,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
         /// <returns></returns>
         private bool ValidatePPBomPermission()
         {
-            bool flag = true;
-            flag = MFGCommonUtil.AuthPermissionBeforeShowF7Form(this.View, "PRD_PPBOM", "6e44119a58cb4a8e86f6c385e14a17ad");
-            if (!flag)
+            bool hasPermission = true;
+            hasPermission = MFGCommonUtil.AuthPermissionBeforeShowF7Form(this.View, "PRD_PPBOM", "6e44119a58cb4a8e86f6c385e14a17ad");
+            if (!hasPermission)
             {
                 this.View.ShowMessage(ResManager.LoadKDString("没有目标单据的“查看”权限！", "015078000002334", SubSystemType.MFG, new object[0]), MessageBoxType.Notice);
-                flag = false;
+                hasPermission = false;
             }
-            return flag;
+            return hasPermission;
         }
 
         /// <summary>
