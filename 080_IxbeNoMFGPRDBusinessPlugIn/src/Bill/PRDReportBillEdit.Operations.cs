@@ -47,11 +47,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 									// both serial flags stay false and the row's serial numbers go
 									// to neither list.
 									DynamicObject rowMaterialStock = rowMaterial.GetDynamicValue<DynamicObjectCollection>("MaterialStock", null).FirstOrDefault<DynamicObject>();
-									bool flag = false;
+									bool isSNManaged = false;
 									bool isSNPrdTraced = false;
 									if (rowMaterialStock != null)
 									{
-										flag = (bool)rowMaterialStock.GetDynamicValue("IsSNManage", false);
+										isSNManaged = (bool)rowMaterialStock.GetDynamicValue("IsSNManage", false);
 										isSNPrdTraced = (bool)rowMaterialStock.GetDynamicValue("IsSNPRDTracy", false);
 									}
 									long dynamicValue = rowMaterial.GetDynamicValue("MsterID", 0L);
@@ -73,7 +73,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 												// A material that is serial-managed goes to the
 												// first list even when it is also production-traced,
 												// so no number is freed twice.
-												if (flag)
+												if (isSNManaged)
 												{
 													if (!dictionary.Keys.Contains(dynamicValue))
 													{
