@@ -133,7 +133,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                             //序列号
                             var key = item.Key;
                             //汇报单是否全部确认为true(及完功)
-                            var flag = true;
+                            var allConfirmed = true;
                             // The inner loop does not use newitem; both counts are taken over the
                             // whole group, so every pass gives the same result and the outcome is
                             // decided by the first pass.
@@ -147,11 +147,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                 var srcount = item.Where(w => Convert.ToString(w["FINSPECTRESULT"]) != "4" && Convert.ToInt64(w["FRPTENTRYID"]) > 0).Select(s => Convert.ToInt64(s["FRPTENTRYID"])).Distinct().Count();
                                 if (sncount < srcount)//检测是否有防错
                                 {
-                                    flag = false;
+                                    allConfirmed = false;
                                     break;
                                 }
                             }
-                            if (flag)
+                            if (allConfirmed)
                             {
                                 SerialNos.Add(key);
                             }
