@@ -154,17 +154,17 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				// entry are removed. If none remain, the method returns without a message.
 				listResource.RemoveAll(delegate(DynamicObject e)
 				{
-					bool flag = true;
+					bool noMainProduct = true;
 					var dynamicObjectCollection = e["PRD_MORPTENTRY"] as DynamicObjectCollection;
 					foreach (var billEntry in dynamicObjectCollection)
 					{
 						if (billEntry["ProductType"].ToString().Equals("1"))
 						{
-							flag = false;
+							noMainProduct = false;
 							break;
 						}
 					}
-					return flag;
+					return noMainProduct;
 				});
 				if (listResource.Count <= 0)
 				{
