@@ -126,7 +126,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					base.View.ShowErrMessage("", ResManager.LoadKDString("分录“明细”是必填项。", "015078000010987", SubSystemType.MFG, new object[0]), MessageBoxType.Notice);
 					return false;
 				}
-				bool flag = false;
+				bool zeroRowRemoved = false;
 				// Iterates from the end so RemoveAt does not shift rows that are still to be
 				// checked. For example, with RealQty values 5, 0, 0, indexes 2 and 1 are removed
 				// and 5 stays.
@@ -136,10 +136,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					if (!(rowRealQty != 0m))
 					{
 						dynamicValue.RemoveAt(i);
-						flag = true;
+						zeroRowRemoved = true;
 					}
 				}
-				if (flag)
+				if (zeroRowRemoved)
 				{
 					// The view and the row sequence numbers are refreshed only when at least one
 					// row was removed.
