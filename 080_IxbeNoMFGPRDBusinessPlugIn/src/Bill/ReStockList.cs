@@ -62,12 +62,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			base.PrepareFilterParameter(e);
 			FormMetadata formMetadata = (FormMetadata)MetaDataServiceHelper.Load(base.Context, "PRD_RETSTOCK_BILLPARAM", true);
 			DynamicObject dynamicObject = UserParamterServiceHelper.Load(base.Context, formMetadata.BusinessInfo, base.Context.UserId, this.View.BillBusinessInfo.GetForm().Id, "UserParameter");
-			bool flag = false;
+			bool showIosBill = false;
 			if (dynamicObject != null)
 			{
-				flag = (dynamicObject["ShowIosBill"] != null && Convert.ToBoolean(dynamicObject["ShowIosBill"]));
+				showIosBill = (dynamicObject["ShowIosBill"] != null && Convert.ToBoolean(dynamicObject["ShowIosBill"]));
 			}
-			if (this.ListView.OpenParameter.ListType != ListType.BillDynamicList && "1" != this.ListView.OpenParameter.GetCustomParameter("OverOrgView").ConvertTo("") && !flag)
+			if (this.ListView.OpenParameter.ListType != ListType.BillDynamicList && "1" != this.ListView.OpenParameter.GetCustomParameter("OverOrgView").ConvertTo("") && !showIosBill)
 			{
 				// An AND is added only when a filter already exists, which keeps the resulting SQL
 				// condition valid.
