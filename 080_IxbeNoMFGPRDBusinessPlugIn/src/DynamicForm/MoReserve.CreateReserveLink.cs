@@ -154,7 +154,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 					// DemandEntryID is read as text and turned into a long with Convert.ToInt64,
 					// which throws when the text is not numeric.
 					string demandEntryId = DataEntityExtend.GetDynamicValue<string>(reserveLink, "DemandEntryID", null);
-					bool flag = false;
+					bool linkChanged = false;
 					long reserveLinkId = DataEntityExtend.GetDynamicValue<long>(reserveLink, "ID", 0L);
 					// The link's reserve type is captured before any row is applied, so every row
 					// of this link compares against the original type, not one set by an earlier
@@ -187,7 +187,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 										}
 									}
 									entity.Add(newLinkEntry);
-									flag = true;
+									linkChanged = true;
 								}
 								// Change type "3" sets the entry's base supply quantity and "4"
 								// removes the entry; both apply only when an entry with the row's
@@ -220,14 +220,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 										{
 											entity.Remove(matchedEntries.FirstOrDefault<DynamicObject>());
 										}
-										flag = true;
+										linkChanged = true;
 									}
 								}
 							}
 						}
 					}
 					// Only links that actually received a change are saved.
-					if (flag)
+					if (linkChanged)
 					{
 						linksToSave.Add(reserveLink);
 					}
