@@ -467,18 +467,18 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
         /// <returns></returns>
         private bool ValidatePermission(string formId)
         {
-            bool flag = true;
-            flag = MFGCommonUtil.AuthPermissionBeforeShowF7Form(View, formId, "f323992d896745fbaab4a2717c79ce2e");
-            if (!flag)
+            bool hasPermission = true;
+            hasPermission = MFGCommonUtil.AuthPermissionBeforeShowF7Form(View, formId, "f323992d896745fbaab4a2717c79ce2e");
+            if (!hasPermission)
             {
                 if (StringUtils.EqualsIgnoreCase(formId, FormIdConst.PRD_MO))
                 {
                     View.ShowMessage(ResManager.LoadKDString("没有生产订单的“修改”权限！", "0151515153530000016489", SubSystemType.PRD));
                 }
 
-                flag = false;
+                hasPermission = false;
             }
-            return flag;
+            return hasPermission;
         }
 
         /// <summary>
@@ -698,18 +698,18 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
         /// <returns></returns>
         private bool RefreashVerify(out string errMsg)
         {
-            bool flag = true;
+            bool verified = true;
             StringBuilder strBuilder = new StringBuilder();
             //先校验组织
             long prdOrgId = MFGBillUtil.GetValue<long>(this.Model, "FPrdOrgId");
             if (prdOrgId <= 0)
             {
                 strBuilder.Append(ResManager.LoadKDString("请选择生产组织!", "0151515153530000012876", SubSystemType.PRD));
-                flag = false;
+                verified = false;
             }
             errMsg = strBuilder.ToString();
 
-            return flag;
+            return verified;
         }
 
         /// <summary>
