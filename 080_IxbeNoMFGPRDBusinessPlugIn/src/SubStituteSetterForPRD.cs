@@ -525,9 +525,9 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn
             PPBOGaldeRoHelper.SetReplaceGroupValue(base.View.Context, entityDataObject.ToList());
             // When the ISUPDATE parameter is on, each row's replace group cell is refreshed one by
             // one; otherwise the whole entry is refreshed once.
-            var flag = GetMfgCommonParamByMeta<bool>(base.View.Context, "MFG_COMMONPARAMSET",
+            var isUpdate = GetMfgCommonParamByMeta<bool>(base.View.Context, "MFG_COMMONPARAMSET",
                 "PPBOMSETPLACE", "ISUPDATE");
-            if (!flag)
+            if (!isUpdate)
             {
                 base.View.UpdateView("FEntity");
                 return;
