@@ -320,7 +320,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                         // a report never flags its own saved serials as taken by
                                         // another report.
                                         var list = uesdLists.Where(o => o.GetDynamicValue<long>("FENTRYID") != entryId && o.GetDynamicValue<string>("FSERIALNO").Equals(serialNo)).ToList();
-                                        bool flag = false;
+                                        bool serialInUse = false;
                                         DynamicObject uesdFirst = null;
                                         if (!ListUtils.IsEmpty<DynamicObject>(list))
                                         {
@@ -342,7 +342,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                                         // checked.
                                                         if (ObjectUtils.IsNullOrEmptyOrWhiteSpace(stockStatusCode))
                                                         {// 手工录入的序列号使用中
-                                                            flag = true;
+                                                            serialInUse = true;
                                                             uesdFirst = usedSerialRow;
                                                             break;
                                                         }
@@ -361,7 +361,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                                         // does not turn off the rework check.
                                                         if (!ObjectUtils.IsNullOrEmpty(moTypeOne) && moTypeOne.GetDynamicValue<string>("ProductType") == "2" && !reworkNotValidateSN)
                                                         {
-                                                            flag = true;
+                                                            serialInUse = true;
                                                             uesdFirst = usedSerialRow;
                                                             break;
                                                         }
@@ -372,11 +372,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                                             {
                                                 // For other order types, any usage by another entry
                                                 // rejects the serial.
-                                                flag = true;
+                                                serialInUse = true;
                                                 uesdFirst = list.FirstOrDefault();
                                             }
                                         }
-                                        if (flag && !ObjectUtils.IsNullOrEmpty(uesdFirst))
+                                        if (serialInUse && !ObjectUtils.IsNullOrEmpty(uesdFirst))
                                         {
                                             usedSerialNoList.Add(serialNo);
                                             MFGBillUtil.SetValue(View, "FSerialNo", item, "");
