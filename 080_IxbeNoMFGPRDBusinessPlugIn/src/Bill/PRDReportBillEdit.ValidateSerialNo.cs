@@ -43,7 +43,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // false means accepted or not checked. Each rejection path shows exactly one message
             // and returns at once, so the order of the checks below decides which message the user
             // sees.
-            bool flag = false;
+            bool hasError = false;
             IxbeNo.Core.MFG.EnumConst.Enums.Enu_MoRptInspectType enu_MoRptInspectType = (IxbeNo.Core.MFG.EnumConst.Enums.Enu_MoRptInspectType)MFGBillUtil.GetValue<long>(base.View.Model, "FInspectResult", -1);
 
             DynamicObject dynamicObject = null;
@@ -76,8 +76,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             {
                 string message = string.Format(ResManager.LoadKDString("该序列号{0}在第{1}行分录序列号表体已经存在，请重新输入！", "015078000028261", SubSystemType.MFG, new object[0]), serialNo, string.Join(",", res.Distinct()));
                 this.View.ShowErrMessage(message, "", MessageBoxType.Notice);
-                flag = true;
-                return flag;
+                hasError = true;
+                return hasError;
             }
             // 校验序列号是否存在，如果存在，需要校验分录上的物料是否已经被占用，如果占用提示不能用
             SNSubEntryEntity serialField = this.View.BillBusinessInfo.GetEntity("FSerialSubEntity") as SNSubEntryEntity;
@@ -90,7 +90,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             DynamicObject material = dyEntry.GetDynamicValue<DynamicObject>("MaterialId");
             if (material == null)
             {
-                return flag;
+                return hasError;
             }
             long materialMasterId = material.GetDynamicValue<long>("MsterID");
             long materialId = dyEntry.GetDynamicValue<long>("MaterialId_Id");
@@ -99,7 +99,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // number is accepted.
             if (materialId <= 0L)
             {
-                return flag;
+                return hasError;
             }
             DynamicObject materialStockCtl = materialObj.GetDynamicValue<DynamicObjectCollection>("MaterialStock").FirstOrDefault<DynamicObject>();
             bool bEnableMaterialSNMgr = false;
@@ -137,7 +137,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // 如果为电修留样，不需要再执行接下来的校验
             if (enu_MoRptInspectType == IxbeNo.Core.MFG.EnumConst.Enums.Enu_MoRptInspectType.Inspected)
             {
-                return flag;
+                return hasError;
             }
 
             DynamicObjectCollection mrpSNs = null;
@@ -167,7 +167,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             }
             else
             {
-                return flag;
+                return hasError;
             }
             // 获取分录上的生产类型，如果是返工，序列号只能使用返工的，如果非返工，只能使用非返工的
             List<long> moIds = new List<long>();
@@ -176,7 +176,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             // number is accepted.
             if (moId <= 0)
             {
-                return flag;
+                return hasError;
             }
             moIds.Add(moId);
             Dictionary<long, string> moDic = new Dictionary<long, string>();
@@ -340,14 +340,14 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 // existing or as already occupied.
                 if (!serialDic.TryGetValue(key1, out IGrouping<groupKey, DynamicObject> indentifyBySN))
                 {
-                    flag = true;
+                    hasError = true;
                     this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("当前物料在当前入库组织下不存在编码为{0}的序列号,可能是该序列号已被占用!", "015078000019564", SubSystemType.MFG, new object[0]), serialNo), "", MessageBoxType.Notice);
-                    return flag;
+                    return hasError;
                 }
                 List<DynamicObject> data = indentifyBySN.ToList();
                 if (data.IsEmpty())
                 {
-                    return flag;
+                    return hasError;
                 }
                 // Only the first row's stock status and bill form are used when several rows share
                 // the key.
@@ -357,27 +357,27 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 // 判断当前序列号 是否在返工类型下录入,且是否是 否是返工类型，库存状态是否2.是否领用 解决问题：非返工类型下录入返工类型的序列号且为已领用，就会返回false。
                 if (isRework && strSerialBillStoreStatus.Equals("3") && !reBillStrs.Contains(strSerialBillBillForm))
                 {
-                    flag = true;
+                    hasError = true;
                     this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("返工类型的生产汇报只能输入在库状态为出库，在库或者空的序列号,并且出库状态的序列号只能选择单据序列号录入设置中配置的出库单据上的序列号,序列号{0}不符合录入条件！", "015078000028268", SubSystemType.MFG, new object[0]), serialNo), "", MessageBoxType.Notice);
-                    return flag;
+                    return hasError;
                 }
                 if (isRework && !strSerialBillStoreStatus.Equals("3") && !strSerialBillStoreStatus.Equals("1") && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(strSerialBillStoreStatus))
                 {
-                    flag = true;
+                    hasError = true;
                     this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("返工类型的生产汇报只能输入在库状态为出库，在库或者空的序列号,序列号{0}不符合录入条件！", "015078000028269", SubSystemType.MFG, new object[0]), serialNo), "", MessageBoxType.Notice);
-                    return flag;
+                    return hasError;
                 }
                 if (!isRework && strSerialBillStoreStatus.Equals("3") && !reBillStrs.Contains(strSerialBillBillForm))
                 {
-                    flag = true;
+                    hasError = true;
                     this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("非返工类型的生产汇报只能输入在库状态为空或者出库的序列号，并且出库状态的序列号只能选择单据序列号录入设置中配置的出库单据上的序列号,序列号{0}不符合录入条件！", "015078000028270", SubSystemType.MFG, new object[0]), serialNo), "", MessageBoxType.Notice);
-                    return flag;
+                    return hasError;
                 }
                 if (!isRework && !strSerialBillStoreStatus.Equals("3") && !ObjectUtils.IsNullOrEmptyOrWhiteSpace(strSerialBillStoreStatus))
                 {
-                    flag = true;
+                    hasError = true;
                     this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("非返工类型的生产汇报只能输入在库状态为空或者出库的序列号,序列号{0}不符合录入条件！", "015078000028271", SubSystemType.MFG, new object[0]), serialNo), "", MessageBoxType.Notice);
-                    return flag;
+                    return hasError;
                 }
 
                 long entryId = dyEntry.GetDynamicValue<long>("Id");
@@ -462,7 +462,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                         // Matches that are fully consumed let the number through.
                         if (!IsOccupySN && !ObjectUtils.IsNullOrEmpty(excSNObj))
                         {
-                            flag = true;
+                            hasError = true;
                             string excBillNo = excSNObj.GetDynamicValue<string>("FBILLNO");
                             int excBillSEQ = excSNObj.GetDynamicValue<int>("FSEQ");
                             this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("该序列号{0}已被生产汇报单{1}第{2}行分录占用，请重新输入序列号！", "015078000028272", SubSystemType.MFG, new object[0]), serialNo, excBillNo, excBillSEQ), "", MessageBoxType.Notice);
@@ -479,12 +479,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 if (!validateResult.Item1)
                 {
                     this.View.ShowErrMessage(validateResult.Item2, "", MessageBoxType.Notice);
-                    flag = true;
+                    hasError = true;
                 }
             }
 
 
-            return flag;
+            return hasError;
         }
 
         //分组项
