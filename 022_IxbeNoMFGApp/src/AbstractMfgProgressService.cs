@@ -211,8 +211,7 @@ namespace IxbeNo.MFG.App
 		/// <returns></returns>
 		private decimal GetProgressRate(IMrpProgressObject progressObject)
 		{
-			decimal num = 0m;
-			return num;
+			return 0m;
 		}
 
 		/// <summary>
@@ -221,8 +220,7 @@ namespace IxbeNo.MFG.App
 		/// <returns></returns>
 		private decimal GetTotalProgress()
 		{
-			decimal num = 0m;
-			return num;
+			return 0m;
 		}
 
         
