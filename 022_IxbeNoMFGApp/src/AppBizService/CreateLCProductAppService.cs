@@ -654,8 +654,7 @@ namespace IxbeNo.MFG.App.AppBizService
                     // property to get the id instead of the object.
                     propertyName = string.Format("{0}_Id", propertyName);
                 }
-                var value = dataEntity.GetDynamicObjectItemValue<T>(propertyName);
-                return value;
+                return dataEntity.GetDynamicObjectItemValue<T>(propertyName);
             }
             return default(T);
         }
