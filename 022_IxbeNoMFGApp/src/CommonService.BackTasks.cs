@@ -127,8 +127,7 @@ namespace IxbeNo.MFG.App
         public SimplifySimpleComputeTask GetBackTaskInfo(Context ctx, string computeId)
         {
             var service = AppServiceContext.GetService<Kingdee.BOS.Contracts.Computing.IBackAppService>();
-            var result = service.GetSimplifyTask(ctx, computeId);
-            return result;
+            return service.GetSimplifyTask(ctx, computeId);
         }
 
         public T GetMfgCommonParamByMeta<T>(Context ctx, string formId, string paramSetKey, string paramName, T defValue = default(T))
