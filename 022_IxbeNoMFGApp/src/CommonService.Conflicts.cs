@@ -245,8 +245,7 @@ namespace IxbeNo.MFG.App
             List<SqlParam> ps = new List<SqlParam>();
             ps.Add(new SqlParam("@OptionId", KDDbType.Int64, OptionId));
             ps.Add(new SqlParam("@papamName", KDDbType.String, papamName));
-            DynamicObjectCollection dyCol = AppServiceContext.DBService.ExecuteDynamicObject(ctx, sb.ToString(),null,null, CommandType.Text, ps.ToArray());
-            return dyCol;
+            return AppServiceContext.DBService.ExecuteDynamicObject(ctx, sb.ToString(),null,null, CommandType.Text, ps.ToArray());
         }
 
         /// <summary>
@@ -457,8 +456,7 @@ WHERE T1.FBizFormId=@FBizFormId ";
                 sql += " AND FConfilctFormId=@FConfilctFormId ";
                 ps.Add(new SqlParam("@FConfilctFormId", KDDbType.String, srcBillType));
             }
-            var list = AppServiceContext.DBService.ExecuteDynamicObject(ctx, sql.ToString(),null,null, CommandType.Text, ps.ToArray());
-            return list;
+            return AppServiceContext.DBService.ExecuteDynamicObject(ctx, sql.ToString(),null,null, CommandType.Text, ps.ToArray());
         }
 
         /// <summary>
@@ -481,8 +479,7 @@ WHERE T1.FBizFormId=@FBizFormId AND FConfilctFormId=@FConfilctFormId ", sqlWith)
             ps.Add(new SqlParam("@orgId", KDDbType.udt_inttable, orgIds.Distinct().ToArray()));
             ps.Add(new SqlParam("@FBizFormId", KDDbType.String, bizBillType));
             ps.Add(new SqlParam("@FConfilctFormId", KDDbType.String, srcBillType));
-            DynamicObjectCollection dyCol = AppServiceContext.DBService.ExecuteDynamicObject(ctx, insql, null, null, CommandType.Text, ps.ToArray());
-            return dyCol;
+            return AppServiceContext.DBService.ExecuteDynamicObject(ctx, insql, null, null, CommandType.Text, ps.ToArray());
         }
 
         public void InsertBusinessConflictData(Context ctx, List<DynamicObject> savaData)
