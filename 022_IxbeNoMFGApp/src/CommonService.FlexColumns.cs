@@ -311,8 +311,7 @@ namespace IxbeNo.MFG.App
             //（物料在其他业务单据反写、物料使用后修改辅助属性等操作均会修改物料导致实时读取）
             //建议使用AppServices.ViewService.LoadFromCache()，可节省注入时间提高性能
             //LoadFromCache是从BOS服务器服务端缓存中读取，Load是从实时数据库中读取
-            DynamicObject[] materials = AppServiceContext.ViewService.LoadFromCache(ctx, materialPks, materialBill.GetDynamicObjectType());
-            return materials;
+            return AppServiceContext.ViewService.LoadFromCache(ctx, materialPks, materialBill.GetDynamicObjectType());
         }
 
         /// <summary>
