@@ -178,8 +178,7 @@ namespace IxbeNo.MFG.App
             BusinessInfo bizInfo = materialMeta.BusinessInfo.GetSubBusinessInfo(subEntryKeys);
             // The cache loader takes object keys, so each long ID is boxed. Items are returned for
             // the IDs it finds.
-            List<DynamicObject> theDataObjs = MFGDataManagerUtil.LoadDataWithCache(ctx, materialIdList.Select(o => { return (object)o; }).ToArray(), bizInfo.GetDynamicObjectType(), false).ToList();
-            return theDataObjs;
+            return MFGDataManagerUtil.LoadDataWithCache(ctx, materialIdList.Select(o => { return (object)o; }).ToArray(), bizInfo.GetDynamicObjectType(), false).ToList();
         }
 
 
