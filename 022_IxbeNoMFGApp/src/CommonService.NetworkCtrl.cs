@@ -336,8 +336,7 @@ LEFT JOIN T_META_OBJECTTYPE_L T3 ON '{0}'=T3.FID INNER JOIN {4} TMP ON TMP.FID=T
             str.AppendFormat(@"select B.FSRCBIZENTRYID,A.FPPBOMENTRYID FROM {0} B INNER JOIN  {1} A ON A.FENTRYID=B.FENTRYID INNER JOIN TABLE(fn_StrSplit(@ENTRYIDS, ',',1)) T2 ON T2.FID= B.FENTRYID WHERE B.FSRCBIZBILLTYPE='PRD_MonEndTransfer' ", tableName, tableNameB);
             var dbparam = new List<SqlParam>();
             dbparam.Add(new SqlParam("@ENTRYIDS", KDDbType.udt_inttable, entryIds.Distinct().ToArray()));
-            var transent = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, str.ToString(), dbparam.ToArray());
-            return transent;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, str.ToString(), dbparam.ToArray());
         }
         
         /// <summary>
@@ -357,8 +356,7 @@ LEFT JOIN T_META_OBJECTTYPE_L T3 ON '{0}'=T3.FID INNER JOIN {4} TMP ON TMP.FID=T
             //构造查询参数
             List<NetWorkRunTimeParam> lstNetworkCtrlParam = this.BuildNetworkCtrlInfo(ctx, businessInfo, lstBillIdNum, out lstNetworkCtrlObject);
             //批量启动网控操作
-            List<NetworkCtrlResult> lstRes = AppServiceContext.NetworkCtrlService.BatchBeginNetCtrl(ctx, lstNetworkCtrlObject.FirstOrDefault(), lstNetworkCtrlParam, true);
-            return lstRes;
+            return AppServiceContext.NetworkCtrlService.BatchBeginNetCtrl(ctx, lstNetworkCtrlObject.FirstOrDefault(), lstNetworkCtrlParam, true);
         }
 
         private List<NetWorkRunTimeParam> BuildNetworkCtrlInfo(Context ctx, BusinessInfo businessInfo, Dictionary<object, string> lstBillIdNum, out IEnumerable<NetworkCtrlObject> lstNetworkCtrlObject)
@@ -396,8 +394,7 @@ LEFT JOIN T_META_OBJECTTYPE_L T3 ON '{0}'=T3.FID INNER JOIN {4} TMP ON TMP.FID=T
             //构造查询参数
             List<NetWorkRunTimeParam> lstNetworkCtrlParam = this.BuildNetworkCtrlInfoAll(ctx, businessInfo, operation, lstBillIdNum, out lstNetworkCtrlObject);
             //批量启动网控操作
-            List<NetworkCtrlResult> lstRes = AppServiceContext.NetworkCtrlService.BatchBeginNetCtrl(ctx, lstNetworkCtrlObject.FirstOrDefault(), lstNetworkCtrlParam, true);
-            return lstRes;
+            return AppServiceContext.NetworkCtrlService.BatchBeginNetCtrl(ctx, lstNetworkCtrlObject.FirstOrDefault(), lstNetworkCtrlParam, true);
         }
         private List<NetWorkRunTimeParam> BuildNetworkCtrlInfoAll(Context ctx, BusinessInfo businessInfo, FormOperation operation, Dictionary<object, string> lstBillIdNum, out IEnumerable<NetworkCtrlObject> lstNetworkCtrlObject)
         {
