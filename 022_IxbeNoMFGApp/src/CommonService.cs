@@ -290,8 +290,7 @@ namespace IxbeNo.MFG.App {
             }
             // The query reads the policy's source entry, so the returned columns belong to that
             // entry's rows.
-            DynamicObjectCollection dyc = GetSourceData(ctx, srcFormId, lstSrcEntityRowId, lstLockFieldMaps, policy.SourceEntryKey);
-            return dyc;
+            return GetSourceData(ctx, srcFormId, lstSrcEntityRowId, lstLockFieldMaps, policy.SourceEntryKey);
         }
 
         /// <summary>
@@ -384,8 +383,7 @@ namespace IxbeNo.MFG.App {
             // Distinct removes repeated ids, so each source row is returned once.
             param.SqlParams.Add(new SqlParam("@spPKValue", KDDbType.udt_inttable, lstSrcEntityRowId.Distinct().ToArray()));
             // The query goes through the ICommonService contract, not straight to QueryService.
-            var dyc = AppServiceContext.GetMFGService<ICommonService>().GetDynamicObjectCollection(ctx, param);
-            return dyc;
+            return AppServiceContext.GetMFGService<ICommonService>().GetDynamicObjectCollection(ctx, param);
         }
         #endregion
     }
