@@ -56,8 +56,7 @@ namespace IxbeNo.MFG.App.ConvertService
             }
 
             FunctionManage functonLib = this.GetFunctionLib(e.Context);
-            bool flag = ConditionParser.VerifyExpression(e.DataEntity.DataEntity, e.BusinessInfo, e.Entity.Key, e.Context, preCondition, functonLib);
-            return flag;
+            return ConditionParser.VerifyExpression(e.DataEntity.DataEntity, e.BusinessInfo, e.Entity.Key, e.Context, preCondition, functonLib);
         }
 
         /// <summary>
@@ -111,8 +110,7 @@ namespace IxbeNo.MFG.App.ConvertService
         /// </summary>
         protected FunctionManage GetFunctionLib(Context ctx)
         {
-            FunctionManage functionLib = AppServiceContext.GetFunctionLib(ctx);
-            return functionLib;
+            return AppServiceContext.GetFunctionLib(ctx);
         }
 
         /// <summary>
