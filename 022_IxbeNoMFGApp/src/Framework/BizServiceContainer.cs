@@ -29,8 +29,7 @@ namespace IxbeNo.MFG.App.Framework
         {
             // The cast throws if the registered object is not of type T. For a missing reference
             // type it returns null.
-            var service = (T)base.GetService(typeof(T));
-            return service;
+            return (T)base.GetService(typeof(T));
         }
     }
 }
