@@ -116,8 +116,7 @@ namespace IxbeNo.MFG.App
         {
             // The cached policy string is parsed as an integer, so a value that is not numeric
             // throws here. A null value converts to 0.
-            BOSEnums.Enu_BaseDataPolicyType type = (BOSEnums.Enu_BaseDataPolicyType)Convert.ToInt32(GetBaseDataPolicyType(ctx, formId));
-            return type;
+            return (BOSEnums.Enu_BaseDataPolicyType)Convert.ToInt32(GetBaseDataPolicyType(ctx, formId));
         }
         /// <summary>
         /// The cache is keyed per database and form and lasts for the life of the process. Entries
@@ -234,8 +233,7 @@ namespace IxbeNo.MFG.App
                 lstNetWorkRunTimeParams.Add(r);
             }
             //2) 开始网控
-            var networkCtrlResults = AppServiceContext.NetworkCtrlService.BatchBeginNetCtrl(ctx, netItem, lstNetWorkRunTimeParams, false);
-            return networkCtrlResults;
+            return AppServiceContext.NetworkCtrlService.BatchBeginNetCtrl(ctx, netItem, lstNetWorkRunTimeParams, false);
         }
         /// <summary>
         /// 寻找开始网控成功的数据标记对象
