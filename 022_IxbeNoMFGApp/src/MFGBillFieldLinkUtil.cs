@@ -447,8 +447,7 @@ namespace IxbeNo.MFG.App
                         {
                             getValueHandle = (fieldDataObject) =>
                             {
-                                var value = dpTarget.GetValue(fieldDataObject);
-                                return value;
+                                return dpTarget.GetValue(fieldDataObject);
                             };
                             
                             if (targetField != null)
@@ -471,8 +470,7 @@ namespace IxbeNo.MFG.App
                                         {
                                             if (dpLotTexTarget!= null)
                                             {
-                                                var getLogValue = dpLotTexTarget.GetValue(fieldDataObject);
-                                                return getLogValue;
+                                                return dpLotTexTarget.GetValue(fieldDataObject);
                                             }
 
                                             if ( value is DynamicObject)
@@ -506,8 +504,7 @@ namespace IxbeNo.MFG.App
                                         {
                                             if (dpLotTexTarget!= null)
                                             {
-                                                var getLogValue = dpLotTexTarget.GetValue(fieldDataObject);
-                                                return getLogValue;
+                                                return dpLotTexTarget.GetValue(fieldDataObject);
                                             }
 
                                             if ( value is DynamicObject)
