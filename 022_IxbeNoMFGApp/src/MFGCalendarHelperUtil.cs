@@ -289,8 +289,7 @@ namespace IxbeNo.MFG.App
             int endYear = endDate.Date.Year;
             int endMonth = endDate.Date.Month;
             //这时候计算日历差了
-            int iSpan = (endYear - startYear) * 12 + (endMonth - startMonth);
-            return iSpan;
+            return (endYear - startYear) * 12 + (endMonth - startMonth);
         }
 
         /// <summary>
