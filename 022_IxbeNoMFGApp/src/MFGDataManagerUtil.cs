@@ -176,8 +176,7 @@ namespace IxbeNo.MFG.App
 		public static DynamicObject[] LoadData(Context ctx, object[] pkArray, DynamicObjectType type, bool loadReferenceData)
         {
             var brProvider = new BusinessDataReader(ctx);
-            DynamicObject[] bos = brProvider.Load(pkArray, type, loadReferenceData);
-            return bos;
+            return brProvider.Load(pkArray, type, loadReferenceData);
 		}
 
 		/// <summary>
@@ -213,8 +212,7 @@ namespace IxbeNo.MFG.App
             // overwritten with 2000.
             if (option == null) option = OperateOption.Create();
             option.SetVariableValue("BatchSize", 2000);
-            IEnumerable<DynamicObject> dys = AppServiceContext.ViewService.LoadWithCache(ctx, pkArray, dt, loadReferenceData, option);
-            return dys;
+            return AppServiceContext.ViewService.LoadWithCache(ctx, pkArray, dt, loadReferenceData, option);
 		}
 
 		/// <summary>
