@@ -64,8 +64,7 @@ namespace IxbeNo.MFG.App
             // FVALUETYPE<2 drops the other value types, so callers see only these attributes. The
             // bulk-edit variant below omits this filter.
             sqlBuilder.AppendLine(" AND MTLA.FISENABLE = '1' AND FLEXA.FVALUETYPE<2");
-            DynamicObjectCollection materialFlexRelation = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlBuilder.ToString(), sqlParam.ToArray());
-            return materialFlexRelation;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlBuilder.ToString(), sqlParam.ToArray());
         }
 
         /// <summary>
@@ -100,8 +99,7 @@ namespace IxbeNo.MFG.App
             sqlBuilder.AppendFormat(" ON FLEXA.FID=FLEXAL.FID AND FLEXAL.FLOCALEID={0}", ctx.LogLocale.LCID);
             sqlBuilder.AppendLine(" WHERE FLEXA.FDOCUMENTSTATUS = 'C' ");
             sqlBuilder.AppendLine(" AND MTLA.FISENABLE = '1' ");
-            DynamicObjectCollection materialFlexRelation = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlBuilder.ToString(), sqlParam.ToArray());
-            return materialFlexRelation;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlBuilder.ToString(), sqlParam.ToArray());
         }
 
         /// <summary>
@@ -119,8 +117,7 @@ namespace IxbeNo.MFG.App
             sqlBuilder.AppendLine(" SELECT FITV.FID AS FID,FITV.* FROM T_BD_FLEXSITEMDETAILV FITV ");
             sqlBuilder.AppendLine(" INNER JOIN TABLE(fn_StrSplit(@FAUXPROPID, ',',1)) FITV0 ON FITV0.FID=FITV.FID");
             sqlParam.Add(new SqlParam("@FAUXPROPID", KDDbType.udt_inttable, auxPropIds.Distinct().ToArray()));
-            DynamicObjectCollection materialFlexRelation = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlBuilder.ToString(), sqlParam.ToArray());
-            return materialFlexRelation;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlBuilder.ToString(), sqlParam.ToArray());
         }
 
         /// <summary>
@@ -159,8 +156,7 @@ namespace IxbeNo.MFG.App
             // This filter discards rows where the left joins found nothing, so the joins behave
             // like inner joins. Any attribute lacking a selected value is left out.
             sqlBuilder.AppendLine(" WHERE AUXVE.FAUXPTYID IS NOT NULL");
-            DynamicObjectCollection materialFlexValue = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlBuilder.ToString(), sqlParam.ToArray());
-            return materialFlexValue;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlBuilder.ToString(), sqlParam.ToArray());
         }
 
         /// <summary>
@@ -184,8 +180,7 @@ namespace IxbeNo.MFG.App
             sqlBuilder.AppendLine(" INNER JOIN TABLE(fn_StrSplit(@FMaterialId, ',',1)) MTLA0 ON MTLA0.FID=MTLA.FENTRYMATERIALID");
             sqlParam.Add(new SqlParam("@FMaterialId", KDDbType.udt_inttable, materialIds.Distinct().ToArray())); 
             sqlBuilder.AppendLine(" WHERE FISEFFECTIVE='1'");
-            DynamicObjectCollection auxiliron = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlBuilder.ToString(), sqlParam.ToArray());
-            return auxiliron;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlBuilder.ToString(), sqlParam.ToArray());
         }
 
         /// <summary>
