@@ -444,8 +444,7 @@ namespace IxbeNo.MFG.App.MFGKanBanService
             pars.Add(new SqlParam("@FLOCALEID", KDDbType.Int64, ctx.UserLocale.LCID));
             pars.Add(new SqlParam("@FSTARTMONTH", KDDbType.DateTime, startMonth));
             pars.Add(new SqlParam("@FENDMONTH", KDDbType.DateTime, endMonth));
-            DynamicObjectCollection queryDatas = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), pars.ToArray());
-            return queryDatas;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), pars.ToArray());
         }
         /// <summary>
         /// Returns one row per inspection policy detail. Department names come in the caller's
@@ -464,8 +463,7 @@ namespace IxbeNo.MFG.App.MFGKanBanService
             pars.Add(new SqlParam("@FLOCALEID", KDDbType.Int64, ctx.UserLocale.LCID));
             pars.Add(new SqlParam("@FSTARTWEEK", KDDbType.DateTime, startWeek));
             pars.Add(new SqlParam("@FENDWEEK", KDDbType.DateTime, endWeek));
-            DynamicObjectCollection queryDatas = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), pars.ToArray());
-            return queryDatas;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), pars.ToArray());
         }
         //订单完工情况
         private DynamicObjectCollection GetMoOrderInfo(Context ctx, DateTime startWeek, DateTime endWeek)
@@ -492,8 +490,7 @@ namespace IxbeNo.MFG.App.MFGKanBanService
             pars.Add(new SqlParam("@FMTRLLOCLEID", KDDbType.Int64, ctx.UserLocale.LCID));
             pars.Add(new SqlParam("@FSTARTWEEK", KDDbType.DateTime, startWeek));
             pars.Add(new SqlParam("@FENDWEEK", KDDbType.DateTime, endWeek));
-            DynamicObjectCollection queryDatas = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), pars.ToArray());
-            return queryDatas;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), pars.ToArray());
         }
         private DynamicObjectCollection GetMoInstockOrderInfo(Context ctx, DateTime startWeek, DateTime endWeek)
         {
@@ -507,8 +504,7 @@ namespace IxbeNo.MFG.App.MFGKanBanService
             pars.Add(new SqlParam("@FLOCALEID", KDDbType.Int64, ctx.UserLocale.LCID));
             pars.Add(new SqlParam("@FSTARTWEEK", KDDbType.DateTime, startWeek));
             pars.Add(new SqlParam("@FENDWEEK", KDDbType.DateTime, endWeek));
-            DynamicObjectCollection queryDatas = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), pars.ToArray());
-            return queryDatas;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), pars.ToArray());
         }
         //当天完工单量
         private DynamicObjectCollection GetMoOrderInfoByQty(Context ctx)
@@ -528,8 +524,7 @@ namespace IxbeNo.MFG.App.MFGKanBanService
             sb.AppendLine(" WHERE T1.FCANCELSTATUS='A' ");
             List<Kingdee.BOS.SqlParam> pars = new List<SqlParam>();
             pars.Add(new SqlParam("@FLOCALEID", KDDbType.Int64, ctx.UserLocale.LCID));
-            DynamicObjectCollection queryDatas = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), pars.ToArray());
-            return queryDatas;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), pars.ToArray());
         }
         //物料消耗金额
         private DynamicObjectCollection GetFeelInfo(Context ctx, DateTime startWeek, DateTime endWeek)
@@ -547,8 +542,7 @@ namespace IxbeNo.MFG.App.MFGKanBanService
             pars.Add(new SqlParam("@FLOCALEID", KDDbType.Int64, ctx.UserLocale.LCID));
             pars.Add(new SqlParam("@FSTARTWEEK", KDDbType.DateTime, startWeek));
             pars.Add(new SqlParam("@FENDWEEK", KDDbType.DateTime, endWeek));
-            DynamicObjectCollection queryDatas = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), pars.ToArray());
-            return queryDatas;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sb.ToString(), pars.ToArray());
         }
     }
 }
