@@ -267,8 +267,7 @@ namespace IxbeNo.MFG.App
             var numStr = num.ToString().TrimEnd('.', '0');
             // The lookbehind captures only the digits after the point. With no point the match is
             // empty and the count is 0.
-            int result = System.Text.RegularExpressions.Regex.Match(numStr, @"(?<=\.)\d+").Value.ToCharArray().Count();
-            return result;
+            return System.Text.RegularExpressions.Regex.Match(numStr, @"(?<=\.)\d+").Value.ToCharArray().Count();
         }
 
         /// <summary>
