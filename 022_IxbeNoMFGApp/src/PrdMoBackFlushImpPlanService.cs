@@ -193,8 +193,7 @@ namespace IxbeNo.MFG.App
             }
             // This is called even when no item qualified, which means with an empty FlushItems
             // list.
-            IOperationResult backFlushResult = AppServiceContext.GetService<IBackFlushService>().BackFlushMtrl(ctx, param, null);
-            return backFlushResult;
+            return AppServiceContext.GetService<IBackFlushService>().BackFlushMtrl(ctx, param, null);
         }
 
         /// <summary>
@@ -416,8 +415,7 @@ namespace IxbeNo.MFG.App
 
         private string GetMessage(string billNo, int seq, string operationName)
         {
-            string msg = string.Format(ResManager.LoadKDString("【执行计划】生产订单{0}第{1}行分录{2}成功！", "015064000016638", SubSystemType.MFG), billNo, seq, operationName);
-            return msg;
+            return string.Format(ResManager.LoadKDString("【执行计划】生产订单{0}第{1}行分录{2}成功！", "015064000016638", SubSystemType.MFG), billNo, seq, operationName);
         }
 
         //关闭
