@@ -95,8 +95,7 @@ namespace IxbeNo.MFG.App.ServiceValidator
                 var result = orgHSCloseDates.ContainsKey(w) ? orgHSCloseDates[w] : KDTimeZone.MinSystemDateTime;
                 return checkDate <= result;
             });
-            var errorDict = orgHSCloseDates.Where(w => errorLstOwnerId.Contains(w.Key));
-            return errorDict;
+            return orgHSCloseDates.Where(w => errorLstOwnerId.Contains(w.Key));
         }
     }
 }
