@@ -674,8 +674,7 @@ namespace IxbeNo.MFG.App.Util
                     propertyName = string.Format("{0}_Id", propertyName);
                 }
 
-                T value = DataEntityExtend.GetDynamicObjectItemValue<T>(dataEntity, propertyName);
-                return value;
+                return DataEntityExtend.GetDynamicObjectItemValue<T>(dataEntity, propertyName);
             }
             return default(T);
         }
@@ -756,8 +755,7 @@ namespace IxbeNo.MFG.App.Util
             DynamicObject dyMoBillType = AppServiceContext.BusinessDataService.LoadBillTypePara(ctx, "MoBillTypeParaSetting", billTypeId, true);
             // The bill type's "ProductType" parameter is read as the order bill type enum; a
             // missing parameter object throws here.
-            IxbeNo.Core.MFG.EnumConst.Enums.Enu_MoBillType eMoBillType = (IxbeNo.Core.MFG.EnumConst.Enums.Enu_MoBillType)Convert.ToInt32(dyMoBillType["ProductType"]);
-            return eMoBillType;
+            return (IxbeNo.Core.MFG.EnumConst.Enums.Enu_MoBillType)Convert.ToInt32(dyMoBillType["ProductType"]);
         }
         #endregion
         #endregion
