@@ -37,8 +37,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                     return null;
                 }
 
-                FormMetadata dstMetadata = MetaDataServiceHelper.Load(this.Context, dstFormId, true) as FormMetadata;
-                return dstMetadata;
+                return MetaDataServiceHelper.Load(this.Context, dstFormId, true) as FormMetadata;
             }
         }
 
