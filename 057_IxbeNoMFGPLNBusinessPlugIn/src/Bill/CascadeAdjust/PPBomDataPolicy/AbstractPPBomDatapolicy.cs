@@ -64,8 +64,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust.PPBomDataPolicy
         public DynamicObject CreatePPbomAdjDataByParentInfo()
         {
             //从父单据BOM取值并映射到调整单，返回调整单单据数据
-            DynamicObject adjBillDataObj = this.PPBomBillDataMapToAdj(this.ParenttInfo);
-            return adjBillDataObj;
+            return this.PPBomBillDataMapToAdj(this.ParenttInfo);
         }
 
         /// <summary>
