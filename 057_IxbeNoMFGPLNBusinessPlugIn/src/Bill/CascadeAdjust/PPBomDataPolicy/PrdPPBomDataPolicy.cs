@@ -23,8 +23,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust.PPBomDataPolicy
         {
             // The production BOM key is found through the production order entry id, not the
             // order's InterID.
-            var ppbomId = PPBOGaldeRoHelper.GetPPBOMPKeyByMOEntryID(_ctx, Convert.ToInt64(parentBillInfo.EntryID));
-            return ppbomId;
+            return PPBOGaldeRoHelper.GetPPBOMPKeyByMOEntryID(_ctx, Convert.ToInt64(parentBillInfo.EntryID));
         }
 
         /// <summary>
