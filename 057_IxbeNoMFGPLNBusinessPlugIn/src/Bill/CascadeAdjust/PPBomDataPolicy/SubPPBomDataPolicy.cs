@@ -22,8 +22,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust.PPBomDataPolicy
         public override long GetPPBOMBillId(OriBillInfo parentBillInfo)
         {
             // The subcontract BOM key is found through the subcontract request entry id.
-            var ppbomId = SUBPPBOGaldeRoHelper.GetPPBOMPKeyBySUBEntryID(_ctx, Convert.ToInt64(parentBillInfo.EntryID));
-            return ppbomId;
+            return SUBPPBOGaldeRoHelper.GetPPBOMPKeyBySUBEntryID(_ctx, Convert.ToInt64(parentBillInfo.EntryID));
         }
 
         /// <summary>
