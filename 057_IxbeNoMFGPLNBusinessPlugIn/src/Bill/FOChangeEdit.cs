@@ -879,8 +879,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         private string GetSupplyOrgFilterSqlString()
         {
             // 变更单只限制了可选组织为（工厂、工厂+生产仓、工厂+采购）在预测单上没有体现
-            string filterOrgInfo = "FORGFUNCTIONS like '%104%' or (FORGFUNCTIONS like '%102%' and FORGFUNCTIONS like '%103%')";
-            return filterOrgInfo;
+            return "FORGFUNCTIONS like '%104%' or (FORGFUNCTIONS like '%102%' and FORGFUNCTIONS like '%103%')";
         }
 
         /// <summary>
@@ -1200,8 +1199,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         private bool IsEnableReserve()
         {
             long currentOrgId = MFGBillUtil.GetMainOrgId<long>(View);
-            bool param = Convert.ToBoolean(SystemParameterServiceHelper.GetParamter(Context, 0, 0, "MFG_PLNParam", "IsEnableReserve", 0));
-            return param;
+            return Convert.ToBoolean(SystemParameterServiceHelper.GetParamter(Context, 0, 0, "MFG_PLNParam", "IsEnableReserve", 0));
         }
         #endregion
     }
