@@ -1572,8 +1572,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             // Plain substring match on the function list string. The OR term is not in brackets,
             // so when this filter is combined with others the order of SQL precedence decides the
             // result.
-            string sql = "FORGFUNCTIONS like '%104%' or (FORGFUNCTIONS like '%102%' and FORGFUNCTIONS like '%103%')";
-            return sql;
+            return "FORGFUNCTIONS like '%104%' or (FORGFUNCTIONS like '%102%' and FORGFUNCTIONS like '%103%')";
         }
         #endregion
 
