@@ -153,8 +153,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         {
             //获取系统配置
             long orgId = this.Context.CurrentOrganizationInfo.ID;
-            bool flag = MFGServiceHelper.GetSystemProfile<bool>(this.Context, orgId, "MFG_PLNParam", "IsEnableReserve", false);
-            return flag;
+            return MFGServiceHelper.GetSystemProfile<bool>(this.Context, orgId, "MFG_PLNParam", "IsEnableReserve", false);
         }
 
         /// <summary>
@@ -331,8 +330,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                     qbp.SqlParams.Add(new SqlParam("@EntryIds", KDDbType.udt_inttable, selectBillIdArr));
                 }
             }
-            DynamicObjectCollection dy = QueryServiceHelper.GetDynamicObjectCollection(this.Context, qbp, null);
-            return dy;
+            return QueryServiceHelper.GetDynamicObjectCollection(this.Context, qbp, null);
         }
     }
 }
