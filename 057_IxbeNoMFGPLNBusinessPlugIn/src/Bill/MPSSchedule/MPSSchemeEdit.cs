@@ -384,8 +384,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.MPSSchedule
                 SelectItems = SelectorItemInfo.CreateItems(new[] { "", "", "" }),
             };
             // 调通用查询接口执行查询。
-            DynamicObjectCollection dynamicObject = QueryServiceHelper.GetDynamicObjectCollection(this.Context, parameters);
-            return dynamicObject;
+            return QueryServiceHelper.GetDynamicObjectCollection(this.Context, parameters);
         }
         /// <summary>
         /// 加载需求实体
