@@ -658,8 +658,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             supplyOrgRel.AddRange(supplyOrgRelNoSub);
             supplyOrgRel.Add(supplyOrgId);
             //入库组织取需求组织与需求接收组织业务关系的交集
-            List<long> matchedInstockOrgs = demanOrgRel.Where((e => supplyOrgRel.Contains(e))).ToList();
-            return matchedInstockOrgs;
+            return demanOrgRel.Where((e => supplyOrgRel.Contains(e))).ToList();
         }
         /// <summary>
         /// Only the with-sub-organization relations are used here; the receiving organization is
