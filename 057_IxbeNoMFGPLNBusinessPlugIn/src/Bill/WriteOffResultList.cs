@@ -343,8 +343,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         {
             // Produces an ODBC-style timestamp literal with seconds precision; for example noon on
             // 5 March 2020 becomes {ts '2020-03-05 12:00:00'}.
-            String kSqlStr = "{ts '" + dateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'}";
-            return kSqlStr;
+            return "{ts '" + dateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'}";
         }
 
         /// <summary>
