@@ -187,8 +187,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
         protected bool GetDefaultcheme(string FormId, string FormFilterId, out FilterParameter FilterParam)
         {
             string defSchemeId = string.Empty;
-            bool isSuccess = GetDefaultcheme(FormId, FormFilterId, out FilterParam, out defSchemeId);
-            return isSuccess;
+            return GetDefaultcheme(FormId, FormFilterId, out FilterParam, out defSchemeId);
         }
 
         /// <summary>
