@@ -1315,8 +1315,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
         {
             DynamicObject material = entry.GetDynamicValue<DynamicObject>("MaterialId");
             string number = material == null ? string.Empty : material.GetDynamicValue<string>("Number");
-            string text = $"{number}||{entry.GetDynamicValue<string>("MaterialName")}||{entry.GetDynamicValue<string>("Specification")}";
-            return text;
+            return $"{number}||{entry.GetDynamicValue<string>("MaterialName")}||{entry.GetDynamicValue<string>("Specification")}";
         }
 
         /// <summary>
