@@ -192,8 +192,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.JHWorkBench
             {
                 return null;
             }
-            List<DynamicObject> expMsgAdjustDatasFillMsg = PlanPlatForgaldeRoHelper.GetExpMsgAdjustDatasFillMsg(this.Context, billNo, computeId);
-            return expMsgAdjustDatasFillMsg;
+            return PlanPlatForgaldeRoHelper.GetExpMsgAdjustDatasFillMsg(this.Context, billNo, computeId);
         }
 
         /// <summary>
