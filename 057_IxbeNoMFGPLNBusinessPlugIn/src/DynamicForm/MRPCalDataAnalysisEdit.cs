@@ -562,8 +562,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
         /// <returns></returns>
         private string GetSingleClearMsg(string menuText)
         {
-            string msg = string.Format(ResManager.LoadKDString("本操作将清理MRP运算累积{0}，不影响现有MRP运算结果。请确认是否执行？", "015098000021373", SubSystemType.MFG), menuText);
-            return msg;
+            return string.Format(ResManager.LoadKDString("本操作将清理MRP运算累积{0}，不影响现有MRP运算结果。请确认是否执行？", "015098000021373", SubSystemType.MFG), menuText);
         }
 
         /// <summary>
