@@ -506,8 +506,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
             // MFGServiceHelper.GetPermissionOrg is called with the same permission item id that
             // the F7 order lookups use, so the organisations offered here follow the same
             // permission rule.
-            List<long> orgids = IxbeNo.MFG.ServiceHelper.MFGServiceHelper.GetPermissionOrg(this.Context, businessObject, "6e44119a58cb4a8e86f6c385e14a17ad");
-            return orgids;
+            return IxbeNo.MFG.ServiceHelper.MFGServiceHelper.GetPermissionOrg(this.Context, businessObject, "6e44119a58cb4a8e86f6c385e14a17ad");
         }
 
         /// <summary>
