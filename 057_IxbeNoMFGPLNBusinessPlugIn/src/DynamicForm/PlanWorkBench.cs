@@ -1022,8 +1022,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
         private List<DynamicObject> GetSelectRows()
         {
             DynamicObjectCollection entityData = this.Model.GetEntityDataObject(DetailEntity);
-            List<DynamicObject> selectRows = entityData.Where(p => p.GetDynamicObjectItemValue<bool>("Choose", false)).ToList();
-            return selectRows;
+            return entityData.Where(p => p.GetDynamicObjectItemValue<bool>("Choose", false)).ToList();
         }
         #endregion
 
