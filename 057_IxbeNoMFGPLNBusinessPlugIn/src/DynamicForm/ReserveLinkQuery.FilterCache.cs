@@ -610,8 +610,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             };
             // Builds a slimmer business info that holds only these link fields, so queries read
             // only these columns.
-            BusinessInfo businessInfo = this.linkMetaData.BusinessInfo.GetSubBusinessInfo(keys);
-            return businessInfo;
+            return this.linkMetaData.BusinessInfo.GetSubBusinessInfo(keys);
         }
         /// <summary>
         /// 预留档案元数据
