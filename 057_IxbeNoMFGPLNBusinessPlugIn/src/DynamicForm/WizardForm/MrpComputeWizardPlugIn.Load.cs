@@ -410,8 +410,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
             var planSchemeId = this.Model.GetValue<long>(fieldSchemeId.Key);
 
             var forminfoPlan = MetaDataServiceHelper.Load(Context, "PLN_PLANSCHEME", true) as FormMetadata;
-            DynamicObject planSchemeDo = BusinessDataServiceHelper.LoadSingle(Context, planSchemeId, forminfoPlan.BusinessInfo.GetSubBusinessInfo(new List<string>() { "FAutoWriteOff", "FWriteOffScheme" }).GetDynamicObjectType());
-            return planSchemeDo;
+            return BusinessDataServiceHelper.LoadSingle(Context, planSchemeId, forminfoPlan.BusinessInfo.GetSubBusinessInfo(new List<string>() { "FAutoWriteOff", "FWriteOffScheme" }).GetDynamicObjectType());
         }
 
         private DynamicObject GetWriteOffScheme()
@@ -427,8 +426,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
                 return null;
             }
             var forminfo = MetaDataServiceHelper.Load(Context, "REQ_WRITEOFFSCHEME", true) as FormMetadata;
-            DynamicObject writeOffSchemeDo = BusinessDataServiceHelper.LoadSingle(Context, writeOffSchemeId, forminfo.BusinessInfo.GetDynamicObjectType());
-            return writeOffSchemeDo;
+            return BusinessDataServiceHelper.LoadSingle(Context, writeOffSchemeId, forminfo.BusinessInfo.GetDynamicObjectType());
         }
 
         /// <summary>
