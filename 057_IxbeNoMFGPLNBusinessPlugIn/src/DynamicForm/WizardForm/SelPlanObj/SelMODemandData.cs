@@ -174,8 +174,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.SelPlanObj
         {
             // FPrdOrgId is listed twice; the fields read in OnSelCompleted must all be in this
             // list or the selected objects will not carry them.
-            var businessInfo = _formMetadata.BusinessInfo.GetSubBusinessInfo(new List<string> { "FID", "FBillNo", "FFORMID", "FBillType", "FDocumentStatus", "FEntryId", "FSeq", "FPrdOrgId", "FMaterialId", "FPlanStartDate", "FBaseYieldQty", "FBaseUnitId", "FBomId", "FPrdOrgId", "FPriority", "FAuxPropId" });
-            return businessInfo;
+            return _formMetadata.BusinessInfo.GetSubBusinessInfo(new List<string> { "FID", "FBillNo", "FFORMID", "FBillType", "FDocumentStatus", "FEntryId", "FSeq", "FPrdOrgId", "FMaterialId", "FPlanStartDate", "FBaseYieldQty", "FBaseUnitId", "FBomId", "FPrdOrgId", "FPriority", "FAuxPropId" });
         }
         protected override void OnSelCompleted(SelPlanObjContext dataContext)
         {
