@@ -226,8 +226,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
         {
             var defaultValue = DateTime.MinValue;
             // MinValue is returned when the wizard has no end date.
-            var endDate = DataEntityExtend.GetDynamicObjectItemValue(this._view.Model.DataObject, "FEndDate", defaultValue);
-            return endDate;
+            return DataEntityExtend.GetDynamicObjectItemValue(this._view.Model.DataObject, "FEndDate", defaultValue);
         }
 
         /// <summary>
