@@ -188,8 +188,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
         /// <returns></returns>
         public virtual List<long> GetOrgs()
         {
-            List<long> lstOrgIds = new List<long>();
-            return lstOrgIds;
+            return new List<long>();
         }
         #endregion 菜单重载
 
