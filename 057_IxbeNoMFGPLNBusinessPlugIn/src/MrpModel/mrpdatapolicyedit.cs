@@ -62,8 +62,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.MrpModel
                     return null;
                 }
 
-                var formMetadata = MetaDataServiceHelper.Load(this.Context, srcFormId) as FormMetadata;
-                return formMetadata;
+                return MetaDataServiceHelper.Load(this.Context, srcFormId) as FormMetadata;
             }
         }
 
@@ -82,8 +81,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.MrpModel
                     return null;
                 }
 
-                var formMetadata = MetaDataServiceHelper.Load(this.Context, dstFormId) as FormMetadata;
-                return formMetadata;
+                return MetaDataServiceHelper.Load(this.Context, dstFormId) as FormMetadata;
             }
         }
 
