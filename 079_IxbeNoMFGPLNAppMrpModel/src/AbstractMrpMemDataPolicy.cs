@@ -240,8 +240,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel
                 // plus suffix, e.g. "FEntity" with suffix "A" gives "FEntity_A".
                 entityKey = entityKey + "_" + field.Suffix;
             }
-            EntityTable tableInfo = queryInfo.GetEntityTable(entityKey);
-            return tableInfo;
+            return queryInfo.GetEntityTable(entityKey);
         }
         /// <summary>
         /// 预处理单个数据对象虚方法
