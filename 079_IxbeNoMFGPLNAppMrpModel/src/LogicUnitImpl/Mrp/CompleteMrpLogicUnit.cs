@@ -723,8 +723,7 @@ WHEN MATCHED THEN UPDATE SET U1.{2}='{3}' ", lstFID, tableName, fieldName, targe
             {
                 return null;
             }
-            DynamicObject[] plData = AppServiceContext.ViewService.Load(Context, lstPlId.Distinct().ToArray(), plSubInfo.GetDynamicObjectType());
-            return plData;
+            return AppServiceContext.ViewService.Load(Context, lstPlId.Distinct().ToArray(), plSubInfo.GetDynamicObjectType());
         }
         #endregion
 
@@ -898,8 +897,7 @@ WHEN MATCHED THEN UPDATE SET U1.{2}='{3}' ", lstFID, tableName, fieldName, targe
             {
                 return null;
             }
-            DynamicObject[] plData = AppServiceContext.ViewService.Load(Context, lstPlId.Distinct().ToArray(), plSubInfo.GetDynamicObjectType());
-            return plData;
+            return AppServiceContext.ViewService.Load(Context, lstPlId.Distinct().ToArray(), plSubInfo.GetDynamicObjectType());
         }
         #endregion
 
@@ -1272,8 +1270,7 @@ AND FDEMANDFORMID IN('{1}','{2}','{3}','{4}','{5}','{6}') ", TABLE_PLN_RESERVELI
             lstFields.Add("FOrderQty");
             lstFields.Add("FBaseOrderQty");
             BusinessInfo orderSubBusinessInfo = this.MrpMetadataContext.ForecastMetadata.BusinessInfo.GetSubBusinessInfo(lstFields);
-            EntryEntity forecastEntry = orderSubBusinessInfo.GetEntryEntity("FEntity");
-            return forecastEntry;
+            return orderSubBusinessInfo.GetEntryEntity("FEntity");
         }
         #endregion
 
