@@ -494,8 +494,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
 
         protected virtual AbstractDSQueueBuilder CreateDemandQueueBuilder()
         {
-            var queue = new DemandQueueBuilder();
-            return queue;
+            return new DemandQueueBuilder();
         }
 
         /// <summary>
@@ -541,8 +540,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.LogicUnitImpl.Mrp
             var mrpDemandDataContext = firstDemandRow.OwnerDataContext as MrpDemandDataContext;
             //获取供应数据
             var masterid = Convert.ToInt64(firstDemandRow.MaterialDataEntity["MasterId"]);
-            var supplyItems = mrpDemandDataContext.GetSupplyItems(masterid);
-            return supplyItems;
+            return mrpDemandDataContext.GetSupplyItems(masterid);
         }
 
         /// <summary>
