@@ -35,8 +35,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.MrpDynamicPolicy.Mrp
         public virtual DynamicObjectCollection GenerateLowestBomCode(Context ctx, LowestBomCodeOption lowestBomCodeOption)
         {
             LowestBomCodeFactoryBase lowestBomCodeFactoryBase = new LowestBomCodeFactoryBase();
-            DynamicObjectCollection result = lowestBomCodeFactoryBase.GenerateLowestBomCode(ctx, lowestBomCodeOption);
-            return result;
+            return lowestBomCodeFactoryBase.GenerateLowestBomCode(ctx, lowestBomCodeOption);
         }
 
         public virtual void UpdateDemandInfo(DemandData demandRow, IExtendServiceProvider serviceProvider)
