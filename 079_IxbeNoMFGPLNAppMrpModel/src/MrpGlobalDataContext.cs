@@ -536,8 +536,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel
                 // FirstOrDefault is used here, but the .SimulateAdjust that follows still throws
                 // when CalcOptionList is empty.
                 var isSimulateAdjust = this.SchemaDataView.CalcOptionList.FirstOrDefault().SimulateAdjust;
-                var isSimulateAdjustWillInDate = isSimulateAdjust && !otherOption.NoDealException;
-                return isSimulateAdjustWillInDate;
+                return isSimulateAdjust && !otherOption.NoDealException;
             }
         }
         /// <summary>
@@ -1300,8 +1299,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel
             string strKey = String.Format("{0}_{1}",businessInfo.GetForm().Id,billTypeId);
             if (this.BillNoPool.TryGetValue(strKey, out listBillNo) && !listBillNo.IsEmpty())
             {
-                var resultStr = listBillNo.Dequeue();
-                return resultStr;
+                return listBillNo.Dequeue();
             }
             else
             {
@@ -1309,8 +1307,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel
                 // no numbers, Dequeue throws InvalidOperationException.
                 listBillNo = this.GetListBillNo(businessInfo, billTypeId);
                 this.BillNoPool[strKey] = listBillNo;
-                var resultStr = listBillNo.Dequeue();
-                return resultStr;
+                return listBillNo.Dequeue();
             }
         }
         #endregion
