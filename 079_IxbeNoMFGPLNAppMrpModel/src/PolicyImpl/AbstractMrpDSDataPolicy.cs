@@ -232,8 +232,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl
             // With IsSupplyMaterialid false the derived Materialid column is joined instead of the
             // material field; UseMaterialMasterId picks FMasterId over FMaterialId on the planning
             // side.
-            var sql = string.Format(" inner join {0} on {0}.{3}={1}.{2} ", MrpGlobalDataContext.T_MRP_MATERIALDATA, materialTableNameAs, this.IsSupplyMaterialid ? MaterialField.FieldName : Materialid, UseMaterialMasterId ? "FMasterId" : "FMaterialId");
-            return sql;
+            return string.Format(" inner join {0} on {0}.{3}={1}.{2} ", MrpGlobalDataContext.T_MRP_MATERIALDATA, materialTableNameAs, this.IsSupplyMaterialid ? MaterialField.FieldName : Materialid, UseMaterialMasterId ? "FMasterId" : "FMaterialId");
         }
 
         protected virtual string OnPrepareMaterialFilter(QueryInfo queryInfo, string materialTableNameAs)
