@@ -1409,8 +1409,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.ComStrategy.SubPolicy
             // The key uses the material master Id, so different material records that share a
             // master share one conversion rate.
             var id = material.GetDynamicValue<long>("msterID");
-            var key = string.Format(keyFormat, id, ppBomEntryRow.GetDynamicValue<long>("UnitID_Id"), ppBomEntryRow.GetDynamicValue<long>("BaseUnitID_Id"));
-            return key;
+            return string.Format(keyFormat, id, ppBomEntryRow.GetDynamicValue<long>("UnitID_Id"), ppBomEntryRow.GetDynamicValue<long>("BaseUnitID_Id"));
         }
 
         /// <summary>
