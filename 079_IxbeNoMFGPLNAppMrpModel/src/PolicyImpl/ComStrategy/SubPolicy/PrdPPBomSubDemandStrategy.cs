@@ -136,8 +136,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.ComStrategy.SubPolicy
             // present, because it is dereferenced without a check. The value falls back to "0"
             // when the field is missing.
             var moEntryObj = ppbomData["MoEntryMirror"] as DynamicObject;
-            var moStatus = moEntryObj.GetDynamicValue<string>("FMOStatus", "0");
-            return moStatus;
+            return moEntryObj.GetDynamicValue<string>("FMOStatus", "0");
         }
 
         /// <summary>
