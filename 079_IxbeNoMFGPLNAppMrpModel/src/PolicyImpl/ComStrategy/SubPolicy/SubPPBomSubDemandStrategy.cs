@@ -132,8 +132,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.ComStrategy.SubPolicy
             // Status comes from the mirrored subcontract request entry. The mirror must be
             // present, and the value defaults to "0" when the field is missing.
             var moEntryObj = ppbomData["ReqEntryMirror"] as DynamicObject;
-            var moStatus = moEntryObj.GetDynamicValue<string>("Status", "0");
-            return moStatus;
+            return moEntryObj.GetDynamicValue<string>("Status", "0");
         }
 
         /// <summary>
