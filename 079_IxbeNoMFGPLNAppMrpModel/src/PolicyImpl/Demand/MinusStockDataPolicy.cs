@@ -68,8 +68,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
         {
             get {
                 // Negative stock is charged to the stock organisation that holds it.
-                var demandOrgField = this.TargetFormMetadata.BusinessInfo.GetField("FStockOrgId");
-                return demandOrgField;
+                return this.TargetFormMetadata.BusinessInfo.GetField("FStockOrgId");
             }
         }
 
