@@ -58,8 +58,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
         {
             get
             {
-                var field = this.TargetFormMetadata.BusinessInfo.GetField("FStockOrgIdEntry");
-                return field;
+                return this.TargetFormMetadata.BusinessInfo.GetField("FStockOrgIdEntry");
             }
         }
 
