@@ -67,8 +67,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
         {
             get
             {
-                var field = this.TargetFormMetadata.BusinessInfo.GetField("FPrdOrgId");
-                return field;
+                return this.TargetFormMetadata.BusinessInfo.GetField("FPrdOrgId");
             }
         }
         /// <summary>
