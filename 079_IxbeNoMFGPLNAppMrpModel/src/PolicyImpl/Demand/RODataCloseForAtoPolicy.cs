@@ -76,8 +76,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
             {
                 // Only closed rows qualify, so demand is taken from what was actually issued
                 // before close.
-                string filterStr = " FIsClosed='B' ";
-                return filterStr;
+                return " FIsClosed='B' ";
             }
         }
 
