@@ -73,8 +73,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
             {
                 // Lines that are MRP-terminated, MRP-closed or closed are selected, which is the
                 // opposite of the ordinary open-order demand.
-                string result = " FMRPTerminateStatus='B' OR FMRPCloseStatus='B' OR FCloseStatus='B'  ";
-                return result;
+                return " FMRPTerminateStatus='B' OR FMRPCloseStatus='B' OR FCloseStatus='B'  ";
             }
         }
 
