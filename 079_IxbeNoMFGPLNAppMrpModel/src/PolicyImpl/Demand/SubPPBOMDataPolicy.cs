@@ -229,8 +229,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
 				// Net picked quantity is picked minus good and defective returns plus returned
 				// quantity; for example 100 picked, 10 good returned, 5 defective returned and 2
 				// returned gives 87, which passes the greater-than-zero test.
-				string filterString = " (FMaterialType='1' or FMaterialType='3') and FIsMrpRun='1' and ( FBasePickedQty - FBaseGoodReturnQty - FBaseIncDefectReturnQty + FBaseReturnQty) >0 ";
-				return filterString;
+				return " (FMaterialType='1' or FMaterialType='3') and FIsMrpRun='1' and ( FBasePickedQty - FBaseGoodReturnQty - FBaseIncDefectReturnQty + FBaseReturnQty) >0 ";
 			}
 
 		}
