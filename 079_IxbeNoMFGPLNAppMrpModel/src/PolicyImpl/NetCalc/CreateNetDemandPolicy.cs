@@ -541,8 +541,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc
         private long GetSupplyOrgId(DemandData demandRowView, SUPPLYMANAGEENTRY supplyInfoRow)
         {
             // When no supply row is given, the org falls back to the demand's supply org.
-            long supplyorgId = supplyInfoRow == null ? demandRowView.SupplyOrgId_Id : supplyInfoRow.SupplyOrgId_Id;
-            return supplyorgId;
+            return supplyInfoRow == null ? demandRowView.SupplyOrgId_Id : supplyInfoRow.SupplyOrgId_Id;
         }
 
         /// <summary>
