@@ -1457,8 +1457,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.DelayDemandStrategy
             long masterId = material.GetDynamicValue<long>("msterID");
             // The key is material master id, base unit and order unit. Entries sharing all three
             // share one rate.
-            string key = string.Format(keyFormat, masterId, ppBomEntryRow.GetDynamicValue<long>("BaseUnitID_Id"), ppBomEntryRow.GetDynamicValue<long>("UnitID_Id"));
-            return key;
+            return string.Format(keyFormat, masterId, ppBomEntryRow.GetDynamicValue<long>("BaseUnitID_Id"), ppBomEntryRow.GetDynamicValue<long>("UnitID_Id"));
         }
 
         protected virtual MrpDemandContext InitializeMrpNetCalcContext(MrpSubstitutionData mrpSubstitutionData, DynamicObject demandRow)
