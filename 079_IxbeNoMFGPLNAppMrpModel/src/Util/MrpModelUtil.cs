@@ -194,8 +194,7 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.Util
             // MrpGlobalDataContext must already be registered in the provider, because
             // RegisterDataModelPlugIn stores the plug-ins on it.
             RegisterDataModelPlugIn(ctx, modelData, serviceProvider);//注册业务模型插件到 上下文中
-            IList<IMrpLogicUnit> optimizeArithmeticUnits = LoadMrpLogicUnits(modelData, serviceProvider);
-            return optimizeArithmeticUnits;
+            return LoadMrpLogicUnits(modelData, serviceProvider);
         }
 
 
