@@ -437,14 +437,14 @@ namespace IxbeNo.MFG.App
         /// <returns></returns>
         public bool DeleteWrokFlowByBIllId(Context ctx, string formId, List<object> lstBillId)
         {
-            bool flag = true;
+            bool isDeleted = true;
             // An empty or null list counts as success without calling the workflow service.
             if (ListUtils.IsEmpty(lstBillId))
             {
-                return flag;
+                return isDeleted;
             }
-            flag = ServiceFactory.GetService<IProcInstService>(ctx).DeletePrcInstByFormIdAndKeyValue(ctx, formId, lstBillId.ToArray());
-            return flag;
+            isDeleted = ServiceFactory.GetService<IProcInstService>(ctx).DeletePrcInstByFormIdAndKeyValue(ctx, formId, lstBillId.ToArray());
+            return isDeleted;
         }
 
         #endregion
