@@ -1499,26 +1499,26 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust
         /// <returns></returns>
         public bool IsAllParentRowCanAdjust(DynamicObject adjustRow, Dictionary<string, DynamicObject> dicTreeDataByRowId, Dictionary<string, IGrouping<string, DynamicObject>> dicTreeDataByBillInfo)
         {
-            bool flag = true;
+            bool canAdjust = true;
             if (adjustRow == null)
             {
-                return flag;
+                return canAdjust;
             }
-            flag = this.IsParentRowCanAdjust(adjustRow, dicTreeDataByRowId);
-            if (!flag)
+            canAdjust = this.IsParentRowCanAdjust(adjustRow, dicTreeDataByRowId);
+            if (!canAdjust)
             {
-                return flag;
+                return canAdjust;
             }
             List<DynamicObject> lstChildData = GetBillDataFormOtherTree(adjustRow, dicTreeDataByBillInfo);
             foreach (DynamicObject o_row in lstChildData)
             {
-                flag = this.IsParentRowCanAdjust(o_row, dicTreeDataByRowId);
-                if (!flag)
+                canAdjust = this.IsParentRowCanAdjust(o_row, dicTreeDataByRowId);
+                if (!canAdjust)
                 {
                     break;
                 }
             }
-            return flag;
+            return canAdjust;
         }
 
         /// <summary>
@@ -1529,10 +1529,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust
         /// <returns></returns>
         public bool IsParentRowCanAdjust(DynamicObject adjustRow, Dictionary<string, DynamicObject> dicTreeDataByRowId)
         {
-            bool flag = true;
+            bool canAdjust = true;
             if (adjustRow == null)
             {
-                return flag;
+                return canAdjust;
             }
             string parentRowId = DataEntityExtend.GetDynamicValue<string>(adjustRow, RowTreeEntryPlnPackageProp.ParentRowId);
             DynamicObject parentAdjustRow = null;
@@ -1540,10 +1540,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust
             {
                 if (!DataEntityExtend.GetDynamicValue<bool>(parentAdjustRow, RowTreeEntryPlnPackageProp.Adjust))
                 {
-                    flag = false;
+                    canAdjust = false;
                 }
             }
-            return flag;
+            return canAdjust;
         }
 
         /// <summary>
