@@ -161,7 +161,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         {
             FormMetadata formMetadata = MetaDataServiceHelper.Load(this.Context, "PLN_PlanOrderParam") as FormMetadata;
             DynamicObject value = UserParamterServiceHelper.Load(this.Context, formMetadata.BusinessInfo, this.Context.UserId, "PLN_PLANORDER", "UserParameter");
-            bool flag = false;
+            bool hasCrossOrgRows = false;
             // 启用了合格bom
             bool bomIsNullAllowed = !value.IsNullOrEmpty() && Convert.ToBoolean(value["BomIsNull"]);
             PlanOrderBillView plItem = (PlanOrderBillView)dynamicObject;
@@ -170,12 +170,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                 // A component whose use organisation differs from the plan organisation makes the
                 // order cross-organisation. In that case the component grid is always fully
                 // cleared.
-                flag = plItem.PLBOMENTRYList.Any((PlanOrderBillView.PLBOMENTRY x) => x.MaterialIdChild.UseOrgId_Id != plItem.SupplyOrgId_Id);
+                hasCrossOrgRows = plItem.PLBOMENTRYList.Any((PlanOrderBillView.PLBOMENTRY x) => x.MaterialIdChild.UseOrgId_Id != plItem.SupplyOrgId_Id);
             }
             // Only release types 1, 2 and 4, with the qualified-BOM user parameter on and no
             // cross-organisation rows, keep the manually added rows. Rows that came from a BOM
             // line (entry id above zero) are removed.
-            if (!flag && bomIsNullAllowed && (plItem.ReleaseType.Equals("1") || plItem.ReleaseType.Equals("2") || plItem.ReleaseType.Equals("4")))
+            if (!hasCrossOrgRows && bomIsNullAllowed && (plItem.ReleaseType.Equals("1") || plItem.ReleaseType.Equals("2") || plItem.ReleaseType.Equals("4")))
             {
                 List<DynamicObject> target = new List<DynamicObject>();
                 // Rows are collected first and removed afterwards, so the collection is not
@@ -467,7 +467,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
         /// <returns></returns>
         private bool IsCanBCTypeUpdate(BeforeUpdateValueEventArgs e)
         {
-            bool flag = true;
+            bool canUpdate = true;
             // 子项类型：1 标准件，2 返还件，3 替代件
             var type = this.View.Model.GetValue<int>("FMaterialTypeChild", e.Row, 0, "FEntity");
             var value = 0;
@@ -484,7 +484,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                 {
                     View.ShowErrMessage(ResManager.LoadKDString("替代件不允许修改为标准件或返还件！", "015098000013474", SubSystemType.MFG), "", MessageBoxType.Notice);
                     this.Model.SetValue("FMaterialTypeChild", type, e.Row);
-                    flag = false;
+                    canUpdate = false;
                 }
             }
             if (type == 1 || type == 2)
@@ -493,10 +493,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                 {
                     View.ShowErrMessage(ResManager.LoadKDString("标准件或返还件不允许修改为替代件！", "015098000013475", SubSystemType.MFG), "", MessageBoxType.Notice);
                     this.Model.SetValue("FMaterialTypeChild", type, e.Row);
-                    flag = false;
+                    canUpdate = false;
                 }
             }
-            return flag;
+            return canUpdate;
         }
         #endregion
     }
