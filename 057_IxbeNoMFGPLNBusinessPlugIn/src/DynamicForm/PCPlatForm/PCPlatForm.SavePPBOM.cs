@@ -79,7 +79,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
                     var prdPPBom = BusinessDataServiceHelper.Load(this.Context, prdPPBOMID.Distinct().ToArray(), injectionFormMeta.BusinessInfo.GetDynamicObjectType());
                     foreach (DynamicObject row in prdPPBom)
                     {
-                        bool flag = false;
+                        bool entryChanged = false;
                         DynamicObjectCollection PPBomEntry = row.GetDynamicValue<DynamicObjectCollection>("PPBomEntry");
                         //1.循环生产用料清单查找子项
                         foreach (DynamicObject entryRow in PPBomEntry)
@@ -91,11 +91,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
                                 // This copies the grid row's values onto the loaded entry, using
                                 // the production form's field rules.
                                 SetPPBOMEntryDatas(entryRow, grouping.FirstOrDefault(), "PRD_PPBOM");
-                                flag = true;
+                                entryChanged = true;
                             }
                         }
                         //保存修改
-                        if (flag) prdPPBOMList.Add(row);
+                        if (entryChanged) prdPPBOMList.Add(row);
                     }
                 }
             }
@@ -114,7 +114,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
                     var subPPBom = BusinessDataServiceHelper.Load(this.Context, subPPBOMID.Distinct().ToArray(), devicePPBomFormMeta.BusinessInfo.GetDynamicObjectType());
                     foreach (DynamicObject row in subPPBom)
                     {
-                        bool flag = false;
+                        bool entryChanged = false;
                         DynamicObjectCollection PPBomEntry = row.GetDynamicValue<DynamicObjectCollection>("PPBomEntry");
                         //1.循环委外用料清单查找子项
                         foreach (DynamicObject entryRow in PPBomEntry)
@@ -126,11 +126,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PCPlatForm
                                 // The outsourcing form key is passed so the values are written
                                 // with that form's field rules.
                                 SetPPBOMEntryDatas(entryRow, grouping.FirstOrDefault(), "SUB_PPBOM");
-                                flag = true;
+                                entryChanged = true;
                             }
                         }
                         //保存修改
-                        if (flag) subPPBOMList.Add(row);
+                        if (entryChanged) subPPBOMList.Add(row);
                     }
                 }
             }
