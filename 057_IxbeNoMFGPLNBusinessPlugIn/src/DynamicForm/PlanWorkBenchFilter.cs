@@ -96,7 +96,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             var filter = e.ListFilterParameter.Filter;
             // When forbidden-organisation querying is enabled, the organisation and planner
             // lookups hide records already in use.
-            bool flag = MFGServiceHelper.IsEnabledForbidOrgQuery(base.Context);
+            bool forbidOrgQuery = MFGServiceHelper.IsEnabledForbidOrgQuery(base.Context);
             string fieldKey = e.FieldKey;
             if (fieldKey != null)
             {
@@ -104,7 +104,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 {
                     if (fieldKey == "FSupplyOrg")
                     {
-                        if (flag)
+                        if (forbidOrgQuery)
                         {
                             e.IsShowUsed = false;
                         }
@@ -112,7 +112,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                     }
                     if (fieldKey == "FPlannerID")
                     {
-                        if (flag)
+                        if (forbidOrgQuery)
                         {
                             e.IsShowUsed = false;
                             return;
@@ -123,7 +123,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 }
                 else
                 {
-                    if (flag)
+                    if (forbidOrgQuery)
                     {
                         e.IsShowUsed = false;
                         return;
