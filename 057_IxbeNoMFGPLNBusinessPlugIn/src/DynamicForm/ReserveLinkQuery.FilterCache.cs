@@ -413,15 +413,15 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 }
                 // Material type 2 keeps the bill itself; any other type moves to the parent order
                 // read from the same row.
-                bool flag = Convert.ToInt32(dynamicObject["FMaterialType"]) == 2;
-                if (flag)
+                bool isReturnPart = Convert.ToInt32(dynamicObject["FMaterialType"]) == 2;
+                if (isReturnPart)
                 {
-                    return flag;
+                    return isReturnPart;
                 }
                 
                 // A production material list maps to its production order entry.
                 newReserveQeryBillInfo = new ReserveQueryBillInfo("PRD_MO", Convert.ToString(dynamicObject["FInterId"]), Convert.ToString(dynamicObject["FEntryId"]),false,"");
-                return flag;
+                return isReturnPart;
             }
             else if (formId == "SUB_PPBOM")
             {
@@ -441,15 +441,15 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 {
                     return true;
                 }
-                bool flag = Convert.ToInt32(dynamicObject["FMaterialType"]) == 2;
-                if (flag)
+                bool isReturnPart = Convert.ToInt32(dynamicObject["FMaterialType"]) == 2;
+                if (isReturnPart)
                 {
-                    return flag;
+                    return isReturnPart;
                 }
                 
                 // A subcontract material list maps to its subcontract requisition entry.
                 newReserveQeryBillInfo = new ReserveQueryBillInfo("SUB_SUBREQORDER", Convert.ToString(dynamicObject["FInterId"]), Convert.ToString(dynamicObject["FEntryId"]),false,"");
-                return flag;
+                return isReturnPart;
             }else if(formId == "PLN_PLANORDER")
             {
                 QueryBuilderParemeter queryBuilderParemeter = new QueryBuilderParemeter
@@ -468,15 +468,15 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
                 {
                     return true;
                 }
-                bool flag = Convert.ToInt32(dynamicObject["FMaterialType"]) == 2;
-                if (flag)
+                bool isReturnPart = Convert.ToInt32(dynamicObject["FMaterialType"]) == 2;
+                if (isReturnPart)
                 {
-                    return flag;
+                    return isReturnPart;
                 }
                 // A plan order maps to itself at header level with no entry id, using the child
                 // material type field.
                 newReserveQeryBillInfo = new ReserveQueryBillInfo("PLN_PLANORDER", Convert.ToString(dynamicObject["FInterId"]), "",false, "");
-                return flag;
+                return isReturnPart;
             }
             // Form ids not listed here never resolve to a parent.
             return true;
