@@ -78,12 +78,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 				(base.View as IDynamicFormView).ShowMessage(ResManager.LoadKDString("请先选择计划方案!", "015098000002954", SubSystemType.MFG, new object[0]), MessageBoxType.Notice);
 				return result;
 			}
-			bool flag = false;
+			bool onlyMpsMaterial = false;
 			// Only-MPS-material mode is on just when the scheme is flagged as MPS but not MRP;
 			// with both flags set, or neither, the policy is not restricted to MPS materials.
 			if (!MFGBillUtil.GetValue<bool>((base.View as IDynamicFormView).Model, "FIsMrpPlan", -1, false, null) && MFGBillUtil.GetValue<bool>((base.View as IDynamicFormView).Model, "FIsMpsPlan", -1, false, null))
 			{
-				flag = true;
+				onlyMpsMaterial = true;
 			}
 			Entity entity = (base.View as IDynamicFormView).BillBusinessInfo.GetEntity("FEntity");
 			DynamicObjectCollection entityDataObject = (base.View as IDynamicFormView).Model.GetEntityDataObject(entity);
@@ -93,7 +93,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 			List<OriBillInfo> bills = (from c in entityDataObject
 			select new OriBillInfo(Convert.ToString(c["RelationFormId_Id"]), Convert.ToString(c["RelationInterId"]), Convert.ToString(c["RelationEntryId"]))).ToList<OriBillInfo>();
 			bool onlyShowUnCalcSO = MFGBillUtil.GetValue<bool>((base.View as IDynamicFormView).Model, "FIsOnlyShowUnCalcSO", -1, false, null);
-			result = this.GetSelBillPolicyByFormId(demandFormid, planSchemaDataView, flag, onlyShowUnCalcSO, bills);
+			result = this.GetSelBillPolicyByFormId(demandFormid, planSchemaDataView, onlyMpsMaterial, onlyShowUnCalcSO, bills);
 			return result;
 		}
 
