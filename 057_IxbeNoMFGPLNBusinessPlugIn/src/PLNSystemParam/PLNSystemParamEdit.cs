@@ -601,10 +601,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.PLNSystemParam
             {
                 return true;
             }
-            bool flag = MFGBillUtil.GetValue<bool>(View.Model, "FIsCalcCustomer", -1, false, null);
-            flag |= MFGBillUtil.GetValue<bool>(View.Model, "FIsCalcAmountLoad", -1, false, null);
-            flag |= MFGBillUtil.GetValue<bool>(View.Model, "FIsCalcTimePress", -1, false, null);
-            if (!flag)
+            bool anyFactorChecked = MFGBillUtil.GetValue<bool>(View.Model, "FIsCalcCustomer", -1, false, null);
+            anyFactorChecked |= MFGBillUtil.GetValue<bool>(View.Model, "FIsCalcAmountLoad", -1, false, null);
+            anyFactorChecked |= MFGBillUtil.GetValue<bool>(View.Model, "FIsCalcTimePress", -1, false, null);
+            if (!anyFactorChecked)
             {
                 View.ShowErrMessage(ResManager.LoadKDString("保存失败，优先级计算公式中请至少应勾选一项参数。",
                     "015098000002986", SubSystemType.MFG), "", MessageBoxType.Advise);
