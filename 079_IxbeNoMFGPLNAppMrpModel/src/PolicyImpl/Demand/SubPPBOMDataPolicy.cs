@@ -185,16 +185,16 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
 			// Single runs and any base-class veto skip the ATO consumption query; otherwise it
 			// runs only when ATO materials exist, multi-org write-off is on, and the scheme's ATO
 			// write-off option counts shipped quantity.
-			bool flag = base.BeforeExecuteDataPolicy() || this.MrpGlobalDataContext.RunMode == Enu_ModelRunMode.SingleRun;
-			if (flag)
+			bool skipPolicy = base.BeforeExecuteDataPolicy() || this.MrpGlobalDataContext.RunMode == Enu_ModelRunMode.SingleRun;
+			if (skipPolicy)
 			{
-				return flag;
+				return skipPolicy;
 			}
 			if (!this.MrpGlobalDataContext.IsHasAtoMaterial || !this.MrpGlobalDataContext.IsEnableMultiOrgWriteOff)
 			{
-				flag = true;
+				skipPolicy = true;
 			}
-			if (!flag)
+			if (!skipPolicy)
 			{
 				// FirstOrDefault on the option list is dereferenced directly, so the plan scheme
 				// is expected to carry at least one other-option row here.
@@ -206,11 +206,11 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.Demand
 					bool dynamicValue = collection.FirstOrDefault<DynamicObject>().GetDynamicValue<bool>("ATOWithShippedQty", false);
 					if (!dynamicValue)
 					{
-						flag = true;
+						skipPolicy = true;
 					}
 				}
 			}
-			return flag;
+			return skipPolicy;
 		}
 		/// <inheritdoc/>
 		public override void ProcessPPbomSubStrategy(IEnumerable<DynamicObject> processObjects)
