@@ -108,9 +108,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
         /// </summary>
         public virtual List<KeyValuePair<object, object>> EditBillData(List<DynamicObject> lstAjdRows, List<DynamicObject> lstBillData)
         {
-            var lstEditRecord = new List<KeyValuePair<object, object>>();
-      
-            return lstEditRecord;
+            return new List<KeyValuePair<object, object>>();
 
         }
 
@@ -119,9 +117,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
         /// </summary>
         public virtual IOperationResult SetBillStatus(List<KeyValuePair<object, object>> kvp)
         {
-            var operationResult = new OperationResult();
-
-            return operationResult;
+            return new OperationResult();
 
         }
 
