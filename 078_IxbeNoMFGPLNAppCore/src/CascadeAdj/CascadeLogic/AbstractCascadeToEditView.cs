@@ -157,9 +157,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
         /// </summary>
         public virtual List<KeyValuePair<object, object>> EditBillData(List<DynamicObject> lstAjdRows, Dictionary<string, IDynamicFormView> lstBillEditView)
         {
-            var lstEditRecord = new List<KeyValuePair<object, object>>();
-
-            return lstEditRecord;
+            return new List<KeyValuePair<object, object>>();
 
         }
 
@@ -168,9 +166,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
         /// </summary>
         public virtual IOperationResult SetBillStatus(List<KeyValuePair<object, object>> kvp)
         {
-            var operationResult = new OperationResult();
-
-            return operationResult;
+            return new OperationResult();
 
         }
 
