@@ -321,9 +321,7 @@ namespace IxbeNo.MFG.PLN.App.Core.CascadeAdj.CascadeLogic
         {
             // Closing goes through the generic set-status service with a manual close operation,
             // not a save.
-            var opration = AppServiceContext.SetStatusService.SetBillStatus(_context, this.billMetaData.BusinessInfo, kvp, null, "HandClose", OperateOption.Create());
-
-            return opration;
+            return AppServiceContext.SetStatusService.SetBillStatus(_context, this.billMetaData.BusinessInfo, kvp, null, "HandClose", OperateOption.Create());
         }
 
 
