@@ -156,9 +156,7 @@ namespace IxbeNo.MFG.PLN.App.Core.ExpMsgAdjust.AdjustBillLogic
         /// <returns>处理结果</returns>
         public virtual IOperationResult SetBillStatus(List<KeyValuePair<object, object>> kvp)
         {
-            IOperationResult opt = new OperationResult();
-
-            return opt;
+            return new OperationResult();
         }
         /// <summary>
         /// 获取单据信息
