@@ -1430,9 +1430,7 @@ INNER JOIN " + StringUtils.GetSqlWithCardinality(filterIds.Count, "@filterIds", 
                 return null;
             }
             FormMetadata plansSchemeMetadata = (FormMetadata)AppServiceContext.MetadataService.Load(ctx, "REQ_WRITEOFFSCHEME", true);
-            var writeOffScheme = AppServiceContext.ViewService.LoadSingle(ctx, writeOffSchemeId, plansSchemeMetadata.BusinessInfo.GetDynamicObjectType());
-
-            return writeOffScheme;
+            return AppServiceContext.ViewService.LoadSingle(ctx, writeOffSchemeId, plansSchemeMetadata.BusinessInfo.GetDynamicObjectType());
         }
         #endregion
     
