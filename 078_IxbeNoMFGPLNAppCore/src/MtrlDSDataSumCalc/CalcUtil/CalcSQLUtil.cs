@@ -111,9 +111,7 @@ namespace IxbeNo.MFG.PLN.App.Core.MtrlDSDataSumCalc.CalcUtil
             var selectIndex = strOrigSql.IndexOf("FROM", StringComparison.OrdinalIgnoreCase);
             StringBuilder sbInsertSql = new StringBuilder();
             sbInsertSql.AppendLine(strSelectSql);
-            string strNewSql = strOrigSql.Insert(selectIndex, sbInsertSql.ToString());
-
-            return strNewSql;
+            return strOrigSql.Insert(selectIndex, sbInsertSql.ToString());
         }
         /// <summary>
         /// 添加关联查询语句
