@@ -349,9 +349,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PCPlatForm
 				parameters.Add(new SqlParam("@SALBILLTO", KDDbType.String, queryOption.salBillTo));
 			}
 			
-			var objs = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sql.ToString(), parameters.ToArray());
-			
-			return objs;
+			return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sql.ToString(), parameters.ToArray());
 		}
 		#endregion
 	}
