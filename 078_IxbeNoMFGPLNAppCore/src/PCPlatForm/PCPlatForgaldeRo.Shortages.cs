@@ -57,9 +57,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PCPlatForm
             sqlCommon.AppendLine(" INNER JOIN T_PRD_PMMatchDetailLog PMM ON PPE.FENTRYID=PMM.FPPBOMENTRYID AND PMM.FSELORDERTYPE='A' AND PMM.FBASEMATCHLACKQTY>0 ");
             // Only material types '1' and '3' are included.
             sqlCommon.AppendLine(" WHERE PPE.FMATERIALTYPE IN('1','3') ");
-            DynamicObjectCollection datas = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlCommon.ToString(), sqlParams.ToArray());
-
-            return datas;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlCommon.ToString(), sqlParams.ToArray());
         }
 
         /// <summary>
@@ -100,9 +98,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PCPlatForm
             // 'B' selects subcontract match-log rows; only positive base shortages are returned.
             sqlCommon.AppendLine(" INNER JOIN T_PRD_PMMatchDetailLog PMM ON PPE.FENTRYID=PMM.FPPBOMENTRYID AND PMM.FSELORDERTYPE='B' AND PMM.FBASEMATCHLACKQTY>0 ");
             sqlCommon.AppendLine(" WHERE PPE.FMATERIALTYPE IN('1','3') ");
-            DynamicObjectCollection datas = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlCommon.ToString(), sqlParams.ToArray());
-
-            return datas;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, sqlCommon.ToString(), sqlParams.ToArray());
         }
     }
 
