@@ -180,9 +180,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PCPlatForm
                 }
             }
 
-            DynamicObjectCollection source = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, stringBuilder.ToString(), sqlParams.ToArray());
-
-            return source;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, stringBuilder.ToString(), sqlParams.ToArray());
         }
 
         /// <summary>
@@ -330,9 +328,7 @@ namespace IxbeNo.MFG.PLN.App.Core.PCPlatForm
                 stringBuilder.AppendLine("AND  MOE.FSTATUS IN('1','2','3','4','5')");
             }
 
-            DynamicObjectCollection source = AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, stringBuilder.ToString(), sqlParams.ToArray());
-
-            return source;
+            return AppServiceContext.DbUtils.ExecuteDynamicObject(ctx, stringBuilder.ToString(), sqlParams.ToArray());
         }
 
         /// <summary>
