@@ -440,9 +440,7 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
             // 生产订单分录id
             var moEntryIds = orderInfos.Select(p => p["RelationEntryId"].ToString()).ToList();
 
-            var have = convertRows.Where(p => moEntryIds.Contains(p.SrcBillInfo.EntryID)).ToList();
-
-            return have;
+            return convertRows.Where(p => moEntryIds.Contains(p.SrcBillInfo.EntryID)).ToList();
         }
 
         /// <summary>
