@@ -344,8 +344,8 @@ WHERE TE.FID = {fId} AND TLK.FSTABLENAME = 'T_SAL_ORDERENTRY' AND TH.FCLOSESTATU
             ExcessiveArgs excessive = new ExcessiveArgs();
             // An empty or null temporary-limit list leaves all Tmp* totals at zero and makes every
             // limit below use only the archive row's own values.
-            var tmp = lstTmpRule == null || lstTmpRule.Count <= 0;
-            if (!tmp)
+            var noTmpRules = lstTmpRule == null || lstTmpRule.Count <= 0;
+            if (!noTmpRules)
             {
                 foreach (var item in lstTmpRule)
                 {
@@ -430,18 +430,18 @@ WHERE TE.FID = {fId} AND TLK.FSTABLENAME = 'T_SAL_ORDERENTRY' AND TH.FCLOSESTATU
             // Worked example: archive credit 10000, two active temporary rows of 2000 and 500, row
             // still inside its period gives 12500; once the period has lapsed on a date-checked
             // row (IsTmplUsed) only the temporary 2500 counts.
-            excessive.CreditAmount = (IsTmplUsed ? 0 : (Convert.ToDecimal(rule["fcreditamount"]))) + (tmp ? 0 : excessive.TmpCreditAmount); // 信用额度
+            excessive.CreditAmount = (IsTmplUsed ? 0 : (Convert.ToDecimal(rule["fcreditamount"]))) + (noTmpRules ? 0 : excessive.TmpCreditAmount); // 信用额度
             excessive.CheckCreditRate = Convert.ToString(rule["fcheckcreditrate"]) == "1"; // 检查信用额度预警
             excessive.CreditRate = Convert.ToDecimal(rule["fcreditrate"]); // 信用额度预警
 
             excessive.CheckLimitAmount = Convert.ToString(rule["fchecklimitamount"]) == "1"; // 检查临时信用额度
-            excessive.LimitAmount = (IsTmplUsed ? 0 : Convert.ToDecimal(rule["flimitamount"])) + (tmp ? 0 : excessive.TmpLimitAmount); // 临时信用额度
+            excessive.LimitAmount = (IsTmplUsed ? 0 : Convert.ToDecimal(rule["flimitamount"])) + (noTmpRules ? 0 : excessive.TmpLimitAmount); // 临时信用额度
 
             excessive.CheckOverDays = Convert.ToString(rule["fcheckoverdays"]) == "1"; // 检查逾期天数
-            excessive.OverDays = (IsTmplUsed ? 0 : Convert.ToDecimal(rule["foverdays"])) + (tmp ? 0 : excessive.TmpOverDays);       // 逾期天数
+            excessive.OverDays = (IsTmplUsed ? 0 : Convert.ToDecimal(rule["foverdays"])) + (noTmpRules ? 0 : excessive.TmpOverDays);       // 逾期天数
 
             excessive.CheckOverAmount = Convert.ToString(rule["fcheckoveramount"]) == "1";  // 检查逾期金额
-            excessive.OverAmount = (IsTmplUsed ? 0 : Convert.ToDecimal(rule["foveramount"])) + (tmp ? 0 : excessive.TmpOverAmount); // 逾期金额
+            excessive.OverAmount = (IsTmplUsed ? 0 : Convert.ToDecimal(rule["foveramount"])) + (noTmpRules ? 0 : excessive.TmpOverAmount); // 逾期金额
 
             excessive.CheckOverARRate = Convert.ToString(rule["fcheckoverrate"]) == "1";   // 检查应收信用预警
             excessive.OverARRate = Convert.ToDecimal(rule["foverarrate"]); // 应收信用预警
