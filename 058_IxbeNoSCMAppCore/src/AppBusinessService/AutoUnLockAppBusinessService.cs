@@ -281,14 +281,14 @@ namespace IxbeNo.SCM.App.Core.AppBusinessService
         /// </summary>
         private bool IsUpdateStock()
         {
-            var flag = false;
+            var atUpdatePoint = false;
             //保存时
             if (_updateStockPoint == When_Save && StringUtils.EqualsIgnoreCase(_operationNumber, OperationNumber_Save))
-                flag = true;
+                atUpdatePoint = true;
             //审核时
             if (_updateStockPoint == When_Audit && StringUtils.EqualsIgnoreCase(_operationNumber, OperationNumber_Audit))
-                flag = true;
-            return flag;
+                atUpdatePoint = true;
+            return atUpdatePoint;
         }
 
         /// <summary>
