@@ -388,12 +388,12 @@ WHEN MATCHED THEN
                 }
 
             }
-            bool flag;
+            bool someStockDisallowsMinus;
 
             if (dyErrMsgs.Count > 0)
             {
                 // True when at least one stock involved does not allow negative stock.
-                flag = checkFlag.Values.Where(s => !s).Count() > 0;
+                someStockDisallowsMinus = checkFlag.Values.Where(s => !s).Count() > 0;
 
                 kDInteractionException = new KDInteractionException(Option, interactFormMark);
                 kDInteractionException.InteractionContext.Context = uContex;
@@ -407,7 +407,7 @@ WHEN MATCHED THEN
                 // stock does not itself allow negative stock. Otherwise it turns into a question.
                 if (allowMinusStock)
                 {
-                    if (blackList && flag == true)
+                    if (blackList && someStockDisallowsMinus == true)
                     {
                         kDInteractionException.InteractionContext.Option.SetVariableValue("Forbid", blackList);
                         kDInteractionException.InteractionContext.Option.SetVariableValue("FMessage", ResManager.LoadKDString("检查库存可发数量出现异常，操作终止!", "004001030028399", SubSystemType.SCM, new object[0]));
