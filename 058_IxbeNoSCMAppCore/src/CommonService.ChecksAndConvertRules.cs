@@ -305,10 +305,9 @@ namespace IxbeNo.SCM.App.Core
                 // With no rule key, the rule flagged IsDefault wins; if no rule has the flag, the
                 // first rule returned is used. With a key, it must match the rule's Key or Id,
                 // ignoring case. If nothing matches, the result is null rather than a fallback.
-                ConvertRuleElement firstRule = ObjectUtils.IsNullOrEmptyOrWhiteSpace(ruleKey)
+                return ObjectUtils.IsNullOrEmptyOrWhiteSpace(ruleKey)
                     ? convertRules.FirstOrDefault(f => f.IsDefault == true) == null ? convertRules[0] : convertRules.FirstOrDefault(f => f.IsDefault == true)
                     : convertRules.FirstOrDefault(t => StringUtils.EqualsIgnoreCase(t.Key, ruleKey) || StringUtils.EqualsIgnoreCase(t.Id, ruleKey));
-                return firstRule;
             }
             catch (Exception ex)
             {
