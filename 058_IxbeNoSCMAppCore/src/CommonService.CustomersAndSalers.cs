@@ -581,13 +581,12 @@ AND FACCTSYSTEMID = @AcctSysId";
             lstParam.Add(new SqlParam("@AcctPolicyId", KDDbType.Int64, 0));
             lstParam.Add(new SqlParam("@AcctSysId", KDDbType.Int64, 0));
 
-            string configValue = DBUtils.ExecuteScalar<string>(ctx,
+            return DBUtils.ExecuteScalar<string>(ctx,
                 strSql,
                 "",
                 lstParam.ToArray()
             );
 
-            return configValue;
         }
         #endregion
 
