@@ -57,9 +57,8 @@ namespace IxbeNo.SCM.App.Core
         {
             // Every argument is placed into the SQL text as it is, so callers must pass only
             // aliases, names and IDs that they control.
-            string singleJoinSql = String.Format(" {0} JOIN {1} {2} ON {3} ", joinType, itemTableName, itemTableAlias,
+            return String.Format(" {0} JOIN {1} {2} ON {3} ", joinType, itemTableName, itemTableAlias,
                 GetItemJoinConditionSql(ctx, mainTableAlias, itemTableAlias, baseDataTypeId, itemKey, orgKey));
-            return singleJoinSql;
         }
 
         public static string GetItemJoinConditionSql(Context ctx, string mainTableAlias, string itemTableAlias,
@@ -69,9 +68,8 @@ namespace IxbeNo.SCM.App.Core
             // Unlike the multi-item join, this condition compares no form ID and has no
             // organisation-0 case. The shared check also uses the fixed type ID passed in, not a
             // column.
-            string joinCondition = String.Format(" ( {0}.FMASTERID = {1}.{2} AND ({0}.FUSEORGID = {1}.{3} \r\nOR EXISTS (SELECT 1 FROM T_META_BASEDATATYPE BT WHERE BT.FBASEDATATYPEID= '{4}' AND BT.FSTRATEGYTYPE={5}))) "
+            return String.Format(" ( {0}.FMASTERID = {1}.{2} AND ({0}.FUSEORGID = {1}.{3} \r\nOR EXISTS (SELECT 1 FROM T_META_BASEDATATYPE BT WHERE BT.FBASEDATATYPEID= '{4}' AND BT.FSTRATEGYTYPE={5}))) "
                 , itemTableAlias, mainTableAlias, itemKey, orgKey, baseDataTypeId, strategyType);
-            return joinCondition;
         }
 
         public static bool IsBaseDataShare(Context ctx, string baseDataTypeId)
