@@ -160,11 +160,10 @@ namespace IxbeNo.SCM.App.Core.MetaServicePlugIn.FuncInterfacePlugIn
         /// </summary>
         private List<FormOperation> GetOperationList(Form form)
         {
-            List<FormOperation> operationList = new List<FormOperation>(
+            return new List<FormOperation>(
                 form.FormOperations.Where(
                     p => this.OperationCanWithUpdateStock(p)
                 ));
-            return operationList;
         }
 
         /// <summary>
