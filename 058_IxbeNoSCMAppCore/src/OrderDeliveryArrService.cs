@@ -176,13 +176,12 @@ SSS.FSID as FID, S.FDATE ,null as FNoteDATE,null as FNoteBILLNO,	0 as FNBASEUNIT
 		            {
 		                sysDate = " and " + sysDate;
 		            }
-		    DynamicObjectCollection orderDepDetail = DBUtils.ExecuteDynamicObject(ctx, string.Format(@"select dep.FENTRYID,dep.FDELIVERYDATE as ffplandeliverydate ,dep.FBASEPLANQTY as ffBASEPLANQTY ,
+		    return DBUtils.ExecuteDynamicObject(ctx, string.Format(@"select dep.FENTRYID,dep.FDELIVERYDATE as ffplandeliverydate ,dep.FBASEPLANQTY as ffBASEPLANQTY ,
             b.FPLANDELIVERYDATE,dep.FTRANSPORTLEADTIME,dep.fplandeliverydate as fdepplandeliverydate,dep.FSEQ,dep.FDETAILLOCADDRESS as FPLANRECADDRESS
             from T_SAL_ORDERENTRYDELIPLAN dep
             LEFT JOIN  T_SAL_ORDERENTRY b  ON  dep.fentryid = b.fentryid
             INNER JOIN  T_SAL_ORDER  ddd on ddd.FID=b.FID where ddd.FCLOSESTATUS = 'A'  and ddd.FDOCUMENTSTATUS='C' {0} and ddd.FSALEOrgID IN ({1}) order by dep.FENTRYID,dep.FDELIVERYDATE ", sysDate, ctx.CurrentOrganizationInfo.ID), null);
 
-            return orderDepDetail;
     }
 
 
