@@ -837,10 +837,9 @@ FSTOCKORGID INT NULL
             // 按照设置的实体Key添加单据体表名
             QueryInfo queryInfo = new QueryInfo(info);
             // Entity keys are matched to the collected list without regard to letter case.
-            List<EntityTable> lstEntries = queryInfo.EntityTables.Where(p =>
+            return queryInfo.EntityTables.Where(p =>
                 !string.IsNullOrWhiteSpace(listEntry.FirstOrDefault(e => e.EqualsIgnoreCase(p.Key)))
                 ).ToList();
-            return lstEntries;
         }
 
         /// <summary>
