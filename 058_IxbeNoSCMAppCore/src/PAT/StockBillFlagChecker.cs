@@ -117,9 +117,8 @@ FSTOCKORGID INT NOT NULL DEFAULT 0
             // query's own select list.
             fixFieldValue = string.Format(@" '{0}' AS FTRANID, '{1}' AS FFORMID,'{2}' AS FSTOCKFLAGKEY,'{3}' AS FFLAGTABLENAME, '{4}' AS FFLAGFIELDNAME,
 '{5}' AS FENTRYIDNAME,  ", tranId, setting.FormId, setting.UpdateFlagFieldKey, fdMatField.TableName, fdMatField.FieldName, fdMatField.Entity.EntryPkFieldName);
-            string sqlModel = string.Format(@"INSERT INTO {0} (FTRANID,FFORMID,FSTOCKFLAGKEY,FFLAGTABLENAME,FFLAGFIELDNAME,
+            return string.Format(@"INSERT INTO {0} (FTRANID,FFORMID,FSTOCKFLAGKEY,FFLAGTABLENAME,FFLAGFIELDNAME,
 FENTRYIDNAME,FBILLNO,FBILLID,FENTRYID,FENTRYSEQ,FMATERIALID,FSTOCKORGID)", tempTable);
-            return sqlModel;
         }
 
         protected override string BuildInsertSql(BusinessInfo info, string tranId, UpdateStockSetting setting, string querySql, string insertModelSql)
