@@ -125,9 +125,8 @@ FMATNAME NVARCHAR(255)
             // Only the material field is recorded here; the unit fields are looked up but not used
             // in this checker.
             fixFieldValue = string.Format(@" '{0}' AS FTRANID, '{1}' AS FFORMID,'{2}' AS FSTOCKFLAGKEY,'{3}' AS FMATTABLENAME, '{4}' AS FMATFIELDNAME,'{5}' AS FENTRYIDNAME,  ", tranId, setting.FormId, setting.UpdateFlagFieldKey, fdMatField.TableName, fdMatField.FieldName, fdMatField.Entity.EntryPkFieldName);
-            string sqlModel = string.Format(@"INSERT INTO {0} (FTRANID,FFORMID,FSTOCKFLAGKEY,FMATTABLENAME,FMATFIELDNAME,FENTRYIDNAME,FBILLNO,
+            return string.Format(@"INSERT INTO {0} (FTRANID,FFORMID,FSTOCKFLAGKEY,FMATTABLENAME,FMATFIELDNAME,FENTRYIDNAME,FBILLNO,
 FBILLID,FENTRYID,FENTRYSEQ,FMATERIALID,FSTOCKORGID)", tempTable);
-            return sqlModel;
         }
 
         protected override string BuildInsertSql(BusinessInfo info, string tranId, UpdateStockSetting setting, string querySql, string insertModelSql)
