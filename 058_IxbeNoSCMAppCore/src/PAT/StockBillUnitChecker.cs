@@ -116,9 +116,8 @@ FMATSECUNITID INT
             // below; adding one means changing both.
             fixFieldValue = string.Format(@" '{0}' AS FTRANID, '{1}' AS FFORMID,'{2}' AS FSTOCKFLAGKEY,'{3}' AS FMATTABLENAME, '{4}' AS FMATFIELDNAME,
 '{5}' AS FBASEUNITTABLENAME,'{6}' AS FBASEUNITFIELDNAME, '{7}' AS FSECUNITTABLENAME,'{8}' AS FSECUNITFIELDNAME,'{9}' AS FENTRYIDNAME,  ", tranId, setting.FormId, setting.UpdateFlagFieldKey, fdMatField.TableName, fdMatField.FieldName, fdBaseUnitField.TableName, fdBaseUnitField.FieldName, fdSecUnitField.TableName, fdSecUnitField.FieldName, fdMatField.Entity.EntryPkFieldName);
-            string sqlModel = string.Format(@"INSERT INTO {0} (FTRANID,FFORMID,FSTOCKFLAGKEY,FMATTABLENAME,FMATFIELDNAME,FBASEUNITTABLENAME,FBASEUNITFIELDNAME,
+            return string.Format(@"INSERT INTO {0} (FTRANID,FFORMID,FSTOCKFLAGKEY,FMATTABLENAME,FMATFIELDNAME,FBASEUNITTABLENAME,FBASEUNITFIELDNAME,
 FSECUNITTABLENAME,FSECUNITFIELDNAME,FENTRYIDNAME,FBILLNO,FBILLID,FENTRYID,FENTRYSEQ,FMATERIALID,FSTOCKORGID,FBASEUNITID,FSECUNITID)", tempTable);
-            return sqlModel;
         }
 
         /// <summary>
