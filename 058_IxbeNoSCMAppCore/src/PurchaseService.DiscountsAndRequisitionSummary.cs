@@ -147,9 +147,8 @@ namespace IxbeNo.SCM.App.Core
             // row the entry columns are null. No row at all means the id was not found.
             string selectSQL = " select a.fid,b.fentryid, b.fseq, a.FMUTDUESTD,a.FPAYRATE,b.FRATE,b.FAMOUNT from T_BD_PaymentCondition a left join T_BD_PayConditionEntry b on a.fid=b.fid\r\nwhere a.fid= @fid ";
             SqlParam param = new SqlParam("@fid", DbType.Int64, payRecCondtionId);
-            DynamicObjectCollection queryResult = DBUtils.ExecuteDynamicObject(ctx,
+            return DBUtils.ExecuteDynamicObject(ctx,
                selectSQL, null, null, CommandType.Text, param);
-            return queryResult;
         }
 
         /// <summary>
