@@ -168,11 +168,10 @@ namespace IxbeNo.SCM.App.Core
             if (!ObjectUtils.IsNullOrEmpty(purOrgIdStr)) 
                 Parameters.Add(new SqlParam("@purOrgId", KDDbType.Int64, purOrgId));
             Parameters.Add(new SqlParam("@nowdate", KDDbType.DateTime, dt));
-            DynamicObjectCollection supplierlist = DBUtils.ExecuteDynamicObject(ctx,sql, null, null,
+            return DBUtils.ExecuteDynamicObject(ctx,sql, null, null,
                                                                     CommandType.Text,
                                                                     Parameters.ToArray());
 
-            return supplierlist;
         }
 
 
