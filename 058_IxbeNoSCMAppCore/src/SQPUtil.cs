@@ -164,9 +164,8 @@ namespace IxbeNo.SCM.App.Core
             sqlParams.Add(new SqlParam("@FacctPolicyId", KDDbType.Int64, acctPolicyId));
             sqlParams.Add(new SqlParam("@Fcategory", KDDbType.String, strSystemKey));
 
-            DynamicObjectCollection entEnable = DBUtils.ExecuteDynamicObject(ctx,
+            return DBUtils.ExecuteDynamicObject(ctx,
                 strSql.ToString(), null, null, CommandType.Text, sqlParams.ToArray());
-            return entEnable;
         }
 
 
@@ -450,13 +449,12 @@ FERPCLSID VARCHAR(20)
         {
             // This is a session temporary table keyed by organization, material master and
             // auxiliary property, one cost price per row. Use the returned name.
-            string fCostPriceTable = DBUtils.CreateSessionTemplateTable(ctx, "TM_SAL_SPCOSTPRICE",
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_SAL_SPCOSTPRICE",
             @"( FORGID                  int,
                         FMATERIALMASTERID       int,
                         FAUXPROPID              int,                   
                         FCOSTPRICE              decimal(23,10) )");
 
-            return fCostPriceTable;
         }
         /// <summary>
         /// 修约传入的小数，如果将科学计算法的小数仍然以科学计数法返回，传入的小数将会大于16位。
