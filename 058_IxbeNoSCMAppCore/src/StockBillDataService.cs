@@ -1243,11 +1243,10 @@ FROM {0} WHERE FFORMID <> 'STK_InvInit' ", tempTableName);
             var queryInfo = new Kingdee.BOS.Core.Metadata.QueryElement.QueryInfo(info);
             // Only entity tables holding a configured field are joined, which avoids repeating
             // header rows per entry.
-            var entityTables = queryInfo.EntityTables.Where(
+            return queryInfo.EntityTables.Where(
                 p => !string.IsNullOrWhiteSpace(listEntry.FirstOrDefault(
                     e => StringUtils.EqualsIgnoreCase(e, p.Key)))).ToList();
 
-            return entityTables;
         }
 
         /// <summary>
@@ -1298,18 +1297,16 @@ FROM {0} WHERE FFORMID <> 'STK_InvInit' ", tempTableName);
             // Oracle needs an explicit to_date, while other databases accept the quoted text. The
             // Oracle value is written in the to_date pattern; the other uses the server culture's
             // DateTime.ToString.
-            string strDateFormat = m_Context.DatabaseType == DatabaseType.Oracle
+            return m_Context.DatabaseType == DatabaseType.Oracle
                                        ? string.Format("to_date('{0}','yyyy-mm-dd hh24-mi-ss')", dt.ToString("yyyy-MM-dd HH-mm-ss", System.Globalization.CultureInfo.InvariantCulture))
                                        : string.Format("'{0}'", dt.ToString());
-            return strDateFormat;
         }
 
         private string GetDateFormat(string dtStr)
         {
-            string strDateFormat = m_Context.DatabaseType == DatabaseType.Oracle
+            return m_Context.DatabaseType == DatabaseType.Oracle
                                        ? string.Format("to_date('{0}','yyyy-mm-dd hh24-mi-ss')", dtStr)
                                        : string.Format("'{0}'", dtStr);
-            return strDateFormat;
         }
 
         /// <summary>
