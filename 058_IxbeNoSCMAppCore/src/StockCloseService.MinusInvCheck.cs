@@ -403,7 +403,7 @@ WHERE TMP.FBASEENDQTY<0 OR TMP.FSECENDQTY < 0
             // ids with '_' and is the key matched by the merge in FillBillAppData. Example:
             // material 5, org 1, stock 2 starts as "5_1_2...". MTO number, project number, units
             // and dates are not part of it.
-            string tmpTableSql = string.Format(@" ( FSTOCKORGID INT NOT NULL,
+            return string.Format(@" ( FSTOCKORGID INT NOT NULL,
             FOWNERTYPEID VARCHAR(36) NOT NULL,
     FOWNERID INT NOT NULL,
     FKEEPERTYPEID VARCHAR(36) NOT NULL,
@@ -434,7 +434,6 @@ WHERE TMP.FBASEENDQTY<0 OR TMP.FSECENDQTY < 0
 	 || TO_CHAR(FOWNERTYPEID) || TO_CHAR(FOWNERID) || TO_CHAR('_') 
      || TO_CHAR(FSTOCKLOCID) || TO_CHAR('_') || TO_CHAR(FAUXPROPID) || TO_CHAR('_') 
      || TO_CHAR(FSTOCKSTATUSID) || TO_CHAR('_') || TO_CHAR(FLOT) || TO_CHAR('_') || TO_CHAR(FBOMID)) PERSISTED ) ", ctx.DatabaseType == DatabaseType.MS_SQL_Server ? "" : " ");
-             return tmpTableSql;
          }
 
         /// <summary>
