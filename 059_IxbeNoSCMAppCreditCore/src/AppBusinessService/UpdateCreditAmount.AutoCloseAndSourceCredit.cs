@@ -600,7 +600,7 @@ GROUP BY TC.FCTRLSCOPE,A.FARCHIVEENTRYID,TC.FORGID,TC.FCUSTOMERID,TC.FDEPTID,TC.
         {
             // These columns must match those built in GetSrcUpdateDataTable for the bulk insert.
             // FCREDITTARGETORIENT has no DataTable column, so it is never filled here.
-            string tableName = DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_SRCUPDATETABLE", @"(
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_SRCUPDATETABLE", @"(
 FTABLENAME VARCHAR(36),
 FENTRYID INT,
 FARCHIVEENTRYID INT,
@@ -609,7 +609,6 @@ FCREDITTARGETFORMID VARCHAR(36),
 FCREDITTARGETORIENT CHAR(1),
 FTYPE VARCHAR(20)
 )");
-            return tableName;
         }
 
         /// <summary>
