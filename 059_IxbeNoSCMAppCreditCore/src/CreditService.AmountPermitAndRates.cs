@@ -582,9 +582,8 @@ FROM {0} ", tmpcurtablename);
         where a.forgid= @OrgId
        ";
             SqlParam param1 = new SqlParam("@OrgId", KDDbType.Int64, accountOrgID);
-            var exchangeRateTabel = DBUtils.ExecuteDynamicObject(ctx, sql,
+            return DBUtils.ExecuteDynamicObject(ctx, sql,
                 parameters: param1);
-            return exchangeRateTabel;
         }
 
     }
