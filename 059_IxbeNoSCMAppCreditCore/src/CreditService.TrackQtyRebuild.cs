@@ -137,7 +137,7 @@ WHEN MATCHED THEN UPDATE SET LT.FCLOSECREDITAMOUNT = TT.FNEWAMOUNT";
         {
             // Session temp table for staging closed-amount changes; the update field and form id
             // columns let one table hold changes for several fields and forms.
-            string tableName = DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_REBUILDCREDIT", @"(FARCHIVEENTRYID int NOT NULL DEFAULT(0),
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_REBUILDCREDIT", @"(FARCHIVEENTRYID int NOT NULL DEFAULT(0),
 FENTRYID int NOT NULL DEFAULT(0),
 FBASEUNITQTY decimal(23,10) NOT NULL DEFAULT(0),
 FOLDAMOUNT decimal(23,10) NOT NULL DEFAULT(0),
@@ -145,7 +145,6 @@ FNEWAMOUNT decimal(23,10)  NOT NULL DEFAULT(0),
 FDIFFAMOUNT decimal(23,10) NOT NULL DEFAULT(0),
 FUPDATEFIELD varchar(36) NOT NULL DEFAULT(' '),
 FFORMID varchar(36) NOT NULL DEFAULT(' ') )");
-            return tableName;
         }
 
         private List<long> GetOrderEntryIds(DynamicObjectCollection ordercreentrys)
