@@ -74,7 +74,7 @@ namespace IxbeNo.SCM.App.Credit.Core
             // This table holds archive rows widened with names, check-rule flags and amounts for
             // comparison. Flag columns are single characters, and amounts are DECIMAL(23,10) like
             // the other credit tables.
-            string tabName = DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_ARCCHECKDATA",
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_ARCCHECKDATA",
             @"(FID  INT,
 FARCHIVEENTRYID INT,
 FCHECKRULEID INT,
@@ -134,7 +134,6 @@ FSALERNAME NVARCHAR(255),
 FSALEGROUPNAME NVARCHAR(255)
 )");
 
-            return tabName;
         }
 
 
@@ -142,7 +141,7 @@ FSALEGROUPNAME NVARCHAR(255)
         {
             // This is a narrower copy of the archive check table. It adds FROWINVALIDDATE next to
             // the effective date and keeps only the IDs and amounts.
-            string tabName = DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_TMPARCCHECKDATA",
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_TMPARCCHECKDATA",
             @"(FID  INT,
 FARCHIVEENTRYID INT,
 FCHECKRULEID INT,
@@ -165,7 +164,6 @@ FSALEPERSONID  INT,
 FSALEGROUPID  INT
 )");
 
-            return tabName;
         }
 
         public static string CreateDimensionTmpTable(Context ctx)
@@ -173,7 +171,7 @@ FSALEGROUPID  INT
             // Most dimension columns default to zero or a blank, so inserts that skip a dimension
             // still leave a comparable non-null value. The three sales columns have no default and
             // stay null.
-            string tabName = DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_ARCDIMENSION",
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_ARCDIMENSION",
             @"(FID  varchar(36) DEFAULT(' '),
 FARCHIVEENTRYID INT DEFAULT(0),
 FORGID INT DEFAULT(0),
@@ -190,7 +188,6 @@ FSALEPERSONID  INT,
 FSALEGROUPID  INT
 )");
 
-            return tabName;
         }
 
         /// <summary>
@@ -229,7 +226,7 @@ FSALEGROUPID  INT DEFAULT(0)
             // Every column except the customer, date, type, form and bill ID columns is NOT NULL
             // with a default. Inserts must therefore supply those keys or accept zero or blank
             // values.
-            string tempTabName = DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_CREDITDETAIL",
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_CREDITDETAIL",
                     @"(FDETAILID varchar(36) NOT NULL DEFAULT(' '),
 FRECALID varchar(36) NOT NULL DEFAULT(' '),
 FORGID int NOT NULL DEFAULT(0),
@@ -248,7 +245,6 @@ FTYPE varchar(20),
 FFORMID varchar(36),
 FBILLID int ) ");
 
-            return tempTabName;
         }
 
         /// <summary>
@@ -258,14 +254,13 @@ FBILLID int ) ");
         {
             // FOPERTYPE defaults to '1' and FNOTE to a single space, so a bare insert records one
             // operation type with an empty note.
-            string tempTabName = DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_RESULTDETAIL",
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_RESULTDETAIL",
                     @"(FBILLFORMID varchar(36) NOT NULL DEFAULT(' '),
 FOPERTYPE char(1) NOT NULL DEFAULT('1'),
 FDEALCOUNT int NOT NULL DEFAULT(0),
 FSUCCESSCOUNT int NOT NULL DEFAULT(0),
 FNOTE nvarchar(255) NOT NULL DEFAULT(' ') )");
 
-            return tempTabName;
         }
 
 
@@ -276,7 +271,7 @@ FNOTE nvarchar(255) NOT NULL DEFAULT(' ') )");
         {
             // This table holds downstream-to-source link rows with quantities used to share out
             // credit. FFlag marks a row's state during that processing.
-            string tempTabName = DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_RELATION",
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_RELATION",
                    @"(FBillId int,
 FEntryId int,
 FBillFormId varchar(36),
@@ -291,7 +286,6 @@ FSumBaseUnitQty decimal(23,10),
 FFlag char(1)
 )");
 
-            return tempTabName;
         }
 
         public static string CreateReCalArchiveTempTable(Context ctx)
@@ -426,7 +420,7 @@ FFlag char(1)
             // This is a staging form of the bill-data table. It also carries bill type, status,
             // check point and the department and org IDs of both the archive and the bill, which
             // are needed to match bills to archives.
-            string tempTabName = DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_MIDCREDITBILLDATA",
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_MIDCREDITBILLDATA",
                    @"(
    FORGID               int                  not null default(0),
    FBILLID              int                  not null default(0),
@@ -447,7 +441,6 @@ FFlag char(1)
    FBILLORGID           int NOT NULL default(0)  
 )");
 
-            return tempTabName;
         }
 
         /// <summary>
@@ -473,7 +466,7 @@ FFlag char(1)
 
         public static string CreateTempBillWriteTable(Context ctx)
         {
-            string tempTabName = DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_BILLWRITETABLE",
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_BILLWRITETABLE",
                 @"(FID          varchar(36),
                     FFROMID          varchar(36),
                     FBILLID              int,
@@ -482,7 +475,6 @@ FFlag char(1)
                     FOBJECTTYPE          varchar(36),
                     FCURRENCYID         int,
                     FCURWRITTENOFFAMOUNTFOR            decimal(23,10)  )");
-            return tempTabName;
         }
 
         public static string CreateTempDistinctBillInfoTable(Context ctx)
@@ -508,7 +500,7 @@ FFlag char(1)
         {
             // FCurrencyId is mixed case, unlike the other columns. SQL Server resolves names by
             // the collation, so other databases may treat the case differently.
-            string tempTabName = DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_SUMWRITETABLE",
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_SUMWRITETABLE",
                 @"(FORGID                   int,
                     FOBJECTTYPE             varchar(36),
                     FOBJECTID              int,
@@ -517,17 +509,15 @@ FFlag char(1)
                     FARCHIVEENTRYID        int,
                     FCurrencyId             int,
                     FWRITTENOFFAMOUNT            decimal(23,10)  )");
-            return tempTabName;
         }
 
         public static string CreateTempNewEntryArchives(Context ctx)
         {
-            string tempTabName = DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_NEWENTRYARCHIVE",
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_NEWENTRYARCHIVE",
                 @"(FENTRYID     int,
                     FARCHIVEENTRYID        int,
                     FFORMID   varchar(36) ) ");
 
-            return tempTabName;
         }
 
         /// <summary>
@@ -537,7 +527,7 @@ FFlag char(1)
         {
             // Object type is VARCHAR(20) here, while most other tables use 36, so longer object
             // type values would not fit in this table.
-            string tempTabName = DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_UPDATETEMP",
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_UPDATETEMP",
                  @"(FARCHIVEENTRYID INT,
 FBILLID INT,
 FENTRYID INT,
@@ -558,7 +548,6 @@ FBASEUNITQTY DECIMAL(23,10),
 FCREDITSRCFORMID VARCHAR(36),
 FCREDITTARGETFORMID VARCHAR(36)  )");
 
-            return tempTabName;
         }
 
 
@@ -593,7 +582,7 @@ FCREDITTARGETFORMID VARCHAR(36)  )");
         {
             // Some defaults are an empty string rather than a space. Some databases store '' as
             // null, which the NOT NULL columns would then reject.
-            string tempTabName = DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_RECALRESULT",
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_RECALRESULT",
                 @"(FCTRLSCOPE varchar(20) NOT NULL DEFAULT(''),
               FORGID int NOT NULL DEFAULT(0),
               FDEPTID int NOT NULL DEFAULT(0),
@@ -614,12 +603,11 @@ FCREDITTARGETFORMID VARCHAR(36)  )");
               FCHECKPERIOD int NOT NULL DEFAULT(0),
               FEFFECTIVEDATE datetime NULL )");
 
-            return tempTabName;
         }
 
         public static string CreateRecalBalanceTempTable(Context ctx)
         {
-            string tempTabName = DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_CREBALANCE",
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_CREBALANCE",
                 @"(FORGID int NOT NULL DEFAULT(0),
               FOBJECTTYPE varchar(36) NOT NULL DEFAULT('1'),
               FOBJECTID int NOT NULL DEFAULT(0),
@@ -627,7 +615,6 @@ FCREDITTARGETFORMID VARCHAR(36)  )");
               FCURRENCYID int NOT NULL DEFAULT(0),
               FCREDITAMOUNT decimal(23,10) NOT NULL DEFAULT(0) )");
 
-            return tempTabName;
         }
 
         /// <summary>
@@ -637,7 +624,7 @@ FCREDITTARGETFORMID VARCHAR(36)  )");
         {
             // The BF and AF columns hold before and after values of the occupied and balance
             // credit amounts. FCREDITAMOUNT is the only nullable amount.
-            string tempTabName = DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_CRECLEANTB",
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_CRECLEANTB",
                 @"(FARCHIVEENTRYID int NOT NULL DEFAULT(0),
               FORGID int NOT NULL DEFAULT(0),
               FDEPTID int NOT NULL DEFAULT(0),
@@ -657,12 +644,11 @@ FCREDITTARGETFORMID VARCHAR(36)  )");
               FEFFECTIVEDATE DATETIME NULL,
               FROWINVALIDDATE DATETIME NULL)");
 
-            return tempTabName;
         }
 
         public static string CreateBfClearCreditUseTbTempTable(Context ctx)
         {
-            string tempTabName = DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_CRECLEANSUMTB",
+            return DBUtils.CreateSessionTemplateTable(ctx, "TM_CRE_CRECLEANSUMTB",
                 @"(FARCHIVEENTRYID int NOT NULL DEFAULT(0),
               FORGID int NOT NULL DEFAULT(0),
               FDEPTID int NOT NULL DEFAULT(0),
@@ -672,7 +658,6 @@ FCREDITTARGETFORMID VARCHAR(36)  )");
               FCHECKRULEID INT NOT NULL DEFAULT(0),
               FCURRENCYID INT NOT NULL DEFAULT(0),
               FCREDITAMOUNT DECIMAL(23,10) NOT NULL DEFAULT(0))");
-            return tempTabName;
         }
 
         /// <summary>
