@@ -389,10 +389,9 @@ namespace IxbeNo.SCM.App.Credit.Core.ScheduleService
             // first value the database returns is used.
             string str = @"SELECT FTIME FROM T_BAS_NETWORKCTRLRECORDS WHERE FNETCTRLID IN (
  SELECT FID FROM T_BAS_NETWORKCTRLOBJECT WHERE FMETAOBJECTID  = @metaObjectId AND FNUMBER = @number) ";
-            DateTime date = DBUtils.ExecuteScalar(ctx, str, DateTime.MinValue,
+            return DBUtils.ExecuteScalar(ctx, str, DateTime.MinValue,
                 new SqlParam("@metaObjectId", KDDbType.String, netctrlobjId),
                 new SqlParam("@number", KDDbType.String, netctrlNumber));
-            return date;
         }
 
 
