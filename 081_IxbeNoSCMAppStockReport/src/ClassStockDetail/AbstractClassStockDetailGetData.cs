@@ -657,7 +657,7 @@ namespace IxbeNo.SCM.App.Stock.Report.ClassStockDetail
             // Matches an entry row to a TSBD dimension row on every stock dimension. Produce and
             // expiry dates also match when both sides are NULL, which a plain equality would not
             // do.
-            string str = @" T.FSTOCKORGID=TSBD.FSTOCKORGID AND E.FMATERIALID=TSBD.FMATERIALID 
+            return @" T.FSTOCKORGID=TSBD.FSTOCKORGID AND E.FMATERIALID=TSBD.FMATERIALID 
                                 AND E.FOWNERTYPEID=TSBD.FOWNERTYPEID AND E.FOWNERID=TSBD.FOWNERID
                                 AND E.FKEEPERTYPEID=TSBD.FKEEPERTYPEID AND E.FKEEPERID=TSBD.FKEEPERID 
                                 AND E.FSTOCKID=TSBD.FSTOCKID AND E.FStockLocId=TSBD.FStockLocId 
@@ -667,7 +667,6 @@ namespace IxbeNo.SCM.App.Stock.Report.ClassStockDetail
                                 AND (E.FEXPIRYDATE=TSBD.FEXPIRYDATE OR (E.FEXPIRYDATE IS NULL AND TSBD.FEXPIRYDATE  IS NULL))
                                 AND E.FBOMID=TSBD.FBOMID  AND E.FMTONO = TSBD.FMTONO ";
 
-            return str;
 
         }
 
