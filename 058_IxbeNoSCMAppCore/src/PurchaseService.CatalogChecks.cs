@@ -191,8 +191,8 @@ namespace IxbeNo.SCM.App.Core
 
                 IMetaDataService svc = ServiceHelper.GetService<IMetaDataService>();
                 FormMetadata formMetaData = (FormMetadata)svc.Load(ctx, category, true);
-                BusinessInfo info2 = formMetaData.BusinessInfo;
-                DcxmlBinder binder = new DynamicObjectDcxmlBinder(info2);
+                BusinessInfo paramBusinessInfo = formMetaData.BusinessInfo;
+                DcxmlBinder binder = new DynamicObjectDcxmlBinder(paramBusinessInfo);
 
                 DcxmlSerializer serializer = new DcxmlSerializer(binder);
                 // The settings XML is read with primary key values ignored, so collection rows are
