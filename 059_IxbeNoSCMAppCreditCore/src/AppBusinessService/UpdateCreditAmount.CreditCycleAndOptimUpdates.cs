@@ -314,15 +314,15 @@ namespace IxbeNo.SCM.App.Credit.Core.AppBusinessService
 		private void OptimUpdateCreditOverData(Context ctx, UpdateCreditArgs args)
 		{
 			CreditService creditService = new CreditService();
-			bool haveCheckingItem = this.GetHaveCheckingItem(this.creditArcheiveTmpTable, "fcheckoveramount", "1");
-			bool haveCheckingItem2 = this.GetHaveCheckingItem(this.creditArcheiveTmpTable, "fcheckoverrate", "1");
+			bool checksOverAmount = this.GetHaveCheckingItem(this.creditArcheiveTmpTable, "fcheckoveramount", "1");
+			bool checksOverRate = this.GetHaveCheckingItem(this.creditArcheiveTmpTable, "fcheckoverrate", "1");
 			// The overdue amount feeds both the amount and the rate checks. The total receivable
 			// amount is refreshed only when a rule checks the rate.
-			if (haveCheckingItem || haveCheckingItem2)
+			if (checksOverAmount || checksOverRate)
 			{
 				creditService.UpdateCreditOverAmount(ctx, args);
 			}
-			if (haveCheckingItem2)
+			if (checksOverRate)
 			{
 				creditService.UpdateCreditTotalArAmount(ctx, args);
 			}
