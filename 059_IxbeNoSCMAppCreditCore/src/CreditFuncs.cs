@@ -174,13 +174,13 @@ namespace IxbeNo.SCM.App.Credit.Core
                             {
                                 materialGroupId = Convert.ToInt64(materialObj["MaterialGroup_Id"]);
                             }
-                            var rows2 = from p in creditItem
+                            var materialGroupRows = from p in creditItem
                                         where StringUtils.EqualsIgnoreCase(Convert.ToString(p["fobjecttype"]), "BD_MATERIALGROUP") &&
                                         Convert.ToInt64(p["fobjectid"]) == materialGroupId
                                 select p;
-                            if (!ObjectUtils.IsNullOrEmpty(rows2) && rows2.Count() > 0)
+                            if (!ObjectUtils.IsNullOrEmpty(materialGroupRows) && materialGroupRows.Count() > 0)
                             {
-                                foreach (var row in rows2)
+                                foreach (var row in materialGroupRows)
                                 {
                                     long fCurrencyId = Convert.ToInt64(row["fcurrencyId"]);
                                     if (fCurrencyId == createdOrgId)
