@@ -280,19 +280,19 @@ WHERE t1.FSESSIONID='{2}' AND t1.FLevel = {3}", RelationTable, tmp_SqlServerSQL,
                         var drbillids = DBUtils.ExecuteDynamicObject(ctx, sql);
                         if (!ObjectUtils.IsNullOrEmpty(drbillids) && drbillids.Count > 0)
                         {
-                            var lstbillId2 = new List<string>();
+                            var nextLevelBillIds = new List<string>();
                             foreach (DynamicObject drbillid in drbillids)
                             {
                                 var billid = Convert.ToString(drbillid["FBILLID"]);
-                                lstbillId2.Add(billid);
+                                nextLevelBillIds.Add(billid);
                             }
                             //继续下级
                             if (level >= 5)
                             {
-                                this.InsertSingleTrackByBatchBill(ctx, lstbillId2, firstsrcFormId, level);
+                                this.InsertSingleTrackByBatchBill(ctx, nextLevelBillIds, firstsrcFormId, level);
                                 continue;
                             }
-                            this.SaveTrackByBatchBillId(ctx, lstbillId2, level + 1, firstsrcFormId, isNegative);
+                            this.SaveTrackByBatchBillId(ctx, nextLevelBillIds, level + 1, firstsrcFormId, isNegative);
                         }
                     }
                 }
@@ -556,8 +556,8 @@ WHERE t1.{2} <>0 AND t1.{2} IN ( SELECT  FSRCENTRYID
                 {
                     var drs = dictTrack[srcId];
                     //只处理尚无下级单据的追踪单
-                    var drs2 = drs.Where(p => ObjectUtils.IsNullOrEmptyOrWhiteSpace(Convert.ToString(p[srcisPush]))).ToList();
-                    if (!ObjectUtils.IsNullOrEmpty(drs2) && drs2.Count > 0)
+                    var unpushedRows = drs.Where(p => ObjectUtils.IsNullOrEmptyOrWhiteSpace(Convert.ToString(p[srcisPush]))).ToList();
+                    if (!ObjectUtils.IsNullOrEmpty(unpushedRows) && unpushedRows.Count > 0)
                     {
                         //记录递归计算
                         decimal restBaseUnitQty = baseUnitQty;
@@ -565,7 +565,7 @@ WHERE t1.{2} <>0 AND t1.{2} IN ( SELECT  FSRCENTRYID
                         // The 4 row is taken whole and 6 remains. The 8 row is split: it keeps 2
                         // unlinked and a copy of 6 is linked to this entry. The remainder goes to
                         // -2 and the loop stops.
-                        foreach (var b in drs2)
+                        foreach (var b in unpushedRows)
                         {
                             var trackqty = Convert.ToDecimal(b["FBaseUnitQty"]);
                             var id = Convert.ToString(b["FID"]);
