@@ -90,7 +90,7 @@ namespace IxbeNo.SCM.App.Core
                 bool bIsEnableOffsetPur = CommonService.IsExistBizRelationship(ctx, 104L);
 
                 //生成采购申请单
-                foreach (var keyVar2 in classifyDic.Keys)
+                foreach (var erpClsKey in classifyDic.Keys)
                 {
                     //按照相同组织把数据插值到Dynamic单据体
                     reqBillObj = new DynamicObject(reqMeta.BusinessInfo.GetDynamicObjectType());
@@ -135,7 +135,7 @@ namespace IxbeNo.SCM.App.Core
                     reqBillObj["ApplicationDeptId_Id"] = lDeptId;
                     // The category code selects the bill type and request type. Codes other than
                     // "10" and "11" fall back to the material request type.
-                    switch (keyVar2)
+                    switch (erpClsKey)
                     {
                         case "10":
                             //固定资产
@@ -153,7 +153,7 @@ namespace IxbeNo.SCM.App.Core
                             break;
                     }
 
-                    var dataclassify = classifyDic[keyVar2];             
+                    var dataclassify = classifyDic[erpClsKey];             
                     int rows = 1;//初始行号
                     //计算价格
                     PurPriceArgsPackage priceArgsPackage = new PurPriceArgsPackage()
@@ -444,7 +444,7 @@ namespace IxbeNo.SCM.App.Core
                             reqBillObj["ApplicantId_Id"] = lStaffId;
                             reqBillObj["ApplicationDeptId_Id"] = lDeptId;
                             reqBillObj["FISPRICEEXCLUDETAX"] = true;//单价是否不含税
-                            switch (keyVar2)
+                            switch (erpClsKey)
                             {
                                 case "10":
                                     //固定资产
