@@ -486,8 +486,8 @@ WHERE T1.FCUSTID = @custId AND T2.FUSEORGID=@useorgId ";
                 if (!ObjectUtils.IsNullOrEmpty(this.MaterialField)
                     && StringUtils.EqualsIgnoreCase(item.DataEntity.DynamicObjectType.Name, MaterialField.Entity.DynamicObjectType.Name))// 判断更新字段是否包含物料字段
                 {
-                      var key2 = MaterialField.PropertyName;
-                    entryData.Material = item[key2] as DynamicObject;
+                      var materialKey = MaterialField.PropertyName;
+                    entryData.Material = item[materialKey] as DynamicObject;
                 }
                 // The row's per-object details are built from LstObjectAmount. That list must
                 // therefore be complete before any row is created.
@@ -767,11 +767,11 @@ WHERE T1.FCUSTID = @custId AND T2.FUSEORGID=@useorgId ";
                 }
                 else
                 {
-                    var archivesEntryGroup2 = checkRuleDycol.Where(p => ((p["fbilltypeid"]).ToString() == BillTypeId || (p["fbilltypeid"]).ToString() == "8F7BFAF1AB0A4DCFBCE09A540F19C5C3") && ((p["fctrlscope"]).ToString() == ctrlScope && Convert.ToInt64(p["forgid"]) == orgId && Convert.ToInt64(p["fcustomerid"]) == CustId && (p["fobjecttype"]).ToString() == "BD_MATERIALGROUP" && Convert.ToInt64(p["fobjectid"]) == materialId)).FirstOrDefault();
+                    var orgArchivesEntryGroup = checkRuleDycol.Where(p => ((p["fbilltypeid"]).ToString() == BillTypeId || (p["fbilltypeid"]).ToString() == "8F7BFAF1AB0A4DCFBCE09A540F19C5C3") && ((p["fctrlscope"]).ToString() == ctrlScope && Convert.ToInt64(p["forgid"]) == orgId && Convert.ToInt64(p["fcustomerid"]) == CustId && (p["fobjecttype"]).ToString() == "BD_MATERIALGROUP" && Convert.ToInt64(p["fobjectid"]) == materialId)).FirstOrDefault();
 
-                    if (!ObjectUtils.IsNullOrEmpty(archivesEntryGroup2) && !lstInfo.Contains(archivesEntryGroup2))
+                    if (!ObjectUtils.IsNullOrEmpty(orgArchivesEntryGroup) && !lstInfo.Contains(orgArchivesEntryGroup))
                     {
-                        lstInfo.Add(archivesEntryGroup2);
+                        lstInfo.Add(orgArchivesEntryGroup);
                     }
                 }
 
