@@ -29,7 +29,7 @@ namespace Kingdee.BOS.FileConvert.Core
         public bool TryConvert(string sourceFile, string targetFile, out string msg)
         {
             Logger.Info("BOS", string.Format("step7：进入ExecelToPDFConverter的Convert方法，sourceFile:{0}；targetFile:{1}", sourceFile, targetFile), true);
-            bool flag = false;
+            bool converted = false;
             msg = string.Empty;
             if (System.IO.File.Exists(targetFile))
             {
@@ -46,7 +46,7 @@ namespace Kingdee.BOS.FileConvert.Core
                 object p = "<workbook-password>";
                 this.workBook = this.application.Workbooks.Open(sourceFile, this.missing, this.missing, this.missing, p, this.missing, this.missing, this.missing, this.missing, this.missing, this.missing, this.missing, this.missing, this.missing, this.missing);
                 this.workBook.ExportAsFixedFormat(this.targetType, targetFile, XlFixedFormatQuality.xlQualityStandard, true, false, this.missing, this.missing, this.missing, this.missing);
-                flag = true;
+                converted = true;
             }
             catch (Exception exception)
             {
@@ -57,7 +57,7 @@ namespace Kingdee.BOS.FileConvert.Core
             {
                 this.Dispose();
             }
-            return flag;
+            return converted;
         }
 
         public void Dispose()
