@@ -34,10 +34,10 @@ namespace Kingdee.BOS.Package.ProductModel
             using (StringReader reader = new StringReader(xml))
             {
 
-                using (XmlReader reader2 = XmlReader.Create(reader, new XmlReaderSettings()))
+                using (XmlReader xmlReader = XmlReader.Create(reader, new XmlReaderSettings()))
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(T));
-                    return (serializer.Deserialize(reader2) as T);
+                    return (serializer.Deserialize(xmlReader) as T);
                 }
             }
         }
@@ -74,17 +74,17 @@ namespace Kingdee.BOS.Package.ProductModel
             StringBuilder builder = new StringBuilder();
             using (Utf8StringWriter writer = new Utf8StringWriter(builder))
             {
-                XmlWriter writer2 = XmlWriter.Create(writer, new XmlWriterSettings { Indent = true, Encoding = Encoding.UTF8 });
+                XmlWriter xmlWriter = XmlWriter.Create(writer, new XmlWriterSettings { Indent = true, Encoding = Encoding.UTF8 });
                 try
                 {
                     XmlSerializer serializer = new XmlSerializer(obj.GetType());
-                    serializer.Serialize(writer2, obj);
+                    serializer.Serialize(xmlWriter, obj);
                 }
                 finally
                 {
-                    if (writer2 != null)
+                    if (xmlWriter != null)
                     {
-                        writer2.Dispose();
+                        xmlWriter.Dispose();
                     }
                 }
             }
@@ -151,7 +151,7 @@ namespace Kingdee.BOS.Package.ProductModel
                 tDoc.XmlResolver = null;
                 tDoc.Load(target);
                 List<MergeItemInfor> items = GetItems(source);
-                bool flag = false;
+                bool targetChanged = false;
                 foreach (MergeItemInfor infor in items)
                 {
                     result.AppendLine(string.Format("Begin to merge node:{0}", infor.Condition));
@@ -162,7 +162,7 @@ namespace Kingdee.BOS.Package.ProductModel
                         if ((infor.OpeType == ActionType.AddOrUpdate) || (infor.OpeType == ActionType.Add))
                         {
                             nodeMerged = AddOrUpdateNode(sDoc, tDoc, infor);
-                            flag = nodeMerged || flag;
+                            targetChanged = nodeMerged || targetChanged;
                             if (nodeMerged && (result != null))
                             {
                                 result.AppendLine(string.Format("{0} node:{1}", infor.OpeType, infor.Condition));
@@ -171,7 +171,7 @@ namespace Kingdee.BOS.Package.ProductModel
                         else
                         {
                             nodeDeleted = DeleteNode(tDoc, infor);
-                            flag = nodeDeleted || flag;
+                            targetChanged = nodeDeleted || targetChanged;
                             if (nodeDeleted && (result != null))
                             {
                                 result.AppendLine(string.Format("{0} node:{1}", infor.OpeType, infor.Condition));
@@ -183,15 +183,15 @@ namespace Kingdee.BOS.Package.ProductModel
                         result.AppendLine(string.Format("Error:Fail to merge node, {0}", exception.Message));
                     }
                 }
-                if (flag)
+                if (targetChanged)
                 {
                     tDoc.Save(target);
                 }
                 return true;
             }
-            catch (Exception exception2)
+            catch (Exception ex)
             {
-                throw exception2;
+                throw ex;
             }
         }
 
@@ -214,33 +214,33 @@ namespace Kingdee.BOS.Package.ProductModel
             {
                 throw new Exception(string.Format("Can't find out the source node {0}", item.Condition));
             }
-            XmlNode node3 = FindNode(dest, item.Condition);
+            XmlNode destNode = FindNode(dest, item.Condition);
             bool nodeAppended = false;
-            if (node3 == null)
+            if (destNode == null)
             {
                 XmlNode parentNode = FindNode(dest, item.ParentNode);
                 if (parentNode == null)
                 {
                     throw new Exception(string.Format("Can't find out the parent node {0}", item.ParentNode));
                 }
-                node3 = parentNode.AppendChild(dest.CreateNode(XmlNodeType.Element, node.Name, node.NamespaceURI));
+                destNode = parentNode.AppendChild(dest.CreateNode(XmlNodeType.Element, node.Name, node.NamespaceURI));
                 sameNode = true;
                 nodeAppended = true;
             }
             if (!nodeAppended && !string.IsNullOrWhiteSpace(item.OpeCondition))
             {
-                XmlNode node5 = FindNode(dest, item.OpeCondition);
-                if (node5 == null)
+                XmlNode conditionNode = FindNode(dest, item.OpeCondition);
+                if (conditionNode == null)
                 {
                     return sameNode;
                 }
             }
             if (nodeAppended || (item.OpeType == ActionType.AddOrUpdate))
             {
-                sameNode = MergeNodeAttribute(node, node3, dest) || sameNode;
-                if (!string.Equals(node3.InnerXml, node.InnerXml, StringComparison.CurrentCultureIgnoreCase))
+                sameNode = MergeNodeAttribute(node, destNode, dest) || sameNode;
+                if (!string.Equals(destNode.InnerXml, node.InnerXml, StringComparison.CurrentCultureIgnoreCase))
                 {
-                    node3.InnerXml = node.InnerXml;
+                    destNode.InnerXml = node.InnerXml;
                     sameNode = true;
                 }
             }
@@ -266,9 +266,9 @@ namespace Kingdee.BOS.Package.ProductModel
                             System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                         if (match.Success)
                         {
-                            System.Text.RegularExpressions.Match match2 = System.Text.RegularExpressions.Regex.Match(input.Trim(), @"<!--(?<val>.*?)-->",
+                            System.Text.RegularExpressions.Match commentMatch = System.Text.RegularExpressions.Regex.Match(input.Trim(), @"<!--(?<val>.*?)-->",
                                 System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                            list.Add(MergeItemInfor.Parse("<" + match2.Groups["val"].Value + "/>"));
+                            list.Add(MergeItemInfor.Parse("<" + commentMatch.Groups["val"].Value + "/>"));
                         }
                     }
                     input = reader.ReadLine();
