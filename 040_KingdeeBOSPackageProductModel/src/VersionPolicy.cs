@@ -31,29 +31,29 @@ namespace Kingdee.BOS.Package.ProductModel
 
         private bool IncludeVer(Version src, Version target)
         {
-            bool flag = src == target;
-            if (((!flag && (src != null)) && ((target != null) && (src.Major == target.Major))) && (src.Minor == -1))
+            bool included = src == target;
+            if (((!included && (src != null)) && ((target != null) && (src.Major == target.Major))) && (src.Minor == -1))
             {
-                flag = true;
-                return flag;
+                included = true;
+                return included;
             }
-            if (((flag || (src == null)) || ((target == null) || (src.Major != target.Major))) || ((src.Minor != target.Minor) || (src.Build != -1)))
+            if (((included || (src == null)) || ((target == null) || (src.Major != target.Major))) || ((src.Minor != target.Minor) || (src.Build != -1)))
             {
-                if (!((flag || (src == null)) || ((target == null) || (src.Major != target.Major))))
+                if (!((included || (src == null)) || ((target == null) || (src.Major != target.Major))))
                 {
                     if ((src.Minor != target.Minor) || (src.Build != target.Build))
                     {
-                        return flag;
+                        return included;
                     }
                     if (src.Revision == -1)
                     {
-                        flag = true;
+                        included = true;
                     }
                 }
-                return flag;
+                return included;
             }
-            flag = true;
-            return flag;
+            included = true;
+            return included;
         }
 
         public Compatibility CompatibleWith(Version ver)
