@@ -56,18 +56,18 @@ namespace Kingdee.BOS.NotePrinting.Framework.Config
         /// </summary>
         public static void ConsoleDebugInfo(this RuntimeConfig config, string propKey, Func<string> getDebugMsgFunc)
         {
-            // A value of true from the category key is kept in flag and turns output on even when
+            // A value of true from the category key is kept in debugOn and turns output on even when
             // the general ConsoleDebugInfo switch is false.
-            bool flag = false;
+            bool debugOn = false;
             //优先从分类属性中获取
             //单类属性控制打印信息相对于通用属性控制优先级更高
             if (!ObjectUtils.IsNullOrEmptyOrWhiteSpace(propKey)
-                    && config.GetVariable<bool>(string.Format("{0}_{1}", "ConsoleDebugInfo", propKey), out flag)
-                    && !flag)
+                    && config.GetVariable<bool>(string.Format("{0}_{1}", "ConsoleDebugInfo", propKey), out debugOn)
+                    && !debugOn)
                 return;
 
-            flag = flag || config.GetVariableWithDefault<bool>("ConsoleDebugInfo", false);
-            if (!flag)
+            debugOn = debugOn || config.GetVariableWithDefault<bool>("ConsoleDebugInfo", false);
+            if (!debugOn)
                 return;
 
             // The message is built only after both switches allow it, so costly formatting is
