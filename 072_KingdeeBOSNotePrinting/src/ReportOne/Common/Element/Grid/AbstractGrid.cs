@@ -162,13 +162,13 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 		{
 			int indexOfRow = this.getIndexOfRow(row);
 			this.getRows().Remove(row);
-			bool flag = true;
-			if (flag)
+			bool rowRemoved = true;
+			if (rowRemoved)
 			{
 				MergeUtil.adjustDeleteRow(this, indexOfRow);
 			}
 
-			return flag;
+			return rowRemoved;
 		}
 
 		/// <summary>
@@ -236,8 +236,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 		{
 			int indexOfColumn = this.getIndexOfColumn(col);
 			this.getColumns().Remove(col);
-			bool flag = true;
-			if (flag)
+			bool columnRemoved = true;
+			if (columnRemoved)
 			{
 				for (int i = 0; i < this.getRowsCount(); i++)
 				{
@@ -247,7 +247,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Common.Element.Grid
 				MergeUtil.adjustDeleteCol(this, indexOfColumn);
 			}
 
-			return flag;
+			return columnRemoved;
 		}
 
 		/// <summary>
