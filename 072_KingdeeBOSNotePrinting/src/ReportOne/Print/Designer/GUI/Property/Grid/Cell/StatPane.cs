@@ -383,7 +383,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ce
         {
             // The current choice is remembered and restored below if the rebuilt list still
             // contains it. Otherwise the selection is cleared.
-            Field field2 = this._cmbField.SelectedItem as Field;
+            Field selectedField = this._cmbField.SelectedItem as Field;
             this._cmbField.Items.Clear();
             List<Field> list = this._mc as List<Field>;
             // The blank entry has no FieldObject, so choosing it falls through to the full list of
@@ -404,22 +404,22 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ce
             {
                 if (list != null && list.Count != 0)
                 {
-                    foreach (Field current2 in list)
+                    foreach (Field listedField in list)
                     {
-                        Field field3 = current2;
-                        if (field3.FieldObject == null)
+                        Field candidateField = listedField;
+                        if (candidateField.FieldObject == null)
                         {
-                            if (DataSourceUtil.IsSimleField(field3))
+                            if (DataSourceUtil.IsSimleField(candidateField))
                             {
-                                this._cmbField.Items.Add(field3);
+                                this._cmbField.Items.Add(candidateField);
                             }
                         }
                     }
                 }
             }
-            if (field2 != null && this._cmbField.Items.Contains(field2))
+            if (selectedField != null && this._cmbField.Items.Contains(selectedField))
             {
-                this._cmbField.SelectedItem = field2;
+                this._cmbField.SelectedItem = selectedField;
                 return;
             }
             this._cmbField.SelectedIndex = -1;
@@ -516,10 +516,10 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.GUI.Property.Grid.Ce
         private void cmbDaseData_SelectedIndexChanged(object sender, EventArgs e)
         {
             // The blank entry is a real Field, so choosing it still rebuilds the list.
-            Field field2 = this.cmbBaseDataField.SelectedItem as Field;
-            if (field2 != null)
+            Field selectedBaseDataField = this.cmbBaseDataField.SelectedItem as Field;
+            if (selectedBaseDataField != null)
             {
-                this.PrapareFieldsByBaseData(field2);
+                this.PrapareFieldsByBaseData(selectedBaseDataField);
             }
         }
 
