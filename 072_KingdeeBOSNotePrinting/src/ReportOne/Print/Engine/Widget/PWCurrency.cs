@@ -319,8 +319,8 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
         {
             // The leading minus is removed first so it is not counted as a digit when grouping,
             // then restored.
-            bool flag = val.IndexOf('-') == 0;
-            if (flag)
+            bool negative = val.IndexOf('-') == 0;
+            if (negative)
                 val = val.Substring(1);
             int i = val.IndexOf('.');
             if (i < 0)
@@ -335,7 +335,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
                     stringBuilder.Insert(num, ',');
                 val = stringBuilder.ToString();
             }
-            if (flag)
+            if (negative)
                 val = '-' + val;
             return val;
         }
