@@ -255,9 +255,9 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
                 // no data source there is nothing to check.
                 if (!ObjectUtils.IsNullOrEmpty(ds))
                 {
-                    bool flag = helper.DataHelper.HasPermission(picure.getDatasource(), picure.getOriValue());
+                    bool permitted = helper.DataHelper.HasPermission(picure.getDatasource(), picure.getOriValue());
                     // 没有权限
-                    if (!flag){
+                    if (!permitted){
                         // Without permission the fallback text is cleared so no replacement value
                         // shows where the hidden picture would be.
                         picure.NullOutPutText = String.Empty;
