@@ -33,11 +33,11 @@ namespace Kingdee.BOS.NotePrinting.Util
         {
             // Parses a marker such as "bindcurrencycode(ds,field)"; on success ds is "ds" and
             // fieldKey is "field".
-            bool flag = false;
+            bool parsed = false;
             if (StringUtils.IsEmpty(formatString))
-                return flag;
+                return parsed;
             if (formatString.IndexOf(BindCurrencyCode) == -1)
-                return flag;
+                return parsed;
             // Takes the text from the marker up to and including the first ")" after it; a missing
             // ")" makes the length negative and Substring throws.
             string markerText = formatString.Substring(formatString.IndexOf(BindCurrencyCode, formatString.IndexOf(BindCurrencyCode)), formatString.IndexOf(")", formatString.IndexOf(BindCurrencyCode) + BindCurrencyCode.Length) + 1 - formatString.IndexOf(BindCurrencyCode, formatString.IndexOf(BindCurrencyCode)));
@@ -55,11 +55,11 @@ namespace Kingdee.BOS.NotePrinting.Util
                     {
                         ds = strArray[0];
                         fieldKey = strArray[1];
-                        flag = true;
+                        parsed = true;
                     }
                 }
             }
-            return flag;
+            return parsed;
         }
 
         /// <summary>
