@@ -171,14 +171,14 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style
 			}
 			if (ssa.hasAttributes(ShareStyleAttributes.IGNORE_DECIMAL))
 			{
-				bool flag = ssa.isIgnoreDecimal();
+				bool ignoreDecimal = ssa.isIgnoreDecimal();
 				// Only a true flag is written, so a missing element is read back as unset rather
 				// than as false.
-				if (flag)
+				if (ignoreDecimal)
 				{
 					XmlElement xmlElement2 = xml.OwnerDocument.CreateElement("IgnoreDecimal", ns);
 					xmlElement.AppendChild(xmlElement2);
-					xmlElement2.InnerText = flag.ToString();
+					xmlElement2.InnerText = ignoreDecimal.ToString();
 				}
 			}
 			if (ssa.hasAttributes(ShareStyleAttributes.IGNORE_ZERO))
