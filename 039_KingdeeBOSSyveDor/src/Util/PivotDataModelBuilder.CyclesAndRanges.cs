@@ -434,35 +434,35 @@ namespace Kingdee.BOS.SyveDor.Util
                 // Column letters come from treating i as base 26: i % 26 gives the last letter (0
                 // = 'A'), i / 26 the leading part. For example, 0 gives "A", 25 gives "Z", 26
                 // gives "AA" and 27 gives "AB".
-                int num = i / 26;
-                int num2 = 0;
+                int middleDigit = i / 26;
+                int topDigit = 0;
                 // A third letter is only added once i / 26 exceeds 26, i.e. from i = 702 upward.
-                // For example, 702 gives num = 27, which splits into num2 = 1, num = 1, producing
-                // "AAA".
-                if (num > 26)
+                // For example, 702 gives middleDigit = 27, which splits into topDigit = 1,
+                // middleDigit = 1, producing "AAA".
+                if (middleDigit > 26)
                 {
-                    num2 = num / 26;
-                    num = num % 26;
+                    topDigit = middleDigit / 26;
+                    middleDigit = middleDigit % 26;
                     // An exact multiple of 26 in the middle digit is borrowed from the top digit,
                     // so that the middle letter becomes 'Z' rather than a character below 'A'.
-                    if (num == 0 && num2 > 1)
+                    if (middleDigit == 0 && topDigit > 1)
                     {
-                        num2--;
-                        num = 26;
+                        topDigit--;
+                        middleDigit = 26;
                     }
                 }
                 int index = i % 26 + 65;
                 char c = (char)index;
                 string value = "";
-                if (num2 > 0)
+                if (topDigit > 0)
                 {
-                    int index2 = num2 + 64;
-                    char c2 = (char)index2;
-                    value = c2.ToString() + ((char)(num + 64)).ToString() + c.ToString();
+                    int topCode = topDigit + 64;
+                    char topLetter = (char)topCode;
+                    value = topLetter.ToString() + ((char)(middleDigit + 64)).ToString() + c.ToString();
                 }
-                else if (num > 0)
+                else if (middleDigit > 0)
                 {
-                    value = ((char)(num + 64)).ToString() + c.ToString();
+                    value = ((char)(middleDigit + 64)).ToString() + c.ToString();
                 }
                 else
                 {
