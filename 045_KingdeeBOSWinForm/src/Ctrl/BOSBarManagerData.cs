@@ -1558,7 +1558,7 @@ namespace Kingdee.BOS.WinForm.Ctrl
                         Vector children = (Vector)subItem["Items"];
                         if (children != null)
                         {
-                            bool flag = false;
+                            bool visibleItemSeen = false;
                             Enu_BarItemStyle style = (Enu_BarItemStyle)subItem["Style"];
                             switch (style)
                             {
@@ -1575,12 +1575,12 @@ namespace Kingdee.BOS.WinForm.Ctrl
                                         Dictionary child = children[i] as Dictionary;
                                         if (((Enu_BarItemStyle)child["Style"]) == Enu_BarItemStyle.Separator)
                                         {
-                                            child["Visible"] = flag;
-                                            flag = false;
+                                            child["Visible"] = visibleItemSeen;
+                                            visibleItemSeen = false;
                                         }
                                         else
                                         {
-                                            flag = flag || ((bool)child["Visible"]);
+                                            visibleItemSeen = visibleItemSeen || ((bool)child["Visible"]);
                                         }
                                         // The recursion runs on every child, separators included.
                                         // A child that has no Items vector stops at its own null
@@ -1602,7 +1602,7 @@ namespace Kingdee.BOS.WinForm.Ctrl
                 Vector vector = (Vector)dctSubItem["Items"];
                 if (vector != null)
                 {
-                    bool flag = false;
+                    bool visibleItemSeen = false;
                     Enu_BarItemStyle style = (Enu_BarItemStyle)dctSubItem["Style"];
                     switch (style)
                     {
@@ -1610,7 +1610,7 @@ namespace Kingdee.BOS.WinForm.Ctrl
                         case Enu_BarItemStyle.ToolBar:
                         case Enu_BarItemStyle.PopupMenu:
                         case Enu_BarItemStyle.StatusBar:
-                            // This is the same backward pass as in ShowBarSeparator(): flag
+                            // This is the same backward pass as in ShowBarSeparator(): visibleItemSeen
                             // records whether any visible item has been seen since the last
                             // separator. The call then recurses, so nested sub menus are handled
                             // as well.
@@ -1619,12 +1619,12 @@ namespace Kingdee.BOS.WinForm.Ctrl
                                 Dictionary dictionary = vector[i] as Dictionary;
                                 if (((Enu_BarItemStyle)dictionary["Style"]) == Enu_BarItemStyle.Separator)
                                 {
-                                    dictionary["Visible"] = flag;
-                                    flag = false;
+                                    dictionary["Visible"] = visibleItemSeen;
+                                    visibleItemSeen = false;
                                 }
                                 else
                                 {
-                                    flag = flag || ((bool)dictionary["Visible"]);
+                                    visibleItemSeen = visibleItemSeen || ((bool)dictionary["Visible"]);
                                 }
                                 this.ShowBarSeparator(dictionary);
                             }
