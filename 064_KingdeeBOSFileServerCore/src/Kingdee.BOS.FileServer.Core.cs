@@ -828,8 +828,8 @@ namespace Kingdee.BOS.FileServer.Core.Utils
                         System.Text.RegularExpressions.RegexOptions.IgnoreCase
                         | System.Text.RegularExpressions.RegexOptions.Compiled
                         );
-                    bool flag = (elem.StartsWith("+") || elem.StartsWith("-") || elem.StartsWith("=") || elem.StartsWith("@"));
-                    if (flag && ContentContainFormulaKeyForCsv(elem))
+                    bool startsLikeFormula = (elem.StartsWith("+") || elem.StartsWith("-") || elem.StartsWith("=") || elem.StartsWith("@"));
+                    if (startsLikeFormula && ContentContainFormulaKeyForCsv(elem))
                     {
                         return true;
                     }
