@@ -325,7 +325,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
                 entity = this.BusinessInfo.GetEntity(dataSource.DataSourceId);
             }
 
-            bool flag = false;
+            bool hasSeqSort = false;
             var orderByList = new List<string>();
             // The cast assumes every sort item is a SystemR1PrintDataSortItem. Any other type
             // makes the cast yield null and throws.
@@ -335,12 +335,12 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             {
                 SystemR1PrintDataSortItem dataSortItem = (SystemR1PrintDataSortItem)sortFieldContainer;
                 string sortField = dataSortItem.getSortField();
-                // Any "X_FSeq" becomes plain "FSeq", and flag records that a sequence column is
+                // Any "X_FSeq" becomes plain "FSeq", and hasSeqSort records that a sequence column is
                 // already present, so the default seq sort is not appended again.
                 if (sortField.EndsWith("_FSeq", StringComparison.OrdinalIgnoreCase))
                 {
                     sortField = "FSeq";
-                    flag = true;
+                    hasSeqSort = true;
                 }
 
                 if (entity != null)
@@ -380,7 +380,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
                     if (sortField.EndsWith("_FSeq", StringComparison.OrdinalIgnoreCase))
                     {
                         sortField = "FSeq";
-                        flag = true;
+                        hasSeqSort = true;
                     }
 
                     if (entity != null)
@@ -409,7 +409,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
 
             // Adds a stable row order by the entity's seq column, as "alias.seqkey ASC". This is
             // skipped for merged prints and system report providers.
-            if (!flag &&
+            if (!hasSeqSort &&
                 !this.IsMergedPrint &&
                 !this.FormMetadata.IsNullOrEmpty() &&
                 !(this is SysReportNoteDataProvider)
@@ -864,11 +864,11 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             for (int index = 0; index < beforeGroupDataList.Count; ++index)
             {
                 DynamicObject dynamicObject = beforeGroupDataList[index];
-                bool flag = true;
+                bool groupMatched = true;
                 try
                 {
                     // 需确定dynamicObject分组后，是否满足分组表达式(即dataSource.GroupExpression)
-                    flag = ObjectUtils.Object2Bool(PrintCalcExprParser.GetExpressionValue(dataSource.GroupExpression, dynamicObject, true), true);
+                    groupMatched = ObjectUtils.Object2Bool(PrintCalcExprParser.GetExpressionValue(dataSource.GroupExpression, dynamicObject, true), true);
                 }
                 catch (Exception ex)
                 {
@@ -878,7 +878,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
                         string.Format("汇总管理表达式计算异常：{0}", dataSource.GroupExpression), ex);
                 }
 
-                if (flag)
+                if (groupMatched)
                 {
                     var groupKey = this.GetGroupKey(dynamicObject, stringList);
                     if (!dictionary.ContainsKey(groupKey))
@@ -1303,20 +1303,20 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             Dictionary<string, Field> basePtyImagefieldSet,
             out byte[] imgValue)
         {
-            bool flag = false;
+            bool isImageField = false;
             imgValue = null;
             if (StringUtils.IsEmpty(fieldKey) || value.IsNullOrEmptyOrWhiteSpace())
-                return flag;
+                return isImageField;
             // 需确定是否基础资料属性类型图片
             if (!this.IsBasePropertyImageField(fieldKey, businessInfo, basePtyImagefieldSet))
-                return flag;
+                return isImageField;
             if (ListUtils.IsEmpty(basePtyImagefieldSet) ||
                 !basePtyImagefieldSet.ContainsKey(fieldKey))
-                return flag;
+                return isImageField;
             Field field = basePtyImagefieldSet[fieldKey];
             if (field is ImageField)
             {
-                flag = true;
+                isImageField = true;
                 if (!value.IsNullOrEmptyOrWhiteSpace())
                 {
                     imgValue = Convert.FromBase64String(ObjectUtils.Object2String(value));
@@ -1324,7 +1324,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
             }
             else if (field is ImageFileServerField || field is PictureField)
             {
-                flag = true;
+                isImageField = true;
                 if (this.imageCacheDictionary == null)
                 {
                     this.imageCacheDictionary = new ConcurrentDictionary<string, byte[]>();
@@ -1341,7 +1341,7 @@ namespace Kingdee.BOS.NotePrinting.DataProvider
                     imgValue = imgByte;
                 }
             }
-            return flag;
+            return isImageField;
         }
 
         /// <summary>
