@@ -78,13 +78,13 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Designer.Model.XmlTrans.Grid
             DivideModel model = null;
             if (nodeCell.Attributes["showDivideLine"] != null)
             {
-                bool flag = false;
+                bool showLine = false;
                 string showDivideLineText = nodeCell.Attributes["showDivideLine"].Value;
                 if (!string.IsNullOrEmpty(showDivideLineText))
                 {
-                    flag = bool.Parse(showDivideLineText);
+                    showLine = bool.Parse(showDivideLineText);
                     model = new DivideModel();
-                    model.IsShowLine = flag;
+                    model.IsShowLine = showLine;
                     if ((nodeCell.Attributes["divideLineId"] != null) && !string.IsNullOrEmpty(nodeCell.Attributes["divideLineId"].Value))
                     {
                         StyleAttributes styleAttr = this._styleCache.GetStyle(nodeCell.Attributes["divideLineId"].Value);
