@@ -377,13 +377,13 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid {
         }
         
         private void dealIllogicalEnd(Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget.Datagrid.Context.TemporaryOutput tempOutput) {
-            bool flag = false;
+            bool anyIllogical = false;
             bool[] illogical = tempOutput.isIllogical();
             for (int i = 0; (i < illogical.Length); i = (i + 1)) {
-                flag = (flag 
+                anyIllogical = (anyIllogical 
                             || illogical[i]);
             }
-            if (flag) {
+            if (anyIllogical) {
                 // Output rows are walked backward for the number of temporary outputs; rows whose
                 // level is marked illogical get their hidden design rows reset so they are output
                 // again.
