@@ -273,12 +273,12 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Widget
                 {
                     for (int i = 0; i < array.Count<string>(); i++)
                     {
-                        bool flag = true;
+                        bool keyAbsent = true;
                         if (this.getAttrs().Contains(array[i]))
                         {
-                            flag = false;
+                            keyAbsent = false;
                         }
-                        if (flag)
+                        if (keyAbsent)
                         {
                             // The first value written for a key wins, so merging several
                             // neighbours gives priority to the one merged first.
