@@ -252,17 +252,17 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       int patternDot = this._pattern.IndexOf('.');
       int digitSlotsLeft = patternDot == -1 ? this._pattern.Length - 1 : patternDot - 1;
       bool fullFractionWritten = false;
-      for (int index4 = lastIntegerNode; index4 >= 0; --index4)
+      for (int nodeIndex = lastIntegerNode; nodeIndex >= 0; --nodeIndex)
       {
-        Node node = (Node) this._nodes[index4];
+        Node node = (Node) this._nodes[nodeIndex];
         if (node.isNumber())
         {
           // When decimals are ignored and the pattern has no decimal separator, the full fraction,
           // with its '.', is written at the first digit node so it is kept.
           if (isIgnoreDecimal && !fullFractionWritten && this._decimalSepIndex == -1 && val != -1)
           {
-            for (int index5 = strNum.Length - 1; index5 >= val; --index5)
-              stringBuilder.Append(strNum[index5]);
+            for (int charIndex = strNum.Length - 1; charIndex >= val; --charIndex)
+              stringBuilder.Append(strNum[charIndex]);
             fullFractionWritten = true;
           }
           if (digitIndex >= 0)
@@ -271,8 +271,8 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
             // pattern "#" still prints 12345 in full.
             if (digitSlotsLeft <= 0)
             {
-              for (int index5 = digitIndex; index5 >= 0; --index5)
-                stringBuilder.Append(strNum[index5]);
+              for (int charIndex = digitIndex; charIndex >= 0; --charIndex)
+                stringBuilder.Append(strNum[charIndex]);
               digitIndex = -1;
               continue;
             }
@@ -340,9 +340,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       int valuePointIndex = strNum.IndexOf('.');
       int index = valuePointIndex == -1 ? strNum.Length : valuePointIndex + 1;
       bool fractionAppended = false;
-      for (int index1 = firstFractionNode; index1 < this._nodes.Count; ++index1)
+      for (int nodeIndex = firstFractionNode; nodeIndex < this._nodes.Count; ++nodeIndex)
       {
-        Node node = (Node) this._nodes[index1];
+        Node node = (Node) this._nodes[nodeIndex];
         if (node.isNumber())
         {
           if (isIgnoreDecimal)
@@ -404,9 +404,9 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
       StringBuilder stringBuilder = new StringBuilder();
       // endString collects the literal nodes after the last digit node, so the trailing-zero trim
       // in FormatString can skip over them.
-      for (int index2 = this._nodes.Count - 1; index2 >= firstFractionNode; --index2)
+      for (int backNodeIndex = this._nodes.Count - 1; backNodeIndex >= firstFractionNode; --backNodeIndex)
       {
-        Node node = (Node) this._nodes[index2];
+        Node node = (Node) this._nodes[backNodeIndex];
         if (node.isNumber())
           break;
         stringBuilder.Insert(0, node.getText());
@@ -463,10 +463,10 @@ namespace Kingdee.BOS.NotePrinting.Ctrl.ExtCommon.DigitalStyle
 
     private string toStringNumber(Variant.Variant var, bool parse, bool isIgnoreDecimal)
     {
-      Decimal? decimal2 = this.Var2Decimal(var, parse, isIgnoreDecimal);
-      if (!decimal2.HasValue)
+      Decimal? decimalValue = this.Var2Decimal(var, parse, isIgnoreDecimal);
+      if (!decimalValue.HasValue)
         return (string) null;
-      return this.HandleThousandSep(decimal2.Value);
+      return this.HandleThousandSep(decimalValue.Value);
     }
 
     private string HandleThousandSep(Decimal val)
