@@ -194,7 +194,7 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style
 				sA.append(Styles._defaultSSA, false);
 				ssa = sA;
 			}
-			Style style2;
+			Style sharedStyle;
 			object obj = Styles._styles[ssa];
 			if (obj == null)
 			{
@@ -204,13 +204,13 @@ namespace Kingdee.BOS.NotePrinting.ZENTEDEX.Style
 				{
 					Styles._styles[style] = style;
 				}
-				style2 = style;
+				sharedStyle = style;
 			}
 			else
 			{
-				style2 = (Style)obj;
+				sharedStyle = (Style)obj;
 			}
-			return style2;
+			return sharedStyle;
 		}
 		public static Style.KDFontShell getFontShell(string name, int style, float size)
 		{
