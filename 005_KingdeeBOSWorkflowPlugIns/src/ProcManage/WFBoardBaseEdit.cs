@@ -518,10 +518,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
             // Running means any status other than 1, 4 and 3. Completed is 1 or 4, and 3 belongs
             // to the stuck count, so a new status value lands in the running count.
             var sql = "select count(0) from t_wf_procinst where fstatus <> '1' and fstatus <> '4' and fstatus <> '3'";
-            var count01 = DBServiceHelper.ExecuteScalar<int>(this.Context, sql, 0);
+            var runningCount = DBServiceHelper.ExecuteScalar<int>(this.Context, sql, 0);
 
-            var sql1 = "select count(0) from t_wf_procinst where fstatus = '1' or fstatus = '4'";
-            var count02 = DBServiceHelper.ExecuteScalar<int>(this.Context, sql1, 0);
+            var completedSql = "select count(0) from t_wf_procinst where fstatus = '1' or fstatus = '4'";
+            var completedCount = DBServiceHelper.ExecuteScalar<int>(this.Context, completedSql, 0);
 
             DateTime systemNow = TimeServiceHelper.GetSystemDateTime(this.Context);
             // The cutoff is built from the server time, not the client clock. The DateTime text is
@@ -531,7 +531,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
             // minutes ago, or status 2 where every assignment is non-zero and none is still 0. The
             // OR groups are closed by the " ) " appended below, so anything added in between falls
             // inside the third group.
-            string sql2 = $@"select count(0)  from t_wf_procinst a where  
+            string stuckSql = $@"select count(0)  from t_wf_procinst a where  
 	 a.fstatus ='3' or  (a.fstatus ='0' and a.fcreatetime < {"{TS '" + TS + "' }"}) or
 	(exists (select fassignid from t_wf_assign b where a.fprocinstid=b.fprocinstid and a.fstatus = '2' and b.fstatus <> '0') 
 	 and
@@ -545,20 +545,20 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
                     // These status-2 processes stay counted as stuck only when no image-system
                     // record for them is in state 1 or 3. This applies only when the image-system
                     // parameter is "True".
-                    sql2 += @"and
+                    stuckSql += @"and
 	 not exists (select fascprocinstid from t_asc_procinst b where a.fprocinstid=b.fprocinstid and a.fstatus = '2' and (b.fstate = 1 or b.fstate = 3)) ";
                 }
             }
 
             // Status-2 processes are also excluded from the stuck count when any of their
             // activities has a row in T_WF_MAPSTATEMQSTORE.
-            sql2 += @"and
+            stuckSql += @"and
 	 not exists (select b.fprocinstid from t_wf_actinst b inner join T_WF_MAPSTATEMQSTORE c on b.factinstid = c.factinstid where a.fprocinstid = b.fprocinstid) ";
 
-            sql2 += " ) ";
-            var count03 = DBServiceHelper.ExecuteScalar<int>(this.Context, sql2, 0);
+            stuckSql += " ) ";
+            var stuckCount = DBServiceHelper.ExecuteScalar<int>(this.Context, stuckSql, 0);
 
-            return new Tuple<int, int, int>(count01, count02, count03);
+            return new Tuple<int, int, int>(runningCount, completedCount, stuckCount);
         }
 
         /// <summary>
