@@ -306,22 +306,22 @@ namespace Kingdee.BOS.Core.DynamicForm
 
         public virtual void SetValue(Field field, object value, int row)
         {
-            DynamicObject rowObj2 = this.GetFieldDataObject(field, row);
-            if (rowObj2 == null)
+            DynamicObject fieldRowObj = this.GetFieldDataObject(field, row);
+            if (fieldRowObj == null)
             {
                 // A sub-head has a single row that may not exist yet; it is created on first write
                 // so the value is not silently dropped.
                 if (field.Entity is SubHeadEntity)
                 {
                     this.CreateNewEntryRow(field.Entity);
-                    rowObj2 = this.GetFieldDataObject(field, row);
+                    fieldRowObj = this.GetFieldDataObject(field, row);
                 }
-                if (rowObj2 == null)
+                if (fieldRowObj == null)
                 {
                     return;
                 }
             }
-            this.SetValue(field, rowObj2, value, row);
+            this.SetValue(field, fieldRowObj, value, row);
         }
 
         public virtual void SetValue(Field field, DynamicObject activeRow, object value, int rowIndex)
@@ -1150,13 +1150,13 @@ namespace Kingdee.BOS.Core.DynamicForm
                         this.ModelDataChanged(this, new ModelDataChangedEventArgs(entity, null, null, tempRow, null, copyRowDyObj, collection.Parent, RaiseEventType.RowAdded));
                     }
 
-                    CreateNewEntryEventArgs eventArgs2 = new CreateNewEntryEventArgs(entity, tempRow);
+                    CreateNewEntryEventArgs createEntryArgs = new CreateNewEntryEventArgs(entity, tempRow);
                     if (this.EventsProxy != null)
                     {
-                        EventsProxy.FireAfterCreateNewEntryRow(eventArgs2);
+                        EventsProxy.FireAfterCreateNewEntryRow(createEntryArgs);
                     }
 
-                    row = eventArgs2.Row;
+                    row = createEntryArgs.Row;
                     if (this.ModelDataChanged != null && !IsIniting)
                     {
                         this.ModelDataChanged(this, new ModelDataChangedEventArgs(entity, null, null, row, null, copyRowDyObj, collection.Parent, RaiseEventType.RowAddedPacked));
@@ -1925,10 +1925,10 @@ namespace Kingdee.BOS.Core.DynamicForm
                         }
                         dict.Add(i, number);
                     }
-                    var result1 = LoadFieldDataWithCoreFilter(new BatchBaseDataQueryInputParam(item, dict, dict.Count, 0));
-                    if (result1 != null && result1.Count > 0)
+                    var loadedByNumber = LoadFieldDataWithCoreFilter(new BatchBaseDataQueryInputParam(item, dict, dict.Count, 0));
+                    if (loadedByNumber != null && loadedByNumber.Count > 0)
                     {
-                        result.Add(new Tuple<RelatedFlexGroupField, BaseDataField, List<BatchBaseDataQueryParam>>(flexField, item, result1));
+                        result.Add(new Tuple<RelatedFlexGroupField, BaseDataField, List<BatchBaseDataQueryParam>>(flexField, item, loadedByNumber));
                     }
                 }
             }
@@ -2040,16 +2040,16 @@ namespace Kingdee.BOS.Core.DynamicForm
 
                     // Only items that still load under the core filter are added, in the order of
                     // the source row.
-                    var loadedObjs2 = this.LoadRefDataWithCoreFilter(baseField, newObj, items);
+                    var coreFilteredObjs = this.LoadRefDataWithCoreFilter(baseField, newObj, items);
 
                     var dyColl = (DynamicObjectCollection)baseField.RefEntityDynamicProperty.GetValue(newObj);
-                    int inumber = loadedObjs2.Length;
+                    int inumber = coreFilteredObjs.Length;
 
                     for (int j = 0; j < inumber; j++)
                     {
                         var dy = new DynamicObject(baseField.RefEntityDynamicObjectType);
-                        baseField.RefIDDynamicProperty.SetValue(dy, loadedObjs2[j]["Id"]);
-                        baseField.DynamicProperty.SetValue(dy, loadedObjs2[j]);
+                        baseField.RefIDDynamicProperty.SetValue(dy, coreFilteredObjs[j]["Id"]);
+                        baseField.DynamicProperty.SetValue(dy, coreFilteredObjs[j]);
                         dyColl.Add(dy);
                     }
                 }
@@ -2694,12 +2694,12 @@ namespace Kingdee.BOS.Core.DynamicForm
             {
                 // A key that is not a field still goes to plug-ins so they can handle it or
                 // cancel.
-                var eventArgs2 = new BeforeUpdateValueEventArgs(key, value, row);
+                var nonFieldUpdateArgs = new BeforeUpdateValueEventArgs(key, value, row);
                 if (this.EventsProxy != null)
                 {
-                    this.EventsProxy.FireBeforeUpdateValue(eventArgs2);
+                    this.EventsProxy.FireBeforeUpdateValue(nonFieldUpdateArgs);
                 }
-                if (eventArgs2.Cancel)
+                if (nonFieldUpdateArgs.Cancel)
                 {
                     this.FireModelCanelUpdateValue(key, row);
                 }
