@@ -41,18 +41,18 @@ namespace Kingdee.BOS.Core.Objects.ThemeSolution
             var retlist = new List<KDThemeCategroy>();
 
             //导航栏
-            var pageinfo1 = new KDThemeCategroy();
+            var navigationBarCategory = new KDThemeCategroy();
             // Lookups match on the pair of category Id and TargetKey, so renaming an Id or key
             // breaks FindFistTargetColor for existing callers.
-            pageinfo1.Id = "NavigationBar";
-            pageinfo1.Name = ResManager.LoadKDString("导航栏", "00231886000010891",SubSystemType.FORM ,Array.Empty<object>());
+            navigationBarCategory.Id = "NavigationBar";
+            navigationBarCategory.Name = ResManager.LoadKDString("导航栏", "00231886000010891",SubSystemType.FORM ,Array.Empty<object>());
             var item = new List<KDThemeItemInfo>();
-            pageinfo1.ThemeItemInfos = item;
+            navigationBarCategory.ThemeItemInfos = item;
 
             KDThemeItemInfo o = new KDThemeItemInfo();
             o.TargetKey = "NavigationBack";
             o.TargetName = ResManager.LoadKDString("主页导航栏背景色", "00231886000009019", SubSystemType.FORM, Array.Empty<object>());
-            o.CategroyId = pageinfo1.Id;
+            o.CategroyId = navigationBarCategory.Id;
             // Colors are written either as #AARRGGBB or as #RRGGBB. GenerateHoverColor and
             // GenerateDeeperColor only rewrite strings of length 9 or 7.
             o.DefColor = "#FF276FF5";
@@ -64,37 +64,37 @@ namespace Kingdee.BOS.Core.Objects.ThemeSolution
             o.TargetName = ResManager.LoadKDString("主页导航栏字体颜色", "00231886000010893", SubSystemType.FORM, Array.Empty<object>());
            
             o.DefColor = "#FFFFFFFF";
-            o.CategroyId = pageinfo1.Id;
+            o.CategroyId = navigationBarCategory.Id;
             item.Add(o);
 
-            retlist.Add(pageinfo1);
+            retlist.Add(navigationBarCategory);
 
             //页签层
-            var pageinfo2 =new KDThemeCategroy();
-            pageinfo2.Id= "MainTabControl";
-            pageinfo2.Name = ResManager.LoadKDString("页签层", "00231886000009021", SubSystemType.FORM, Array.Empty<object>());
+            var mainTabControlCategory =new KDThemeCategroy();
+            mainTabControlCategory.Id= "MainTabControl";
+            mainTabControlCategory.Name = ResManager.LoadKDString("页签层", "00231886000009021", SubSystemType.FORM, Array.Empty<object>());
             item= new List<KDThemeItemInfo>();
-            pageinfo2.ThemeItemInfos = item;
+            mainTabControlCategory.ThemeItemInfos = item;
 
              o = new KDThemeItemInfo();
             o.TargetKey = "MainTabFontNormal";
             o.TargetName = ResManager.LoadKDString("主页签字体正常颜色", "00231886000009022", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#333333";
-            o.CategroyId = pageinfo2.Id;
+            o.CategroyId = mainTabControlCategory.Id;
             item.Add(o);
 
              o = new KDThemeItemInfo();
             o.TargetKey = "MainTabFontSelect";
             o.TargetName = ResManager.LoadKDString("主页签字体选中颜色", "00231886000010896", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#276FF5";
-            o.CategroyId = pageinfo2.Id;
+            o.CategroyId = mainTabControlCategory.Id;
             item.Add(o);
 
              o = new KDThemeItemInfo();
             o.TargetKey = "MainTabHeaderBack";
             o.TargetName = ResManager.LoadKDString("主页签头部背景色", "00231886000009024", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#F5F7FB";
-            o.CategroyId = pageinfo2.Id;
+            o.CategroyId = mainTabControlCategory.Id;
             item.Add(o);
 
 
@@ -102,37 +102,37 @@ namespace Kingdee.BOS.Core.Objects.ThemeSolution
             o.TargetKey = "MainTabPageBack";
             o.TargetName = ResManager.LoadKDString("主页签背景色", "00231886000009025", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#FAFCFF";
-            o.CategroyId = pageinfo2.Id;
+            o.CategroyId = mainTabControlCategory.Id;
             item.Add(o);
 
-            retlist.Add(pageinfo2);
+            retlist.Add(mainTabControlCategory);
             //操作层
 
-            var pageinfo3 = new KDThemeCategroy();
-            pageinfo3.Id = "MainToolBar";
-            pageinfo3.Name = ResManager.LoadKDString("操作层", "00231886000009026", SubSystemType.FORM, Array.Empty<object>());
+            var mainToolBarCategory = new KDThemeCategroy();
+            mainToolBarCategory.Id = "MainToolBar";
+            mainToolBarCategory.Name = ResManager.LoadKDString("操作层", "00231886000009026", SubSystemType.FORM, Array.Empty<object>());
             item = new List<KDThemeItemInfo>();
-            pageinfo3.ThemeItemInfos = item;
+            mainToolBarCategory.ThemeItemInfos = item;
 
             o = new KDThemeItemInfo();
             o.TargetKey = "MenuFontNormal";
             o.TargetName = ResManager.LoadKDString("菜单项字体正常颜色", "00231886000009027", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#010000";
-            o.CategroyId = pageinfo3.Id;
+            o.CategroyId = mainToolBarCategory.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
             o.TargetKey = "MenuFontHover";
             o.TargetName = ResManager.LoadKDString("菜单项字体划过颜色", "00231886000009028", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#276FF5";
-            o.CategroyId = pageinfo3.Id;
+            o.CategroyId = mainToolBarCategory.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
             o.TargetKey = "MenuItemBackHover";
             o.TargetName = ResManager.LoadKDString("菜单项划过背景色", "00231886000009029", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#E0EFFF";
-            o.CategroyId = pageinfo3.Id;
+            o.CategroyId = mainToolBarCategory.Id;
             item.Add(o);
 
 
@@ -140,37 +140,37 @@ namespace Kingdee.BOS.Core.Objects.ThemeSolution
             o.TargetKey = "MenuBack";
             o.TargetName = ResManager.LoadKDString("菜单背景色", "00231886000010903", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#FFFFFF";
-            o.CategroyId = pageinfo3.Id;
+            o.CategroyId = mainToolBarCategory.Id;
             item.Add(o);
 
-            retlist.Add(pageinfo3);
+            retlist.Add(mainToolBarCategory);
 
             //表格
-            var pageinfo4 = new KDThemeCategroy();
-            pageinfo4.Id = "BillList";
-            pageinfo4.Name = ResManager.LoadKDString("表格", "00231886000009031", SubSystemType.FORM, Array.Empty<object>());
+            var billListCategory = new KDThemeCategroy();
+            billListCategory.Id = "BillList";
+            billListCategory.Name = ResManager.LoadKDString("表格", "00231886000009031", SubSystemType.FORM, Array.Empty<object>());
             item = new List<KDThemeItemInfo>();
-            pageinfo4.ThemeItemInfos = item;
+            billListCategory.ThemeItemInfos = item;
 
             o = new KDThemeItemInfo();
             o.TargetKey = "HeadFont";
             o.TargetName = ResManager.LoadKDString("表格列头字体颜色", "00231886000009032", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#333333";
-            o.CategroyId = pageinfo4.Id;
+            o.CategroyId = billListCategory.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
             o.TargetKey = "HeadBack";
             o.TargetName = ResManager.LoadKDString("表格列头背景色", "00231886000009033", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#E2E7EF";
-            o.CategroyId = pageinfo4.Id;
+            o.CategroyId = billListCategory.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
             o.TargetKey = "HeadSplitLine";
             o.TargetName = ResManager.LoadKDString("表格列头分割线颜色", "00231886000009034", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#AAADB4";
-            o.CategroyId = pageinfo4.Id;
+            o.CategroyId = billListCategory.Id;
             item.Add(o);
 
 
@@ -178,89 +178,89 @@ namespace Kingdee.BOS.Core.Objects.ThemeSolution
             o.TargetKey = "TableBack";
             o.TargetName = ResManager.LoadKDString("表格背景色", "00231886000009035", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#FCFCFC";
-            o.CategroyId = pageinfo4.Id;
+            o.CategroyId = billListCategory.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
             o.TargetKey = "TableSplitLine";
             o.TargetName = ResManager.LoadKDString("表格分割线颜色", "00231886000009036", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#D5D8DD";
-            o.CategroyId = pageinfo4.Id;
+            o.CategroyId = billListCategory.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
             o.TargetKey = "TableCellSelectedBorder";
             o.TargetName = ResManager.LoadKDString("表格单元格选中框颜色", "00231886000009037", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#5582F3";
-            o.CategroyId = pageinfo4.Id;
+            o.CategroyId = billListCategory.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
             o.TargetKey = "TableRowSelectedBack";
             o.TargetName = ResManager.LoadKDString("表格选中行背景色", "00231886000009038", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#E0E8FF";
-            o.CategroyId = pageinfo4.Id;
+            o.CategroyId = billListCategory.Id;
             item.Add(o);
 
-            retlist.Add(pageinfo4);
+            retlist.Add(billListCategory);
             //控件
-            var pageinfo5 = new KDThemeCategroy();
-            pageinfo5.Id = "Control";
-            pageinfo5.Name = ResManager.LoadKDString("控件（通用）", "00231886000010912", SubSystemType.FORM, Array.Empty<object>());
+            var controlCategory = new KDThemeCategroy();
+            controlCategory.Id = "Control";
+            controlCategory.Name = ResManager.LoadKDString("控件（通用）", "00231886000010912", SubSystemType.FORM, Array.Empty<object>());
             item = new List<KDThemeItemInfo>();
-            pageinfo5.ThemeItemInfos = item;
+            controlCategory.ThemeItemInfos = item;
 
 
             o = new KDThemeItemInfo();
             o.TargetKey = "LinkControlFont";
             o.TargetName = ResManager.LoadKDString("链接颜色", "00231886000009040", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#5582F3";
-            o.CategroyId = pageinfo5.Id;
+            o.CategroyId = controlCategory.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
             o.TargetKey = "ButtonControlBack";
             o.TargetName = ResManager.LoadKDString("按钮默认背景色", "00231886000009041", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#5582F3";
-            o.CategroyId = pageinfo5.Id;
+            o.CategroyId = controlCategory.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
             o.TargetKey = "ButtonControlFont";
             o.TargetName = ResManager.LoadKDString("按钮默认字体颜色", "00231886000009042", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#FFFFFF";
-            o.CategroyId = pageinfo5.Id;
+            o.CategroyId = controlCategory.Id;
             item.Add(o);
 
-            retlist.Add(pageinfo5);
+            retlist.Add(controlCategory);
 
             //单据页签
-            var pageinfo6 = new KDThemeCategroy();
-            pageinfo6.Id = "TabControl";
-            pageinfo6.Name = ResManager.LoadKDString("单据页签", "00231886000009043", SubSystemType.FORM, Array.Empty<object>());
+            var tabControlCategory = new KDThemeCategroy();
+            tabControlCategory.Id = "TabControl";
+            tabControlCategory.Name = ResManager.LoadKDString("单据页签", "00231886000009043", SubSystemType.FORM, Array.Empty<object>());
             item = new List<KDThemeItemInfo>();
-            pageinfo6.ThemeItemInfos = item;
+            tabControlCategory.ThemeItemInfos = item;
 
 
             o = new KDThemeItemInfo();
             o.TargetKey = "TabControlHeaderBack";
             o.TargetName = ResManager.LoadKDString("单据页签头部背景色", "00231886000009044", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#FCFCFC";
-            o.CategroyId = pageinfo6.Id;
+            o.CategroyId = tabControlCategory.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
             o.TargetKey = "TabControlBack";
             o.TargetName = ResManager.LoadKDString("单据页签背景色", "00231886000009045", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#FCFCFC";
-            o.CategroyId = pageinfo6.Id;
+            o.CategroyId = tabControlCategory.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
             o.TargetKey = "TabItemNormalFore";
             o.TargetName = ResManager.LoadKDString("单据页签项字体正常颜色", "00231886000009046", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#000000";
-            o.CategroyId = pageinfo6.Id;
+            o.CategroyId = tabControlCategory.Id;
 
             item.Add(o);
 
@@ -268,7 +268,7 @@ namespace Kingdee.BOS.Core.Objects.ThemeSolution
             o.TargetKey = "TabItemHoverFore";
             o.TargetName = ResManager.LoadKDString("单据页签项字体划过颜色", "00231886000009047", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#5797FF";
-            o.CategroyId = pageinfo6.Id;
+            o.CategroyId = tabControlCategory.Id;
             item.Add(o);
 
 
@@ -276,7 +276,7 @@ namespace Kingdee.BOS.Core.Objects.ThemeSolution
             o.TargetKey = "TabItemSelectFore";
             o.TargetName = ResManager.LoadKDString("单据页签项字体选中颜色", "00231886000010921", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#FCFCFC";
-            o.CategroyId = pageinfo6.Id;
+            o.CategroyId = tabControlCategory.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
@@ -284,24 +284,24 @@ namespace Kingdee.BOS.Core.Objects.ThemeSolution
             o.TargetName = ResManager.LoadKDString("单据页签项正常背景色", "00231886000009049", SubSystemType.FORM, Array.Empty<object>());
             // Alpha 00 makes this color fully transparent.
             o.DefColor = "#00FFFFFF";
-            o.CategroyId = pageinfo6.Id;
+            o.CategroyId = tabControlCategory.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
             o.TargetKey = "TabItemHoverBack";
             o.TargetName = ResManager.LoadKDString("单据页签项划过背景色", "00231886000010923", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#E0E8FF";
-            o.CategroyId = pageinfo6.Id;
+            o.CategroyId = tabControlCategory.Id;
             item.Add(o);
 
             o = new KDThemeItemInfo();
             o.TargetKey = "TabItemSelectBack";
             o.TargetName = ResManager.LoadKDString("单据页签项选中背景色", "00231886000009051", SubSystemType.FORM, Array.Empty<object>());
             o.DefColor = "#5582F3";
-            o.CategroyId = pageinfo6.Id;
+            o.CategroyId = tabControlCategory.Id;
             item.Add(o);
 
-            retlist.Add(pageinfo6);
+            retlist.Add(tabControlCategory);
             //如果启用自定义的内容，则加入进去
             if (_customCategroy != null && _customCategroy.Count > 0)
             {
