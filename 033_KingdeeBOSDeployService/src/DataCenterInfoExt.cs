@@ -1588,11 +1588,11 @@ ALTER TABLE T_META_FORMENUM ADD FISSYSPRESET CHAR(1) DEFAULT '1' NOT NULL;";
             IDBService dbService = ServiceFactory.GetDBService(ctx);
             //业务包检查是否已导入,有则进行更新，没有则导入
             string sql = @"select count(1) from T_BOS_COMPOSITEPACKAGE where FCPID = @FCPID and FVERSION=@FVERSION";
-            SqlParam param1 = new SqlParam("@FCPID", KDDbType.AnsiString, manifest.PackageId);
-            SqlParam param2 = new SqlParam("@FVERSION", KDDbType.AnsiString, "0.0".Equals(manifest.Version) ? "0.0.0.0" : manifest.Version);
+            SqlParam cpIdParam = new SqlParam("@FCPID", KDDbType.AnsiString, manifest.PackageId);
+            SqlParam cpVersionParam = new SqlParam("@FVERSION", KDDbType.AnsiString, "0.0".Equals(manifest.Version) ? "0.0.0.0" : manifest.Version);
             // Nothing is written when this exact id and version already exist; a different version
             // replaces the row.
-            bool needInst = (dbService.ExecuteScalar<int>(ctx, sql, 0, param1, param2) == 0);
+            bool needInst = (dbService.ExecuteScalar<int>(ctx, sql, 0, cpIdParam, cpVersionParam) == 0);
 
             //操作SQL
             List<SqlObject> sqlCollection = new List<SqlObject>();
@@ -1803,10 +1803,10 @@ ALTER TABLE T_META_FORMENUM ADD FISSYSPRESET CHAR(1) DEFAULT '1' NOT NULL;";
             string result = "";
 
             string sql = @"select count(1) from T_BOS_Package where FPkgId = @FPkgId and FVersion=@FVersion";
-            SqlParam param1 = new SqlParam("@FPkgId", KDDbType.AnsiString, manifest.PackageId);
-            SqlParam param2 = new SqlParam("@FVersion", KDDbType.AnsiString, "0.0".Equals(manifest.Version) ? "0.0.0.0" : manifest.Version);
+            SqlParam pkgIdParam = new SqlParam("@FPkgId", KDDbType.AnsiString, manifest.PackageId);
+            SqlParam pkgVersionParam = new SqlParam("@FVersion", KDDbType.AnsiString, "0.0".Equals(manifest.Version) ? "0.0.0.0" : manifest.Version);
 
-            bool needInst = (dbService.ExecuteScalar<int>(ctx, sql, 0, param1, param2) == 0);
+            bool needInst = (dbService.ExecuteScalar<int>(ctx, sql, 0, pkgIdParam, pkgVersionParam) == 0);
 
             //操作SQL
             List<SqlObject> sqlCollection = new List<SqlObject>();
@@ -2580,12 +2580,12 @@ ALTER TABLE T_META_FORMENUM ADD FISSYSPRESET CHAR(1) DEFAULT '1' NOT NULL;";
                 IDBService dbService = ServiceFactory.GetDBService(ctx);
 
                 // Ids are de-duplicated before the split function receives them.
-                SqlParam param001 = new SqlParam("@FCPIDs", DbType.String, pkgIdCollection.Distinct().ToArray());
+                SqlParam cpIdsParam = new SqlParam("@FCPIDs", DbType.String, pkgIdCollection.Distinct().ToArray());
                 string getPkgsSql = @"SELECT FEXTPACKAGEID FROM t_BOS_CompositePackageDetail T1 WHERE EXISTS (select 1 from table(fn_StrSplit(@FCPIDs, ',', 2)) T2 WHERE T1.FCPID = T2.FID)";
-                var dynObj = dbService.ExecuteDynamicObject(ctx, getPkgsSql, null, null, CommandType.Text, param001);
+                var dynObj = dbService.ExecuteDynamicObject(ctx, getPkgsSql, null, null, CommandType.Text, cpIdsParam);
                 var pkgIds = dynObj.Select(d => d["FEXTPACKAGEID"] as string);
 
-                SqlParam param002 = new SqlParam("@FPKGIDs", DbType.String, pkgIds.Distinct().ToArray());
+                SqlParam pkgIdsParam = new SqlParam("@FPKGIDs", DbType.String, pkgIds.Distinct().ToArray());
                 string deleteInstall = @"DELETE FROM T_BOS_Package WHERE EXISTS (select 1 from table(fn_StrSplit(@FPKGIDs, ',', 2)) T2 WHERE FPKGID = T2.FID)";
 
                 string deleteInstallL = @"DELETE FROM T_BOS_Package_L WHERE EXISTS (select 1 from table(fn_StrSplit(@FPKGIDs, ',', 2)) T2 WHERE FPKGID = T2.FID)";
@@ -2601,13 +2601,13 @@ ALTER TABLE T_META_FORMENUM ADD FISSYSPRESET CHAR(1) DEFAULT '1' NOT NULL;";
 
                 // Child packages are removed before the composite tables, because their ids come
                 // from the detail rows read above.
-                dbService.Execute(ctx, deleteInstall, new List<SqlParam> { param002 });
-                dbService.Execute(ctx, deleteInstallL, new List<SqlParam> { param002 });
-                dbService.Execute(ctx, deleteDepend, new List<SqlParam> { param002 });
-                dbService.Execute(ctx, deleteExclu, new List<SqlParam> { param002 });
+                dbService.Execute(ctx, deleteInstall, new List<SqlParam> { pkgIdsParam });
+                dbService.Execute(ctx, deleteInstallL, new List<SqlParam> { pkgIdsParam });
+                dbService.Execute(ctx, deleteDepend, new List<SqlParam> { pkgIdsParam });
+                dbService.Execute(ctx, deleteExclu, new List<SqlParam> { pkgIdsParam });
 
-                dbService.Execute(ctx, sqlDelcompositepackage, new List<SqlParam> { param001 });
-                dbService.Execute(ctx, delCompositepackagedetail, new List<SqlParam> { param001 });
+                dbService.Execute(ctx, sqlDelcompositepackage, new List<SqlParam> { cpIdsParam });
+                dbService.Execute(ctx, delCompositepackagedetail, new List<SqlParam> { cpIdsParam });
             }
             catch (Exception)
             {
