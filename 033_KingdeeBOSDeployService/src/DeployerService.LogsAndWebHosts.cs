@@ -205,11 +205,11 @@ WHERE
                 var ip = mgmt.IpAddress.Length> 36 ? mgmt.IpAddress.Substring(0, 36) : mgmt.IpAddress;
                 IDataCenterService dcSvr = ServiceFactory.GetDataCenterService(mgmt);
                 IDBService dbsvr = ServiceFactory.GetDBService(mgmt);
-                SqlParam operationId1 = new SqlParam("@FOPERATION", DbType.String, operationId);
-                SqlParam pkgId1 = new SqlParam("@FPRDPKG", DbType.String, pkgId);
-                SqlParam pkgLogId1 = new SqlParam("@FID", DbType.AnsiString, returnPkgLogId);
+                SqlParam operationIdParam = new SqlParam("@FOPERATION", DbType.String, operationId);
+                SqlParam pkgIdParam = new SqlParam("@FPRDPKG", DbType.String, pkgId);
+                SqlParam pkgLogIdParam = new SqlParam("@FID", DbType.AnsiString, returnPkgLogId);
                 SqlParam host = new SqlParam("@FCOMPUTER", DbType.String, mgmt.ComputerName);
-                SqlParam ip1 = new SqlParam("@FIP", DbType.String, ip);
+                SqlParam ipParam = new SqlParam("@FIP", DbType.String, ip);
 
 
                 SqlParam usrId = new SqlParam("@FUSERID", DbType.String, mgmt.UserId);
@@ -218,11 +218,11 @@ WHERE
                        
                 string insSqlLog = "INSERT INTO T_BOS_PRDPKGLOG(FID,FPRDPKG,FOPERATION,FCOMPUTER,FIP,FUSERID,FDATE,FPKGVERSION) VALUES(@FID,@FPRDPKG,@FOPERATION,@FCOMPUTER,@FIP,@FUSERID,@FDATE,@FPKGVERSION)";
 
-                dbsvr.Execute(mgmt, insSqlLog, new List<SqlParam>() { pkgLogId1,
-                    pkgId1,
-                    operationId1,
+                dbsvr.Execute(mgmt, insSqlLog, new List<SqlParam>() { pkgLogIdParam,
+                    pkgIdParam,
+                    operationIdParam,
                     host,
-                    ip1,
+                    ipParam,
                     usrId,
                     date,
                     pkgVersion
@@ -239,8 +239,8 @@ WHERE
 
                 // Same replace-then-insert order as in WritePackageLog. Here the detail text is
                 // the logFile argument and the data center is targetDCId rather than ctx.DBId.
-                dbsvr.Execute(mgmt, delSqlLogDetail, new List<SqlParam>() { pkgLogId1, dataCenterId });
-                dbsvr.Execute(mgmt, insSqlLogDetail, new List<SqlParam>() { entryId, pkgLogId1, datetime, deailLog, dataCenterId });
+                dbsvr.Execute(mgmt, delSqlLogDetail, new List<SqlParam>() { pkgLogIdParam, dataCenterId });
+                dbsvr.Execute(mgmt, insSqlLogDetail, new List<SqlParam>() { entryId, pkgLogIdParam, datetime, deailLog, dataCenterId });
 
             }
             catch(Exception ex)
