@@ -1134,17 +1134,17 @@ namespace Kingdee.BOS.DeployService
             // Each id is bound as its own parameter (@FCPID0, @FCPID1, ...) instead of being
             // joined into the SQL text.
             var pkgParams = pkgIdCollection.Select((e, i) => new SqlParam("@FCPID" + i, System.Data.DbType.String, e)).ToArray();
-            string sql1 = "SELECT FCPID FROM T_BOS_COMPOSITEPACKAGE WHERE FCPID IN(" + string.Join(",", pkgIdCollection.Select((e, i) => "@FCPID" + i)) + ")";
-            DynamicObjectCollection dycollSql1 = dbSvr.ExecuteDynamicObject(managementDCCtx, sql1, null, null, System.Data.CommandType.Text, pkgParams);
-            if (dycollSql1 != null && dycollSql1.Count > 0)
+            string compositeSql = "SELECT FCPID FROM T_BOS_COMPOSITEPACKAGE WHERE FCPID IN(" + string.Join(",", pkgIdCollection.Select((e, i) => "@FCPID" + i)) + ")";
+            DynamicObjectCollection compositeRows = dbSvr.ExecuteDynamicObject(managementDCCtx, compositeSql, null, null, System.Data.CommandType.Text, pkgParams);
+            if (compositeRows != null && compositeRows.Count > 0)
             {
-                var cpids = dycollSql1.Select(e => e["FCPID"] as string).ToList();
+                var cpids = compositeRows.Select(e => e["FCPID"] as string).ToList();
                 var cpParams = cpids.Select((e, i) => new SqlParam("@FCPID" + i, System.Data.DbType.String, e)).ToArray();
-                string sql2 = "SELECT FEXTPACKAGEID FROM T_BOS_COMPOSITEPACKAGEDETAIL WHERE FCPID IN(" + string.Join(",", cpids.Select((e, i) => "@FCPID" + i)) + ")";
-                DynamicObjectCollection dycollSql2 = dbSvr.ExecuteDynamicObject(managementDCCtx, sql2, null, null, System.Data.CommandType.Text, cpParams);
-                if (dycollSql2 != null && dycollSql2.Count > 0)
+                string detailSql = "SELECT FEXTPACKAGEID FROM T_BOS_COMPOSITEPACKAGEDETAIL WHERE FCPID IN(" + string.Join(",", cpids.Select((e, i) => "@FCPID" + i)) + ")";
+                DynamicObjectCollection detailRows = dbSvr.ExecuteDynamicObject(managementDCCtx, detailSql, null, null, System.Data.CommandType.Text, cpParams);
+                if (detailRows != null && detailRows.Count > 0)
                 {
-                    pkgIdCollection.AddRange(dycollSql2.Select(e => e["FEXTPACKAGEID"] as string));
+                    pkgIdCollection.AddRange(detailRows.Select(e => e["FEXTPACKAGEID"] as string));
                 }
                 // Composite ids are removed only after their detail ids are appended, so the
                 // detail ids end up at the end of the list.
@@ -1172,8 +1172,8 @@ namespace Kingdee.BOS.DeployService
                     var pkgDir = PackageRepository.Current.getPackageExtractedDir(item);
                     foreach (var p in mf.ResourceItems.Where(t => t.ResourceType == ResourceType.CompositedPackage))
                     {
-                        var mf2 = PackageRepository.Current.GetManifestFromPkg(Path.Combine(pkgDir, p.FilePath));
-                        cltPkgs.AddRange(GetPkgIdsCollection(new List<string>() { mf2.PackageId }));
+                        var childManifest = PackageRepository.Current.GetManifestFromPkg(Path.Combine(pkgDir, p.FilePath));
+                        cltPkgs.AddRange(GetPkgIdsCollection(new List<string>() { childManifest.PackageId }));
                     }
                     continue;
                 }
