@@ -166,8 +166,8 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
         private JSONObject BuildHeader(IDynamicFormModel model, BillMobileDataConfig cfg)
         {
             JSONObject jo = new JSONObject();
-            JSONArray ja1 = new JSONArray();
-            JSONArray ja2 = new JSONArray();
+            JSONArray headerNames = new JSONArray();
+            JSONArray headerValues = new JSONArray();
 
             if (model == null || model.Context == null)
                 return jo;
@@ -209,12 +209,12 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
                 // Header values are always read with row index 0.
                 object fieldVal = GetFieldValueHelper.GetValue(cfg.Metadata, model, cfg.Info, field, dataRow, 0, this.View);
 
-                ja1.Add(field.Name.ToString());
-                ja2.Add(Convert.ToString(fieldVal));
+                headerNames.Add(field.Name.ToString());
+                headerValues.Add(Convert.ToString(fieldVal));
             }
 
-            jo.Put("THeader", ja1);
-            jo.Put("TBody", ja2);
+            jo.Put("THeader", headerNames);
+            jo.Put("TBody", headerValues);
             return jo;
         }
 
@@ -429,7 +429,7 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
         private JSONObject BuildHeaderJson(IDynamicFormModel model, BillMobileDataConfig cfg)
         {
             JSONObject jo = new JSONObject();
-            JSONArray ja1 = new JSONArray();
+            JSONArray billHeadItems = new JSONArray();
             if (model == null || model.Context == null)
                 return jo;
 
@@ -578,10 +578,10 @@ namespace Kingdee.BOS.Workflow.Models.Mobile
                     first["Value"] = fieldVal == null ? string.Empty : Convert.ToString(fieldVal);
                 }
 
-                ja1.Add(first);
+                billHeadItems.Add(first);
             }
 
-            jo.Put("TBillHead", ja1);
+            jo.Put("TBillHead", billHeadItems);
             return jo;
         }
 
