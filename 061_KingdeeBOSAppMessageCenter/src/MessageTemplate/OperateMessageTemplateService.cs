@@ -67,10 +67,10 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
                         if (!string.IsNullOrWhiteSpace(channelInfo.Title.Trim())  && !string.IsNullOrWhiteSpace(channelInfo.Content.Trim()))
                         {
                             channelInfo.IsValidContent = true;
-                            List<string> sList1 = new List<string>();
-                            sList1.Add(channelInfo.Title);
-                            sList1.Add(channelInfo.Content);
-                            channelInfo.BusInfoMessageVariables = ParseFieldVariable(sList1);
+                            List<string> noticeTexts = new List<string>();
+                            noticeTexts.Add(channelInfo.Title);
+                            noticeTexts.Add(channelInfo.Content);
+                            channelInfo.BusInfoMessageVariables = ParseFieldVariable(noticeTexts);
                         }
                         else
                         {
@@ -85,9 +85,9 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
                         if (!string.IsNullOrWhiteSpace(channelInfo.Content.Trim()))
                         {
                             channelInfo.IsValidContent = true;
-                            List<string> sList2 = new List<string>();
-                            sList2.Add(channelInfo.Content);
-                            channelInfo.BusInfoMessageVariables = ParseFieldVariable(sList2);
+                            List<string> bannerTexts = new List<string>();
+                            bannerTexts.Add(channelInfo.Content);
+                            channelInfo.BusInfoMessageVariables = ParseFieldVariable(bannerTexts);
                         }
                         else
                         {
@@ -110,9 +110,9 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
                         if (!string.IsNullOrWhiteSpace(channelInfo.Content.Trim()))
                         {
                             channelInfo.IsValidContent = true;
-                            List<string> sList3 = new List<string>();
-                            sList3.Add(channelInfo.Content);
-                            channelInfo.BusInfoMessageVariables = ParseFieldVariable(sList3);
+                            List<string> funcTexts = new List<string>();
+                            funcTexts.Add(channelInfo.Content);
+                            channelInfo.BusInfoMessageVariables = ParseFieldVariable(funcTexts);
                         }
                         else
                         {
@@ -130,10 +130,10 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
                         if (!string.IsNullOrWhiteSpace(channelInfo.Title.Trim()) && !string.IsNullOrWhiteSpace(channelInfo.Content.Trim()))
                         {
                             channelInfo.IsValidContent = true;
-                            List<string> sList1 = new List<string>();
-                            sList1.Add(channelInfo.Title);
-                            sList1.Add(channelInfo.Content);
-                            channelInfo.BusInfoMessageVariables = ParseFieldVariable(sList1);
+                            List<string> noticeTexts = new List<string>();
+                            noticeTexts.Add(channelInfo.Title);
+                            noticeTexts.Add(channelInfo.Content);
+                            channelInfo.BusInfoMessageVariables = ParseFieldVariable(noticeTexts);
                         }
                         else
                         {
@@ -169,9 +169,9 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
                 if (!string.IsNullOrWhiteSpace(channelInfo.Content.Trim()))
                 {
                     channelInfo.IsValidContent = true;
-                    List<string> sList1 = new List<string>();
-                    sList1.Add(channelInfo.Content);
-                    channelInfo.BusInfoMessageVariables = ParseFieldVariable(sList1);
+                    List<string> msgTexts = new List<string>();
+                    msgTexts.Add(channelInfo.Content);
+                    channelInfo.BusInfoMessageVariables = ParseFieldVariable(msgTexts);
                 }
                 else
                 {
@@ -204,10 +204,10 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
                 if (!string.IsNullOrWhiteSpace(channelInfo.Title.Trim()) && !string.IsNullOrWhiteSpace(channelInfo.Content.Trim()))
                 {
                     channelInfo.IsValidContent = true;
-                    List<string> sList1 = new List<string>();
-                    sList1.Add(channelInfo.Title);
-                    sList1.Add(channelInfo.Content);
-                    channelInfo.BusInfoMessageVariables = ParseFieldVariable(sList1);
+                    List<string> mailTexts = new List<string>();
+                    mailTexts.Add(channelInfo.Title);
+                    mailTexts.Add(channelInfo.Content);
+                    channelInfo.BusInfoMessageVariables = ParseFieldVariable(mailTexts);
                 }
                 else
                 {
@@ -247,10 +247,10 @@ namespace Kingdee.BOS.App.MessageCenter.MessageTemplate
                 if (!string.IsNullOrWhiteSpace(channelInfo.Title.Trim()) && !string.IsNullOrWhiteSpace(channelInfo.Content.Trim()))
                 {
                     channelInfo.IsValidContent = true;
-                    List<string> sList1 = new List<string>();
-                    sList1.Add(channelInfo.Title);
-                    sList1.Add(channelInfo.Content);
-                    channelInfo.BusInfoMessageVariables = ParseFieldVariable(sList1);
+                    List<string> lightAppTexts = new List<string>();
+                    lightAppTexts.Add(channelInfo.Title);
+                    lightAppTexts.Add(channelInfo.Content);
+                    channelInfo.BusInfoMessageVariables = ParseFieldVariable(lightAppTexts);
                 }
                 else
                 {
