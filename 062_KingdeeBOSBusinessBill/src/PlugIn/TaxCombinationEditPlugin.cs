@@ -669,10 +669,10 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
             if (fCustomerOrsupplierKey.LookUpObject.FormId == "BD_Supplier")
             {
                 para.PartnerType = PartnerType.Supplier;
-                var valueObj1 = this.View.Model.GetValue(fCustomerOrsupplierKey.Key);
-                if (valueObj1 != null)
+                var supplierValue = this.View.Model.GetValue(fCustomerOrsupplierKey.Key);
+                if (supplierValue != null)
                 {
-                    var objValue = (DynamicObject)valueObj1;
+                    var objValue = (DynamicObject)supplierValue;
                     para.SupplierOrCustomer = objValue["Id"].ToString();
                     if (!objValue.DynamicObjectType.Properties.ContainsKey("SupplierFinance"))
                     {
@@ -687,10 +687,10 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
             else
             {
                 para.PartnerType = PartnerType.Customer;
-                var valueObj2 = this.View.Model.GetValue(fCustomerOrsupplierKey.Key);
-                if (valueObj2 != null)
+                var customerValue = this.View.Model.GetValue(fCustomerOrsupplierKey.Key);
+                if (customerValue != null)
                 {
-                    var objValue = (DynamicObject)valueObj2;
+                    var objValue = (DynamicObject)customerValue;
                     para.SupplierOrCustomer = objValue["Id"].ToString();
                     if (!objValue.DynamicObjectType.Properties.ContainsKey("TaxType_Id"))
                     {
@@ -704,10 +704,10 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
             }
 
             {
-                var valueObj3 = this.View.Model.GetValue(fMaterialField.Key, row);
-                if (valueObj3 != null)
+                var materialValue = this.View.Model.GetValue(fMaterialField.Key, row);
+                if (materialValue != null)
                 {
-                    var objValue = (DynamicObject)valueObj3;
+                    var objValue = (DynamicObject)materialValue;
                     para.Material = objValue["Id"].ToString();
                     if (!objValue.DynamicObjectType.Properties.ContainsKey("MaterialBase"))
                     {
@@ -1570,7 +1570,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
                 }
             }
 
-            var material2 = _materialField.First();
+            var firstMaterialField = _materialField.First();
 
             StringBuilder filter = new StringBuilder(" FDOCUMENTSTATUS = 'C' AND FFORBIDSTATUS = 'A' ");
             if (this.View.BusinessInfo.GetField("FDate") != null && this.View.Model.GetValue("FDate") != null)
@@ -1590,7 +1590,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
 
             if (para == null)
             {
-                para = PrepareTaxRuleConditionParam(material2.Value.Key, e.Row, TaxType.TaxRate);
+                para = PrepareTaxRuleConditionParam(firstMaterialField.Value.Key, e.Row, TaxType.TaxRate);
             }
             var result = svc.GetTaxRuleResult(para, this.View.Context);
             // Without a matching rule, the filter keeps only the status and date conditions.
@@ -1602,7 +1602,7 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
 
             if (e.BaseDataField == null)
             {
-                QueryTaxRuleListReturnTaxRate(filter.ToString(), material2.Key.RelateTaxRate, e.Row);
+                QueryTaxRuleListReturnTaxRate(filter.ToString(), firstMaterialField.Key.RelateTaxRate, e.Row);
                 return;
             }
 
@@ -1727,10 +1727,10 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
             if (fCustomerOrsupplierKey.LookUpObject.FormId == "BD_Supplier")
             {
                 para.PartnerType = GlobalTax.PartnerType.Supplier;
-                var valueObj1 = this.View.Model.GetValue(fCustomerOrsupplierKey.Key);
-                if (valueObj1 != null)
+                var supplierObject = this.View.Model.GetValue(fCustomerOrsupplierKey.Key);
+                if (supplierObject != null)
                 {
-                    var objValue = (DynamicObject)valueObj1;
+                    var objValue = (DynamicObject)supplierObject;
                     para.SupplierOrCustomer = objValue["Id"].ToString();
                     if (!objValue.DynamicObjectType.Properties.ContainsKey("SupplierFinance"))
                     {
@@ -1745,10 +1745,10 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
             else
             {
                 para.PartnerType = GlobalTax.PartnerType.Customer;
-                var valueObj2 = this.View.Model.GetValue(fCustomerOrsupplierKey.Key);
-                if (valueObj2 != null)
+                var customerObject = this.View.Model.GetValue(fCustomerOrsupplierKey.Key);
+                if (customerObject != null)
                 {
-                    var objValue = (DynamicObject)valueObj2;
+                    var objValue = (DynamicObject)customerObject;
                     para.SupplierOrCustomer = objValue["Id"].ToString();
                     if (!objValue.DynamicObjectType.Properties.ContainsKey("TaxType_Id"))
                     {
@@ -1762,10 +1762,10 @@ namespace Kingdee.BOS.Business.Bill.PlugIn
             }
 
             {
-                var valueObj3 = this.View.Model.GetValue(fMaterialField.Key, row);
-                if (valueObj3 != null)
+                var materialObject = this.View.Model.GetValue(fMaterialField.Key, row);
+                if (materialObject != null)
                 {
-                    var objValue = (DynamicObject)valueObj3;
+                    var objValue = (DynamicObject)materialObject;
                     para.Material = objValue["Id"].ToString();
                     if (!objValue.DynamicObjectType.Properties.ContainsKey("MaterialBase"))
                     {
