@@ -225,10 +225,10 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 				else
 				{
 					long baseDataID = this.View.Model.GetBaseDataID(this.BillSourceInfo.FSRCSETTLETYPEID, row);
-					long baseDataID2 = this.View.Model.GetBaseDataID(this.BillHeadInfo.FPAYORGID, 0);
-					long baseDataID3 = this.View.Model.GetBaseDataID("FPAYPURPOSEID", row);
+					long payOrgId = this.View.Model.GetBaseDataID(this.BillHeadInfo.FPAYORGID, 0);
+					long payPurposeId = this.View.Model.GetBaseDataID("FPAYPURPOSEID", row);
 					this.View.Model.GetBaseDataID("FSRCCOSTID", row);
-					bool groupFlagBySysParam = this.GetGroupFlagBySysParam(this.Context, baseDataID2);
+					bool groupFlagBySysParam = this.GetGroupFlagBySysParam(this.Context, payOrgId);
 					int entryRowCount = this.View.Model.GetEntryRowCount(this.BillSourceInfo.EntryKey);
 					string text = string.Empty;
 					if (this.View.Model.DataObject.DynamicObjectType.Properties.Contains("SOURCESYSTEM"))
@@ -305,7 +305,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 										}
 										if (baseDataID == this.View.Model.GetBaseDataID(this.BillSourceInfo.FSRCSETTLETYPEID, i))
 										{
-											if (baseDataID3 == this.View.Model.GetBaseDataID("FPAYPURPOSEID", i))
+											if (payPurposeId == this.View.Model.GetBaseDataID("FPAYPURPOSEID", i))
 											{
 												d += Convert.ToDecimal(this.View.Model.GetValue(this.BillSourceInfo.CurrentBizAmount, i));
 											}
@@ -317,8 +317,8 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 								orderno = ((orderno == null) ? " " : orderno);
 								for (int j = 0; j < this.BillMainDetailEntryRow; j++)
 								{
-									long baseDataID4 = this.View.Model.GetBaseDataID(this.BillMainDetailInfo.FSETTLETYPEID, j);
-									long baseDataID5 = this.View.Model.GetBaseDataID(this.BillMainDetailInfo.FPURPOSEID, j);
+									long entrySettleTypeId = this.View.Model.GetBaseDataID(this.BillMainDetailInfo.FSETTLETYPEID, j);
+									long entryPurposeId = this.View.Model.GetBaseDataID(this.BillMainDetailInfo.FPURPOSEID, j);
 									this.View.Model.GetBaseDataID("FCOSTID", j);
 									long detailOrderEntryId = this.View.Model.GetValue<long>("FORDERENTRYID", j, 0L);
 									long detailMaterialId = this.View.Model.GetValue<long>("FMATERIALID", j, 0L);
@@ -346,9 +346,9 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 									{
 										// Other sources need the same settle type. A purpose of 0
 										// on the source row matches any purpose.
-										if (!(baseDataID != baseDataID4))
+										if (!(baseDataID != entrySettleTypeId))
 										{
-											if (!(baseDataID3 != 0L && baseDataID3 != baseDataID5))
+											if (!(payPurposeId != 0L && payPurposeId != entryPurposeId))
 											{
 												if (!groupFlagBySysParam)
 												{
