@@ -182,19 +182,19 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
         /// </summary>
         public virtual void SetDefCurrencyAndExchangeType()
         {
-            long baseDataId1 = BillExtension.GetBaseDataID((IDynamicFormModel)base.View.Model, this.BillHeadInfo.FPAYORGID, 0);
+            long payOrgId = BillExtension.GetBaseDataID((IDynamicFormModel)base.View.Model, this.BillHeadInfo.FPAYORGID, 0);
             // Without a settlement organisation there is no default to fetch, and the currency is
             // left as is.
-            if (baseDataId1 <= 0L)
+            if (payOrgId <= 0L)
                 return;
-            Kingdee.BOS.JSON.JSONObject def = CommonServiceHelper.GetDefCurrencyAndExchangeTypeByBizOrgID(this.Context, baseDataId1, 0L);
+            Kingdee.BOS.JSON.JSONObject def = CommonServiceHelper.GetDefCurrencyAndExchangeTypeByBizOrgID(this.Context, payOrgId, 0L);
             if (def == null)
                 return;
             ((IDynamicFormModel)base.View.Model).SetValue(this.BillHeadInfo.FMAINBOOKCURRID, def["FCyForID"]);
-            long baseDataId2 = BillExtension.GetBaseDataID((IDynamicFormModel)base.View.Model, this.BillHeadInfo.FEXCHANGETYPE, 0);
+            long exchangeTypeId = BillExtension.GetBaseDataID((IDynamicFormModel)base.View.Model, this.BillHeadInfo.FEXCHANGETYPE, 0);
             // On a new bill that has a source bill and already has a rate type, the inherited rate
             // type is kept. Otherwise the organisation default overwrites it.
-            if (((DynamicFormOpenParameter)base.View.OpenParameter).Status != OperationStatus.ADDNEW || !IsHaveSourceBill() || baseDataId2 <= 0L)
+            if (((DynamicFormOpenParameter)base.View.OpenParameter).Status != OperationStatus.ADDNEW || !IsHaveSourceBill() || exchangeTypeId <= 0L)
             {
                 ((IDynamicFormModel)base.View.Model).SetValue(this.BillHeadInfo.FEXCHANGETYPE, def["FRateType"]);
             }
@@ -268,17 +268,17 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
         /// </summary>
         public virtual void SetCurrencyByContactUnit()
         {
-            long baseDataId1 = BillExtension.GetBaseDataID((IDynamicFormModel)base.View.Model, this.BillHeadInfo.FCONTACTUNIT, 0);
+            long contactUnitId = BillExtension.GetBaseDataID((IDynamicFormModel)base.View.Model, this.BillHeadInfo.FCONTACTUNIT, 0);
             long nCurrId = BillExtension.GetBaseDataID((IDynamicFormModel)base.View.Model, this.BillHeadInfo.FCURRENCYID, 0);
             // Currency is only taken from suppliers and customers; other partner types keep the
             // current currency.
             if (!StringUtils.EqualsIgnoreCase(this.CurrentContactUnitType, "BD_Supplier")
                 && !StringUtils.EqualsIgnoreCase(this.CurrentContactUnitType, "BD_Customer"))
                 return;
-            if (baseDataId1 <= 0L)
+            if (contactUnitId <= 0L)
                 return;
             FormMetadata formMetadata = MetaDataServiceHelper.GetFormMetaData(this.Context, this.CurrentContactUnitType);
-            DynamicObject dynamicObject = BusinessDataServiceHelper.LoadSingle(this.Context, (object)baseDataId1, formMetadata.BusinessInfo.GetDynamicObjectType(), null);
+            DynamicObject dynamicObject = BusinessDataServiceHelper.LoadSingle(this.Context, (object)contactUnitId, formMetadata.BusinessInfo.GetDynamicObjectType(), null);
             if (ObjectUtils.IsNullOrEmpty(dynamicObject))
                 return;
             if (StringUtils.EqualsIgnoreCase(this.CurrentContactUnitType, "BD_Supplier"))
@@ -393,8 +393,8 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
         public virtual void SetDefAccount(int row, string cashFieldKey, string bankFieldKey)
         {
             DynamicObject settleTpyeValue = BillExtension.GetValue<DynamicObject>((IDynamicFormModel)base.View.Model, "FSETTLETYPEID", row, (DynamicObject)null);
-            long baseDataId1 = BillExtension.GetBaseDataID((IDynamicFormModel)base.View.Model, bankFieldKey, row);
-            long baseDataId2 = BillExtension.GetBaseDataID((IDynamicFormModel)base.View.Model, cashFieldKey, row);
+            long bankAcctId = BillExtension.GetBaseDataID((IDynamicFormModel)base.View.Model, bankFieldKey, row);
+            long cashAcctId = BillExtension.GetBaseDataID((IDynamicFormModel)base.View.Model, cashFieldKey, row);
             DynamicObject obj = BillExtension.GetValue<DynamicObject>((IDynamicFormModel)base.View.Model, bankFieldKey, row, (DynamicObject)null);
             long nOrgId = BillExtension.GetValue<long>((IDynamicFormModel)base.View.Model, "FPAYORGID", 0, 0L);
             // Without a settlement organisation or settlement type, both account fields are
@@ -419,7 +419,7 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
                     long iAccountType = Convert.ToInt64(str);
                     // A new bank account is chosen only when the current one is empty or its
                     // account type differs from the settlement method's.
-                    if (!(baseDataId1 == 0L || ObjectUtils.IsNullOrEmpty(obj) || !(Convert.ToInt64(obj["FACCOUNTTYPE"]) == iAccountType)))
+                    if (!(bankAcctId == 0L || ObjectUtils.IsNullOrEmpty(obj) || !(Convert.ToInt64(obj["FACCOUNTTYPE"]) == iAccountType)))
                         return;//对方账户存在，但结算方式没有变就不进行设置
                     SetDefaultAccountId(row, 2L, iAccountType, bankFieldKey);
                 }
