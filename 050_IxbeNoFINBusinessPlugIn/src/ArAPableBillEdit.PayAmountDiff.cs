@@ -42,19 +42,19 @@ namespace IxbeNo.FIN.Business.PlugIn
         {
             string id = ((AbstractElement)((IDynamicFormModel)base.View.Model).BillBusinessInfo.GetForm()).Id;
             bool flag = id == "AP_Payable";
-            // Several keys resolve to the same name on both sides of the condition, so only key3,
-            // key5, key6 and key7 actually differ between payable and receivable.
-            string key = flag ? "MATERIALID_Id" : "MATERIALID_Id";
-            string key2 = flag ? FORDERNUMBER : FORDERNUMBER;
-            string key3 = flag ? "FOrderEntryID" : "ORDERENTRYID";
-            string key4 = flag ? "ALLAMOUNT" : "ALLAMOUNT";
-            string key5 = flag ? "FMATERIALID_P" : "FMATERIALID_S";
-            string key6 = flag ? "FPURCHASEORDERNO" : "FORDERBILLNO";
-            string key7 = flag ? "FPAYABLEENTRYID" : "FRECEIVABLEENTRYID";
-            string key8 = flag ? "AP_PAYABLEENTRY" : "AP_PAYABLEENTRY";
-            string key9 = flag ? FALLAMOUNTFOR_D : FALLAMOUNTFOR_D;
-            string key10 = flag ? "FCOSTID_Id" : "FCOSTID_Id";
-            string key11 = flag ? "PriceQty" : "PriceQty";
+            // Several keys resolve to the same name on both sides of the condition, so only orderEntryField,
+            // planMaterialField, planOrderNoField and planOrderEntryField actually differ between payable and receivable.
+            string materialField = flag ? "MATERIALID_Id" : "MATERIALID_Id";
+            string orderNoField = flag ? FORDERNUMBER : FORDERNUMBER;
+            string orderEntryField = flag ? "FOrderEntryID" : "ORDERENTRYID";
+            string allAmountField = flag ? "ALLAMOUNT" : "ALLAMOUNT";
+            string planMaterialField = flag ? "FMATERIALID_P" : "FMATERIALID_S";
+            string planOrderNoField = flag ? "FPURCHASEORDERNO" : "FORDERBILLNO";
+            string planOrderEntryField = flag ? "FPAYABLEENTRYID" : "FRECEIVABLEENTRYID";
+            string detailEntityKey = flag ? "AP_PAYABLEENTRY" : "AP_PAYABLEENTRY";
+            string allAmountForField = flag ? FALLAMOUNTFOR_D : FALLAMOUNTFOR_D;
+            string costItemField = flag ? "FCOSTID_Id" : "FCOSTID_Id";
+            string priceQtyField = flag ? "PriceQty" : "PriceQty";
 
             string text = GetPaymentMethod();
             // Payment method "3" groups by material, order number and order entry; "2" by order
@@ -71,38 +71,38 @@ namespace IxbeNo.FIN.Business.PlugIn
                 isB2C = Convert.ToBoolean(((IDynamicFormModel)base.View.Model).GetValue("FISB2C"));
             }
             // Detail rows live in the entity keyed "AP_PAYABLEENTRY" for both bill types.
-            DynamicObjectCollection dynamicObjectCollection = ((IDynamicFormModel)base.View.Model).DataObject[key8] as DynamicObjectCollection;
+            DynamicObjectCollection dynamicObjectCollection = ((IDynamicFormModel)base.View.Model).DataObject[detailEntityKey] as DynamicObjectCollection;
             Dictionary<string, planAdjustDetail> dictionary = new Dictionary<string, planAdjustDetail>();
             foreach (DynamicObject item in dynamicObjectCollection)
             {
-                int num = byMaterialAndOrder ? Convert.ToInt32(item[key]) : 0;
+                int num = byMaterialAndOrder ? Convert.ToInt32(item[materialField]) : 0;
                 // Blank order numbers collapse to "" so they match blank plan order numbers in the
                 // key.
                 string detailOrderNo = "";
                 if (byOrderNo || byMaterialAndOrder)
                 {
-                    detailOrderNo = Convert.ToString(item[key2]);
+                    detailOrderNo = Convert.ToString(item[orderNoField]);
                     if (string.IsNullOrWhiteSpace(detailOrderNo))
                     {
                         detailOrderNo = "";
                     }
                 }
-                int key12 = byMaterialAndOrder ? Convert.ToInt32(item[key3]) : 0;
-                int key13 = byCostItem ? Convert.ToInt32(item[key10]) : 0;
-                int key14 = (noOrderGrouping && !byCostItem) ? 0 : Convert.ToInt32(item["FPRESETENTRYBASE1_Id"]);
-                string key15 = (noOrderGrouping && !byCostItem) ? "" : Convert.ToString(item["FPRESETENTRYTEXT1"]).Trim();
-                int key16 = byCostItem ? Convert.ToInt32(item["FCOSTDEPARTMENTID_Id"]) : 0;
-                // Field order here must match key18 exactly: material, order no, order entry, cost
+                int detailOrderEntryId = byMaterialAndOrder ? Convert.ToInt32(item[orderEntryField]) : 0;
+                int detailCostItemId = byCostItem ? Convert.ToInt32(item[costItemField]) : 0;
+                int detailPresetBaseId = (noOrderGrouping && !byCostItem) ? 0 : Convert.ToInt32(item["FPRESETENTRYBASE1_Id"]);
+                string detailPresetText = (noOrderGrouping && !byCostItem) ? "" : Convert.ToString(item["FPRESETENTRYTEXT1"]).Trim();
+                int detailCostDeptId = byCostItem ? Convert.ToInt32(item["FCOSTDEPARTMENTID_Id"]) : 0;
+                // Field order here must match planGroupKey exactly: material, order no, order entry, cost
                 // item, preset base, preset text, cost department. A component left at 0 or ""
                 // drops out of the grouping.
-                string key17 = $"{num}|{detailOrderNo}|{key12}|{key13}|{key14}|{key15}|{key16}";
-                if (!dictionary.ContainsKey(key17))
+                string detailGroupKey = $"{num}|{detailOrderNo}|{detailOrderEntryId}|{detailCostItemId}|{detailPresetBaseId}|{detailPresetText}|{detailCostDeptId}";
+                if (!dictionary.ContainsKey(detailGroupKey))
                 {
-                    dictionary.Add(key17, new planAdjustDetail());
+                    dictionary.Add(detailGroupKey, new planAdjustDetail());
                 }
-                dictionary[key17].sumAmountFor += Convert.ToDecimal(item[key9]);
-                dictionary[key17].sumAmount += Convert.ToDecimal(item[key4]);
-                dictionary[key17].sumQty += Convert.ToDecimal(item[key11]);
+                dictionary[detailGroupKey].sumAmountFor += Convert.ToDecimal(item[allAmountForField]);
+                dictionary[detailGroupKey].sumAmount += Convert.ToDecimal(item[allAmountField]);
+                dictionary[detailGroupKey].sumQty += Convert.ToDecimal(item[priceQtyField]);
             }
             ((IDynamicFormModel)base.View.Model).BeginIniti();
             Dictionary<string, planAdjustDetail> planGroups = new Dictionary<string, planAdjustDetail>();
@@ -111,19 +111,19 @@ namespace IxbeNo.FIN.Business.PlugIn
                 int planMaterialId = 0;
                 if (byMaterialAndOrder)
                 {
-                    DynamicObject dynamicObject = ((IDynamicFormModel)base.View.Model).GetValue(key5, i) as DynamicObject;
+                    DynamicObject dynamicObject = ((IDynamicFormModel)base.View.Model).GetValue(planMaterialField, i) as DynamicObject;
                     planMaterialId = ((dynamicObject == null) ? 0 : Convert.ToInt32(dynamicObject["Id"]));
                 }
                 string planOrderNo = "";
                 if (byOrderNo || byMaterialAndOrder)
                 {
-                    planOrderNo = Convert.ToString(((IDynamicFormModel)base.View.Model).GetValue(key6, i));
+                    planOrderNo = Convert.ToString(((IDynamicFormModel)base.View.Model).GetValue(planOrderNoField, i));
                     if (string.IsNullOrWhiteSpace(planOrderNo))
                     {
                         planOrderNo = "";
                     }
                 }
-                int planOrderEntryId = byMaterialAndOrder ? Convert.ToInt32(((IDynamicFormModel)base.View.Model).GetValue(key7, i)) : 0;
+                int planOrderEntryId = byMaterialAndOrder ? Convert.ToInt32(((IDynamicFormModel)base.View.Model).GetValue(planOrderEntryField, i)) : 0;
                 int planCostItemId = 0;
                 int planCostDeptId = 0;
                 if (byCostItem)
@@ -140,23 +140,23 @@ namespace IxbeNo.FIN.Business.PlugIn
                 DynamicObject planPresetBase = ((IDynamicFormModel)base.View.Model).GetValue("FPRESETENTRYBASE_P1", i) as DynamicObject;
                 planPresetBaseId = ((planPresetBase == null) ? 0 : Convert.ToInt32(planPresetBase["Id"]));
                 string planPresetText = ((IDynamicFormModel)base.View.Model).GetValue("FPRESETENTRYTEXT_P1", i) != null ? Convert.ToString(((IDynamicFormModel)base.View.Model).GetValue("FPRESETENTRYTEXT_P1", i)).Trim() : "";
-                string key18 = $"{planMaterialId}|{planOrderNo}|{planOrderEntryId}|{planCostItemId}|{planPresetBaseId}|{planPresetText}|{planCostDeptId}";
-                if (!planGroups.ContainsKey(key18))
+                string planGroupKey = $"{planMaterialId}|{planOrderNo}|{planOrderEntryId}|{planCostItemId}|{planPresetBaseId}|{planPresetText}|{planCostDeptId}";
+                if (!planGroups.ContainsKey(planGroupKey))
                 {
-                    planGroups.Add(key18, new planAdjustDetail());
+                    planGroups.Add(planGroupKey, new planAdjustDetail());
                 }
                 // Rows are visited in order, so this ends as the highest index in the group, which
                 // is the row that takes the gap.
-                planGroups[key18].lastLineIndex = i;
-                planGroups[key18].sumPayrate += Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(FPAYRATE, i));
-                planGroups[key18].sumAmount += Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(FPAYAMOUNT, i));
-                planGroups[key18].sumAmountFor += Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(FPAYAMOUNTFOR, i));
-                planGroups[key18].sumUnVerificateAmount += Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(FNOTVERIFICATEAMOUNT, i));
+                planGroups[planGroupKey].lastLineIndex = i;
+                planGroups[planGroupKey].sumPayrate += Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(FPAYRATE, i));
+                planGroups[planGroupKey].sumAmount += Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(FPAYAMOUNT, i));
+                planGroups[planGroupKey].sumAmountFor += Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(FPAYAMOUNTFOR, i));
+                planGroups[planGroupKey].sumUnVerificateAmount += Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(FNOTVERIFICATEAMOUNT, i));
                 // Plan quantity is summed only under method "3", the only method whose quantity
                 // gets balanced.
                 if (text == "3")
                 {
-                    planGroups[key18].sumQty += Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(FQTY_P, i));
+                    planGroups[planGroupKey].sumQty += Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(FQTY_P, i));
                 }
             }
             foreach (KeyValuePair<string, planAdjustDetail> planGroup in planGroups)
