@@ -32,7 +32,7 @@ namespace IxbeNo.FIN.Business.PlugIn
                         long costitem_id = item.Value.costItemId;
                         // The exchange rate is read inside the loop on every pass, but the shown
                         // code never changes it.
-                        decimal decimal3 = Convert.ToDecimal(this.View.Model.GetValue("FExchangeRate"));
+                        decimal exchangeRate = Convert.ToDecimal(this.View.Model.GetValue("FExchangeRate"));
                         decimal all_amount = item.Value.amount;
                         // 如果计划明细存在，则修改金额
                         if (planCollection.Any(p => Convert.ToInt64(p["FCOSTID_P_Id"]) == costitem_id && Convert.ToInt64(p["FPRESETENTRYBASE_P1_Id"]) == item.Value.presetBase1Id && Convert.ToString(p["FPRESETENTRYTEXT_P1"]).Trim() == item.Value.presetText1 && Convert.ToInt64(p["FCOSTDEPARTMENTID_P_Id"]) == item.Value.costDepartmentId))
@@ -50,7 +50,7 @@ namespace IxbeNo.FIN.Business.PlugIn
                                 // Each matching row keeps its own pay rate. Rates of 40 and 60 on
                                 // 500 give 200 and 300.
                                 decimal planamountfor = all_amount * Convert.ToDecimal(planitem[FPAYRATE]) / 100;
-                                decimal planamount = all_amount * Convert.ToDecimal(planitem[FPAYRATE]) / 100 * decimal3;
+                                decimal planamount = all_amount * Convert.ToDecimal(planitem[FPAYRATE]) / 100 * exchangeRate;
                                 planitem["PAYAMOUNTFOR"] = planamountfor;
                                 planitem["PAYAMOUNT"] = planamount;
                             }
@@ -79,8 +79,8 @@ namespace IxbeNo.FIN.Business.PlugIn
                         View.Model.SetValue("FPRESETENTRYTEXT_P2", item.Value.presetText2, rowCount - 1);
                         View.Model.SetValue("FCOSTDEPARTMENTID_P", item.Value.costDepartment, rowCount - 1);
                         View.Model.SetValue("FREMARK", item.Value.remark, rowCount - 1);
-                        decimal decimal5 = all_amount * decimal3;
-                        View.Model.SetValue(FPAYAMOUNT, decimal5, rowCount - 1);
+                        decimal payAmount = all_amount * exchangeRate;
+                        View.Model.SetValue(FPAYAMOUNT, payAmount, rowCount - 1);
                         this.View.Model.EndIniti();
                     }
 
@@ -153,7 +153,7 @@ namespace IxbeNo.FIN.Business.PlugIn
                     {
                         long costitem_id = item.Value.costItemId;
                         object costid = entrys.FirstOrDefault(p => (p["FCOSTID_Id"] == null ? 0L : Convert.ToInt64(p["FCOSTID_Id"])) == costitem_id) != null ? entrys.FirstOrDefault(p => (p["FCOSTID_Id"] == null ? 0L : Convert.ToInt64(p["FCOSTID_Id"])) == costitem_id)["FCOSTID"] : null;
-                        decimal decimal3 = Convert.ToDecimal(this.View.Model.GetValue("FExchangeRate"));
+                        decimal exchangeRate = Convert.ToDecimal(this.View.Model.GetValue("FExchangeRate"));
                         decimal all_amount = item.Value.amount;
                         // 将原来的计划中的基本信息记录下来
                         if (i == 0)
@@ -161,7 +161,7 @@ namespace IxbeNo.FIN.Business.PlugIn
                             foreach (var planitem in planCollection)
                             {
                                 decimal planamountfor = all_amount * Convert.ToDecimal(planitem[FPAYRATE]) / 100;
-                                decimal planamount = all_amount * Convert.ToDecimal(planitem[FPAYRATE]) / 100 * decimal3;
+                                decimal planamount = all_amount * Convert.ToDecimal(planitem[FPAYRATE]) / 100 * exchangeRate;
                                 planitem["PAYAMOUNTFOR"] = planamountfor;
                                 planitem["PAYAMOUNT"] = planamount;
                                 planitem["FCOSTID_P_Id"] = costitem_id;
@@ -184,7 +184,7 @@ namespace IxbeNo.FIN.Business.PlugIn
                         foreach (var planitem in newPlanCollection)
                         {
                             decimal planamountfor = all_amount * Convert.ToDecimal(planitem[FPAYRATE]) / 100;
-                            decimal planamount = all_amount * Convert.ToDecimal(planitem[FPAYRATE]) / 100 * decimal3;
+                            decimal planamount = all_amount * Convert.ToDecimal(planitem[FPAYRATE]) / 100 * exchangeRate;
                             planitem["PAYAMOUNTFOR"] = planamountfor;
                             planitem["PAYAMOUNT"] = planamount;
                             planitem["FCOSTID_P_Id"] = costitem_id;
@@ -229,22 +229,22 @@ namespace IxbeNo.FIN.Business.PlugIn
                 }
 
                 int rowCount = View.Model.GetEntryRowCount(FENTITYPLAN);
-                decimal decimal3 = Convert.ToDecimal(this.View.Model.GetValue("FExchangeRate"));
+                decimal exchangeRate = Convert.ToDecimal(this.View.Model.GetValue("FExchangeRate"));
                 // Without cost item splitting the whole-bill amount FALLAMOUNTFOR is used, not the
                 // per-group amounts.
                 decimal all_amount = Convert.ToDecimal(this.View.Model.GetValue(FALLAMOUNTFOR));
                 for (int j = 0; j < rowCount; j++)
                 {
                     // 修改款项分摊金额和本位币金额
-                    decimal decimal4 = all_amount * Convert.ToDecimal(this.View.Model.GetValue(FPAYRATE, j)) / 100;
-                    decimal decimal5 = all_amount * Convert.ToDecimal(this.View.Model.GetValue(FPAYRATE, j)) / 100 * decimal3;
+                    decimal payAmountFor = all_amount * Convert.ToDecimal(this.View.Model.GetValue(FPAYRATE, j)) / 100;
+                    decimal payAmount = all_amount * Convert.ToDecimal(this.View.Model.GetValue(FPAYRATE, j)) / 100 * exchangeRate;
                     // The cost item, preset and department keys are cleared to 0 or empty on every
                     // row. This leaves no split keys for the reconcile branch to match on a later
                     // run.
                     int costitem_id = 0;
                     this.View.Model.BeginIniti();
-                    this.View.Model.SetValue(FPAYAMOUNTFOR, decimal4, j);
-                    this.View.Model.SetValue(FPAYAMOUNT, decimal5, j);
+                    this.View.Model.SetValue(FPAYAMOUNTFOR, payAmountFor, j);
+                    this.View.Model.SetValue(FPAYAMOUNT, payAmount, j);
                     this.View.Model.SetValue("FCOSTID_P_Id", costitem_id, j);
                     this.View.Model.SetValue("FPRESETENTRYBASE_P1_Id", 0, j);
                     this.View.Model.SetValue("FCOSTDEPARTMENTID_P_Id", 0, j);
