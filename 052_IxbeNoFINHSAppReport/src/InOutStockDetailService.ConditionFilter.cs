@@ -26,7 +26,7 @@ namespace IxbeNo.FIN.HS.App.Report
             }
             string text = filterParam.FilterString;
             StringBuilder stringBuilder = new StringBuilder();
-            StringBuilder stringBuilder2 = new StringBuilder();
+            StringBuilder fromSql = new StringBuilder();
             Dictionary<string, string> dictionary = (from k in (from i in filterParam.FilterRows
             select i.FilterField.FieldName).Distinct<string>()
             select k).ToDictionary((string k) => k, (string v) => v);
@@ -35,11 +35,11 @@ namespace IxbeNo.FIN.HS.App.Report
             {
                 columnName = "STOCKDIM.FENTRYID";
                 stringBuilder.Append(" select dime.FENTRYID FDIMEENTRYID ");
-                stringBuilder2.AppendFormat(" from {0} dime ", "T_HS_InivStockDimension");
+                fromSql.AppendFormat(" from {0} dime ", "T_HS_InivStockDimension");
                 if (dictionary.ContainsKey("FMATERIALNUMBER") || filterParam.FilterString.Contains("FMATERIALNUMBER"))
                 {
                     stringBuilder.Append(",mat.FNUMBER FMATERIALNUMBER");
-                    stringBuilder2.AppendFormat(" inner join {0} mat on dime.FMATERIALID = mat.FMATERIALID ", "t_bd_Material");
+                    fromSql.AppendFormat(" inner join {0} mat on dime.FMATERIALID = mat.FMATERIALID ", "t_bd_Material");
                 }
                 if (dictionary.ContainsKey("FMATERIALNAME") || dictionary.ContainsKey("FMODEL") || filterParam.FilterString.Contains("FMATERIALNAME") || filterParam.FilterString.Contains("FMODEL"))
                 {
@@ -51,26 +51,26 @@ namespace IxbeNo.FIN.HS.App.Report
                     {
                         stringBuilder.Append(",isnull(matL.FSPECIFICATION,N' ') FMODEL");
                     }
-                    stringBuilder2.AppendFormat(" left join {0} matL on dime.FMATERIALID = matL.FMATERIALID and matL.FLOCALEID={1} ", "t_bd_Material_l", base.Context.LogLocale.LCID);
+                    fromSql.AppendFormat(" left join {0} matL on dime.FMATERIALID = matL.FMATERIALID and matL.FLOCALEID={1} ", "t_bd_Material_l", base.Context.LogLocale.LCID);
                 }
                 if (dictionary.ContainsKey("FMATERIALGROUP") || filterParam.FilterString.Contains("FMATERIALGROUP"))
                 {
                     stringBuilder.Append(",isnull (matGL.FNAME ,N' ') FMATERIALGROUP");
                     if (!dictionary.ContainsKey("FMATERIALNUMBER") && !filterParam.FilterString.Contains("FMATERIALNUMBER"))
                     {
-                        stringBuilder2.AppendFormat(" inner join {0} mat on dime.FMATERIALID = mat.FMATERIALID ", "t_bd_Material");
+                        fromSql.AppendFormat(" inner join {0} mat on dime.FMATERIALID = mat.FMATERIALID ", "t_bd_Material");
                     }
-                    stringBuilder2.AppendFormat(" left join {0} matGL on mat.FMATERIALGROUP = matGL.FID and matGL.FLOCALEID={1} ", "T_BD_MATERIALGROUP_L", base.Context.LogLocale.LCID);
+                    fromSql.AppendFormat(" left join {0} matGL on mat.FMATERIALGROUP = matGL.FID and matGL.FLOCALEID={1} ", "T_BD_MATERIALGROUP_L", base.Context.LogLocale.LCID);
                 }
                 if (dictionary.ContainsKey("FMATERTYPE") || filterParam.FilterString.Contains("FMATERTYPE"))
                 {
                     if (!dictionary.ContainsKey("FMATERIALNUMBER") && !filterParam.FilterString.Contains("FMATERIALNUMBER") && !dictionary.ContainsKey("FMATERIALGROUP") && !filterParam.FilterString.Contains("FMATERIALGROUP"))
                     {
-                        stringBuilder2.AppendFormat(" inner join {0} mat on mat.FMATERIALID = dime.FMATERIALID ", "t_bd_Material");
+                        fromSql.AppendFormat(" inner join {0} mat on mat.FMATERIALID = dime.FMATERIALID ", "t_bd_Material");
                     }
                     stringBuilder.Append(",isnull (cateL.FNAME,N' ') FMATERTYPE");
-                    stringBuilder2.Append(this.matTypeTable);
-                    stringBuilder2.AppendFormat(" left join {0} cateL on cateL.FCATEGORYID = MAT_T.FCATEGORYID and cateL.FLOCALEID={1} ", "T_BD_MATERIALCATEGORY_L", base.Context.LogLocale.LCID);
+                    fromSql.Append(this.matTypeTable);
+                    fromSql.AppendFormat(" left join {0} cateL on cateL.FCATEGORYID = MAT_T.FCATEGORYID and cateL.FLOCALEID={1} ", "T_BD_MATERIALCATEGORY_L", base.Context.LogLocale.LCID);
                 }
                 if (dictionary.ContainsKey("FMATERPROPERTY") || filterParam.FilterString.Contains("FMATERPROPERTY"))
                 {
@@ -78,23 +78,23 @@ namespace IxbeNo.FIN.HS.App.Report
                     {
                         if (!dictionary.ContainsKey("FMATERIALNUMBER") && !filterParam.FilterString.Contains("FMATERIALNUMBER") && !dictionary.ContainsKey("FMATERIALGROUP") && !filterParam.FilterString.Contains("FMATERIALGROUP"))
                         {
-                            stringBuilder2.AppendFormat(" inner join {0} mat on mat.FMATERIALID = dime.FMATERIALID ", "t_bd_Material");
+                            fromSql.AppendFormat(" inner join {0} mat on mat.FMATERIALID = dime.FMATERIALID ", "t_bd_Material");
                         }
-                        stringBuilder2.Append(this.matTypeTable);
+                        fromSql.Append(this.matTypeTable);
                     }
                     stringBuilder.Append(",isnull(enumL.FCAPTION,N' ') FMATERPROPERTY");
-                    stringBuilder2.AppendFormat(" inner join {0} enum on enum.FID = '{1}' and enum.FValue  = mat_T.FERPCLSID ", "T_META_FORMENUMITEM", "ac14913e-bd72-416d-a50b-2c7432bbff63");
-                    stringBuilder2.AppendFormat(" left  join {0} enumL on enum.FENUMID = enumL.FENUMID and enumL.FLOCALEID = {1} ", "T_META_FORMENUMITEM_L", base.Context.UserLocale.LCID);
+                    fromSql.AppendFormat(" inner join {0} enum on enum.FID = '{1}' and enum.FValue  = mat_T.FERPCLSID ", "T_META_FORMENUMITEM", "ac14913e-bd72-416d-a50b-2c7432bbff63");
+                    fromSql.AppendFormat(" left  join {0} enumL on enum.FENUMID = enumL.FENUMID and enumL.FLOCALEID = {1} ", "T_META_FORMENUMITEM_L", base.Context.UserLocale.LCID);
                 }
                 if (dictionary.ContainsKey("FLOTNO") || filterParam.FilterString.Contains("FLOTNO"))
                 {
                     stringBuilder.Append(",isnull(lot.fnumber,N' ') FLOTNO");
-                    stringBuilder2.AppendFormat(" left join {0} lot on dime.FLOT = lot.FLOTID ", "T_BD_LOTMASTER");
+                    fromSql.AppendFormat(" left join {0} lot on dime.FLOT = lot.FLOTID ", "T_BD_LOTMASTER");
                 }
                 if (dictionary.ContainsKey("FSTOCKNAME") || filterParam.FilterString.Contains("FSTOCKNAME"))
                 {
                     stringBuilder.Append(",isnull(STOCKL.FNAME,N' ') FSTOCKNAME");
-                    stringBuilder2.AppendFormat(" left join {0} STOCKL on dime.FSTOCKID = stockl.FSTOCKID and STOCKL.FLOCALEID= {1} ", "t_BD_Stock_L", base.Context.UserLocale.LCID);
+                    fromSql.AppendFormat(" left join {0} STOCKL on dime.FSTOCKID = stockl.FSTOCKID and STOCKL.FLOCALEID= {1} ", "t_BD_Stock_L", base.Context.UserLocale.LCID);
                 }
                 if (dictionary.ContainsKey("FMTONO") || filterParam.FilterString.Contains("FMTONO"))
                 {
@@ -103,48 +103,48 @@ namespace IxbeNo.FIN.HS.App.Report
                 if (dictionary.ContainsKey("FBOMNO") || filterParam.FilterString.Contains("FBOMNO"))
                 {
                     stringBuilder.Append(",isnull(bom.FNUMBER,N' ') FBOMNO");
-                    stringBuilder2.AppendFormat(" left join {0}  bom on dime.FBOMID = bom.FID ", "t_eng_bom");
+                    fromSql.AppendFormat(" left join {0}  bom on dime.FBOMID = bom.FID ", "t_eng_bom");
                 }
                 if (dictionary.ContainsKey("FOWNERNAME") || filterParam.FilterString.Contains("FOWNERNAME"))
                 {
                     stringBuilder.Append(",isnull(orgL.FNAME,N' ' ) FOWNERNAME");
-                    stringBuilder2.AppendFormat(" left join {0} orgL on dime.FCARGOOWNERID = orgL.FORGID and  orgL.FLOCALEID={1} ", "T_ORG_ORGANIZATIONS_L", base.Context.UserLocale.LCID);
+                    fromSql.AppendFormat(" left join {0} orgL on dime.FCARGOOWNERID = orgL.FORGID and  orgL.FLOCALEID={1} ", "T_ORG_ORGANIZATIONS_L", base.Context.UserLocale.LCID);
                 }
                 if (dictionary.ContainsKey("FSTOCKORGNAME") || filterParam.FilterString.Contains("FSTOCKORGNAME"))
                 {
                     stringBuilder.Append(",isnull(orgL1.FNAME,N' ' ) FSTOCKORGNAME");
-                    stringBuilder2.AppendFormat(" left join {0} orgL1 on dime.FSTOCKORGID = orgL1.FORGID and  orgL1.FLOCALEID={1} ", "T_ORG_ORGANIZATIONS_L", base.Context.UserLocale.LCID);
+                    fromSql.AppendFormat(" left join {0} orgL1 on dime.FSTOCKORGID = orgL1.FORGID and  orgL1.FLOCALEID={1} ", "T_ORG_ORGANIZATIONS_L", base.Context.UserLocale.LCID);
                 }
                 if (dictionary.ContainsKey("FSTOCKSTATUSNAME") || filterParam.FilterString.Contains("FSTOCKSTATUSNAME"))
                 {
                     stringBuilder.Append(",isnull(staL.FNAME,N' ') FSTOCKSTATUSNAME");
-                    stringBuilder2.AppendFormat(" left join {0} staL on dime.FSTOCKSTATUSID = staL.FSTOCKSTATUSID and staL.FLOCALEID={1} ", "T_BD_STOCKSTATUS_L", base.Context.UserLocale.LCID);
+                    fromSql.AppendFormat(" left join {0} staL on dime.FSTOCKSTATUSID = staL.FSTOCKSTATUSID and staL.FLOCALEID={1} ", "T_BD_STOCKSTATUS_L", base.Context.UserLocale.LCID);
                 }
                 if (dictionary.ContainsKey("FACCTGRANGENUMBER") || filterParam.FilterString.Contains("FACCTGRANGENUMBER"))
                 {
                     stringBuilder.Append(",isnull(rang.FNUMBER,N' ') FACCTGRANGENUMBER");
-                    stringBuilder2.AppendFormat(" left join {0} HSDime on dime.FDIMEENTRYID=hsdime.FENTRYID ", "T_HS_StockDimension");
-                    stringBuilder2.AppendFormat(" left join {0} rang on rang.FACCTGRANGEID = HSDime.FACCTGRANGEID ", "T_HS_ACCTGRANGE");
+                    fromSql.AppendFormat(" left join {0} HSDime on dime.FDIMEENTRYID=hsdime.FENTRYID ", "T_HS_StockDimension");
+                    fromSql.AppendFormat(" left join {0} rang on rang.FACCTGRANGEID = HSDime.FACCTGRANGEID ", "T_HS_ACCTGRANGE");
                 }
                 if (dictionary.ContainsKey("FACCTGRANGENAME") || filterParam.FilterString.Contains("FACCTGRANGENAME"))
                 {
                     stringBuilder.Append(",isnull(rangL.FNAME,N' ') FACCTGRANGENAME");
                     if (!dictionary.ContainsKey("FACCTGRANGENUMBER") && !filterParam.FilterString.Contains("FACCTGRANGENUMBER"))
                     {
-                        stringBuilder2.AppendFormat(" left join {0} HSDime on dime.FDIMEENTRYID=hsdime.FENTRYID ", "T_HS_StockDimension");
+                        fromSql.AppendFormat(" left join {0} HSDime on dime.FDIMEENTRYID=hsdime.FENTRYID ", "T_HS_StockDimension");
                     }
-                    stringBuilder2.AppendFormat(" left join {0} rangL on hsdime.FACCTGRANGEID = rangL.FACCTGRANGEID and rangL.FLOCALEID={1} ", "T_HS_ACCTGRANGE_L", base.Context.UserLocale.LCID);
+                    fromSql.AppendFormat(" left join {0} rangL on hsdime.FACCTGRANGEID = rangL.FACCTGRANGEID and rangL.FLOCALEID={1} ", "T_HS_ACCTGRANGE_L", base.Context.UserLocale.LCID);
                 }
             }
             else
             {
                 columnName = "STOCKDIM.FENTRYID";
                 stringBuilder.Append(" select dime.FENTRYID FDIMEENTRYID ");
-                stringBuilder2.AppendFormat(" from {0} dime ", "T_HS_StockDimension");
+                fromSql.AppendFormat(" from {0} dime ", "T_HS_StockDimension");
                 if (dictionary.ContainsKey("FMATERIALNUMBER") || filterParam.FilterString.Contains("FMATERIALNUMBER"))
                 {
                     stringBuilder.Append(",mat.FNUMBER FMATERIALNUMBER");
-                    stringBuilder2.AppendFormat(" inner join {0} mat on dime.FMASTERID = mat.FMATERIALID ", "t_bd_Material");
+                    fromSql.AppendFormat(" inner join {0} mat on dime.FMASTERID = mat.FMATERIALID ", "t_bd_Material");
                 }
                 if (dictionary.ContainsKey("FMATERIALNAME") || dictionary.ContainsKey("FMODEL") || filterParam.FilterString.Contains("FMATERIALNAME") || filterParam.FilterString.Contains("FMODEL"))
                 {
@@ -156,26 +156,26 @@ namespace IxbeNo.FIN.HS.App.Report
                     {
                         stringBuilder.Append(",isnull(matL.FSPECIFICATION,N' ') FMODEL");
                     }
-                    stringBuilder2.AppendFormat(" left join {0} matL on dime.FMASTERID = matL.FMATERIALID and matL.FLOCALEID={1} ", "t_bd_Material_l", base.Context.LogLocale.LCID);
+                    fromSql.AppendFormat(" left join {0} matL on dime.FMASTERID = matL.FMATERIALID and matL.FLOCALEID={1} ", "t_bd_Material_l", base.Context.LogLocale.LCID);
                 }
                 if (dictionary.ContainsKey("FMATERIALGROUP") || filterParam.FilterString.Contains("FMATERIALGROUP"))
                 {
                     stringBuilder.Append(",isnull (matGL.FNAME ,N' ') FMATERIALGROUP");
                     if (!dictionary.ContainsKey("FMATERIALNUMBER") && !filterParam.FilterString.Contains("FMATERIALNUMBER"))
                     {
-                        stringBuilder2.AppendFormat(" inner join {0} mat on dime.FMASTERID = mat.FMATERIALID ", "t_bd_Material");
+                        fromSql.AppendFormat(" inner join {0} mat on dime.FMASTERID = mat.FMATERIALID ", "t_bd_Material");
                     }
-                    stringBuilder2.AppendFormat(" left join {0} matGL on mat.FMATERIALGROUP = matGL.FID and matGL.FLOCALEID={1} ", "T_BD_MATERIALGROUP_L", base.Context.LogLocale.LCID);
+                    fromSql.AppendFormat(" left join {0} matGL on mat.FMATERIALGROUP = matGL.FID and matGL.FLOCALEID={1} ", "T_BD_MATERIALGROUP_L", base.Context.LogLocale.LCID);
                 }
                 if (dictionary.ContainsKey("FMATERTYPE") || filterParam.FilterString.Contains("FMATERTYPE"))
                 {
                     if (!dictionary.ContainsKey("FMATERIALNUMBER") && !filterParam.FilterString.Contains("FMATERIALNUMBER") && !dictionary.ContainsKey("FMATERIALGROUP") && !filterParam.FilterString.Contains("FMATERIALGROUP"))
                     {
-                        stringBuilder2.AppendFormat(" inner join {0} mat on mat.FMATERIALID = dime.FMASTERID ", "t_bd_Material");
+                        fromSql.AppendFormat(" inner join {0} mat on mat.FMATERIALID = dime.FMASTERID ", "t_bd_Material");
                     }
                     stringBuilder.Append(",isnull (cateL.FNAME,N' ') FMATERTYPE");
-                    stringBuilder2.Append(this.matTypeTable);
-                    stringBuilder2.AppendFormat(" left join {0} cateL on cateL.FCATEGORYID = MAT_T.FCATEGORYID and cateL.FLOCALEID={1} ", "T_BD_MATERIALCATEGORY_L", base.Context.LogLocale.LCID);
+                    fromSql.Append(this.matTypeTable);
+                    fromSql.AppendFormat(" left join {0} cateL on cateL.FCATEGORYID = MAT_T.FCATEGORYID and cateL.FLOCALEID={1} ", "T_BD_MATERIALCATEGORY_L", base.Context.LogLocale.LCID);
                 }
                 if (dictionary.ContainsKey("FMATERPROPERTY") || filterParam.FilterString.Contains("FMATERPROPERTY"))
                 {
@@ -183,13 +183,13 @@ namespace IxbeNo.FIN.HS.App.Report
                     {
                         if (!dictionary.ContainsKey("FMATERIALNUMBER") && !filterParam.FilterString.Contains("FMATERIALNUMBER") && !dictionary.ContainsKey("FMATERIALGROUP") && !filterParam.FilterString.Contains("FMATERIALGROUP"))
                         {
-                            stringBuilder2.AppendFormat(" inner join {0} mat on mat.FMATERIALID = dime.FMASTERID ", "t_bd_Material");
+                            fromSql.AppendFormat(" inner join {0} mat on mat.FMATERIALID = dime.FMASTERID ", "t_bd_Material");
                         }
-                        stringBuilder2.Append(this.matTypeTable);
+                        fromSql.Append(this.matTypeTable);
                     }
                     stringBuilder.Append(",isnull(enumL.FCAPTION,N' ') FMATERPROPERTY");
-                    stringBuilder2.AppendFormat(" inner join {0} enum on enum.FID = '{1}' and enum.FValue  = mat_T.FERPCLSID ", "T_META_FORMENUMITEM", "ac14913e-bd72-416d-a50b-2c7432bbff63");
-                    stringBuilder2.AppendFormat(" left  join {0} enumL on enum.FENUMID = enumL.FENUMID and enumL.FLOCALEID = {1} ", "T_META_FORMENUMITEM_L", base.Context.UserLocale.LCID);
+                    fromSql.AppendFormat(" inner join {0} enum on enum.FID = '{1}' and enum.FValue  = mat_T.FERPCLSID ", "T_META_FORMENUMITEM", "ac14913e-bd72-416d-a50b-2c7432bbff63");
+                    fromSql.AppendFormat(" left  join {0} enumL on enum.FENUMID = enumL.FENUMID and enumL.FLOCALEID = {1} ", "T_META_FORMENUMITEM_L", base.Context.UserLocale.LCID);
                 }
                 if (dictionary.ContainsKey("FLOTNO") || filterParam.FilterString.Contains("FLOTNO"))
                 {
@@ -198,7 +198,7 @@ namespace IxbeNo.FIN.HS.App.Report
                 if (dictionary.ContainsKey("FSTOCKNAME") || filterParam.FilterString.Contains("FSTOCKNAME"))
                 {
                     stringBuilder.Append(",isnull(STOCKL.FNAME,N' ') FSTOCKNAME");
-                    stringBuilder2.AppendFormat(" left join {0} STOCKL on dime.FSTOCKID = stockl.FSTOCKID and STOCKL.FLOCALEID= {1} ", "t_BD_Stock_L", base.Context.UserLocale.LCID);
+                    fromSql.AppendFormat(" left join {0} STOCKL on dime.FSTOCKID = stockl.FSTOCKID and STOCKL.FLOCALEID= {1} ", "t_BD_Stock_L", base.Context.UserLocale.LCID);
                 }
                 if (dictionary.ContainsKey("FMTONO") || filterParam.FilterString.Contains("FMTONO"))
                 {
@@ -207,7 +207,7 @@ namespace IxbeNo.FIN.HS.App.Report
                 if (dictionary.ContainsKey("FBOMNO") || filterParam.FilterString.Contains("FBOMNO"))
                 {
                     stringBuilder.Append(",isnull(bom.FNUMBER,N' ') FBOMNO");
-                    stringBuilder2.AppendFormat(" left join {0} bom on dime.FBOMID = bom.FID ", "t_eng_bom");
+                    fromSql.AppendFormat(" left join {0} bom on dime.FBOMID = bom.FID ", "t_eng_bom");
                 }
                 if (dictionary.ContainsKey("FOWNERNAME") || filterParam.FilterString.Contains("FOWNERNAME"))
                 {
@@ -224,72 +224,72 @@ namespace IxbeNo.FIN.HS.App.Report
                 if (dictionary.ContainsKey("FACCTGRANGENUMBER") || filterParam.FilterString.Contains("FACCTGRANGENUMBER"))
                 {
                     stringBuilder.Append(",isnull(rang.FNUMBER,N' ') FACCTGRANGENUMBER");
-                    stringBuilder2.AppendFormat(" inner join {0} rang on rang.FACCTGRANGEID = dime.FACCTGRANGEID ", "T_HS_ACCTGRANGE");
+                    fromSql.AppendFormat(" inner join {0} rang on rang.FACCTGRANGEID = dime.FACCTGRANGEID ", "T_HS_ACCTGRANGE");
                 }
                 if (dictionary.ContainsKey("FACCTGRANGENAME") || filterParam.FilterString.Contains("FACCTGRANGENAME"))
                 {
                     stringBuilder.Append(",isnull(rangL.FNAME,N' ') FACCTGRANGENAME");
-                    stringBuilder2.AppendFormat(" left join {0} rangL on dime.FACCTGRANGEID = rangL.FACCTGRANGEID and rangL.FLOCALEID={1} ", "T_HS_ACCTGRANGE_L", base.Context.UserLocale.LCID);
+                    fromSql.AppendFormat(" left join {0} rangL on dime.FACCTGRANGEID = rangL.FACCTGRANGEID and rangL.FLOCALEID={1} ", "T_HS_ACCTGRANGE_L", base.Context.UserLocale.LCID);
                 }
             }
             DynamicObject dynamicObject = filterParam.CustomFilter["MATERIALID"] as DynamicObject;
             DynamicObject endMaterial = filterParam.CustomFilter["ENDMATERIALID"] as DynamicObject;
-            StringBuilder stringBuilder3 = new StringBuilder();
+            StringBuilder materialFilterSql = new StringBuilder();
             if (dynamicObject != null || endMaterial != null)
             {
-                stringBuilder3.AppendFormat(" select FMATERIALID from {0} where 1 = 1 ", "t_bd_Material");
+                materialFilterSql.AppendFormat(" select FMATERIALID from {0} where 1 = 1 ", "t_bd_Material");
                 if (dynamicObject != null)
                 {
-                    stringBuilder3.AppendFormat(" and FNUMBER >= N'{0}'", Convert.ToString(dynamicObject["Number"]).Replace("'", "''"));
+                    materialFilterSql.AppendFormat(" and FNUMBER >= N'{0}'", Convert.ToString(dynamicObject["Number"]).Replace("'", "''"));
                 }
                 if (endMaterial != null)
                 {
-                    stringBuilder3.AppendFormat(" and FNUMBER <= N'{0}'", Convert.ToString(endMaterial["Number"]).Replace("'", "''"));
+                    materialFilterSql.AppendFormat(" and FNUMBER <= N'{0}'", Convert.ToString(endMaterial["Number"]).Replace("'", "''"));
                 }
             }
             Tuple<bool, string> auxPropCacheTable = AppServiceContext.GetService<IAuxPropCacheService>().GetAuxPropCacheTable(base.Context);
             if (dictionary.ContainsKey("FASSIPROPNAME") || dictionary.ContainsKey("FSTOCKPLACENAME") || filterParam.FilterString.Contains("FASSIPROPNAME") || filterParam.FilterString.Contains("FSTOCKPLACENAME"))
             {
-                StringBuilder stringBuilder4 = new StringBuilder();
+                StringBuilder assiPropSql = new StringBuilder();
                 if (string.IsNullOrWhiteSpace(this.assiPropTable))
                 {
                     this.assiPropTable = CommonFunction.GetTempTableName(base.Context);
-                    stringBuilder4.AppendFormat(" create table {0}  ", this.assiPropTable);
-                    stringBuilder4.AppendFormat("( FASSIPROPID     INT           NOT NULL DEFAULT 0 ,", new object[0]);
-                    stringBuilder4.AppendFormat("  FASSIPROPNAME   NVARCHAR(510) NOT NULL DEFAULT ' ' ,", new object[0]);
-                    stringBuilder4.AppendFormat("  FSTOCKPLACEID   INT           NOT NULL DEFAULT 0 ,", new object[0]);
-                    stringBuilder4.AppendFormat("  FSTOCKPLACENAME NVARCHAR(510) NOT NULL DEFAULT ' ' )", new object[0]);
-                    DBUtils.Execute(base.Context, stringBuilder4.ToString());
-                    stringBuilder4.Clear();
+                    assiPropSql.AppendFormat(" create table {0}  ", this.assiPropTable);
+                    assiPropSql.AppendFormat("( FASSIPROPID     INT           NOT NULL DEFAULT 0 ,", new object[0]);
+                    assiPropSql.AppendFormat("  FASSIPROPNAME   NVARCHAR(510) NOT NULL DEFAULT ' ' ,", new object[0]);
+                    assiPropSql.AppendFormat("  FSTOCKPLACEID   INT           NOT NULL DEFAULT 0 ,", new object[0]);
+                    assiPropSql.AppendFormat("  FSTOCKPLACENAME NVARCHAR(510) NOT NULL DEFAULT ' ' )", new object[0]);
+                    DBUtils.Execute(base.Context, assiPropSql.ToString());
+                    assiPropSql.Clear();
                     if (!auxPropCacheTable.Item1 && (dictionary.ContainsKey("FASSIPROPNAME") || filterParam.FilterString.Contains("FASSIPROPNAME")))
                     {
-                        stringBuilder4.AppendFormat(" insert /*+append*/ into {0} (FASSIPROPID) ", this.assiPropTable);
-                        stringBuilder4.AppendFormat(" select distinct FAUXPROPID from {0} where FAUXPROPID<>0 ", (this._dispalyDimType == InOutStockDetailService.DisplayDimType.ByStockDim) ? "T_HS_InivStockDimension" : "T_HS_StockDimension");
-                        if (!string.IsNullOrWhiteSpace(stringBuilder3.ToString()))
+                        assiPropSql.AppendFormat(" insert /*+append*/ into {0} (FASSIPROPID) ", this.assiPropTable);
+                        assiPropSql.AppendFormat(" select distinct FAUXPROPID from {0} where FAUXPROPID<>0 ", (this._dispalyDimType == InOutStockDetailService.DisplayDimType.ByStockDim) ? "T_HS_InivStockDimension" : "T_HS_StockDimension");
+                        if (!string.IsNullOrWhiteSpace(materialFilterSql.ToString()))
                         {
-                            stringBuilder4.AppendFormat(" and {0} in ({1}) ", (this._dispalyDimType == InOutStockDetailService.DisplayDimType.ByStockDim) ? "FMATERIALID" : "FMASTERID", stringBuilder3.ToString());
+                            assiPropSql.AppendFormat(" and {0} in ({1}) ", (this._dispalyDimType == InOutStockDetailService.DisplayDimType.ByStockDim) ? "FMATERIALID" : "FMASTERID", materialFilterSql.ToString());
                         }
-                        DBUtils.Execute(base.Context, stringBuilder4.ToString());
-                        stringBuilder4.Clear();
-                        stringBuilder4.AppendFormat(" create clustered index {0} ON {1} (FASSIPROPID) ", CommonFunction.GetTempTableIndexName(""), this.assiPropTable);
-                        DBUtils.Execute(base.Context, stringBuilder4.ToString());
-                        stringBuilder4.Clear();
+                        DBUtils.Execute(base.Context, assiPropSql.ToString());
+                        assiPropSql.Clear();
+                        assiPropSql.AppendFormat(" create clustered index {0} ON {1} (FASSIPROPID) ", CommonFunction.GetTempTableIndexName(""), this.assiPropTable);
+                        DBUtils.Execute(base.Context, assiPropSql.ToString());
+                        assiPropSql.Clear();
                         FlexParameters para = new FlexParameters("", 1);
                         CommonFunction.GetAuxPropShowValueUseCache(base.Context, para, this.assiPropTable, "FASSIPROPID", "FASSIPROPNAME");
                     }
                     if (dictionary.ContainsKey("FSTOCKPLACENAME") || filterParam.FilterString.Contains("FSTOCKPLACENAME"))
                     {
-                        stringBuilder4.AppendFormat(" insert /*+append*/ into {0} (FSTOCKPLACEID) ", this.assiPropTable);
-                        stringBuilder4.AppendFormat(" select distinct FSTOCKLOCID from {0} where FSTOCKLOCID<>0 ", (this._dispalyDimType == InOutStockDetailService.DisplayDimType.ByStockDim) ? "T_HS_InivStockDimension" : "T_HS_StockDimension");
-                        if (!string.IsNullOrWhiteSpace(stringBuilder3.ToString()))
+                        assiPropSql.AppendFormat(" insert /*+append*/ into {0} (FSTOCKPLACEID) ", this.assiPropTable);
+                        assiPropSql.AppendFormat(" select distinct FSTOCKLOCID from {0} where FSTOCKLOCID<>0 ", (this._dispalyDimType == InOutStockDetailService.DisplayDimType.ByStockDim) ? "T_HS_InivStockDimension" : "T_HS_StockDimension");
+                        if (!string.IsNullOrWhiteSpace(materialFilterSql.ToString()))
                         {
-                            stringBuilder4.AppendFormat(" and {0} in ({1}) ", (this._dispalyDimType == InOutStockDetailService.DisplayDimType.ByStockDim) ? "FMATERIALID" : "FMASTERID", stringBuilder3.ToString());
+                            assiPropSql.AppendFormat(" and {0} in ({1}) ", (this._dispalyDimType == InOutStockDetailService.DisplayDimType.ByStockDim) ? "FMATERIALID" : "FMASTERID", materialFilterSql.ToString());
                         }
-                        DBUtils.Execute(base.Context, stringBuilder4.ToString());
-                        stringBuilder4.Clear();
-                        stringBuilder4.AppendFormat(" create index {0} ON {1} (FSTOCKPLACEID) ", CommonFunction.GetTempTableIndexName(""), this.assiPropTable);
-                        DBUtils.Execute(base.Context, stringBuilder4.ToString());
-                        stringBuilder4.Clear();
+                        DBUtils.Execute(base.Context, assiPropSql.ToString());
+                        assiPropSql.Clear();
+                        assiPropSql.AppendFormat(" create index {0} ON {1} (FSTOCKPLACEID) ", CommonFunction.GetTempTableIndexName(""), this.assiPropTable);
+                        DBUtils.Execute(base.Context, assiPropSql.ToString());
+                        assiPropSql.Clear();
                         FlexParameters para2 = new FlexParameters("", 2);
                         CommonFunction.GetFlexShowName(base.Context, para2, this.assiPropTable, "FSTOCKPLACEID", "FSTOCKPLACENAME");
                     }
@@ -297,12 +297,12 @@ namespace IxbeNo.FIN.HS.App.Report
                 if (dictionary.ContainsKey("FASSIPROPNAME") || filterParam.FilterString.Contains("FASSIPROPNAME"))
                 {
                     stringBuilder.Append(",isnull(ASSIT.FASSIPROPNAME,N' ') FASSIPROPNAME");
-                    stringBuilder2.AppendFormat(" left join {0} ASSIT on dime.FAUXPROPID = ASSIT.FASSIPROPID and dime.FAUXPROPID<>0 ", auxPropCacheTable.Item1 ? auxPropCacheTable.Item2 : this.assiPropTable);
+                    fromSql.AppendFormat(" left join {0} ASSIT on dime.FAUXPROPID = ASSIT.FASSIPROPID and dime.FAUXPROPID<>0 ", auxPropCacheTable.Item1 ? auxPropCacheTable.Item2 : this.assiPropTable);
                 }
                 if (dictionary.ContainsKey("FSTOCKPLACENAME") || filterParam.FilterString.Contains("FSTOCKPLACENAME"))
                 {
                     stringBuilder.Append(",isnull(ASSIT1.FSTOCKPLACENAME,N' ') FSTOCKPLACENAME");
-                    stringBuilder2.AppendFormat(" left join {0} ASSIT1 on dime.FSTOCKLOCID = ASSIT1.FSTOCKPLACEID and dime.FSTOCKLOCID<>0 ", this.assiPropTable);
+                    fromSql.AppendFormat(" left join {0} ASSIT1 on dime.FSTOCKLOCID = ASSIT1.FSTOCKPLACEID and dime.FSTOCKLOCID<>0 ", this.assiPropTable);
                 }
             }
             if (dictionary.Any((KeyValuePair<string, string> i) => i.Key.StartsWith("$$FASSIPROPERTYID")) || filterParam.FilterString.Contains("$$FASSIPROPERTYID"))
@@ -310,14 +310,14 @@ namespace IxbeNo.FIN.HS.App.Report
                 if (string.IsNullOrWhiteSpace(this.assiPropSpliteTable) && !auxPropCacheTable.Item1)
                 {
                     string arg = (this._dispalyDimType == InOutStockDetailService.DisplayDimType.ByStockDim) ? "T_HS_InivStockDimension" : "T_HS_StockDimension";
-                    StringBuilder stringBuilder5 = new StringBuilder();
-                    stringBuilder5.AppendFormat("select distinct FAUXPROPID from {0} where FAUXPROPID <> 0 ", arg);
-                    if (!string.IsNullOrWhiteSpace(stringBuilder3.ToString()))
+                    StringBuilder auxPropSql = new StringBuilder();
+                    auxPropSql.AppendFormat("select distinct FAUXPROPID from {0} where FAUXPROPID <> 0 ", arg);
+                    if (!string.IsNullOrWhiteSpace(materialFilterSql.ToString()))
                     {
-                        stringBuilder5.AppendFormat(" and {0} in ({1}) ", (this._dispalyDimType == InOutStockDetailService.DisplayDimType.ByStockDim) ? "FMATERIALID" : "FMASTERID", stringBuilder3.ToString());
+                        auxPropSql.AppendFormat(" and {0} in ({1}) ", (this._dispalyDimType == InOutStockDetailService.DisplayDimType.ByStockDim) ? "FMATERIALID" : "FMASTERID", materialFilterSql.ToString());
                     }
                     List<long> source = new List<long>();
-                    DynamicObjectCollection dynamicObjectCollection = DBUtils.ExecuteDynamicObject(base.Context, stringBuilder5.ToString(), null, null, CommandType.Text, new SqlParam[0]);
+                    DynamicObjectCollection dynamicObjectCollection = DBUtils.ExecuteDynamicObject(base.Context, auxPropSql.ToString(), null, null, CommandType.Text, new SqlParam[0]);
                     if (!ListUtils.IsEmpty<DynamicObject>(dynamicObjectCollection))
                     {
                         source = dynamicObjectCollection.Select((DynamicObject i) => Convert.ToInt64(i["FAUXPROPID"])).ToList<long>();
@@ -349,13 +349,13 @@ namespace IxbeNo.FIN.HS.App.Report
                         num = filterParam.FilterString.IndexOf("$$FASSIPROPERTYID", propKeyEnd);
                     }
                     list = list.Distinct<string>().ToList<string>();
-                    StringBuilder stringBuilder6 = new StringBuilder();
+                    StringBuilder auxPropColumnsSql = new StringBuilder();
                     foreach (string auxPropColumn in list)
                     {
-                        stringBuilder6.AppendFormat(",isnull(ASSITS.{0},N' ') {0} ", auxPropColumn);
+                        auxPropColumnsSql.AppendFormat(",isnull(ASSITS.{0},N' ') {0} ", auxPropColumn);
                     }
-                    stringBuilder.Append(stringBuilder6.ToString());
-                    stringBuilder2.AppendFormat("  LEFT JOIN {0} ASSITS ON ASSITS.FASSIPROPID = dime.FAUXPROPID ", auxPropCacheTable.Item1 ? auxPropCacheTable.Item2 : this.assiPropSpliteTable);
+                    stringBuilder.Append(auxPropColumnsSql.ToString());
+                    fromSql.AppendFormat("  LEFT JOIN {0} ASSITS ON ASSITS.FASSIPROPID = dime.FAUXPROPID ", auxPropCacheTable.Item1 ? auxPropCacheTable.Item2 : this.assiPropSpliteTable);
                     text = filterParam.FilterString.Replace("$$FASSIPROPERTYID", "FASSIPROPID");
                 }
             }
@@ -363,7 +363,7 @@ namespace IxbeNo.FIN.HS.App.Report
             {
                 return string.Empty;
             }
-            return string.Format(" and exists (select 1 from ({0}) EXT where {1} and EXT.FDIMEENTRYID = {2}) ", stringBuilder.ToString() + stringBuilder2.ToString(), text, columnName);
+            return string.Format(" and exists (select 1 from ({0}) EXT where {1} and EXT.FDIMEENTRYID = {2}) ", stringBuilder.ToString() + fromSql.ToString(), text, columnName);
         }
     }
 }
