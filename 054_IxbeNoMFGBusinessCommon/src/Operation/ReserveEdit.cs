@@ -455,13 +455,13 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
                 // 查找选中的行是否有校验未通过的
                 List<ValidationErrorInfo> list = new List<ValidationErrorInfo>();
                 int[] selectedRows = base.View.GetControl<EntryGrid>(opEntity.Key).GetSelectedRows();
-                foreach (ValidationErrorInfo current2 in opResult.ValidationErrors)
+                foreach (ValidationErrorInfo selectedRowError in opResult.ValidationErrors)
                 {
                     // Errors on rows that are not selected are ignored, because only selected rows
                     // are passed on for reservation editing.
-                    if (((IEnumerable<int>)selectedRows).Contains(current2.RowIndex))
+                    if (((IEnumerable<int>)selectedRows).Contains(selectedRowError.RowIndex))
                     {
-                        list.Add(current2);
+                        list.Add(selectedRowError);
                     }
                 }
                 // Only when every selected row failed is the operation stopped; if some rows
