@@ -279,8 +279,8 @@ namespace IxbeNo.FIN.AR.App.Core
             {
                 GrabByFin72 grabObj = new GrabByFin72(ctx, dataOther, GetARBillInfo(ctx, dataOther, lstHavedGet));
                 grabObj.DefaultAcctsys = defaultAccountSys;
-                Dictionary<long, Dictionary<long, GetCostResult>> result1 = grabObj.GetCost();
-                lstHavedGet.AddRange(AddResult(result, result1));
+                Dictionary<long, Dictionary<long, GetCostResult>> costResult = grabObj.GetCost();
+                lstHavedGet.AddRange(AddResult(result, costResult));
             }
             return result;
         }
