@@ -124,8 +124,8 @@ namespace IxbeNo.FIN.Business.PlugIn
             decimal rowAmountFor = 0m;
             decimal rowPayRate = 0m;
             decimal d = this.SumPayAmountForPlan("FEntityPlan", ArAPableBillEdit.FPAYAMOUNTFOR, true);
-            decimal d2 = Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(ArAPableBillEdit.FPAYAMOUNTFOR, curRowIndex));
-            rowAmountFor = num - d + d2;
+            decimal curPayAmountFor = Convert.ToDecimal(((IDynamicFormModel)base.View.Model).GetValue(ArAPableBillEdit.FPAYAMOUNTFOR, curRowIndex));
+            rowAmountFor = num - d + curPayAmountFor;
             int entryRowCount = ((IDynamicFormModel)base.View.Model).GetEntryRowCount("FEntityPlan");
             for (int i = 0; i < entryRowCount; i++)
             {
