@@ -1509,35 +1509,35 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			Dictionary<int, decimal> dictionary = new Dictionary<int, decimal>();
 			decimal d = 0m;
 			decimal num = 0m;
-			decimal d2 = 0m;
+			decimal rowRatio = 0m;
 			for (int i = 0; i < isDyoCol.Count; i++)
 			{
-				decimal d3 = Convert.ToDecimal(isDyoCol[i][allocKey]);
-				d2 = d3 / sumQty;
-				decimal d4 = 0m;
+				decimal rowWeight = Convert.ToDecimal(isDyoCol[i][allocKey]);
+				rowRatio = rowWeight / sumQty;
+				decimal rowShare = 0m;
 				// The last row's ratio is forced to the complement so that rounding in the earlier
 				// ratios cannot leave the total ratio short of or over 1.
 				if (i == isDyoCol.Count - 1)
 				{
-					d2 = 1m - num;
+					rowRatio = 1m - num;
 				}
-				num += d2;
-				d4 = FieldFormatterUtil.MathRound(apSumAmt * d2, this.RoundTypeFor, amoutForDecimal);
-				d += d4;
+				num += rowRatio;
+				rowShare = FieldFormatterUtil.MathRound(apSumAmt * rowRatio, this.RoundTypeFor, amoutForDecimal);
+				d += rowShare;
 				// With a custom, weight or volume basis the user's weight must stay in
 				// ISDistributeValue. Only the quantity and amount bases overwrite it with the
 				// computed ratio.
 				if (!isCustomer)
 				{
-					isDyoCol[i]["ISDistributeValue"] = d2;
+					isDyoCol[i]["ISDistributeValue"] = rowRatio;
 				}
 				// Only the pass for the no-tax amount accumulates into ISDistributeAmt. The pass
 				// for the all-in amount passes false, so a line is never counted twice.
 				if (addDisAmount)
 				{
-					isDyoCol[i]["ISDistributeAmt"] = Convert.ToDecimal(isDyoCol[i]["ISDistributeAmt"]) + d4;
+					isDyoCol[i]["ISDistributeAmt"] = Convert.ToDecimal(isDyoCol[i]["ISDistributeAmt"]) + rowShare;
 				}
-				dictionary.Add(i, d4);
+				dictionary.Add(i, rowShare);
 			}
 			// Rounding each share can make the sum differ from apSumAmt. The whole difference goes
 			// onto the row with the largest absolute share, where a correction of a cent or so is
@@ -1666,11 +1666,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 				foreach (DynamicObject isSelectRow in isSelectCol)
 				{
 					decimal d = 0m;
-					decimal d2 = 0m;
+					decimal hookAllAmount = 0m;
 					// TryGetValue leaves 0 for an index that has no share, so that line is skipped
 					// below.
 					hookAmounts.TryGetValue(stockIndex, out d);
-					hookAllAmounts.TryGetValue(stockIndex, out d2);
+					hookAllAmounts.TryGetValue(stockIndex, out hookAllAmount);
 					isSelectRow["APISCurrencyId"] = apcurrency;
 					// Stock lines whose share rounds to zero are not sent to the service at all.
 					if (d != 0m)
@@ -1699,7 +1699,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 							return null;
 						}
 						stockBill.SrcHookAmount = d;
-						stockBill.SrcHookAPAllAmount = d2;
+						stockBill.SrcHookAPAllAmount = hookAllAmount;
 						// stockBillKey keeps counting across payable lines, so each pair of a payable line
 						// and a stock line gets a unique key.
 						stockBills.Add(stockBillKey, stockBill);
