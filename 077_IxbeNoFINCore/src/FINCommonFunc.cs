@@ -606,17 +606,17 @@ namespace IxbeNo.FIN.Core
                 {
                     operateResult.Message = string.Format(ResManager.LoadKDString("该消息可能不会被发送到一个或多个收件人。错误消息：{0}", "002014030024533", SubSystemType.BOS, new object[0]), ex.Message);
                 }
-                catch (SmtpFailedRecipientException ex2)
+                catch (SmtpFailedRecipientException recipientEx)
                 {
-                    operateResult.Message = string.Format(ResManager.LoadKDString("发送到收件人错误。错误消息：{0}", "002014030024534", SubSystemType.BOS, new object[0]), ex2.Message);
+                    operateResult.Message = string.Format(ResManager.LoadKDString("发送到收件人错误。错误消息：{0}", "002014030024534", SubSystemType.BOS, new object[0]), recipientEx.Message);
                 }
-                catch (SmtpException ex3)
+                catch (SmtpException smtpEx)
                 {
-                    operateResult.Message = string.Format(ResManager.LoadKDString("发送服务器或端口号设置不正确。错误消息：{0}", "002014030024535", SubSystemType.BOS, new object[0]), ex3.Message);
+                    operateResult.Message = string.Format(ResManager.LoadKDString("发送服务器或端口号设置不正确。错误消息：{0}", "002014030024535", SubSystemType.BOS, new object[0]), smtpEx.Message);
                 }
-                catch (Exception ex4)
+                catch (Exception sendEx)
                 {
-                    operateResult.Message = ex4.Message;
+                    operateResult.Message = sendEx.Message;
                 }
                 result = operateResult;
             }
@@ -667,17 +667,17 @@ namespace IxbeNo.FIN.Core
                 {
                     operateResult.Message = string.Format(ResManager.LoadKDString("该消息可能不会被发送到一个或多个收件人。错误消息：{0}", "002014030024533", SubSystemType.BOS, new object[0]), ex.Message);
                 }
-                catch (SmtpFailedRecipientException ex2)
+                catch (SmtpFailedRecipientException recipientEx)
                 {
-                    operateResult.Message = string.Format(ResManager.LoadKDString("发送到收件人错误。错误消息：{0}", "002014030024534", SubSystemType.BOS, new object[0]), ex2.Message);
+                    operateResult.Message = string.Format(ResManager.LoadKDString("发送到收件人错误。错误消息：{0}", "002014030024534", SubSystemType.BOS, new object[0]), recipientEx.Message);
                 }
-                catch (SmtpException ex3)
+                catch (SmtpException smtpEx)
                 {
-                    operateResult.Message = string.Format(ResManager.LoadKDString("发送服务器或端口号设置不正确。错误消息：{0}", "002014030024535", SubSystemType.BOS, new object[0]), ex3.Message);
+                    operateResult.Message = string.Format(ResManager.LoadKDString("发送服务器或端口号设置不正确。错误消息：{0}", "002014030024535", SubSystemType.BOS, new object[0]), smtpEx.Message);
                 }
-                catch (Exception ex4)
+                catch (Exception sendEx)
                 {
-                    operateResult.Message = ex4.Message;
+                    operateResult.Message = sendEx.Message;
                 }
                 result = operateResult;
             }
@@ -1092,10 +1092,10 @@ namespace IxbeNo.FIN.Core
         {
             decimal result = 0m;
             bool isNull = obj == null;
-            decimal result2;
+            decimal returnValue;
             if (isNull)
             {
-                result2 = 0m;
+                returnValue = 0m;
             }
             else
             {
@@ -1103,9 +1103,9 @@ namespace IxbeNo.FIN.Core
                 decimal.TryParse(obj.ToString(), out value);
                 int digits = (keepNum < 0 || keepNum > 28) ? 2 : keepNum;
                 result = Math.Round(value, digits);
-                result2 = result;
+                returnValue = result;
             }
-            return result2;
+            return returnValue;
         }
 
         public static List<string> GetMinFalterId(Context ctx, List<string> lstFaterId)
