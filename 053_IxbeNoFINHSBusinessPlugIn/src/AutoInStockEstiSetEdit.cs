@@ -34,10 +34,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                     // Only the checked rows are used, in their current list order, which is the
                     // priority order returned to the parent.
                     List<HS_AutoInStockEstiSetting.LevelEntity> list = this.inStockEstiSetting.LevelEntityList.Where(o => o.FCHOSE).ToList();
-                    bool flag = this.ButtonClickOkCheck(list);
-                    if (flag)
+                    bool checkFailed = this.ButtonClickOkCheck(list);
+                    if (checkFailed)
                     {
-                        e.Cancel = flag;
+                        e.Cancel = checkFailed;
                     }
                     else
                     {
