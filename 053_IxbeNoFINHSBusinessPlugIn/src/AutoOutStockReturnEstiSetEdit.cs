@@ -98,10 +98,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         {
             // In this check a true result means validation failed, so a base failure is returned
             // at once without the extra rule.
-            bool flag = base.ButtonClickOkCheck(objLst);
-            if (flag)
+            bool checkFailed = base.ButtonClickOkCheck(objLst);
+            if (checkFailed)
             {
-                return flag;
+                return checkFailed;
             }
             foreach (var item in objLst)
             {
@@ -111,11 +111,11 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                     if (item.FSeqId == "2" || item.FSeqId == "3")
                     {
                         this.View.ShowErrMessage(ResManager.LoadKDString("“计价方法核算”取价规则只能设置为第一个或者最后一个！", "0034861030051611", Kingdee.BOS.Resource.SubSystemType.FIN), "", 0);
-                        flag = true;
+                        checkFailed = true;
                     }
                 }
             }
-            return flag;
+            return checkFailed;
         }
 
         /// <summary>
