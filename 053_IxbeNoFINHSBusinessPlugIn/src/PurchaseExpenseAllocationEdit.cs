@@ -1722,8 +1722,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 			// The service reports two stages. A hook failure is reported under "分配"; a hook
 			// success whose calculation fails is reported under "核算". Only when both succeed are
 			// the log id and number read.
-			bool flag = hookResult.GetBool("bHookSucceed");
-			if (!flag)
+			bool stepSucceeded = hookResult.GetBool("bHookSucceed");
+			if (!stepSucceeded)
 			{
 				List<string> hookErrorInfos = (List<string>)hookResult.Get("HookErrorInfo");
 				foreach (string message in hookErrorInfos)
@@ -1735,12 +1735,12 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 					operateResult.Name = ResManager.LoadKDString("分配", "003043000000814", SubSystemType.FINANCIAL, new object[0]);
 					operateResultCollection.Add(operateResult);
 				}
-				WriteLog(flag);
+				WriteLog(stepSucceeded);
 			}
 			else
 			{
-				flag = hookResult.GetBool("bCalSucceed");
-				if (!flag && hookResult.Get("HookErrorInfo") != null)
+				stepSucceeded = hookResult.GetBool("bCalSucceed");
+				if (!stepSucceeded && hookResult.Get("HookErrorInfo") != null)
 				{
 					List<string> hookErrorInfos = (List<string>)hookResult.Get("HookErrorInfo");
 					foreach (string calErrorMessage in hookErrorInfos)
@@ -1764,7 +1764,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
 					operateResult.Name = ResManager.LoadKDString("分配", "003043000000814", SubSystemType.FINANCIAL, new object[0]);
 					operateResultCollection.Add(operateResult);
 				}
-				WriteLog(flag);
+				WriteLog(stepSucceeded);
 			}
 			return operateResultCollection;
 		}
