@@ -317,13 +317,13 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 }
                 int sumRowIndex = sumEntryRows.IndexOf(value.FirstOrDefault());
                 base.View.Model.SetValue("FBasePlanIssueQty", num, sumRowIndex);
-                decimal d2 = value.FirstOrDefault().GetDynamicValue("PlanIssueQty", 0m);
-                decimal d3 = value.FirstOrDefault().GetDynamicValue("ActIssueQty", 0m);
+                decimal rowPlanIssueQty = value.FirstOrDefault().GetDynamicValue("PlanIssueQty", 0m);
+                decimal actIssueQty = value.FirstOrDefault().GetDynamicValue("ActIssueQty", 0m);
                 decimal sumBaseActIssueQty = value.FirstOrDefault().GetDynamicValue("BaseActIssueQty", 0m);
                 // The base remaining quantity uses the newly summed plan, while the entry-unit
                 // remaining uses the plan and actual values still held on the row.
                 base.View.Model.SetValue("FBaseNoIssueQty", num - sumBaseActIssueQty, sumRowIndex);
-                base.View.Model.SetValue("FNoIssueQty", d2 - d3, sumRowIndex);
+                base.View.Model.SetValue("FNoIssueQty", rowPlanIssueQty - actIssueQty, sumRowIndex);
             }
         }
 
@@ -700,11 +700,11 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 // Rows are located by Seq - 1 here but by list position for the remaining fields;
                 // both assume Seq matches position.
                 base.View.Model.SetValue("FBasePlanIssueQty", planIssueQty, dynamicValue - 1);
-                decimal d2 = groupSumRow.GetDynamicValue("PlanIssueQty", 0m);
-                decimal d3 = groupSumRow.GetDynamicValue("ActIssueQty", 0m);
+                decimal groupPlanIssueQty = groupSumRow.GetDynamicValue("PlanIssueQty", 0m);
+                decimal groupActIssueQty = groupSumRow.GetDynamicValue("ActIssueQty", 0m);
                 decimal calBaseActIssueQty = groupSumRow.GetDynamicValue("BaseActIssueQty", 0m);
                 base.View.Model.SetValue("FBaseNoIssueQty", planIssueQty - calBaseActIssueQty, calSumRows.IndexOf(groupSumRow));
-                base.View.Model.SetValue("FNoIssueQty", d2 - d3, calSumRows.IndexOf(groupSumRow));
+                base.View.Model.SetValue("FNoIssueQty", groupPlanIssueQty - groupActIssueQty, calSumRows.IndexOf(groupSumRow));
             }
             base.View.UpdateView("FSUMEntity");
         }
@@ -759,10 +759,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 {
                     matchingSumRow.SetDynamicObjectItemValue("IsSelected", false);
                 }
-                decimal d2 = matchingSumRow.GetDynamicValue("PlanIssueQty", 0m);
-                decimal d3 = matchingSumRow.GetDynamicValue("ActIssueQty", 0m);
+                decimal matchPlanIssueQty = matchingSumRow.GetDynamicValue("PlanIssueQty", 0m);
+                decimal matchActIssueQty = matchingSumRow.GetDynamicValue("ActIssueQty", 0m);
                 base.View.Model.SetValue("FBaseNoIssueQty", planIssueQty - rowBaseActIssueQty, rowSumRows.IndexOf(matchingSumRow));
-                base.View.Model.SetValue("FNoIssueQty", d2 - d3, rowSumRows.IndexOf(matchingSumRow));
+                base.View.Model.SetValue("FNoIssueQty", matchPlanIssueQty - matchActIssueQty, rowSumRows.IndexOf(matchingSumRow));
             }
             base.View.UpdateView("FSUMEntity");
         }
@@ -1161,18 +1161,18 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             base.View.UpdateView("FDetailEntity");
             foreach (DynamicObject sumEntryRow in recalSumRows)
             {
-                decimal d2 = default(decimal);
-                if (!pickedPlanByGroup.TryGetValue(sumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out d2))
+                decimal pickedPlanQty = default(decimal);
+                if (!pickedPlanByGroup.TryGetValue(sumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out pickedPlanQty))
                 {
                     continue;
                 }
-                d2 = GetMinIssueQty(sumEntryRow, recalDetailRows, d2);
-                decimal d3 = default(decimal);
-                unpickedPlanByGroup.TryGetValue(sumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out d3);
+                pickedPlanQty = GetMinIssueQty(sumEntryRow, recalDetailRows, pickedPlanQty);
+                decimal unpickedPlanQty = default(decimal);
+                unpickedPlanByGroup.TryGetValue(sumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out unpickedPlanQty);
                 // Plan = batch-rounded total of recalculated rows plus unchanged rows; remaining =
                 // plan less actual issued.
-                decimal baseNoIssueQty = d2 + d3 - sumEntryRow.GetDynamicValue("BaseActIssueQty", (decimal)0);
-                sumEntryRow.SetDynamicObjectItemValue("BasePlanIssueQty", d2 + d3);
+                decimal baseNoIssueQty = pickedPlanQty + unpickedPlanQty - sumEntryRow.GetDynamicValue("BaseActIssueQty", (decimal)0);
+                sumEntryRow.SetDynamicObjectItemValue("BasePlanIssueQty", pickedPlanQty + unpickedPlanQty);
                 sumEntryRow.SetDynamicObjectItemValue("BaseNoIssueQty", baseNoIssueQty);
                 UnitConvert sumUnitConvert = null;
                 if (sumEntryRow.GetDynamicValue("SumUnitId_Id", 0L) != sumEntryRow.GetDynamicValue("BaseSumUnitId_Id", 0L))
@@ -1185,7 +1185,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     };
                     sumUnitConvert = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, sumUnitArgs);
                 }
-                sumEntryRow.SetDynamicObjectItemValue("PlanIssueQty", (!(sumUnitConvert != null)) ? (d2 + d3) : sumUnitConvert.ConvertQty(d2 + d3));
+                sumEntryRow.SetDynamicObjectItemValue("PlanIssueQty", (!(sumUnitConvert != null)) ? (pickedPlanQty + unpickedPlanQty) : sumUnitConvert.ConvertQty(pickedPlanQty + unpickedPlanQty));
                 sumEntryRow.SetDynamicObjectItemValue("NoIssueQty", (!(sumUnitConvert != null)) ? baseNoIssueQty : sumUnitConvert.ConvertQty(baseNoIssueQty));
             }
             base.View.UpdateView("FSUMEntity");
@@ -1262,30 +1262,30 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     }
                 }
                 decimal d = 0m;
-                decimal d2 = 0m;
-                decimal d3 = 0m;
-                decimal d4 = 0m;
-                decimal d5 = 0m;
+                decimal selPickedQty = 0m;
+                decimal goodReturnQty = 0m;
+                decimal incDefectReturnQty = 0m;
+                decimal returnQty = 0m;
                 foreach (DynamicObject ppBomRow in value)
                 {
                     decimal ppbomBaseMustQty = ppBomRow.GetDynamicValue("FBASEMUSTQTY", 0m);
                     d += ppbomBaseMustQty;
                     decimal ppbomBaseSelPickedQty = ppBomRow.GetDynamicValue("FBASESELPICKEDQTY", 0m);
-                    d2 += ppbomBaseSelPickedQty;
+                    selPickedQty += ppbomBaseSelPickedQty;
                     decimal ppbomBaseGoodReturnQty = ppBomRow.GetDynamicValue("FBASEGOODRETURNQTY", 0m);
-                    d3 += ppbomBaseGoodReturnQty;
+                    goodReturnQty += ppbomBaseGoodReturnQty;
                     decimal ppbomBaseIncDefectReturnQty = ppBomRow.GetDynamicValue("FBASEINCDEFECTRETURNQTY", 0m);
-                    d4 += ppbomBaseIncDefectReturnQty;
+                    incDefectReturnQty += ppbomBaseIncDefectReturnQty;
                     decimal ppbomBaseReturnQty = ppBomRow.GetDynamicValue("FBASERETURNQTY", 0m);
-                    d5 += ppbomBaseReturnQty;
+                    returnQty += ppbomBaseReturnQty;
                 }
                 long detailRowId = item.GetDynamicValue("ID", 0L);
                 if (dictionary.TryGetValue(detailRowId, out var noticePickRows))
                 {
-                    decimal d6 = noticePickRows.Sum((DynamicObject s) => s.GetDynamicValue("FBASEACTUALQTY", 0m));
+                    decimal noticedPickQty = noticePickRows.Sum((DynamicObject s) => s.GetDynamicValue("FBASEACTUALQTY", 0m));
                     // Quantity already picked against this notice's own entries is taken off the
                     // selected-picked total so it is not counted against the requested amount.
-                    d2 -= d6;
+                    selPickedQty -= noticedPickQty;
                 }
                 item.SetDynamicObjectItemValue("BaseMustQty", d);
                 UnitConvert unitConvert = null;
@@ -1302,10 +1302,10 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                 item.SetDynamicObjectItemValue("MustQty", (unitConvert == null) ? d : unitConvert.ConvertQty(d));
                 // Requested base = must − picked by others + good return + defective return −
                 // return, never below already picked.
-                decimal d7 = d - d2 + d3 + d4 - d5;
-                decimal d8 = item.GetDynamicValue("BaseActPickedQty", 0m);
-                decimal num = Math.Max(d7, d8);
-                decimal val = num - d8;
+                decimal d7 = d - selPickedQty + goodReturnQty + incDefectReturnQty - returnQty;
+                decimal baseActPickedQty = item.GetDynamicValue("BaseActPickedQty", 0m);
+                decimal num = Math.Max(d7, baseActPickedQty);
+                decimal val = num - baseActPickedQty;
                 item.SetDynamicObjectItemValue("BaseAppQty", num);
                 item.SetDynamicObjectItemValue("AppQty", (unitConvert == null) ? num : unitConvert.ConvertQty(num));
                 item.SetDynamicObjectItemValue("BaseNoPickedQty", val);
@@ -1323,16 +1323,16 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
             base.View.UpdateView("FDetailEntity");
             foreach (DynamicObject groupSumEntryRow in ppbomSumRows)
             {
-                decimal d9 = default(decimal);
-                if (!changedPlanByGroup.TryGetValue(groupSumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out d9))
+                decimal changedPlanQty = default(decimal);
+                if (!changedPlanByGroup.TryGetValue(groupSumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out changedPlanQty))
                 {
                     continue;
                 }
-                d9 = GetMinIssueQty(groupSumEntryRow, ppbomDetailRows, d9);
-                decimal d10 = default(decimal);
-                unchangedPlanByGroup.TryGetValue(groupSumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out d10);
-                decimal groupBaseNoIssueQty = d9 + d10 - groupSumEntryRow.GetDynamicValue("BaseActIssueQty", (decimal)0);
-                groupSumEntryRow.SetDynamicObjectItemValue("BasePlanIssueQty", d9 + d10);
+                changedPlanQty = GetMinIssueQty(groupSumEntryRow, ppbomDetailRows, changedPlanQty);
+                decimal unchangedPlanQty = default(decimal);
+                unchangedPlanByGroup.TryGetValue(groupSumEntryRow.GetDynamicValue<string>("SumGroupRowId", null), out unchangedPlanQty);
+                decimal groupBaseNoIssueQty = changedPlanQty + unchangedPlanQty - groupSumEntryRow.GetDynamicValue("BaseActIssueQty", (decimal)0);
+                groupSumEntryRow.SetDynamicObjectItemValue("BasePlanIssueQty", changedPlanQty + unchangedPlanQty);
                 groupSumEntryRow.SetDynamicObjectItemValue("BaseNoIssueQty", groupBaseNoIssueQty);
                 UnitConvert groupSumUnitConvert = null;
                 if (groupSumEntryRow.GetDynamicValue("SumUnitId_Id", 0L) != groupSumEntryRow.GetDynamicValue("BaseSumUnitId_Id", 0L))
@@ -1345,7 +1345,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
                     };
                     groupSumUnitConvert = UnitConvertServiceHelper.GetUnitConvertRate(base.Context, groupSumUnitArgs);
                 }
-                groupSumEntryRow.SetDynamicObjectItemValue("PlanIssueQty", (!(groupSumUnitConvert != null)) ? (d9 + d10) : groupSumUnitConvert.ConvertQty(d9 + d10));
+                groupSumEntryRow.SetDynamicObjectItemValue("PlanIssueQty", (!(groupSumUnitConvert != null)) ? (changedPlanQty + unchangedPlanQty) : groupSumUnitConvert.ConvertQty(changedPlanQty + unchangedPlanQty));
                 groupSumEntryRow.SetDynamicObjectItemValue("NoIssueQty", (!(groupSumUnitConvert != null)) ? groupBaseNoIssueQty : groupSumUnitConvert.ConvertQty(groupBaseNoIssueQty));
             }
             base.View.UpdateView("FSUMEntity");
