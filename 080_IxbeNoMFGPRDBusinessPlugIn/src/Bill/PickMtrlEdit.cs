@@ -1422,8 +1422,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				return;
 			}
 			decimal d = matchedInvDatas.Sum((DynamicObject s) => s.GetDynamicValue<decimal>("BaseStockQty", default(decimal)));
-			decimal d2 = matchedInvDatas.Sum((DynamicObject s) => s.GetDynamicValue<decimal>("SECQTY", default(decimal)));
-			if (d == 0m || d2 == 0m)
+			decimal matchedSecQty = matchedInvDatas.Sum((DynamicObject s) => s.GetDynamicValue<decimal>("SECQTY", default(decimal)));
+			if (d == 0m || matchedSecQty == 0m)
 			{
 				return;
 			}
@@ -1440,7 +1440,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					// Derives the base quantity from inventory's base-to-secondary proportion.
 					// Example: inventory holds 100 base and 40 secondary and the row is 8
 					// secondary, so 100*8/40 gives 20 base. A zero matched total returns earlier.
-					decimal baseQtyByRatio = d * convertedActualQty / d2;
+					decimal baseQtyByRatio = d * convertedActualQty / matchedSecQty;
 					getUnitConvertRateArgs.MaterialId = entity.MaterialId_Id;
 					getUnitConvertRateArgs.MasterId = entity.MaterialId.MsterID;
 					getUnitConvertRateArgs.SourceUnitId = entity.BaseUnitId_Id;
@@ -1451,8 +1451,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				// scaledBaseQty scales to base and rescaledSecQty scales back again, so it comes out
 				// equal to convertedActualQty apart from rounding. It divides by both totals, which are
 				// checked above.
-				decimal scaledBaseQty = convertedActualQty * d / d2;
-				decimal rescaledSecQty = scaledBaseQty * d2 / d;
+				decimal scaledBaseQty = convertedActualQty * d / matchedSecQty;
+				decimal rescaledSecQty = scaledBaseQty * matchedSecQty / d;
 				this.Model.SetValue("FSecActualQty", rescaledSecQty, num);
 			}
 			if (isUpdateSec)
@@ -1461,7 +1461,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				// Secondary quantity follows the inventory ratio taken from the base stock
 				// quantity. Example: base 20, with inventory at 40 secondary per 100 base, gives
 				// 8.
-				decimal secQtyByRatio = baseStockActualQty * d2 / d;
+				decimal secQtyByRatio = baseStockActualQty * matchedSecQty / d;
 				this.Model.SetValue("FSecActualQty", secQtyByRatio, num);
 			}
 		}
@@ -1517,12 +1517,12 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 			}
 			// Left set on purpose. The callers reset it after they finish.
 			this.isReValue = true;
-			decimal d2 = (num <= 0m) ? 0m : num;
+			decimal nonNegativeQty = (num <= 0m) ? 0m : num;
 			if (fieldKey == "FActualQty")
 			{
 				// Written straight to the entity, with BaseActualQty converted by hand, because
 				// SetValue here would fire DataChanged for FActualQty again.
-				dataEntity.SetDynamicObjectItemValue("ActualQty", d2);
+				dataEntity.SetDynamicObjectItemValue("ActualQty", nonNegativeQty);
 				PickBillView.Entity entity = (PickBillView.Entity)((DynamicObject)dataEntity);
 				GetUnitConvertRateArgs getUnitConvertRateArgs = new GetUnitConvertRateArgs();
 				getUnitConvertRateArgs.MaterialId = entity.MaterialId_Id;
@@ -1530,19 +1530,19 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 				getUnitConvertRateArgs.SourceUnitId = entity.UnitId_Id;
 				getUnitConvertRateArgs.DestUnitId = entity.BaseUnitId_Id;
 				UnitConvert unitConvertRate = UnitConvertServiceHelper.GetUnitConvertRate(this.Context, getUnitConvertRateArgs);
-				dataEntity.SetDynamicObjectItemValue("BaseActualQty", unitConvertRate.ConvertQtyEx(d2, ""));
+				dataEntity.SetDynamicObjectItemValue("BaseActualQty", unitConvertRate.ConvertQtyEx(nonNegativeQty, ""));
 				this.View.UpdateView("FActualQty", eRow);
 				this.View.UpdateView("FBaseActualQty", eRow);
 			}
 			else
 			{
-				this.Model.SetValue("FActualQty", d2, eRow);
+				this.Model.SetValue("FActualQty", nonNegativeQty, eRow);
 			}
 			if (fieldKey == "FSecActualQty")
 			{
 				// Stock and secondary quantities are scaled by the same ratio as the capped actual
 				// quantity. The divisor is the old actual quantity and must not be 0.
-				this.Model.SetValue("FStockActualQty", d2 * stockActualQty / actualQty, eRow);
+				this.Model.SetValue("FStockActualQty", nonNegativeQty * stockActualQty / actualQty, eRow);
 				GetUnitConvertRateArgs stockToSecArgs = new GetUnitConvertRateArgs();
 				PickBillView.Entity rowEntity = (PickBillView.Entity)((DynamicObject)dataEntity);
 				stockToSecArgs.MaterialId = rowEntity.MaterialId_Id;
@@ -1556,7 +1556,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.Bill
 					// from the stock quantity through that rate, then scaled.
 					secActualQty = stockToSecUnitConvert.ConvertQtyEx(stockActualQty, "");
 				}
-				dataEntity.SetDynamicObjectItemValue("SecActualQty", d2 * secActualQty / actualQty);
+				dataEntity.SetDynamicObjectItemValue("SecActualQty", nonNegativeQty * secActualQty / actualQty);
 				this.View.UpdateView("FSecActualQty", eRow);
 			}
 		}
