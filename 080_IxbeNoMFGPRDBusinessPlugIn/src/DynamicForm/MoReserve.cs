@@ -152,7 +152,7 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 									{
 										// CalMustQty gets only the first matching PPBOMENTRYID
 										// row, so duplicates beyond it do not count.
-										decimal d2 = MoReserveServiceHelper.CalMustQty(this.Context, componentRows.FirstOrDefault<DynamicObject>(), qty);
+										decimal remainMustQty = MoReserveServiceHelper.CalMustQty(this.Context, componentRows.FirstOrDefault<DynamicObject>(), qty);
 										decimal pickedQty = componentRows.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("PickedQty", 0m);
 										decimal goodReturnQty = componentRows.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("GoodReturnQty", 0m);
 										decimal incDefectReturnQty = componentRows.FirstOrDefault<DynamicObject>().GetDynamicValue<decimal>("INCDefectReturnQty", 0m);
@@ -162,8 +162,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 										// incoming-defect returns, minus ReturnQty. With demand
 										// 100, picked 40, good return 5, defect return 0 and
 										// ReturnQty 0, at most 65 may be entered.
-										d2 = d2 - pickedQty + goodReturnQty + incDefectReturnQty - returnQty;
-										if (Convert.ToDecimal(e.Value) > d2)
+										remainMustQty = remainMustQty - pickedQty + goodReturnQty + incDefectReturnQty - returnQty;
+										if (Convert.ToDecimal(e.Value) > remainMustQty)
 										{
 											this.View.ShowMessage(ResManager.LoadKDString("需求数量不能大于根据订单套数计算出来的子项需求数量！", "0151515153530000021423", SubSystemType.MFG, new object[0]), MessageBoxType.Notice);
 											e.Cancel = true;
@@ -178,8 +178,8 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 				{
 					// Reserved sets are capped by FPrdQty on the same row. A missing value reads
 					// as 0, so any positive entry is then refused.
-					decimal d3 = MFGBillUtil.GetValue<decimal>(this.View.Model, "FPrdQty", e.Row, 0m, null);
-					if (Convert.ToDecimal(e.Value) > d3)
+					decimal prdQty = MFGBillUtil.GetValue<decimal>(this.View.Model, "FPrdQty", e.Row, 0m, null);
+					if (Convert.ToDecimal(e.Value) > prdQty)
 					{
 						this.View.ShowMessage(ResManager.LoadKDString("预留套数不能大于订单数量！", "0151515153530000016473", SubSystemType.MFG, new object[0]), MessageBoxType.Notice);
 						e.Cancel = true;
