@@ -148,22 +148,22 @@ namespace IxbeNo.MFG.PRD.Business.PlugIn.DynamicForm
 									demandRow.SetDynamicObjectItemValue("DemandBillNo", item.GetDynamicValue<string>("INCOMORDERBILLNO", null));
 									if (deductReceivedQty)
 									{
-										decimal d2 = item.GetDynamicValue("INCOMALLOCATEQTY", 0m);
+										decimal incomeAllocQty = item.GetDynamicValue("INCOMALLOCATEQTY", 0m);
 										// Received-but-not-stocked quantity is consumed across the
 										// demand rows in the order they appear: each row takes up
 										// to its allocated quantity, and whatever is left over
 										// carries on to the next row. For example, with 8
 										// remaining and rows allocated 5 and 6, the first row
 										// traces 0 and the second traces 3.
-										decimal d3 = d2 > d ? d : d2;
-										d2 -= d3;
-										d -= d3;
+										decimal drawnQty = incomeAllocQty > d ? d : incomeAllocQty;
+										incomeAllocQty -= drawnQty;
+										d -= drawnQty;
 										// The reduced allocation is written back onto the incoming
 										// source row. The demand grid and the detail grid built
 										// later read this same object, so they show the quantity
 										// after received stock has been deducted.
-										item.SetDynamicObjectItemValue("INCOMALLOCATEQTY", d2);
-										demandRow.SetDynamicObjectItemValue("POTraceQty", d2);
+										item.SetDynamicObjectItemValue("INCOMALLOCATEQTY", incomeAllocQty);
+										demandRow.SetDynamicObjectItemValue("POTraceQty", incomeAllocQty);
 									}
 									else
 									{
