@@ -92,9 +92,9 @@ namespace IxbeNo.MFG.App.ServicePlugIn
             dictionary.Add("SUB_EXCONSUME", "");
             string key = this.BusinessInfo.GetForm().Id;
             string validatorSetting = string.Empty;
-            bool flag = dictionary.TryGetValue(key, out validatorSetting);
+            bool hasSetting = dictionary.TryGetValue(key, out validatorSetting);
             // Forms that are not in the table get no validator.
-            if (flag)
+            if (hasSetting)
             {
                 string[] array = validatorSetting.Split(new char[] { '|' });
                 // Anything that has fewer than four parts uses FSecActualQty on FEntity.
