@@ -920,15 +920,15 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                 select e).FirstOrDefault<DynamicObject>();
             // The write-off fields are locked while the form-type-3 source is checked. The flag is
             // reset when simulation unchecks it, so the lock follows the final state.
-            bool flag = !ObjectUtils.IsNullOrEmpty(row) && Convert.ToBoolean(row["IsSelect"]);
+            bool sourceSelected = !ObjectUtils.IsNullOrEmpty(row) && Convert.ToBoolean(row["IsSelect"]);
 
             // 进入模拟时，不允许选择该数据源
             if (MFGBillUtil.GetValue<bool>(this.View.Model, "FIsPlanSimulate", -1, false))
             {
-                if (flag)
+                if (sourceSelected)
                 {
                     this.Model.SetValue(field, row, false);
-                    flag = false;
+                    sourceSelected = false;
                 }
                 this.View.StyleManager.SetEnabled(field, row, null, false);
             }
@@ -937,8 +937,8 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                 this.View.StyleManager.SetEnabled(field, row, null, true);
             }
 
-            this.View.LockField("FAutoWriteOff", flag);
-            this.View.LockField("FWriteOffScheme", flag);
+            this.View.LockField("FAutoWriteOff", sourceSelected);
+            this.View.LockField("FWriteOffScheme", sourceSelected);
 
             // 缺少界面初始化完成事件,添加在此处
             if (this.View.OpenParameter.Status == OperationStatus.ADDNEW)
@@ -1638,7 +1638,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
         // 判断业务日期 + 展望期后日期是否越系统日期范围
         private bool IsTimeOutOfRange(long planHorizon, string phTimeUnit)
         {
-            var flag = false;
+            var outOfRange = false;
             DateTime dt = MFGServiceHelper.GetSysDate(this.Context);
             // A horizon of 0 is never out of range. Other values are added to the system date in
             // the chosen unit. An overflow throws ArgumentOutOfRangeException, which means out of
@@ -1667,11 +1667,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Base
                 }
                 catch (ArgumentOutOfRangeException)
                 {
-                    flag = true;
+                    outOfRange = true;
                 }
             }
 
-            return flag;
+            return outOfRange;
         }
 
         private bool IsEnableReserve()
