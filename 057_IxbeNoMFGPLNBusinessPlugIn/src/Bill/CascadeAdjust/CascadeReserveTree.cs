@@ -252,11 +252,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill.CascadeAdjust
         public bool SetCascadeDataViolateFlag(DynamicObject rowData)
         {
             // 填充 级联数据行是否违反预留关系
-            bool flag = dataManage.ValidationCascadeData(rowData);
+            bool violatesCascade = dataManage.ValidationCascadeData(rowData);
             // The flag is stored on the row so that the grid highlight and later checks can read
             // it.
-            rowData["IsViolate"] = flag;
-            return flag;
+            rowData["IsViolate"] = violatesCascade;
+            return violatesCascade;
         }
 
         /// <summary>
