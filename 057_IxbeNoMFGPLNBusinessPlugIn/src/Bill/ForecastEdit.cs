@@ -353,13 +353,13 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
             base.BeforeF7Select(e);
 
             string filter;
-            bool flag = this.GetF7AndSetNumberEvent(e.FieldKey, e.Row, out filter);
+            bool cancelF7 = this.GetF7AndSetNumberEvent(e.FieldKey, e.Row, out filter);
             switch (e.FieldKey)
             {
                 case "FBomID":
                 case "FOwnerId":
                 case "FMaterialID":
-                    if (flag)
+                    if (cancelF7)
                     {
                         e.Cancel = true;
                         return;
