@@ -209,12 +209,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 		/// </summary>
 		private void LockMtoNoHead(DynamicObject dynamicObject, object dynamic)
 		{
-			bool flag = false;
+			bool mtoNoEnabled = false;
 			PlanOrderBillView planOrderBillView = (PlanOrderBillView)dynamicObject;
 			if (planOrderBillView == null || planOrderBillView.MaterialId == null)
 			{
 				base.View.Model.SetValue("FMtoNo", string.Empty);
-				base.View.StyleManager.SetEnabled("FMtoNo", dynamicObject, "MfgPolicy", flag);
+				base.View.StyleManager.SetEnabled("FMtoNo", dynamicObject, "MfgPolicy", mtoNoEnabled);
 				return;
 			}
 			// This assumes the material has at least one plan row. FirstOrDefault on an empty list
@@ -223,7 +223,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 			if (mfgPolicyId_Id == 0L)
 			{
 				base.View.Model.SetValue("FMtoNo", string.Empty);
-				base.View.StyleManager.SetEnabled("FMtoNo", dynamicObject, "MfgPolicy", flag);
+				base.View.StyleManager.SetEnabled("FMtoNo", dynamicObject, "MfgPolicy", mtoNoEnabled);
 				return;
 			}
 			// Only the FPlanMode sub-entity of the policy metadata is loaded, which keeps the
@@ -237,12 +237,12 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
 				mfgPolicyId_Id
 			}, dynamicObjectType).FirstOrDefault<DynamicObject>();
 			MfgPolicyView mfgPolicyView = (MfgPolicyView)policyData;
-			flag = (mfgPolicyView.PlanMode.Equals("1") || mfgPolicyView.PlanMode.Equals("2"));
-			if (!flag)
+			mtoNoEnabled = (mfgPolicyView.PlanMode.Equals("1") || mfgPolicyView.PlanMode.Equals("2"));
+			if (!mtoNoEnabled)
 			{
 				base.View.Model.SetValue("FMtoNo", string.Empty);
 			}
-			base.View.StyleManager.SetEnabled("FMtoNo", dynamicObject, "MfgPolicy", flag);
+			base.View.StyleManager.SetEnabled("FMtoNo", dynamicObject, "MfgPolicy", mtoNoEnabled);
 		}
 
 		/// <summary>
