@@ -226,10 +226,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
         /// <param name="primissonItemId"></param>
         protected bool ValidatePermission(string prmissionItemId)
         {
-            bool flag = true;
+            bool hasPermission = true;
             //权限检验
-            flag = MFGCommonUtil.AuthPermissionBeforeShowF7Form(this.View, this.View.BillBusinessInfo.GetForm().Id, prmissionItemId);
-            return flag;
+            hasPermission = MFGCommonUtil.AuthPermissionBeforeShowF7Form(this.View, this.View.BillBusinessInfo.GetForm().Id, prmissionItemId);
+            return hasPermission;
         }
 
         /// <summary>
