@@ -667,7 +667,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
         /// <param name="errorMsg"></param>
         private bool ValidateOther(ref string errorMsg)
         {
-            bool flag = true;
+            bool isValid = true;
             StringBuilder stringBuilder = new StringBuilder();
 
             DynamicObjectCollection materials = MFGBillUtil.GetValue<DynamicObjectCollection>(this.View.Model, "FMaterialIds");
@@ -678,11 +678,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.DynamicReport
             if (ListUtils.IsEmpty(materials) && planer == null && buyer == null)
             {
                 stringBuilder.AppendLine(ResManager.LoadKDString("物料，计划员，采购员至少一项须参与过滤！", "015098000037245", SubSystemType.MFG));
-                flag = false;
+                isValid = false;
             }
 
             errorMsg += stringBuilder.ToString();
-            return flag;
+            return isValid;
         }
 
         /// <summary>
