@@ -249,7 +249,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 								{
 									// 单据内码相同，表示需要比较指定单据的BOM版本
 									// 5、循环关联业务
-									bool flag = false;
+									bool bomChanged = false;
 									foreach (DynamicObject relBomRow in relBomData)
 									{
 										long newBomId = relBomRow.GetDynamicValue<long>("BomId_Id", 0);
@@ -279,7 +279,7 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 											}
 											string mes = string.Format(tplMsg, relationBillNo, oldBomNumber, newBomNumber);
 											logMessage.Add(mes);
-											flag = true;
+											bomChanged = true;
 											break;
 										}
 										if (bomField.Entity is EntryEntity)
@@ -308,15 +308,15 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 													}
 													string mes2 = string.Format(tplMsg, relationBillNo, oldBomNumber, newBomNumber);
 													logMessage.Add(mes2);
-													flag = true;
+													bomChanged = true;
 												}
 											}
 										}
 									}
 									// A bill is saved once even when several of its entry rows
-									// changed, because the flag collects all changes for that
+									// changed, because bomChanged collects all changes for that
 									// bill.
-									if (flag)
+									if (bomChanged)
 									{
 										// 此单据已修改
 										changeData.Add(relationBill);
