@@ -331,9 +331,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
 				}
 
 				// 生成任务调度
-				bool flag = CreateMrpScheduleTask();
+				bool taskCreated = CreateMrpScheduleTask();
 
-				if (flag)
+				if (taskCreated)
 				{
 					isRunMrp = true;
 					this.View.ShowMessage(ResManager.LoadKDString("调度任务已创建，当前界面将会关闭，请到计划任务执行中心查看任务执行状态，立即打开任务执行中心？Y/N", "015098000002961", SubSystemType.MFG), MessageBoxOptions.YesNo, delegate (MessageBoxResult result)
