@@ -77,10 +77,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.MasterPlanApproval
                             .GetDynamicValue<DynamicObjectCollection>("ProdChangeEntity", null);
                     // Save proceeds when at least one row has both values above zero; rows failing
                     // that are dropped in SaveLineResourceChange rather than blocking the save.
-                    bool flag = list.Any(x =>
+                    if (list.Any(x =>
                         x.GetDynamicObjectItemValue("ChangeCenterStdHour", 0.0M) > 0M &&
-                        x.GetDynamicObjectItemValue("ChangeCenterSource", 0.0M) > 0M);
-                    if (flag)
+                        x.GetDynamicObjectItemValue("ChangeCenterSource", 0.0M) > 0M))
                     {
                         SaveLineResourceChange();
                         return;
