@@ -353,9 +353,8 @@ namespace IxbeNo.MFG.PLN.App.MrpModel.PolicyImpl.NetCalc.ATOWriteOffStrategy
             // An OR in each clause makes the test loose. The first clause fails only when both
             // forecast dates precede startDate, and the second fails only when both follow
             // endDate. Default (unset) dates compare as the earliest value.
-            bool flag = (forecastStartDate.CompareTo(startDate) >= 0 || forecastEndDate.CompareTo(startDate) >= 0)
+            return (forecastStartDate.CompareTo(startDate) >= 0 || forecastEndDate.CompareTo(startDate) >= 0)
                 && (forecastStartDate.CompareTo(endDate) <= 0 || !(forecastEndDate.CompareTo(endDate) > 0));
-            return flag;
         }
 
         /// <summary>
