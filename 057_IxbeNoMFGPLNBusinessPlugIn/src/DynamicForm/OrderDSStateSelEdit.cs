@@ -1046,10 +1046,10 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
             // in SelBillByFromId, so a line already in the grid gives an identical string, for
             // example "PRD_MO|100123|100456". The match is case-sensitive, so the form id passed
             // here must be spelled the way the related form id is stored on existing rows.
-            string flag = string.Format("{0}|{1}|{2}", formId, pkId, entryId);
+            string billKey = string.Format("{0}|{1}|{2}", formId, pkId, entryId);
             // The method returns true when the line is not yet in the grid, so callers add a row
             // only on true.
-            if (hasBills.Contains(flag))
+            if (hasBills.Contains(billKey))
             {
                 return false;
             }
