@@ -496,11 +496,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
         /// <summary>
         /// 判断是否有需要填入数据的订单
         /// </summary>
-        /// <param name="flag">true：获取销售订单数据集合；false：获取生产订单数据集合</param>
-        private void IsFillSoEntity(bool flag)
+        /// <param name="fillSoEntity">true：获取销售订单数据集合；false：获取生产订单数据集合</param>
+        private void IsFillSoEntity(bool fillSoEntity)
         {
-            string entityKey = flag ? "FSoEntity" : "FFoEntity";
-            var result = flag ? WriteOffServiceHelper.GetSoScope(this.Context, _writeOffOption) : WriteOffServiceHelper.GetFoScope(this.Context, _writeOffOption);
+            string entityKey = fillSoEntity ? "FSoEntity" : "FFoEntity";
+            var result = fillSoEntity ? WriteOffServiceHelper.GetSoScope(this.Context, _writeOffOption) : WriteOffServiceHelper.GetFoScope(this.Context, _writeOffOption);
             var lstData = (List<DynamicObject>)result.FuncResult;
             Entity curEntityObj = this.Model.BillBusinessInfo.GetEntryEntity(entityKey);
 
