@@ -631,17 +631,17 @@ namespace IxbeNo.MFG.PLN.App.MrpModel
                 this.IsRopPlan = this.SchemaData.GetDynamicValue<bool>("IsRopPlan");
             }
 
-            var flag = false;
-            this.Option.TryGetVariableValue<bool>("FIsPreciseSelBill", out flag);
+            var preciseSelOption = false;
+            this.Option.TryGetVariableValue<bool>("FIsPreciseSelBill", out preciseSelOption);
             if (this.IsWriteOff)
             {
                 // With write-back on, precise bill selection follows the option alone. Without it,
                 // precise selection also needs at least one compute data row.
-                this.IsPreciseSelBill = flag;
+                this.IsPreciseSelBill = preciseSelOption;
             }
             else
             {
-                this.IsPreciseSelBill = flag && this.ComputeDataObjects.Count > 0;
+                this.IsPreciseSelBill = preciseSelOption && this.ComputeDataObjects.Count > 0;
             }
             // A run covers all plan objects only when no compute rows were passed and write-back
             // is off.
