@@ -159,8 +159,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 			{
 				// Only switching the flag on is gated. Switching it off is always allowed, so a
 				// user without create permission can still clear it.
-				bool flag = Convert.ToBoolean(e.Value);
-				if (flag)
+				if (Convert.ToBoolean(e.Value))
 				{
 					// Turning on auto-creation needs the template create permission on
 					// wf_Template; cancelling the update leaves the checkbox unchanged.
@@ -179,11 +178,11 @@ namespace Kingdee.BOS.Workflow.PlugIns
 			base.DataChanged(e);
 			if (StringUtils.EqualsIgnoreCase(e.Field.Key, "FIsAutoCreateTemplate"))
 			{
-				bool flag = Convert.ToBoolean(e.NewValue);
+				bool isAutoCreate = Convert.ToBoolean(e.NewValue);
 				// Enabling the panel and making its key fields required are switched together, so
 				// a hidden requirement never blocks publishing.
-				this.SetViewEnable(flag);
-				this.SetViewFiledMustInput(flag);
+				this.SetViewEnable(isAutoCreate);
+				this.SetViewFiledMustInput(isAutoCreate);
 			}
 		}
 
@@ -195,16 +194,15 @@ namespace Kingdee.BOS.Workflow.PlugIns
 			// LoadingCompleted event.
 			if (StringUtils.EqualsIgnoreCase(id, e.Key) && StringUtils.EqualsIgnoreCase(e.EventName, "LoadingCompleted"))
 			{
-				bool flag = Convert.ToBoolean(this.View.Model.GetValue("FIsAutoCreateTemplate"));
-				this.SetViewFiledMustInput(flag);
+				bool autoCreateTemplate = Convert.ToBoolean(this.View.Model.GetValue("FIsAutoCreateTemplate"));
+				this.SetViewFiledMustInput(autoCreateTemplate);
 			}
 		}
 
 		private void Publisher()
 		{
 			// A null or non-boolean value counts as "do not create a template".
-			bool flag = (this.View.Model.GetValue("FIsAutoCreateTemplate") as bool? ?? false);
-			if (flag)
+			if (this.View.Model.GetValue("FIsAutoCreateTemplate") as bool? ?? false)
 			{
 				this.InnerPublisherAndCreateTemplate();
 			}
@@ -225,8 +223,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 			WorkflowModelVersion wfVerMode = this.GetWorkflowVerModel(verID, out isDefaultVer, out isSetDefVer);
 			ValidationStream validationStream = new ValidationStream(true);
 			WorkflowModelServiceHelper.Publish(base.Context, this._wfMode, wfVerMode, isSetDefVer, validationStream);
-			bool flag = validationStream.Errors.Count > 0;
-			if (flag)
+			if (validationStream.Errors.Count > 0)
 			{
 				OperateResultCollection operateResult = validationStream.GetOperateResult();
 				this.View.ShowOperateResult(operateResult, "BOS_BatchTips");
@@ -244,8 +241,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 			isSetDefVer = (bool)this.Model.GetValue("FIsSetDefaultVer");
 			// A model that has never been published has no default version, so the first version
 			// is forced to be the default whatever the checkbox says.
-			bool flag = string.IsNullOrWhiteSpace(this._wfMode.VersionId);
-			if (flag)
+			if (string.IsNullOrWhiteSpace(this._wfMode.VersionId))
 			{
 				isSetDefVer = true;
 			}
@@ -295,8 +291,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 				{
 					// CheckTempNumberRepeat returns true when the code is free, so false means the
 					// number is already taken.
-					bool flag = WorkflowTemplateServiceHelper.CheckTempNumberRepeat(this.View.Context, workFlowTemplateModel.Code);
-					if (!flag)
+					if (!WorkflowTemplateServiceHelper.CheckTempNumberRepeat(this.View.Context, workFlowTemplateModel.Code))
 					{
 						this.View.ShowErrMessage(string.Format(ResManager.LoadKDString("违反字段唯一性要求：编码：{0} 在当前系统中已经使用！", "002406030017683", SubSystemType.WF, new object[0]), workFlowTemplateModel.Code), "", MessageBoxType.Notice);
 					}
@@ -412,15 +407,15 @@ namespace Kingdee.BOS.Workflow.PlugIns
 			Process designDefinition = this._wfMode.DesignDefinition;
 			ValidationStream validationStream = new ValidationStream(true);
 			designDefinition.Validate(validationStream);
-			bool flag = validationStream.Errors.Count > 0;
-			if (flag)
+			bool hasErrors = validationStream.Errors.Count > 0;
+			if (hasErrors)
 			{
 				OperateResultCollection operateResult = validationStream.GetOperateResult();
 				this.View.ShowOperateResult(operateResult, "BOS_BatchTips");
 			}
 			// Returns true only when the design definition has no validation errors; any errors
 			// are shown to the user first.
-			return !flag;
+			return !hasErrors;
 		}
 
 		private bool CheckTemplateAuth(string permissionId)
@@ -447,8 +442,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 		private BusinessInfo GetTmplateBusinessInfo()
 		{
 			// The template metadata is loaded once per dialog and cached.
-			bool flag = this._tmpInfo == null;
-			if (flag)
+			if (this._tmpInfo == null)
 			{
 				FormMetadata formMetadata = MetaDataServiceHelper.Load(this.View.Context, "WF_Template_Simple", true) as FormMetadata;
 				this._tmpInfo = formMetadata.BusinessInfo;
@@ -509,8 +503,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 		private void SetDepartmentAuth(IDynamicFormView childView, WorkFlowTemplateModel tmpmodel)
 		{
 			int num = WorkflowPlugInHelper.GetEntryCount(childView, "FDepartments", "FDepartmentKey");
-			bool flag = num > 0;
-			if (flag)
+			if (num > 0)
 			{
 				// GetEntryCount only decides whether to walk the grid. The loop then uses the full
 				// row count and skips rows whose base data is empty; the user, role, post and
@@ -539,8 +532,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 		private void SetStaffAuth(IDynamicFormView childView, WorkFlowTemplateModel tmpmodel)
 		{
 			int num = WorkflowPlugInHelper.GetEntryCount(childView, "FStaffs", "FBaseStaff");
-			bool flag = num > 0;
-			if (flag)
+			if (num > 0)
 			{
 				num = childView.Model.GetEntryRowCount("FStaffs");
 				for (int i = 0; i < num; i++)
@@ -560,8 +552,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 		private void SetPostAuth(IDynamicFormView childView, WorkFlowTemplateModel tmpmodel)
 		{
 			int num = WorkflowPlugInHelper.GetEntryCount(childView, "FPOSTS", "FBasePost");
-			bool flag = num > 0;
-			if (flag)
+			if (num > 0)
 			{
 				num = childView.Model.GetEntryRowCount("FPOSTS");
 				for (int i = 0; i < num; i++)
@@ -581,8 +572,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 		private void SetRoleAuth(IDynamicFormView childView, WorkFlowTemplateModel tmpmodel)
 		{
 			int num = WorkflowPlugInHelper.GetEntryCount(childView, "FRoles", "FBaseRole");
-			bool flag = num > 0;
-			if (flag)
+			if (num > 0)
 			{
 				num = childView.Model.GetEntryRowCount("FRoles");
 				for (int i = 0; i < num; i++)
@@ -602,8 +592,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 		private void SetUserAuth(IDynamicFormView childView, WorkFlowTemplateModel tmpmodel)
 		{
 			int num = WorkflowPlugInHelper.GetEntryCount(childView, "FUsers", "FBaseUser");
-			bool flag = num > 0;
-			if (flag)
+			if (num > 0)
 			{
 				num = childView.Model.GetEntryRowCount("FUsers");
 				for (int i = 0; i < num; i++)
