@@ -147,8 +147,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 				}
 				// Partial failure shows the per-item results and turns off every action button, so
 				// the same task cannot be handled twice from this screen.
-				bool flag = operationResult.OperateResult.Any((OperateResult r) => !r.SuccessStatus);
-				if (flag)
+				if (operationResult.OperateResult.Any((OperateResult r) => !r.SuccessStatus))
 				{
 					View.ShowOperateResult(operationResult.OperateResult, new Action<FormResult>((FormResult formResult) =>
                     {
