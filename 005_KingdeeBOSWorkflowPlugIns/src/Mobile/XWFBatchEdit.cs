@@ -374,8 +374,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 				str += string.Format(" and (FOBJECTTYPEID in ({0}))", billTypeList);
 			}
 			queryBuilderParemeter.FilterClauseWihtKey = str;
-			DynamicObjectCollection result = QueryServiceHelper.GetDynamicObjectCollection(base.Context, queryBuilderParemeter, null);
-			return result;
+			return QueryServiceHelper.GetDynamicObjectCollection(base.Context, queryBuilderParemeter, null);
 		}
 
 		/// <summary>
