@@ -528,8 +528,7 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
         this._showFlowBottomMenu = false;
       // When the default items are not shown, the quick-submit count is fixed at 2.
       int quickSubmitCount = (int) this._billData["ShowCount"];
-      bool flag = (bool) this._billData["ShowDefaultItem"];
-      if (!flag)
+      if (!((bool) this._billData["ShowDefaultItem"]))
         quickSubmitCount = 2;
       List<BaseTabMenu> feedbackMenus = new List<BaseTabMenu>()
             {
@@ -1149,8 +1148,7 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
 
   protected virtual JSONObject CreateAttachment(Context context, string pkValue)
   {
-    JSONObject attachment = this.WfProvider.GetAttachment(context, pkValue, this.IsRunningOrCompletedFormId(), this._billDetail, ref this._entryAttachmentDict);
-    return attachment;
+    return this.WfProvider.GetAttachment(context, pkValue, this.IsRunningOrCompletedFormId(), this._billDetail, ref this._entryAttachmentDict);
   }
 
   protected void SendAttachmentAction(JSONObject attachmentDoc)
