@@ -583,8 +583,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
 
         private void SetAutoApprovalOfDelAction()
         {
-            bool flag = Convert.ToBoolean(View.Model.GetValue("FTimeoutDeal"));
-            if (flag)
+            if (Convert.ToBoolean(View.Model.GetValue("FTimeoutDeal")))
             {
                 int entryCurrentRowIndex = View.Model.GetEntryCurrentRowIndex("FActions");
                 object value = View.Model.GetValue("FCode", entryCurrentRowIndex);
