@@ -31,8 +31,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
         public override void BeforeSetItemValueByNumber(BeforeSetItemValueByNumberArgs e)
         {
             base.BeforeSetItemValueByNumber(e);
-            bool flag = StringUtils.EqualsIgnoreCase(e.BaseDataFieldKey, "FUserId");
-            if (flag)
+            if (StringUtils.EqualsIgnoreCase(e.BaseDataFieldKey, "FUserId"))
             {
                 // Turning off IsShowUsed for the sender field only; other base-data fields keep
                 // the default lookup behaviour.
@@ -42,8 +41,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcManage
         public override void ButtonClick(ButtonClickEventArgs e)
         {
             base.ButtonClick(e);
-            bool flag = StringUtils.EqualsIgnoreCase(e.Key, "FBtnOK");
-            if (flag)
+            if (StringUtils.EqualsIgnoreCase(e.Key, "FBtnOK"))
             {
                 DynamicObject dynamicObject = this.Model.GetValue("FReceiverId") as DynamicObject;
                 // An empty receiver field and a receiver whose first property converts to 0 are
