@@ -845,8 +845,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
             // per-path check does not run.
             if (!this.ActionHasAuditOperation(processDesign))
             {
-                string result = ResManager.LoadKDString("当前流程的所有节点都没有关联审核操作，这样单据将无法正常审核，请确认是否要发布？", "002406000009462", SubSystemType.WF, new object[0]);
-                return result;
+                return ResManager.LoadKDString("当前流程的所有节点都没有关联审核操作，这样单据将无法正常审核，请确认是否要发布？", "002406000009462", SubSystemType.WF, new object[0]);
             }
             StringBuilder stringBuilder = new StringBuilder();
             List<Process> list = processDesign.CreateTestElement();
