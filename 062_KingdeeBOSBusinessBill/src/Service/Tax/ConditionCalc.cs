@@ -16,12 +16,12 @@ namespace Kingdee.BOS.Business.Bill.Service.Tax
         /// </summary>
         public bool IsMatchBill(string bill, TaxRuleCondition con)
         {
-            bool flag = false;
+            bool matched = false;
             if (con.BusinessType == BusinessType.Bill)
             {
-                flag = this.IsMatchBusinessType(bill, con);
+                matched = this.IsMatchBusinessType(bill, con);
             }
-            return flag;
+            return matched;
         }
 
         /// <summary>
@@ -30,12 +30,12 @@ namespace Kingdee.BOS.Business.Bill.Service.Tax
         /// </summary>
         public bool IsMatchBillType(string billType, TaxRuleCondition con)
         {
-            bool flag = false;
+            bool matched = false;
             if (con.BusinessType == BusinessType.BillType)
             {
-                flag = this.IsMatchBusinessType(billType, con);
+                matched = this.IsMatchBusinessType(billType, con);
             }
-            return flag;
+            return matched;
         }
 
         /// <summary>
@@ -44,22 +44,22 @@ namespace Kingdee.BOS.Business.Bill.Service.Tax
         /// </summary>
         public bool IsMatchMaterial(string material, TaxRuleCondition con)
         {
-            bool flag = false;
+            bool matched = false;
             if (con.ProductType == ProductType.Material)
             {
-                flag = this.IsMatchProductType(material, con);
+                matched = this.IsMatchProductType(material, con);
             }
-            return flag;
+            return matched;
         }
 
         public bool IsMatchTaxCategoryForMaterial(string taxCategoryForMaterial, TaxRuleCondition con)
         {
-            bool flag = false;
+            bool matched = false;
             if (con.ProductType == ProductType.TaxCategoryForMaterial)
             {
-                flag = this.IsMatchProductType(taxCategoryForMaterial, con);
+                matched = this.IsMatchProductType(taxCategoryForMaterial, con);
             }
-            return flag;
+            return matched;
         }
 
         /// <summary>
@@ -68,42 +68,42 @@ namespace Kingdee.BOS.Business.Bill.Service.Tax
         /// </summary>
         public bool IsMatchSupplier(string supplier, TaxRuleCondition con)
         {
-            bool flag = false;
+            bool matched = false;
             if (con.TransactionType == TransactionType.Supplier)
             {
-                flag = this.IsMatchTransactionType(supplier, con);
+                matched = this.IsMatchTransactionType(supplier, con);
             }
-            return flag;
+            return matched;
         }
 
         public bool IsMatchTaxCategoryForSupplier(string taxcategoryForSupplier, TaxRuleCondition con)
         {
-            bool flag = false;
+            bool matched = false;
             if (con.TransactionType == TransactionType.TaxCategoryForSupplier)
             {
-                flag = this.IsMatchTransactionType(taxcategoryForSupplier, con);
+                matched = this.IsMatchTransactionType(taxcategoryForSupplier, con);
             }
-            return flag;
+            return matched;
         }
 
         public bool IsMatchCustomer(string customer, TaxRuleCondition con)
         {
-            bool flag = false;
+            bool matched = false;
             if (con.TransactionType == TransactionType.Customer)
             {
-                flag = this.IsMatchTransactionType(customer, con);
+                matched = this.IsMatchTransactionType(customer, con);
             }
-            return flag;
+            return matched;
         }
 
         public bool IsMatchTaxCategoryForCustomer(string taxCategoryForCustomer, TaxRuleCondition con)
         {
-            bool flag = false;
+            bool matched = false;
             if (con.TransactionType == TransactionType.TaxCategoryForCustomer)
             {
-                flag = this.IsMatchTransactionType(taxCategoryForCustomer, con);
+                matched = this.IsMatchTransactionType(taxCategoryForCustomer, con);
             }
-            return flag;
+            return matched;
         }
 
         private bool IsMatchBusinessType(string businessTypeValue, TaxRuleCondition con)
@@ -127,14 +127,14 @@ namespace Kingdee.BOS.Business.Bill.Service.Tax
         /// </summary>
         private bool IsMatch(string value, Operator op, string cvalue)
         {
-            bool flag = false;
+            bool matched = false;
             switch(op)
             {
                 case Operator.Equal:
-                    flag = value.Equals(cvalue);
+                    matched = value.Equals(cvalue);
                     break;
                 case Operator.NotEqual:
-                    flag = !value.Equals(cvalue);
+                    matched = !value.Equals(cvalue);
                     break;
                 // Scope takes a comma-separated list and matches exact items only, with no
                 // trimming: for "A,B" the value "B" matches but " B" and "A,B" do not. An empty or
@@ -144,12 +144,12 @@ namespace Kingdee.BOS.Business.Bill.Service.Tax
                     if (!string.IsNullOrWhiteSpace(cvalue))
                     {
                         string[] source = cvalue.Split(',');
-                        flag = source.Contains(value);
+                        matched = source.Contains(value);
                     }
                     break;
                 }
             }
-            return flag;
+            return matched;
         }
     }
 }
