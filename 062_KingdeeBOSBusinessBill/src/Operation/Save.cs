@@ -106,8 +106,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 
 		private bool CheckGroupField()
 		{
-			bool flag = IsAllowAddWhenHasChild();
-			if (flag)
+			if (IsAllowAddWhenHasChild())
 			{
 				return true;
 			}
@@ -128,16 +127,16 @@ namespace Kingdee.BOS.Business.Bill.Operation
 		/// <returns></returns>
 		private IOperationResult ExecuteBillOperation(OperateOption option)
 		{
-			bool flag = false;
+			bool isDisassembly = false;
 			IOperationResult result = null;
 			// DISASSEMBLY status routes to the split path; every other status takes the normal
 			// save path.
 			if (View.OpenParameter.Status == OperationStatus.DISASSEMBLY)
 			{
-				flag = true;
+				isDisassembly = true;
 			}
             
-			if (!flag)
+			if (!isDisassembly)
 			{
 				// 保证已有数据时，状态转换操作是为了反审核，仍然走Update事务
 				StatusConvertItem statusConvertItem = base.FormOperation.Parmeter as StatusConvertItem;
@@ -226,23 +225,23 @@ namespace Kingdee.BOS.Business.Bill.Operation
 		/// </summary>
 		private void AfterSave()
 		{
-			bool flag = false;
+			bool saveAndNew = false;
 			bool saveAndSubmit = false;
 			// Each flag is read from the bill option first and falls back to the model parameter
 			// data; when both are missing the flag stays false.
 			object billOptionParameter = ((BillOpenParameter)View.OpenParameter).GetBillOptionParameter("FSaveAndNew");
 			if (billOptionParameter != null)
 			{
-				flag = Convert.ToBoolean(billOptionParameter);
+				saveAndNew = Convert.ToBoolean(billOptionParameter);
 			}
 			else if (View.Model.ParameterData != null)
 			{
-				flag = Convert.ToBoolean(View.Model.ParameterData["FSaveAndNew"]);
+				saveAndNew = Convert.ToBoolean(View.Model.ParameterData["FSaveAndNew"]);
 			}
-			if (flag)
+			if (saveAndNew)
 			{
 				// Save-and-new applies only to a form opened in ADDNEW status.
-				flag = (BillView.OpenParameter.Status == OperationStatus.ADDNEW);
+				saveAndNew = (BillView.OpenParameter.Status == OperationStatus.ADDNEW);
 			}
 			object billOptionParameter2 = ((BillOpenParameter)View.OpenParameter).GetBillOptionParameter("FSaveAndSubmit");
 			if (billOptionParameter2 != null)
@@ -253,7 +252,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 			{
 				saveAndSubmit = Convert.ToBoolean(View.Model.ParameterData["FSaveAndSubmit"]);
 			}
-			if (!flag || saveAndSubmit)
+			if (!saveAndNew || saveAndSubmit)
 			{
 				IFormOperation formOperation = null;
 				View.TryGetFormOperation(FormOperationEnum.Audit, out formOperation);
@@ -300,7 +299,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
 			{
 				((IDynamicFormView)BillView).InvokeFormOperation(FormOperationEnum.Submit);
 			}
-			if (flag)
+			if (saveAndNew)
 			{
 				((IDynamicFormView)BillView).InvokeFormOperation(FormOperationEnum.New);
 			}
