@@ -173,8 +173,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
             //    加载对应的流程实例，并追加到结果中，直到没有新的实例为止。
             object isChange = SystemParameterServiceHelper.GetParamter(View.Context, 0, 0, "BF_SystemParameter", "FQueryChangeEntity");
             // The setting defaults to off when the parameter is missing or cannot be converted.
-            bool flag = ObjectUtils.Object2Bool(isChange, false);
-            if (!flag)
+            if (!ObjectUtils.Object2Bool(isChange, false))
             {
 
                 return;
@@ -508,8 +507,7 @@ namespace Kingdee.BOS.Business.Bill.Operation
                 return new List<BusinessFlowInstance>();
             }
             // 将查询出来的实例按MasterId 合并
-            var allInstances = MergeInstances(instances);
-            return allInstances;
+            return MergeInstances(instances);
         }
 
         /// <summary>
