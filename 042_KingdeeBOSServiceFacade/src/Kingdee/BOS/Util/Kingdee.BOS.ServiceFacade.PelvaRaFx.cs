@@ -17,16 +17,14 @@ namespace Kingdee.BOS.Util
       // a path relative to the current directory, such as "\Log\2024-01-31", which is rooted at
       // the current drive.
       string path = rootPath + (rootPath.EndsWith("\\") ? string.Empty : "\\") + "Log\\" + System.DateTime.Now.ToString("yyyy-MM-dd");
-      System.IO.DirectoryInfo dictionaryInfo = new System.IO.DirectoryInfo(path);
-      return dictionaryInfo;
+      return new System.IO.DirectoryInfo(path);
     }
 
     internal static string GetLogFileSearchPattern(string AppName)
     {
       // Matches every file for this app, rotated files included, because the wildcard directly
       // follows the app name. The prefix of another app can match too.
-      string log_xpf = string.Format("ExceptionLog_{0}*", AppName);
-      return log_xpf;
+      return string.Format("ExceptionLog_{0}*", AppName);
     }
 
     internal static string GetLogFileName(string rootPath, string AppName, string version, string fileExt = "txt", bool isRename = false)
@@ -753,8 +751,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
       asyncResult.Successful = false;
       asyncResult.ReturnValue = default (T);
       asyncResult.Exception = ex;
-      Kingdee.BOS.ServiceFacade.PelvaRa.AsyncResult<T> asyncResult1 = asyncResult;
-      return asyncResult1;
+      return asyncResult;
     }
 
     internal static Kingdee.BOS.ServiceFacade.PelvaRa.AsyncResult<T> Success(T result)
@@ -763,8 +760,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
       asyncResult.Successful = true;
       asyncResult.ReturnValue = result;
       asyncResult.Exception = null;
-      Kingdee.BOS.ServiceFacade.PelvaRa.AsyncResult<T> asyncResult1 = asyncResult;
-      return asyncResult1;
+      return asyncResult;
     }
 
     public bool Successful { get; internal set; }
