@@ -84,8 +84,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 				Regex regex3 = new Regex("win", RegexOptions.IgnoreCase);
 				Regex regex4 = new Regex("touch", RegexOptions.IgnoreCase);
 				string userAgent = (HttpContext.Current == null || HttpContext.Current.Request == null) ? string.Empty : (HttpContext.Current.Request.UserAgent ?? string.Empty);
-				bool flag = regex.IsMatch(userAgent) || regex2.IsMatch(userAgent) || (regex3.IsMatch(userAgent) && regex4.IsMatch(userAgent));
-				this._isPC = !flag;
+				bool isMobileAgent = regex.IsMatch(userAgent) || regex2.IsMatch(userAgent) || (regex3.IsMatch(userAgent) && regex4.IsMatch(userAgent));
+				this._isPC = !isMobileAgent;
 			}
 			this.LoadHtmlTemplate();
 		}
@@ -549,13 +549,13 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 			// Post selection and default action are decided from the first assignment only. A
 			// batch with an empty Assigns list would throw here.
 			Process processByAssginId = AssignmentServiceHelper.GetProcessByAssginId(this.View.Context, batchAssign.Assigns[0].AssignId);
-			bool flag = MobileWFProvider.HasPostRelation(null, processByAssginId);
+			bool hasPostRelation = MobileWFProvider.HasPostRelation(null, processByAssginId);
 			bool showPostSelect = WorkflowParticipantServiceHelper.IsShowApprovalPostSelect(this.View.Context, batchAssign.Assigns[0].AssignId);
 			list = this._provider.GetPostInfoList(batchAssign.Assigns[0].AssignId);
 			// The post picker is shown only when there is more than one post, the process uses
 			// post relations, and the participant settings allow it. The first post is still
 			// preselected.
-			if (list != null && list.Count > 1 && flag && showPostSelect)
+			if (list != null && list.Count > 1 && hasPostRelation && showPostSelect)
 			{
 				this._formatCondition.Add(new MobileFormatCondition
 				{
@@ -990,9 +990,9 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
 						// share them through fields.
 						this._dynObjs = new Dictionary<string, DynamicObject>();
 						this._pkValueList = new List<Tuple<string, string>>();
-						bool flag = XBillDetailService.IsSubmitSave(this.View.Context, approvalArg.FormId);
+						bool isSubmitSave = XBillDetailService.IsSubmitSave(this.View.Context, approvalArg.FormId);
 						bool saveValidated = true;
-						if (flag)
+						if (isSubmitSave)
 						{
 							saveValidated = this.SubmitValidate(approvalArg, saveOption);
 							// SubmitValidate reports its outcome through the session, not through
