@@ -219,8 +219,8 @@ namespace Kingdee.BOS.Workflow.PlugIns
             // Whether a template is created decides whether the template step is shown. Without
             // it, moving back from the template step lands on the old-version step and any other
             // move lands on the new-version step.
-            bool flag = this.AutoCreateTemplate();
-            if (!flag && StringUtils.EqualsIgnoreCase(e.NewWizardStep.Key, "FWizardTemplate"))
+            bool autoCreate = this.AutoCreateTemplate();
+            if (!autoCreate && StringUtils.EqualsIgnoreCase(e.NewWizardStep.Key, "FWizardTemplate"))
             {
                 // UpDownEnum 1 is taken here as the backward move, since it jumps to the step that
                 // comes before the template step.
@@ -718,9 +718,9 @@ namespace Kingdee.BOS.Workflow.PlugIns
             IOperationResult operationResult = new OperationResult();
             // The template is checked for legal use before anything is published. When the check
             // fails, nothing is saved and its messages are shown.
-            bool flag = WorkflowTemplateServiceHelper.CheckTemplateOprLegal(this.View.Context, templateModel.DataEntity, "", ref operationResult);
+            bool templateLegal = WorkflowTemplateServiceHelper.CheckTemplateOprLegal(this.View.Context, templateModel.DataEntity, "", ref operationResult);
 
-            if (flag)
+            if (templateLegal)
             {
                 ValidationStream validationStream = new ValidationStream(true);
                 WorkflowModelServiceHelper.PublishAndCreateTemplate(this.View.Context, this._wfMode, wfVerModel, templateModel, isDefaultVer, validationStream);
@@ -804,13 +804,13 @@ namespace Kingdee.BOS.Workflow.PlugIns
             // The process type is set on the stream before validation, so the checks can depend on
             // it.
             designProcess.Validate(vStream);
-            bool flag = vStream.Errors.Count > 0;
-            if (flag)
+            bool hasErrors = vStream.Errors.Count > 0;
+            if (hasErrors)
             {
                 OperateResultCollection operateResult = vStream.GetOperateResult();
                 this.View.ShowOperateResult(operateResult, "BOS_BatchTips");
             }
-            return !flag;
+            return !hasErrors;
         }
 
         private bool CheckMustInput()
