@@ -37,27 +37,27 @@ namespace Kingdee.BOS.Core.Metadata.Expression.FuncDefine
 		public bool TryGetFuncDelegate(Context ctx, string key, object dy, out object result)
 		{
 			result = null;
-			bool flag = false;
-			flag = this.m_FuncMap.ContainsKey(key);
-			if (flag)
+			bool found = false;
+			found = this.m_FuncMap.ContainsKey(key);
+			if (found)
 			{
 				// The stored instance is only a prototype; a new bound instance is created and its
 				// delegate returned on every lookup.
 				result = m_FuncMap[key].GetFunctionDefine(ctx, dy).GetFuncDefine();
 			}
-			return flag;
+			return found;
 		}
 
 		public bool TryGetFuncDelegateV2(Context ctx, string key, IDictionary<string, object> dy, out object result)
 		{
 			result = null;
-			bool flag = false;
-			flag = this.m_FuncMap.ContainsKey(key);
-			if (flag)
+			bool found = false;
+			found = this.m_FuncMap.ContainsKey(key);
+			if (found)
 			{
 				result = m_FuncMap[key].GetFunctionDefineV2(ctx, dy).GetFuncDefine();
 			}
-			return flag;
+			return found;
 		}
 
 		/// <summary>
@@ -65,16 +65,16 @@ namespace Kingdee.BOS.Core.Metadata.Expression.FuncDefine
 		/// </summary>
 		public bool TryGetFuncPreparePropertys(string key, out List<string> propertyList, FuncParameter parameter)
 		{
-			bool flag = false;
+			bool found = false;
 			propertyList = null;
-			flag = this.m_FuncMap.ContainsKey(key);
-			if (flag)
+			found = this.m_FuncMap.ContainsKey(key);
+			if (found)
 			{
 				// A registered function may return an empty list, which tells the caller to fall
 				// back to push/pull or whole-document loading.
 				propertyList = m_FuncMap[key].GetPreparePropertys(parameter);
 			}
-			return flag;
+			return found;
 		}
 
 		public AbstractFuncDefine AddFunc(DynamicObject funcObject)
