@@ -14,40 +14,40 @@ namespace Kingdee.BOS.Workflow.Models.Util
        {
            // Null or empty input counts as allowed; any single Nonpermission result blocks
            // submission.
-           bool flag = true;
+           bool permitted = true;
            if (wfPermissionResults == null || wfPermissionResults.Length == 0)
            {
-               return flag;
+               return permitted;
            }
            foreach (Models.Template.PermissionResult result in wfPermissionResults)
            {
                if (result.ResultType == Models.Template.PermissionResultType.Nonpermission)
                {
-                   flag = false;
+                   permitted = false;
                    break;
                }
            }
-           return flag;
+           return permitted;
        }
 
        public static bool IsNoTemplate(Models.Template.PermissionResult[] wfPermissionResults)
        {
            // Null or empty input counts as having a template; true only if some result is
            // NoTemplate.
-           bool flag = false;
+           bool noTemplate = false;
            if (wfPermissionResults == null || wfPermissionResults.Length == 0)
            {
-               return flag;
+               return noTemplate;
            }
            foreach (Models.Template.PermissionResult result in wfPermissionResults)
            {
                if (result.ResultType == Models.Template.PermissionResultType.NoTemplate)
                {
-                   flag = true;
+                   noTemplate = true;
                    break;
                }
            }
-           return flag;
+           return noTemplate;
        }
 
 
@@ -58,16 +58,16 @@ namespace Kingdee.BOS.Workflow.Models.Util
        {
            // Submission is allowed only when all results share one OrganizationId; null input is
            // allowed and an empty array gives zero groups, so it passes too.
-           bool flag = true;
+           bool sameOrg = true;
            if (_wfTemplatePermissionResults != null)
            {
                var groupByLst = _wfTemplatePermissionResults.GroupBy(p => p.OrganizationId).ToList();
                if (groupByLst != null && groupByLst.Count > 1)
                {
-                   flag = false;
+                   sameOrg = false;
                }
            }
-           return flag;
+           return sameOrg;
        }
 
     }
