@@ -140,15 +140,15 @@ namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
                     // The stored combo value is taken directly as the DepartmentLatitude enum
                     // number.
                     DepartmentLatitude departmentLatitude = (DepartmentLatitude)Convert.ToInt32(dynamicObject["FDepartLatitude"]);
-                    bool flag = Convert.ToBoolean(dynamicObject["FIncludeSubs"]);
-                    if (!flag)
+                    bool includeSubs = Convert.ToBoolean(dynamicObject["FIncludeSubs"]);
+                    if (!includeSubs)
                         ResManager.LoadKDString("不包含下级部门", "002406030017497", SubSystemType.WF);
                     else
                         ResManager.LoadKDString("包含下级部门", "002406030017494", SubSystemType.WF);
                     DepartmentMemeber departmentMemeber = new DepartmentMemeber()
                     {
                         Id = id,
-                        InculdeSubs = flag,
+                        InculdeSubs = includeSubs,
                         DepartmentLatitude = departmentLatitude,
                         Name = name
                     };
@@ -274,12 +274,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.ParticipantMember
                 string departmentId = departmentRow["FBaseDepartment_Id"].ToString();
                 DepartmentLatitude departmentLatitude = (DepartmentLatitude)Convert.ToInt32(departmentRow["FDepartLatitude"]);
                 string enumItemName = latitudeField.GetEnumItemName((int)departmentLatitude);
-                bool flag = Convert.ToBoolean(departmentRow["FIncludeSubs"]);
-                string includeSubsText = !flag ? ResManager.LoadKDString("不包含下级部门", "002406030017497", SubSystemType.WF) : ResManager.LoadKDString("包含下级部门", "002406030017494", SubSystemType.WF);
+                bool withSubs = Convert.ToBoolean(departmentRow["FIncludeSubs"]);
+                string includeSubsText = !withSubs ? ResManager.LoadKDString("不包含下级部门", "002406030017497", SubSystemType.WF) : ResManager.LoadKDString("包含下级部门", "002406030017494", SubSystemType.WF);
                 DepartmentMemeber departmentMemeber = new DepartmentMemeber()
                 {
                     Id = departmentId,
-                    InculdeSubs = flag,
+                    InculdeSubs = withSubs,
                     DepartmentLatitude = departmentLatitude,
                     Name = string.Format("[{0}]-[{1}]-[{2}]", departmentName, includeSubsText, enumItemName)
                 };
