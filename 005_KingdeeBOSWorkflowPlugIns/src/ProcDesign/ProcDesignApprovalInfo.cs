@@ -100,10 +100,10 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
                 _operations = WorkflowPlugInHelper.GetValidFormOperations(Context, _wfElement.FormId);
             }
 
-            // When the form has no valid operations, flag is false and every stored outcome loses
+            // When the form has no valid operations, hasOperations is false and every stored outcome loses
             // its operation key. Keys that no longer match a current operation are blanked the
             // same way, so the grid never shows an operation that cannot run.
-            bool flag = _operations != null && _operations.Count != 0;
+            bool hasOperations = _operations != null && _operations.Count != 0;
             if (actionEvent.Actions != null)
             {
                 IEnumerable<AssignResult> constValue = WorkflowElementExtend.GetConstValue(actionEvent.Actions);
@@ -113,7 +113,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
                     while (enumerator.MoveNext())
                     {
                         AssignResult assignResult = enumerator.Current;
-                        if ((!flag || !_operations.Exists((FormOperation t) => t.Operation == assignResult.OperationKey)))
+                        if ((!hasOperations || !_operations.Exists((FormOperation t) => t.Operation == assignResult.OperationKey)))
                         {
                             assignResult.OperationKey = "";
                         }
