@@ -213,16 +213,15 @@ namespace Kingdee.BOS
         /// </summary>
         public bool IsEmpty()
         {
-            bool flag = false;
-            flag = string.IsNullOrWhiteSpace(this.CasServerUrlPrefix);
-            return flag;
+            bool isEmptyPrefix = false;
+            isEmptyPrefix = string.IsNullOrWhiteSpace(this.CasServerUrlPrefix);
+            return isEmptyPrefix;
         }
 
         private string GetCasMethodUrl(string url)
         {
             // For example, "%casServerUrlPrefix%/login" with prefix "a/cas" gives "a/cas/login".
-            string temp = url.Replace(string.Format("%{0}%", CAS_SERVER_URL_PREFIX), this.CasServerUrlPrefix);
-            return temp;
+            return url.Replace(string.Format("%{0}%", CAS_SERVER_URL_PREFIX), this.CasServerUrlPrefix);
         }
 
         #region 监控文件变化
@@ -395,35 +394,33 @@ namespace Kingdee.BOS
             string path = new System.Uri(System.IO.Path.GetDirectoryName(assembly.CodeBase)).LocalPath;
             // App_Data is taken as a sibling of the folder holding the assembly. For example,
             // site\bin\x.dll gives site\App_Data.
-            string configBasePath = System.IO.Path.Combine(System.IO.Directory.GetParent(path).FullName, "App_Data");
-            return configBasePath;
+            return System.IO.Path.Combine(System.IO.Directory.GetParent(path).FullName, "App_Data");
         }
 
         private static string GetConfigPath(string configName)
         {
             string configBasePath = GetConfigBaseFullPath();
-            string configFile = System.IO.Path.Combine(configBasePath, configName);
-            return configFile;
+            return System.IO.Path.Combine(configBasePath, configName);
         }
 
 
         public bool IsEnableAuthority(string authority)
         {
-            bool flag = true;
+            bool authorityEnabled = true;
             if (!string.IsNullOrWhiteSpace(this.EnableAuthoritys))
             {
                 if (string.IsNullOrWhiteSpace(authority))
                 {
-                    flag = false;
+                    authorityEnabled = false;
                 }
                 else if (string.Format(" ;{0}; ", this.EnableAuthoritys).ToLowerInvariant().IndexOf(string.Format(";{0};", authority).ToLowerInvariant()) < 0)
                 {
-                    flag = false;
+                    authorityEnabled = false;
                 }
 
             }
 
-            return flag;
+            return authorityEnabled;
         }
 
     }
