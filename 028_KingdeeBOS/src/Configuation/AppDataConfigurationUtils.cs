@@ -33,8 +33,7 @@ namespace Kingdee.BOS.Configuation
             Configuration configuration = GetConfiguartion(configFile);
             // The cast throws if the section is of another type. The result is null if the file
             // has no section of that name.
-            TConfigSection appSection = (TConfigSection)configuration.GetSection(sectionName);
-            return appSection;
+            return (TConfigSection)configuration.GetSection(sectionName);
         }
 
         public static Configuration GetConfiguartion(string configFile)
@@ -46,8 +45,7 @@ namespace Kingdee.BOS.Configuation
             }
             // Opens the file as its own exe configuration, so its sections are read apart from
             // web.config.
-            Configuration configuration = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap() { ExeConfigFilename = configFile }, ConfigurationUserLevel.None);
-            return configuration;
+            return ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap() { ExeConfigFilename = configFile }, ConfigurationUserLevel.None);
         }
 
         /// <summary>
@@ -66,8 +64,7 @@ namespace Kingdee.BOS.Configuation
                 path = Directory.GetParent(path).FullName;
             }
             string configBasePath = Path.Combine(path, "App_Data");
-            string configFile = Path.Combine(configBasePath, configFileName);
-            return configFile;
+            return Path.Combine(configBasePath, configFileName);
         }
 
         /// <summary>
@@ -81,8 +78,7 @@ namespace Kingdee.BOS.Configuation
             // Always goes up one level from the assembly folder. For example, site\bin\a.dll gives
             // site\App_Data.
             string configBasePath = Path.Combine(System.IO.Directory.GetParent(System.IO.Path.GetDirectoryName(path)).FullName, "App_Data");
-            string configFile = Path.Combine(configBasePath, configFileName);
-            return configFile;
+            return Path.Combine(configBasePath, configFileName);
         }
     }
 }
