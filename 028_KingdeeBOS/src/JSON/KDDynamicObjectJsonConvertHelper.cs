@@ -130,8 +130,7 @@ namespace Kingdee.BOS.JSON
             JsonConverter[] converters = supportDeserialize
                 ? ComplexDynamicObjectConverters.Where(o => o.CanWrite).ToArray()
                 : SimpleDynamicObjectConverters.Where(o => o.CanWrite).ToArray();
-            string sReturn = JsonConvert.SerializeObject(obj, converters);
-            return sReturn;
+            return JsonConvert.SerializeObject(obj, converters);
         }
 
         /// <summary>
@@ -148,8 +147,7 @@ namespace Kingdee.BOS.JSON
 
             object obj = KDJsonConverterHelper.ConvertHasContextPropObjct(content, type, readConverters, () =>
             {
-                object oresult = JsonConvert.DeserializeObject(content, type, readConverters);
-                return oresult;
+                return JsonConvert.DeserializeObject(content, type, readConverters);
             });
             return obj;
         }
