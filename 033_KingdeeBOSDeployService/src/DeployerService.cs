@@ -33,8 +33,7 @@ namespace Kingdee.BOS.DeployService
         /// </summary>
         public List<AppServerHost> GetAllAppServerHosts(Context mgCtx)
         {
-            bool flag = KDEnvironment.Current == null;
-            if (flag)
+            if (KDEnvironment.Current == null)
             {
                 KDEnvironment.Load();
             }
@@ -72,8 +71,7 @@ namespace Kingdee.BOS.DeployService
             // Only these three database types get the split-function statements appended; every
             // other type runs just the shared list. The casts use raw enum values, so check any
             // change against the DatabaseType enum.
-            bool flag = ctx.DatabaseType == (DatabaseType)2 || ctx.DatabaseType == (DatabaseType)7 || ctx.DatabaseType == (DatabaseType)8;
-            if (flag)
+            if (ctx.DatabaseType == (DatabaseType)2 || ctx.DatabaseType == (DatabaseType)7 || ctx.DatabaseType == (DatabaseType)8)
             {
                 list.AddRange(GetSplitFuncSql());
             }
