@@ -32,29 +32,29 @@ namespace Kingdee.BOS.Mobile.Printer.Entities
                 // Names are tried in order, for example "Arial, SimHei"; each is trimmed, and a
                 // blank entry is tried as "simsun".
                 string[] split = names.Split(new char[] { ',' });
-                bool flag = false;
+                bool fontFound = false;
                 foreach (string name in split)
                 {
                     string real = string.IsNullOrWhiteSpace(name) ? "simsun" : name.Trim();
-                    flag = flag || GetSingleFontFamily(real, out ret);
-                    if (flag)
+                    fontFound = fontFound || GetSingleFontFamily(real, out ret);
+                    if (fontFound)
                     {
                         break;
                     }
                 }
-                if (!flag)
+                if (!fontFound)
                 {
                     string real = split.FirstOrDefault();
                     real = string.IsNullOrWhiteSpace(real) ? "simsun" : real.Trim();
                     // If no listed name resolves, simsun is tried in both spellings and cached
                     // under the first requested name, so later calls hit the cache.
-                    flag = GetSingleFontFamily("simsun", out ret) || GetSingleFontFamily("SimSun", out ret);
-                    if (flag)
+                    fontFound = GetSingleFontFamily("simsun", out ret) || GetSingleFontFamily("SimSun", out ret);
+                    if (fontFound)
                     {
                         FontFamilies[real] = ret;
                     }
                 }
-                if (!flag)
+                if (!fontFound)
                 {
                     string real = split.FirstOrDefault();
                     real = string.IsNullOrWhiteSpace(real) ? "simsun" : real.Trim();
@@ -62,7 +62,7 @@ namespace Kingdee.BOS.Mobile.Printer.Entities
                     // requested name.
                     ret = FontFamily.Families.FirstOrDefault();
                     FontFamilies[real] = ret;
-                    flag = true;
+                    fontFound = true;
                 }
             }
             catch
@@ -80,23 +80,23 @@ namespace Kingdee.BOS.Mobile.Printer.Entities
         /// </summary>
         private static bool GetSingleFontFamily(string name, out FontFamily ret)
         {
-            bool flag = false;
+            bool familyReady = false;
             try
             {
-                flag = FontFamilies.TryGetValue(name, out ret);
-                if (!flag)
+                familyReady = FontFamilies.TryGetValue(name, out ret);
+                if (!familyReady)
                 {
                     ret = new FontFamily(name);
                     FontFamilies[name] = ret;
                 }
-                flag = true;
+                familyReady = true;
 
             }
             catch
             {
                 ret = null;
             }
-            return flag;
+            return familyReady;
         }
 
 
