@@ -816,10 +816,10 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
       }
       // Activities that are not completed and not skipped as having no approver default to a
       // pending label, and take the activity's creation time when nobody has a completion time.
-      bool flag = routerPath.ActivityStateType != MapStateResult.Completed && routerPath.ActivityStateType != MapStateResult.NONAPPROVER && routerPath.ActivityStateType != MapStateResult.SEL_NONAPPROVER;
-      if (flag && string.IsNullOrWhiteSpace(actionResult))
+      bool isPending = routerPath.ActivityStateType != MapStateResult.Completed && routerPath.ActivityStateType != MapStateResult.NONAPPROVER && routerPath.ActivityStateType != MapStateResult.SEL_NONAPPROVER;
+      if (isPending && string.IsNullOrWhiteSpace(actionResult))
         actionResult = ResManager.LoadKDString("待处理", "002406030037428", (SubSystemType) 2, new object[0]);
-      if (flag && !nullable1.HasValue)
+      if (isPending && !nullable1.HasValue)
         nullable1 = routerPath.CreateTime;
       if (nullable1.HasValue)
       {
@@ -948,15 +948,15 @@ public class XWFBillDetailEdit : AbstractMobilePlugin
   {
     if (data == null || target == null || !((Dictionary<string, object>) data).ContainsKey(key))
       return;
-    bool flag = defalutValue;
+    bool isExpanded = defalutValue;
     string str = ((Dictionary<string, object>) data)[key].ToString();
     if (!string.IsNullOrWhiteSpace(str))
     {
       int result;
       int.TryParse(((Dictionary<string, object>) data)[key].ToString(), out result);
-      flag = result > 0;
+      isExpanded = result > 0;
     }
-    ((Dictionary<string, object>) target)["expanded"] = (object) flag;
+    ((Dictionary<string, object>) target)["expanded"] = (object) isExpanded;
   }
 
   protected string GetCompleteTimeStr(DateTime? dateTime)
