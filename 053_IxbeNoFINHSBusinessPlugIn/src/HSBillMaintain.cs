@@ -247,9 +247,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         {
             int currYear = Convert.ToInt32(_year);
             int currPeriod = Convert.ToInt32(_period);
-            bool isNowCheckOut = BaseFunction.CheckIsNowCheckOut(Context, _ACCTSYSTEMID, _ACCTORGID, _ACCTPOLICYID, currYear, currPeriod);
             string msg;
-            if (isNowCheckOut)
+            if (BaseFunction.CheckIsNowCheckOut(Context, _ACCTSYSTEMID, _ACCTORGID, _ACCTPOLICYID, currYear, currPeriod))
             {
                 msg = ResManager.LoadKDString("当前维度正在进行存货期末结账或反结账，不能进行保存操作！", "003043000033770", SubSystemType.FIN);
                 View.ShowWarnningMessage(msg);
