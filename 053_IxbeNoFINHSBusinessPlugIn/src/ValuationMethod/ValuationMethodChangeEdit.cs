@@ -31,9 +31,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			get
 			{
 				DynamicObject dynamicObject = base.View.Model.GetValue("FACCTGRANGEID") as DynamicObject;
-				bool flag = dynamicObject != null;
 				long result;
-				if (flag)
+				if (dynamicObject != null)
 				{
 					result = Convert.ToInt64(dynamicObject["ACCTGSYSTEMID_Id"]);
 				}
@@ -50,9 +49,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			get
 			{
 				DynamicObject dynamicObject = base.View.Model.GetValue("FACCTGRANGEID") as DynamicObject;
-				bool flag = dynamicObject != null;
 				long result;
-				if (flag)
+				if (dynamicObject != null)
 				{
 					result = Convert.ToInt64(dynamicObject["ACCTGORGID_Id"]);
 				}
@@ -69,9 +67,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			get
 			{
 				DynamicObject dynamicObject = base.View.Model.GetValue("FACCTGRANGEID") as DynamicObject;
-				bool flag = dynamicObject != null;
 				long result;
-				if (flag)
+				if (dynamicObject != null)
 				{
 					result = Convert.ToInt64(dynamicObject["ACCTPOLICYID_Id"]);
 				}
@@ -92,9 +89,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			get
 			{
 				DynamicObject dynamicObject = base.View.Model.GetValue("FACCTGRANGEID") as DynamicObject;
-				bool flag = dynamicObject != null;
 				long result;
-				if (flag)
+				if (dynamicObject != null)
 				{
 					result = Convert.ToInt64(dynamicObject["Id"]);
 				}
@@ -115,9 +111,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			get
 			{
 				DynamicObject dynamicObject = base.View.Model.GetValue("FACCTGRANGEID") as DynamicObject;
-				bool flag = dynamicObject != null;
 				int result;
-				if (flag)
+				if (dynamicObject != null)
 				{
 					result = Convert.ToInt32(dynamicObject["VALUATIONMETHOD"]);
 				}
@@ -142,9 +137,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			get
 			{
 				DynamicObject dynamicObject = base.View.Model.GetValue("FMaterialTypeHead") as DynamicObject;
-				bool flag = dynamicObject != null;
 				long result;
-				if (flag)
+				if (dynamicObject != null)
 				{
 					result = Convert.ToInt64(dynamicObject["Id"]);
 				}
@@ -165,9 +159,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			get
 			{
 				object value = base.View.Model.GetValue("FMaterialPropertiesHead");
-				bool flag = value != null && !string.IsNullOrWhiteSpace(value.ToString());
 				int result;
-				if (flag)
+				if (value != null && !string.IsNullOrWhiteSpace(value.ToString()))
 				{
 					result = Convert.ToInt32(value);
 				}
@@ -184,9 +177,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			get
 			{
 				object value = base.View.Model.GetValue("FDEFCHANGEDMETHOD");
-				bool flag = value != null;
 				int result;
-				if (flag)
+				if (value != null)
 				{
 					result = Convert.ToInt32(value);
 				}
@@ -612,9 +604,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			lPKId = 0L;
 			lEntryPKId = 0L;
 			// Null and empty settings both fall straight back to the range default.
-			bool flag = valMthdColl == null || valMthdColl.Count == 0;
 			int result;
-			if (flag)
+			if (valMthdColl == null || valMthdColl.Count == 0)
 			{
 				result = this.ValuationMethod;
 			}
@@ -661,9 +652,8 @@ namespace IxbeNo.FIN.HS.Business.PlugIn.ValuationMethod
 			string filter = string.Format("{0}={1}  ", "FACCTGRANGEID", this.AcctRangeID);
 			DynamicObjectCollection existsValMthd = ValuationMethodChangeHelper.GetExistsValMethd(base.Context, filter);
 			Dictionary<string, DynamicObject> dictionary = new Dictionary<string, DynamicObject>();
-			bool flag = ListUtils.IsEmpty<DynamicObject>(existsValMthd);
 			Dictionary<string, DynamicObject> result;
-			if (flag)
+			if (ListUtils.IsEmpty<DynamicObject>(existsValMthd))
 			{
 				result = dictionary;
 			}
