@@ -47,9 +47,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
    // Reservation must be switched on in the MFG_PLNParam system profile; a stored value of 0 (also
    // the default when unset) stops the operation before any permission or data check.
    object systemProfile = MFGServiceHelper.GetSystemProfile<int>(this.View.Context, 0L, "MFG_PLNParam", "IsEnableReserve", 0);
-   bool flag = Convert.ToInt32(systemProfile) == 0;
    bool result;
-   if (flag)
+   if (Convert.ToInt32(systemProfile) == 0)
    {
     this.View.ShowErrMessage(ResManager.LoadKDString("请先启用预留服务!", "015065000013622", SubSystemType.MFG, new object[0]), "", MessageBoxType.Notice);
     result = false;
@@ -333,9 +332,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   private List<ReleaseRowInfo> GetPPBomReleaseRows(Context ctx, List<ReleaseRowInfo> updReleaseRows, string ppbomFormId, string filterFieldKey)
   {
    List<ReleaseRowInfo> list = new List<ReleaseRowInfo>();
-   bool flag = ListUtils.IsEmpty<ReleaseRowInfo>(updReleaseRows);
    List<ReleaseRowInfo> result;
-   if (flag)
+   if (ListUtils.IsEmpty<ReleaseRowInfo>(updReleaseRows))
    {
     result = list;
    }
@@ -397,9 +395,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
    List<object> listInterIDS = (from p in lstReleaseRow
                                 select p.InterID).ToList<object>();
    Field billNoField = this.View.BillBusinessInfo.GetBillNoField();
-   bool flag = billNoField == null;
    Dictionary<string, string> result;
-   if (flag)
+   if (billNoField == null)
    {
     result = dictionary;
    }
@@ -536,9 +533,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   {
    List<OriBillInfo> list = new List<OriBillInfo>();
    bool isSuccess = opResult.IsSuccess;
-   bool flag = isSuccess;
    List<OriBillInfo> result;
-   if (flag)
+   if (isSuccess)
    {
     result = list;
    }
@@ -630,9 +626,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   /// </summary>
   private List<ValidationErrorInfo> GetListMatchChooseErrInfo(IOperationResult result, Entity opEntry)
   {
-   bool flag = opEntry is HeadEntity;
    List<ValidationErrorInfo> matchedErrors;
-   if (flag)
+   if (opEntry is HeadEntity)
    {
     matchedErrors = result.ValidationErrors;
    }
@@ -677,9 +672,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
 
   private IOperationResult ExecuteValidation()
   {
-   bool flag = this.View is IListView;
    IOperationResult result;
-   if (flag)
+   if (this.View is IListView)
    {
     if ((base.View as IListView).CurrentSelectedRowInfo != null)
     {
@@ -721,9 +715,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
 
   private bool ListValidation(Entity opEntity)
   {
-   bool flag = this.SelectedRows.Count <= 0;
    bool result;
-   if (flag)
+   if (this.SelectedRows.Count <= 0)
    {
     this.View.ShowMessage(ResManager.LoadKDString("请选择需进行预留释放的数据行!", "015065000003368", SubSystemType.MFG, new object[0]), MessageBoxType.Notice);
     result = false;
@@ -752,9 +745,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   private bool BillValidation(Entity opEntity, IOperationResult opResult)
   {
    bool isSuccess = opResult.IsSuccess;
-   bool flag = isSuccess;
    bool result;
-   if (flag)
+   if (isSuccess)
    {
     result = true;
    }
@@ -852,9 +844,8 @@ namespace IxbeNo.MFG.BusinessCommon.Operation
   private Dictionary<string, string> GetBillNoDic(List<object> lstPkId)
   {
    Dictionary<string, string> dictionary = new Dictionary<string, string>();
-   bool flag = ListUtils.IsEmpty<object>(lstPkId);
    Dictionary<string, string> result;
-   if (flag)
+   if (ListUtils.IsEmpty<object>(lstPkId))
    {
     result = dictionary;
    }
