@@ -119,9 +119,8 @@ namespace IxbeNo.FIN.Core
                 }
                 searchIndex = foundIndex + find.Length;
             }
-            bool notFound = searchIndex == 0;
             string result;
-            if (notFound)
+            if (searchIndex == 0)
             {
                 result = expression;
             }
@@ -298,9 +297,8 @@ namespace IxbeNo.FIN.Core
 
         public static string ConvertFilterFieldPoint(string filter)
         {
-            bool isEmptyFilter = string.IsNullOrWhiteSpace(filter);
             string result;
-            if (isEmptyFilter)
+            if (string.IsNullOrWhiteSpace(filter))
             {
                 result = string.Empty;
             }
@@ -580,9 +578,8 @@ namespace IxbeNo.FIN.Core
             headEntityItem.FilterString = string.Format("FUSERID ={0} ", ctx.UserId);
             oqlFilter.Add(headEntityItem);
             DynamicObject[] mailSettings = BusinessDataServiceHelper.Load(ctx, "BAS_MAILACCOUNTSETTING", selectorItems, oqlFilter);
-            bool noSetting = mailSettings.Count<DynamicObject>() == 0;
             OperateResult result;
-            if (noSetting)
+            if (mailSettings.Count<DynamicObject>() == 0)
             {
                 operateResult.Message = ResManager.LoadKDString("请设置当前用户的邮件发送服务器地址！", "002014030028321", SubSystemType.BOS, new object[0]);
                 result = operateResult;
@@ -630,9 +627,8 @@ namespace IxbeNo.FIN.Core
                 SuccessStatus = false
             };
             EmailMessageInfo infoByUserId = SendMailServiceHelper.GetEmailMessageInfoByUserId(ctx, ctx.UserId);
-            bool noServer = infoByUserId == null || ObjectUtils.IsNullOrEmptyOrWhiteSpace(infoByUserId.SmtpHost);
             OperateResult result;
-            if (noServer)
+            if (infoByUserId == null || ObjectUtils.IsNullOrEmptyOrWhiteSpace(infoByUserId.SmtpHost))
             {
                 operateResult.Message = ResManager.LoadKDString("请设置当前用户的邮件发送服务器地址！", "002014030028321", SubSystemType.BOS, new object[0]);
                 result = operateResult;
@@ -903,9 +899,8 @@ namespace IxbeNo.FIN.Core
 
         public static DynamicObject GetDynamicObjectByFieldID(Context ctx, long baseDataId, BaseDataField filed)
         {
-            bool isEmptyId = baseDataId == 0L;
             DynamicObject result;
-            if (isEmptyId)
+            if (baseDataId == 0L)
             {
                 result = null;
             }
@@ -929,9 +924,8 @@ namespace IxbeNo.FIN.Core
 
         public static DynamicObject GetDynamicObjectByNumber(Context ctx, string formid, string numberKey, string numberValue, BaseDataField filed)
         {
-            bool isEmptyInput = numberValue.IsNullOrEmpty() || numberKey.IsNullOrEmpty();
             DynamicObject result;
-            if (isEmptyInput)
+            if (numberValue.IsNullOrEmpty() || numberKey.IsNullOrEmpty())
             {
                 result = null;
             }
@@ -955,9 +949,8 @@ namespace IxbeNo.FIN.Core
 
         public static DynamicObject GetDynamicObjectByFieldKey(Context ctx, long baseDataId, string filedKey, BusinessInfo busInfo)
         {
-            bool isEmptyId = baseDataId == 0L;
             DynamicObject result;
-            if (isEmptyId)
+            if (baseDataId == 0L)
             {
                 result = null;
             }
@@ -982,9 +975,8 @@ namespace IxbeNo.FIN.Core
 
         public static DynamicObject GetDynamicObjectByFieldKey(Context ctx, string baseDataId, string filedKey, BusinessInfo busInfo)
         {
-            bool isEmptyId = baseDataId.IsNullOrEmptyOrWhiteSpace();
             DynamicObject result;
-            if (isEmptyId)
+            if (baseDataId.IsNullOrEmptyOrWhiteSpace())
             {
                 result = null;
             }
@@ -1009,9 +1001,8 @@ namespace IxbeNo.FIN.Core
 
         public static DynamicObject GetDynamicObjectByFieldID(Context ctx, string baseDataId, BaseDataField filed)
         {
-            bool isEmptyId = baseDataId.IsNullOrEmptyOrWhiteSpace();
             DynamicObject result;
-            if (isEmptyId)
+            if (baseDataId.IsNullOrEmptyOrWhiteSpace())
             {
                 result = null;
             }
@@ -1091,9 +1082,8 @@ namespace IxbeNo.FIN.Core
         public static decimal SubDecimalValue(object obj, int keepNum = 2)
         {
             decimal result = 0m;
-            bool isNull = obj == null;
             decimal returnValue;
-            if (isNull)
+            if (obj == null)
             {
                 returnValue = 0m;
             }
@@ -1110,9 +1100,8 @@ namespace IxbeNo.FIN.Core
 
         public static List<string> GetMinFalterId(Context ctx, List<string> lstFaterId)
         {
-            bool hasIds = lstFaterId != null && lstFaterId.Count<string>() > 0;
             List<string> result;
-            if (hasIds)
+            if (lstFaterId != null && lstFaterId.Count<string>() > 0)
             {
                 List<string> list = new List<string>();
                 string sql = string.Format(" SELECT MIN(FALTERID) FALTERID FROM T_FA_CARD T0 WHERE  EXISTS (SELECT 1 FROM T_FA_CARD T1 WHERE T1.FALTERID IN({0}) AND T0.FASSETID=T1.FASSETID) GROUP BY  T0.FASSETID", string.Join(",", lstFaterId.Select((string id) => Convert.ToInt64(id))));
