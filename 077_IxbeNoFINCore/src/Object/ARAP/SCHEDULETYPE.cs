@@ -128,9 +128,8 @@ namespace IxbeNo.FIN.Core.Object.ARAP
 
         public static implicit operator SCHEDULETYPE(DynamicObject obj)
         {
-            bool flag = obj != null;
             SCHEDULETYPE result;
-            if (flag)
+            if (obj != null)
             {
                 result = new SCHEDULETYPE(obj);
             }
@@ -245,9 +244,8 @@ namespace IxbeNo.FIN.Core.Object.ARAP
             /// </summary>
             public static implicit operator SCHEDULETYPE.SCHEDULEINFO(DynamicObject obj)
             {
-                bool flag = obj != null;
                 SCHEDULETYPE.SCHEDULEINFO result;
-                if (flag)
+                if (obj != null)
                 {
                     result = new SCHEDULETYPE.SCHEDULEINFO(obj);
                 }
@@ -488,9 +486,8 @@ namespace IxbeNo.FIN.Core.Object.ARAP
             /// </summary>
             public static implicit operator SCHEDULETYPE.User(DynamicObject obj)
             {
-                bool flag = obj != null;
                 SCHEDULETYPE.User result;
-                if (flag)
+                if (obj != null)
                 {
                     result = new SCHEDULETYPE.User(obj);
                 }
