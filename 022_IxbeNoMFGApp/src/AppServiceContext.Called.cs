@@ -245,10 +245,10 @@ namespace IxbeNo.MFG.App
         }
 
         /// <summary>
-        /// The option the reserve service's MRP reserve-data reads take (078 ReserveLinkService.10.cs GetAccurateReserveData):
+        /// The option the reserve service's MRP reserve-data reads take (078 ReserveLinkService.ParentDemandQty.cs GetAccurateReserveData):
         /// the reserve-link rows by demand bill row ("demand"), by source bill row + BOM entry ("dicSrcBEntryNoDForm", also read as
         /// "srcBomentry": the same key), by source bill row + material master ("dicSrcMMIdNoDForm"), by the supply bill row of
-        /// an entry ("supply"; ReserveLinkService.8.cs looks a demand's parent bill up there) and by source bill row + supply
+        /// an entry ("supply"; ReserveLinkService.GetOrCreateLinks.cs looks a demand's parent bill up there) and by source bill row + supply
         /// bill row ("srcSupply"), with isUseAllReserveLink set.
         /// </summary>
         public static OperateOption CreateReserveOption(List<DynamicObject> reserveLinks)

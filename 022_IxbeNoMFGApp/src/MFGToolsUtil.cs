@@ -1,4 +1,4 @@
-// MFG tools of the application layer that 078 calls (CascadeAdjustService.cs:647, CascadeCalUpdateBill.cs:138/1201).
+// MFG tools of the application layer that 078 calls (CascadeAdjustService.cs:644, CascadeCalUpdateBill.cs:138/1200).
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Util;
 using Kingdee.BOS.Serialization;

@@ -20,8 +20,8 @@ namespace IxbeNo.MFG.Contracts
 {
     public partial interface ICommonService
     {
-        /// <summary>Reduces dec1/dec2 to whole numbers (022 CommonService.3.cs).</summary>
-        /// <summary>Reduces dec1/dec2 (022 CommonService.3.cs).</summary>
+        /// <summary>Reduces dec1/dec2 to whole numbers (022 CommonService.FlexColumns.cs).</summary>
+        /// <summary>Reduces dec1/dec2 (022 CommonService.FlexColumns.cs).</summary>
         void GetPureDecimalGcb(decimal dec1, decimal dec2, out decimal num1, out decimal num2);
     }
 }

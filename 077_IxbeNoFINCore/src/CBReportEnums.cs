@@ -5,7 +5,7 @@
 // numbered in writing order — chosen values, no evidence (say so in the README). CostRptLineDataType is formatted into SQL
 // with string.Format, so it is a class of int constants, not an enum; the report writes and reads these line types in its own
 // table beside the literal 10 (material lines), so 1-3 only need to differ from 10 (chosen). Not here: CostDetailDataType (its
-// one user, ProductRestoreCostDiffRpt.5.cs, imports only IxbeNo.FIN.App.Core).
+// one user, ProductRestoreCostDiffRpt.RestoreCalc.cs, imports only IxbeNo.FIN.App.Core).
 namespace IxbeNo.FIN.Core
 {
     public enum ProOrderType

@@ -66,7 +66,7 @@ namespace IxbeNo.MFG.PLN.App.Core
     }
 
     /// <summary>
-    /// Form ids of the demand bills whose supply rate the reserve links read (ReserveLinkService.10.cs writes the same
+    /// Form ids of the demand bills whose supply rate the reserve links read (ReserveLinkService.ParentDemandQty.cs writes the same
     /// literals).
     /// </summary>
     public static class ReserveLinkConst

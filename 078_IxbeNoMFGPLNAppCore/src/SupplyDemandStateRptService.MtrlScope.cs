@@ -6,7 +6,7 @@ using IxbeNo.Core.MFG.PLN.DynamicReport;
 namespace IxbeNo.MFG.PLN.App.Core
 {
     // The query's material scope for GetMtrlSupplyDemandStateCore: the codes the filter lists (057 SupplyDemandStateSummary
-    // fills MaterialNumbers), else the code range; both overloads stand in SupplyDemandStateRptService.9.cs.
+    // fills MaterialNumbers), else the code range; both overloads stand in SupplyDemandStateRptService.MaterialMasters.cs.
     public partial class SupplyDemandStateRptService
     {
         private Dictionary<long, long> GetMtrlMasts(Context ctx, DemandSupplyStateQueryParam queryParam)

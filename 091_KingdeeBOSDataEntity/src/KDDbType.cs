@@ -50,7 +50,7 @@ namespace Kingdee.BOS
         BTIdList = Int64Array,
         /// <summary>A table of ids (same as udt_inttable: bound as a bigint array).</summary>
         udt_fid_table = udt_inttable,
-        /// <summary>A table of long ids (same as udt_inttable; 081 InvAgeAnalyze.6.cs reads it as @FID_udt1).</summary>
+        /// <summary>A table of long ids (same as udt_inttable; 081 InvAgeAnalyze.OpeningData.cs reads it as @FID_udt1).</summary>
         udt1 = udt_inttable,
         /// <summary>A table of long ids (same as udt_inttable; 081 InvAgeSummary.cs).</summary>
         udt_id = udt_inttable,

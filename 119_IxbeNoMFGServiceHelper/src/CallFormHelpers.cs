@@ -69,7 +69,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
 
     public static partial class BackFlushServiceHelper
     {
-        /// <summary>080 BackFlushWork.cs:1306: back-flush under a task id whose progress GetProgressRate reads; the id goes in the option.</summary>
+        /// <summary>080 BackFlushWork.cs:1305: back-flush under a task id whose progress GetProgressRate reads; the id goes in the option.</summary>
         public static IOperationResult BackFlushMtrl(Context ctx, BackFlushParam param, string taskId)
         {
             OperateOption option = OperateOption.Create();
@@ -97,7 +97,7 @@ namespace IxbeNo.MFG.ServiceHelper.ENG
             }
         }
 
-        /// <summary>080 PPBOMEdit.cs:1343, PPBOMChangeEdit.cs:1013: the whole highest-version BOM (ENG_BOM) of the material in the organisation, or null.</summary>
+        /// <summary>080 PPBOMEdit.cs:1340, PPBOMChangeEdit.cs:1013: the whole highest-version BOM (ENG_BOM) of the material in the organisation, or null.</summary>
         public static DynamicObject GetHightVersionBom(Context ctx, long materialMasterId, long orgId, long auxPropId)
         {
             long bomId = GetHightVersionBomKey(ctx, materialMasterId, orgId, auxPropId);

@@ -33,7 +33,7 @@ namespace IxbeNo.MFG.ServiceHelper
 {
     public static partial class LicenseVerifierServiceHelper
     {
-        /// <summary>080 Bill/MOBillList.3.cs:365</summary>
+        /// <summary>080 Bill/MOBillList.BeforeOperation.cs:365</summary>
         public static void CheckWisdomWorkshop(Context ctx)
         {
             ILicenseVerifierService service = MFGServiceFactory.GetService<ILicenseVerifierService>(ctx);
@@ -57,7 +57,7 @@ namespace IxbeNo.MFG.ServiceHelper.ENG
 {
     public static partial class BOGaldeRoHelper
     {
-        /// <summary>080 Bill/MOBillList.5.cs:121</summary>
+        /// <summary>080 Bill/MOBillList.BarItemClicks.cs:121</summary>
         public static DynamicObject GetSimpleHighVersionBom(Context ctx, long materialid, long mainOrgId, long materialauxpropid)
         {
             IBOGaldeRo service = MFGServiceFactory.GetService<IBOGaldeRo>(ctx);
@@ -75,7 +75,7 @@ namespace IxbeNo.MFG.ServiceHelper.ENG
 
     public static partial class CalendarServiceHelper
     {
-        /// <summary>080 BasePPBOMCommonEdit.cs:796</summary>
+        /// <summary>080 BasePPBOMCommonEdit.cs:795</summary>
         public static DynamicObjectCollection GetIsWorkDay(Context ctx, List<long> workShopIds, int ownerType, DateTime? date)
         {
             ICalendarService service = MFGServiceFactory.GetService<ICalendarService>(ctx);
@@ -109,7 +109,7 @@ namespace IxbeNo.MFG.ServiceHelper.ENG
 
     public static partial class SubStituteServiceHelper
     {
-        /// <summary>080 BasePPBOMCommonEdit.cs:930</summary>
+        /// <summary>080 BasePPBOMCommonEdit.cs:929</summary>
         public static void SetReplaceGroupValue(Context ctx, DynamicObjectCollection bomEntry)
         {
             ISubStituteService service = MFGServiceFactory.GetService<ISubStituteService>(ctx);
@@ -146,7 +146,7 @@ namespace IxbeNo.MFG.ServiceHelper.PLN
 {
     public static partial class PLNCommonServiceHelper
     {
-        /// <summary>080 DynamicForm/MoReserve.5.cs:266</summary>
+        /// <summary>080 DynamicForm/MoReserve.SimAllocate.cs:266</summary>
         public static IOperationResult GetSupplyData(Context ctx, List<long> lstChildMtrlIds, List<long> lstDemandOrgIds, List<long> lstSupplyOrgIds, GetSupplyBillListOption supplyOption)
         {
             IMrpDSDataService service = MFGServiceFactory.GetService<IMrpDSDataService>(ctx);
@@ -163,7 +163,7 @@ namespace IxbeNo.MFG.ServiceHelper.PLN
 
     public static partial class ReserveLinkServiceHelper
     {
-        /// <summary>080 DynamicForm/TraceMtrlForPcPlatformEdit.cs:375</summary>
+        /// <summary>080 DynamicForm/TraceMtrlForPcPlatformEdit.cs:360</summary>
         public static DynamicObject[] GetReserveLinkByType(Context ctx, List<OriBillInfo> srcBillInfo, IxbeNo.Core.MFG.EnumConst.Enums.PLN_ReserveModel.Enu_ReserveQueryType sourceType)
         {
             IReserveLinkQueryService service = MFGServiceFactory.GetService<IReserveLinkQueryService>(ctx);
@@ -177,7 +177,7 @@ namespace IxbeNo.MFG.ServiceHelper.PLN
             }
         }
 
-        /// <summary>080 DynamicForm/MoReserve.11.cs:117</summary>
+        /// <summary>080 DynamicForm/MoReserve.CreateReserveLink.cs:119</summary>
         public static ReserveOperationResult GetOrCreateReservelinkByPPbomEntry(Context ctx, string formId, DynamicObject ppbom, List<DynamicObject> ppbomEntryRow, OperateOption option)
         {
             IReserveLinkService service = MFGServiceFactory.GetService<IReserveLinkService>(ctx);
@@ -239,7 +239,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/BackFlushWork.cs:802</summary>
+        /// <summary>080 DynamicForm/BackFlushWork.cs:801</summary>
         public static List<DynamicObject> GetReturnMtrlDynamicObjectItems(Context ctx, SearchParam searchParam)
         {
             IBackFlushService service = MFGServiceFactory.GetService<IBackFlushService>(ctx);
@@ -253,7 +253,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/BackFlushWork.cs:1235</summary>
+        /// <summary>080 DynamicForm/BackFlushWork.cs:1234</summary>
         public static IOperationResult BackFlushReturnMtrl(Context ctx, BackFlushParam param)
         {
             IBackFlushService service = MFGServiceFactory.GetService<IBackFlushService>(ctx);
@@ -267,7 +267,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/BackFlushWork.cs:1246</summary>
+        /// <summary>080 DynamicForm/BackFlushWork.cs:1245</summary>
         public static List<DynamicObject> GetBackFlushReturnData(Context ctx, BackFlushParam param)
         {
             IBackFlushService service = MFGServiceFactory.GetService<IBackFlushService>(ctx);
@@ -281,7 +281,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/BackFlushWork.cs:1308</summary>
+        /// <summary>080 DynamicForm/BackFlushWork.cs:1307</summary>
         public static List<DynamicObject> GetBackFlushData(Context ctx, BackFlushParam param, string taskId)
         {
             IBackFlushService service = MFGServiceFactory.GetService<IBackFlushService>(ctx);
@@ -413,7 +413,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 BaseControlList.cs:250</summary>
+        /// <summary>080 BaseControlList.cs:236</summary>
         public static DynamicObjectCollection GetFeedEntryIdsByPrdEntryIdsForTransfer(Context ctx, List<long> prdEntryList)
         {
             IFeedMtrlService service = MFGServiceFactory.GetService<IFeedMtrlService>(ctx);
@@ -458,7 +458,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoDirectSending.11.cs:75</summary>
+        /// <summary>080 DynamicForm/MoDirectSending.OpenBills.cs:75</summary>
         public static DynamicObjectCollection GetDatasByMOSendRowIds(Context ctx, List<string> sourceRowIds)
         {
             IInStockService service = MFGServiceFactory.GetService<IInStockService>(ctx);
@@ -489,7 +489,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
 
     public static partial class IssueMtrlServiceHelper
     {
-        /// <summary>080 DynamicForm/IssuePickQuery.3.cs:104</summary>
+        /// <summary>080 DynamicForm/IssuePickQuery.Validation.cs:104</summary>
         public static DynamicObjectCollection GetStockDatas(Context ctx, List<long> isktIds)
         {
             IIssueMtrlQueryService service = MFGServiceFactory.GetService<IIssueMtrlQueryService>(ctx);
@@ -503,7 +503,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/IssuePickQuery.3.cs:105</summary>
+        /// <summary>080 DynamicForm/IssuePickQuery.Validation.cs:105</summary>
         public static DynamicObjectCollection GetReserveLinkDatas(Context ctx, List<string> inventoryIds)
         {
             IIssueMtrlQueryService service = MFGServiceFactory.GetService<IIssueMtrlQueryService>(ctx);
@@ -646,7 +646,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
 
     public static partial class MoDirectSendingServiceHelper
     {
-        /// <summary>080 DynamicForm/MoDirectSending.2.cs:143</summary>
+        /// <summary>080 DynamicForm/MoDirectSending.PickMtrlMatch.cs:143</summary>
         public static List<DynamicObject> GetPickMtrlEntryItems(Context ctx, QueryPickParam queryParam)
         {
             IMoDirectSendingService service = MFGServiceFactory.GetService<IMoDirectSendingService>(ctx);
@@ -660,7 +660,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoDirectSending.3.cs:369</summary>
+        /// <summary>080 DynamicForm/MoDirectSending.PickMtrlBills.cs:369</summary>
         public static IOperationResult BuildPickMtrlAction(Context ctx, BuildBillParam paraBuildBill)
         {
             IMoDirectSendingService service = MFGServiceFactory.GetService<IMoDirectSendingService>(ctx);
@@ -674,7 +674,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoDirectSending.4.cs:111</summary>
+        /// <summary>080 DynamicForm/MoDirectSending.StockInBills.cs:111</summary>
         public static IOperationResult BuildInStockAction(Context ctx, BuildBillParam formParam)
         {
             IMoDirectSendingService service = MFGServiceFactory.GetService<IMoDirectSendingService>(ctx);
@@ -688,7 +688,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoDirectSending.10.cs:476</summary>
+        /// <summary>080 DynamicForm/MoDirectSending.SourceBills.cs:475</summary>
         public static DynamicObjectCollection GetTargetDataByBillConvertOnInStock(Context ctx, BuildBillParam param)
         {
             IMoDirectSendingService service = MFGServiceFactory.GetService<IMoDirectSendingService>(ctx);
@@ -702,7 +702,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoDirectSending.11.cs:39</summary>
+        /// <summary>080 DynamicForm/MoDirectSending.OpenBills.cs:39</summary>
         public static List<DynamicObject> GetTargetDataByBillConvertOnPickMtrl(Context ctx, BuildBillParam item)
         {
             IMoDirectSendingService service = MFGServiceFactory.GetService<IMoDirectSendingService>(ctx);
@@ -719,7 +719,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
 
     public static partial class MoPriorityCalcServiceHelper
     {
-        /// <summary>080 Bill/MOBillList.4.cs:117</summary>
+        /// <summary>080 Bill/MOBillList.AfterOperation.cs:117</summary>
         public static IOperationResult CalcMo(Context ctx, List<long> validateMos, ref List<string> succMos)
         {
             IMoPriorityCalcService service = MFGServiceFactory.GetService<IMoPriorityCalcService>(ctx);
@@ -736,7 +736,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
 
     public static partial class MoReserveServiceHelper
     {
-        /// <summary>080 DynamicForm/MoReserve.5.cs:98</summary>
+        /// <summary>080 DynamicForm/MoReserve.SimAllocate.cs:98</summary>
         public static DynamicObjectCollection GetMrpPPBomDatas(Context ctx, List<DynamicObject> isSelectPPBOMDatas)
         {
             IMoReserveService service = MFGServiceFactory.GetService<IMoReserveService>(ctx);
@@ -750,7 +750,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoReserve.3.cs:39</summary>
+        /// <summary>080 DynamicForm/MoReserve.NeedAndSupply.cs:39</summary>
         public static DynamicObjectCollection GetPPBomEntryDatas(Context ctx, List<long> ppbomEntryIds)
         {
             IMoReserveService service = MFGServiceFactory.GetService<IMoReserveService>(ctx);
@@ -764,7 +764,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoReserve.3.cs:53</summary>
+        /// <summary>080 DynamicForm/MoReserve.NeedAndSupply.cs:53</summary>
         public static DynamicObjectCollection GetReserveLinkDatas(Context ctx, List<string> strPPbomeEntryIds)
         {
             IMoReserveService service = MFGServiceFactory.GetService<IMoReserveService>(ctx);
@@ -778,7 +778,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoReserve.3.cs:65</summary>
+        /// <summary>080 DynamicForm/MoReserve.NeedAndSupply.cs:65</summary>
         public static Dictionary<long, UnitConvert> GetPPUnitConvertRateList(Context ctx, List<DynamicObject> datas, bool isBase)
         {
             IMoReserveService service = MFGServiceFactory.GetService<IMoReserveService>(ctx);
@@ -792,7 +792,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoReserve.3.cs:80</summary>
+        /// <summary>080 DynamicForm/MoReserve.NeedAndSupply.cs:80</summary>
         public static decimal CalMustQty(Context ctx, DynamicObject ppbomEntry, decimal qty)
         {
             IMoReserveService service = MFGServiceFactory.GetService<IMoReserveService>(ctx);
@@ -806,7 +806,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoReserve.4.cs:305</summary>
+        /// <summary>080 DynamicForm/MoReserve.SupplyFilters.cs:303</summary>
         public static DynamicObjectCollection GetNeedDatasBySupplyData(Context ctx, List<DynamicObject> supplyDatas)
         {
             IMoReserveService service = MFGServiceFactory.GetService<IMoReserveService>(ctx);
@@ -820,7 +820,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoReserve.6.cs:47</summary>
+        /// <summary>080 DynamicForm/MoReserve.ReserveLinks.cs:47</summary>
         public static List<DynamicObject> GetReserveLinkDatasBySupplyData(Context ctx, List<DynamicObject> supplyDatas, List<DynamicObject> ppbomDatas)
         {
             IMoReserveService service = MFGServiceFactory.GetService<IMoReserveService>(ctx);
@@ -834,7 +834,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoReserve.11.cs:240</summary>
+        /// <summary>080 DynamicForm/MoReserve.CreateReserveLink.cs:242</summary>
         public static void UpdatePPBomReserveType(Context ctx, List<long> ppbomEntryIds)
         {
             IMoReserveService service = MFGServiceFactory.GetService<IMoReserveService>(ctx);
@@ -848,7 +848,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoReserve.2.cs:130</summary>
+        /// <summary>080 DynamicForm/MoReserve.FillData.cs:130</summary>
         public static IOperationResult GetMoDatas(Context ctx, PrdReserveOption prdOption)
         {
             IMoReserveService service = MFGServiceFactory.GetService<IMoReserveService>(ctx);
@@ -862,7 +862,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoReserve.2.cs:188</summary>
+        /// <summary>080 DynamicForm/MoReserve.FillData.cs:188</summary>
         public static IOperationResult GetPPBomDatas(Context ctx, PrdReserveOption prdOption)
         {
             IMoReserveService service = MFGServiceFactory.GetService<IMoReserveService>(ctx);
@@ -879,7 +879,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
 
     public static partial class MoRptServiceHelper
     {
-        /// <summary>080 Bill/MoSNEdit.6.cs:196</summary>
+        /// <summary>080 Bill/MoSNEdit.ValidateSerialNo.cs:196</summary>
         public static DynamicObjectCollection GetSerialStatusByMaAndOrg(Context ctx, List<long> orgIds, List<long> materialMasterIds)
         {
             IMoRptService service = MFGServiceFactory.GetService<IMoRptService>(ctx);
@@ -893,7 +893,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/MoSNEdit.6.cs:242</summary>
+        /// <summary>080 Bill/MoSNEdit.ValidateSerialNo.cs:242</summary>
         public static DynamicObjectCollection GetSerialStatusFromArchivedSerialByMaOrg(Context ctx, List<long> orgIds, List<long> materialMasterIds)
         {
             IMoRptService service = MFGServiceFactory.GetService<IMoRptService>(ctx);
@@ -907,7 +907,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/MOBillList.2.cs:257</summary>
+        /// <summary>080 Bill/MOBillList.ConvertAndTrack.cs:257</summary>
         public static List<long> GetMoRptEntryIdsByMoEntryId(Context ctx, List<long> tragetLinkId, bool bEntryKey)
         {
             IMoRptService service = MFGServiceFactory.GetService<IMoRptService>(ctx);
@@ -921,7 +921,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/PRDReportBillEdit.13.cs:48</summary>
+        /// <summary>080 Bill/PRDReportBillEdit.BatchFill.cs:48</summary>
         public static DynamicObjectCollection GetSerialInfoFromPrdSerialMaster(Context ctx, List<long> orgIds, List<long> materialMasterIds)
         {
             IMoRptService service = MFGServiceFactory.GetService<IMoRptService>(ctx);
@@ -935,7 +935,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/MoSNEdit.4.cs:146</summary>
+        /// <summary>080 Bill/MoSNEdit.CanSetSerialNo.cs:146</summary>
         public static DynamicObjectCollection GetSerialStatus(Context ctx, List<long> orgIds, List<string> serialList, List<long> matIds)
         {
             IMoRptService service = MFGServiceFactory.GetService<IMoRptService>(ctx);
@@ -949,7 +949,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/MoSNEdit.4.cs:149</summary>
+        /// <summary>080 Bill/MoSNEdit.CanSetSerialNo.cs:149</summary>
         public static DynamicObjectCollection GetSerialStatusFromArchivedSerial(Context ctx, List<long> orgIds, List<string> serialList, List<long> matIds)
         {
             IMoRptService service = MFGServiceFactory.GetService<IMoRptService>(ctx);
@@ -963,7 +963,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/MoSNEdit.4.cs:196</summary>
+        /// <summary>080 Bill/MoSNEdit.CanSetSerialNo.cs:196</summary>
         public static DynamicObjectCollection GetSerialInfoForPrdTrace(Context ctx, List<long> orgIds, List<string> serialNos, List<long> materialMasterIds)
         {
             IMoRptService service = MFGServiceFactory.GetService<IMoRptService>(ctx);
@@ -977,7 +977,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/PRDReportBillEdit.8.cs:86</summary>
+        /// <summary>080 Bill/PRDReportBillEdit.CanSetSerialNo.cs:86</summary>
         public static DynamicObjectCollection GetMoRptSerialNos(Context ctx, List<long> materialIDList, List<string> serialNos)
         {
             IMoRptService service = MFGServiceFactory.GetService<IMoRptService>(ctx);
@@ -994,7 +994,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
 
     public static partial class MoSNServiceHelper
     {
-        /// <summary>080 Bill/MoSNEdit.6.cs:150</summary>
+        /// <summary>080 Bill/MoSNEdit.ValidateSerialNo.cs:150</summary>
         public static DynamicObjectCollection GetMoSerialNos(Context ctx, List<long> listMatId, List<string> listSerialNo)
         {
             IMoSNService service = MFGServiceFactory.GetService<IMoSNService>(ctx);
@@ -1008,7 +1008,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/PRDReportBillEdit.5.cs:127</summary>
+        /// <summary>080 Bill/PRDReportBillEdit.Operations.cs:127</summary>
         public static DynamicObjectCollection GetSnManageInfo(Context ctx, List<long> materialIds, List<long> orgIds)
         {
             IMoSNService service = MFGServiceFactory.GetService<IMoSNService>(ctx);
@@ -1022,7 +1022,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/PRDReportBillEdit.5.cs:168</summary>
+        /// <summary>080 Bill/PRDReportBillEdit.Operations.cs:168</summary>
         public static void DeleteSerialIdForCloseNoSave(Context ctx, Dictionary<long, List<string>> serialNos, long orgId)
         {
             IMoSNService service = MFGServiceFactory.GetService<IMoSNService>(ctx);
@@ -1036,7 +1036,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/PRDReportBillEdit.5.cs:172</summary>
+        /// <summary>080 Bill/PRDReportBillEdit.Operations.cs:172</summary>
         public static void DeleteSerialIdForPrdCloseNoSave(Context ctx, Dictionary<long, List<string>> serialNos, long orgId)
         {
             IMoSNService service = MFGServiceFactory.GetService<IMoSNService>(ctx);
@@ -1067,7 +1067,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoSchedulDetailRpt.cs:848</summary>
+        /// <summary>080 DynamicForm/MoSchedulDetailRpt.cs:847</summary>
         public static List<DynamicObject> GetCanNotCanceleRowId(List<string> scheduleRowIds, long orgId, Context ctx)
         {
             IMoSchedulDetailService service = MFGServiceFactory.GetService<IMoSchedulDetailService>(ctx);
@@ -1157,7 +1157,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoScheduling.cs:1197</summary>
+        /// <summary>080 DynamicForm/MoScheduling.cs:1196</summary>
         public static IOperationResult DoMoScheduling(MoSchedulingOption scheduleOption, Context ctx)
         {
             IMoSchedulingService service = MFGServiceFactory.GetService<IMoSchedulingService>(ctx);
@@ -1171,7 +1171,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoScheduling.cs:1619</summary>
+        /// <summary>080 DynamicForm/MoScheduling.cs:1618</summary>
         public static DynamicObjectCollection GetDailyLoad(Context ctx, DateTime startDateTime, long productLine)
         {
             IMoSchedulingService service = MFGServiceFactory.GetService<IMoSchedulingService>(ctx);
@@ -1185,7 +1185,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoScheduling.cs:1659</summary>
+        /// <summary>080 DynamicForm/MoScheduling.cs:1658</summary>
         public static Dictionary<long, UnitConvert> GetUnitConvertRate(List<Tuple<long, long, long, long>> materialInfoDic, Context ctx)
         {
             IMoSchedulingService service = MFGServiceFactory.GetService<IMoSchedulingService>(ctx);
@@ -1199,7 +1199,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoScheduling.cs:1848</summary>
+        /// <summary>080 DynamicForm/MoScheduling.cs:1847</summary>
         public static IOperationResult DeleteReScheduledData(Context ctx, Dictionary<long, IGrouping<long, DynamicObject>> doCancelDict)
         {
             IMoSchedulingService service = MFGServiceFactory.GetService<IMoSchedulingService>(ctx);
@@ -1213,7 +1213,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoScheduling.cs:1928</summary>
+        /// <summary>080 DynamicForm/MoScheduling.cs:1927</summary>
         public static void UpdateLockFieldInDB(Context ctx, List<string> holdOnRowIds, int lockCode)
         {
             IMoSchedulingService service = MFGServiceFactory.GetService<IMoSchedulingService>(ctx);
@@ -1227,7 +1227,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoScheduling.cs:1990</summary>
+        /// <summary>080 DynamicForm/MoScheduling.cs:1989</summary>
         public static void EntryMappingFun(Context ctx, DynamicObject entitySchedulingOne, DynamicObject moSchTabCur, DynamicObject moSchDeTabCur, string entityKey)
         {
             IMoSchedulingService service = MFGServiceFactory.GetService<IMoSchedulingService>(ctx);
@@ -1258,7 +1258,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/ReturnMtrlList.cs:60</summary>
+        /// <summary>080 Bill/ReturnMtrlList.cs:57</summary>
         public static DynamicObjectCollection GetSourceAndTargetIdsByReturnEntryIds(Context ctx, List<long> returnEntryIds)
         {
             IMoveMtrlService service = MFGServiceFactory.GetService<IMoveMtrlService>(ctx);
@@ -1376,7 +1376,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
 
     public static partial class MultiLineMoScheduleServiceHelper
     {
-        /// <summary>080 MultiLineMoScheduling.cs:182</summary>
+        /// <summary>080 MultiLineMoScheduling.ScheduleCancel.cs:182</summary>
         public static List<DynamicObject> GetMoScheduleDetailExecutedData(Context ctx, List<string> detailRowIds)
         {
             IMultiLineMoScheduleService service = MFGServiceFactory.GetService<IMultiLineMoScheduleService>(ctx);
@@ -1404,7 +1404,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MultiLineMoScheduling.4.cs:29</summary>
+        /// <summary>080 DynamicForm/MultiLineMoScheduling.ReSchedule.cs:29</summary>
         public static IOperationResult MoScheduledDelete(List<DynamicObject> selectRows, DateTime reScheduleDate, Context ctx)
         {
             IMultiLineMoScheduleService service = MFGServiceFactory.GetService<IMultiLineMoScheduleService>(ctx);
@@ -1418,7 +1418,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MultiLineMoScheduling.4.cs:158</summary>
+        /// <summary>080 DynamicForm/MultiLineMoScheduling.ReSchedule.cs:158</summary>
         public static IOperationResult DeleteReScheduledData(Context ctx, Dictionary<long, IGrouping<long, DynamicObject>> cancelDatas, bool flag)
         {
             IMultiLineMoScheduleService service = MFGServiceFactory.GetService<IMultiLineMoScheduleService>(ctx);
@@ -1432,7 +1432,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MulLineScheduleQuery.cs:530</summary>
+        /// <summary>080 DynamicForm/MulLineScheduleQuery.cs:529</summary>
         public static DynamicObjectCollection GetDailyLoad(Context ctx, DateTime currentDate, List<long> allRelationLineIds)
         {
             IMultiLineMoScheduleService service = MFGServiceFactory.GetService<IMultiLineMoScheduleService>(ctx);
@@ -1446,7 +1446,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MulLineScheduleQuery.cs:544</summary>
+        /// <summary>080 DynamicForm/MulLineScheduleQuery.cs:543</summary>
         public static DynamicObjectCollection GetMoEInfo4Query(List<long> allRelationLineIds, Context ctx, DateTime scheduleDate, DateTime workDate)
         {
             IMultiLineMoScheduleService service = MFGServiceFactory.GetService<IMultiLineMoScheduleService>(ctx);
@@ -1460,7 +1460,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MulLineScheduleQuery.cs:614</summary>
+        /// <summary>080 DynamicForm/MulLineScheduleQuery.cs:613</summary>
         public static List<DynamicObject> GetLinesByQueryOption(MoSchedulDetailOption queryOption, Context ctx)
         {
             IMultiLineMoScheduleService service = MFGServiceFactory.GetService<IMultiLineMoScheduleService>(ctx);
@@ -1474,7 +1474,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MultiLineMoScheduling.8.cs:221</summary>
+        /// <summary>080 DynamicForm/MultiLineMoScheduling.BindTabs.cs:221</summary>
         public static IOperationResult GetMoEInfo4SchedulingTab(List<string> strMoEntryIdLst, Context ctx)
         {
             IMultiLineMoScheduleService service = MFGServiceFactory.GetService<IMultiLineMoScheduleService>(ctx);
@@ -1488,7 +1488,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MultiLineMoScheduling.8.cs:338</summary>
+        /// <summary>080 DynamicForm/MultiLineMoScheduling.BindTabs.cs:338</summary>
         public static List<long> GetLinesByMainMtrlId(List<long> materialIdLst, List<long> workShopIdLst, Context ctx)
         {
             IMultiLineMoScheduleService service = MFGServiceFactory.GetService<IMultiLineMoScheduleService>(ctx);
@@ -1502,7 +1502,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MultiLineMoScheduling.8.cs:349</summary>
+        /// <summary>080 DynamicForm/MultiLineMoScheduling.BindTabs.cs:349</summary>
         public static IOperationResult GetMoEInfo4ScheduledTab(List<long> lineIdLst, Context ctx)
         {
             IMultiLineMoScheduleService service = MFGServiceFactory.GetService<IMultiLineMoScheduleService>(ctx);
@@ -1516,7 +1516,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MultiLineMoScheduling.6.cs:171</summary>
+        /// <summary>080 DynamicForm/MultiLineMoScheduling.RowDoubleClick.cs:171</summary>
         public static void UpdateLockFieldInDB(Context ctx, List<string> rowIds, int lockStatus)
         {
             IMultiLineMoScheduleService service = MFGServiceFactory.GetService<IMultiLineMoScheduleService>(ctx);
@@ -1544,7 +1544,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MultiLineMoScheduling.7.cs:80</summary>
+        /// <summary>080 DynamicForm/MultiLineMoScheduling.ScheduleDetail.cs:80</summary>
         public static IOperationResult DoMoScheduling(MoSchedulingOption option, Context ctx)
         {
             IMultiLineMoScheduleService service = MFGServiceFactory.GetService<IMultiLineMoScheduleService>(ctx);
@@ -1572,7 +1572,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MultiLineMoScheduling.9.cs:75</summary>
+        /// <summary>080 DynamicForm/MultiLineMoScheduling.LineSchedule.cs:75</summary>
         public static DynamicObjectCollection GetMoEInfo4LineTab(List<long> allRelationLineIds, Context ctx)
         {
             IMultiLineMoScheduleService service = MFGServiceFactory.GetService<IMultiLineMoScheduleService>(ctx);
@@ -1603,7 +1603,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/BackFlushWork.cs:1902</summary>
+        /// <summary>080 DynamicForm/BackFlushWork.cs:1901</summary>
         public static List<DynamicObject> RefreshInvetoryDatasForBackFlush(Context ctx, List<long> ppBomEntryIds)
         {
             IPPBOGaldeRo service = MFGServiceFactory.GetService<IPPBOGaldeRo>(ctx);
@@ -1659,7 +1659,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/MOBillEdit.8.cs:285</summary>
+        /// <summary>080 Bill/MOBillEdit.SplitAndLocks.cs:285</summary>
         public static IDictionary<long, long> GetPpBomInfo(Context ctx, List<long> moEntryIds)
         {
             IPPBOGaldeRo service = MFGServiceFactory.GetService<IPPBOGaldeRo>(ctx);
@@ -1673,7 +1673,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/MOBillEdit.8.cs:288</summary>
+        /// <summary>080 Bill/MOBillEdit.SplitAndLocks.cs:288</summary>
         public static List<long> ValidatePpBomIsPush(Context ctx, FormMetadata metadata, string entryKey, List<long> ppbomIds)
         {
             IPPBOGaldeRo service = MFGServiceFactory.GetService<IPPBOGaldeRo>(ctx);
@@ -1687,7 +1687,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/MOBillEdit.4.cs:165</summary>
+        /// <summary>080 Bill/MOBillEdit.NewAndCopy.cs:165</summary>
         public static DynamicObjectCollection GetPPBomEntityForSort(Context ctx, List<long> pPBOMEntryIdesByMOEntryID)
         {
             IPPBOGaldeRo service = MFGServiceFactory.GetService<IPPBOGaldeRo>(ctx);
@@ -1701,7 +1701,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/PPBOMList.cs:942</summary>
+        /// <summary>080 Bill/PPBOMList.cs:941</summary>
         public static List<DynamicObject> GetBomDatas(Context ctx, List<long> ids)
         {
             IPPBOGaldeRo service = MFGServiceFactory.GetService<IPPBOGaldeRo>(ctx);
@@ -1715,7 +1715,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/MOMonEndTransferEdit.cs:673</summary>
+        /// <summary>080 Bill/MOMonEndTransferEdit.cs:672</summary>
         public static DynamicObjectCollection GetBaseWipInfo(Context ctx, List<long> ppbomEntryIds)
         {
             IPPBOGaldeRo service = MFGServiceFactory.GetService<IPPBOGaldeRo>(ctx);
@@ -1743,7 +1743,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/PPBOMEdit.cs:1353</summary>
+        /// <summary>080 Bill/PPBOMEdit.cs:1350</summary>
         public static DynamicObject AddExpandRToPPBOMEntrys(Context ctx, List<DynamicObject> moEntrys, DynamicObject subRowEntry, bool isSkipLayer)
         {
             IPPBOGaldeRo service = MFGServiceFactory.GetService<IPPBOGaldeRo>(ctx);
@@ -1791,7 +1791,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
 
     public static partial class PRDCommonServiceHelper
     {
-        /// <summary>080 Bill/ReturnMtrlList.cs:82</summary>
+        /// <summary>080 Bill/ReturnMtrlList.cs:79</summary>
         public static DynamicObjectCollection GetEntryIsForTansfer(Context ctx, List<long> entryIds, string tableName, string entryTableName)
         {
             IPRDCommonService service = MFGServiceFactory.GetService<IPRDCommonService>(ctx);
@@ -1930,7 +1930,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 BaseControlList.cs:241</summary>
+        /// <summary>080 BaseControlList.cs:227</summary>
         public static DynamicObjectCollection GetPickEntryIdsByPrdEntryIdsForTransfer(Context ctx, List<long> prdEntryList)
         {
             IPickMtrlService service = MFGServiceFactory.GetService<IPickMtrlService>(ctx);
@@ -1944,7 +1944,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/MoDirectSending.11.cs:121</summary>
+        /// <summary>080 DynamicForm/MoDirectSending.OpenBills.cs:121</summary>
         public static DynamicObjectCollection GetDatasByMOSendRowIds(Context ctx, List<string> sourceRowIds)
         {
             IPickMtrlService service = MFGServiceFactory.GetService<IPickMtrlService>(ctx);
@@ -1972,7 +1972,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 Bill/PickMtrlEdit.cs:1370</summary>
+        /// <summary>080 Bill/PickMtrlEdit.cs:1368</summary>
         public static DynamicObjectCollection GetInvDatas(Context ctx, PickMtrlInventoryRefreashOption pickMtrlInventoryRefreashOption)
         {
             IPickMtrlService service = MFGServiceFactory.GetService<IPickMtrlService>(ctx);
@@ -2121,7 +2121,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 BaseControlList.cs:232</summary>
+        /// <summary>080 BaseControlList.cs:218</summary>
         public static DynamicObjectCollection GetRetEntryIdsByPrdEntryIdsForTransfer(Context ctx, List<long> prdEntryList)
         {
             IReturnMtrService service = MFGServiceFactory.GetService<IReturnMtrService>(ctx);
@@ -2332,7 +2332,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
 
     public static partial class TraceMtrlQueryServiceHelper
     {
-        /// <summary>080 DynamicForm/TraceMaterialQuery.cs:200</summary>
+        /// <summary>080 DynamicForm/TraceMaterialQuery.cs:199</summary>
         public static IOperationResult GetTraceMtrlEntityData(Context ctx, long id, string billNo)
         {
             ITraceMtrlQueryService service = MFGServiceFactory.GetService<ITraceMtrlQueryService>(ctx);
@@ -2346,7 +2346,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
             }
         }
 
-        /// <summary>080 DynamicForm/TraceMaterialQuery.cs:273</summary>
+        /// <summary>080 DynamicForm/TraceMaterialQuery.cs:272</summary>
         public static void UpdateLackBillPushFlag(Context ctx, string billNo)
         {
             ITraceMtrlQueryService service = MFGServiceFactory.GetService<ITraceMtrlQueryService>(ctx);

@@ -76,7 +76,7 @@ namespace IxbeNo.MFG.ServiceHelper.PRD
 
     public static partial class TraceMtrlQueryServiceHelper
     {
-        /// <summary>080 DynamicForm/TraceMaterialQuery.cs:268</summary>
+        /// <summary>080 DynamicForm/TraceMaterialQuery.cs:267</summary>
         public static IOperationResult CreatePurPlanData(Context ctx, TraceMtrlPushPurOption option)
         {
             ITraceMtrlQueryService service = MFGServiceFactory.GetService<ITraceMtrlQueryService>(ctx);

@@ -11,7 +11,7 @@ namespace IxbeNo.BD.ServiceHelper
 {
     public static partial class SCGaldeRoHelperForBD
     {
-        /// <summary>080 Bill/MoSNEdit.3.cs:196</summary>
+        /// <summary>080 Bill/MoSNEdit.RowAndBarClicks.cs:196</summary>
         public static Dictionary<string, object> SaveSerialMain(Context ctx, long materialMasterId, List<long> orgIds, List<string> serialNos)
         {
             ISCGaldeRoForBD service = ServiceFactory.GetService<ISCGaldeRoForBD>(ctx);

@@ -13,7 +13,7 @@ namespace IxbeNo.BD.ServiceHelper
     /// <summary>单位换算</summary>
     public static partial class UnitConvertServiceHelper
     {
-        /// <summary>Rates of several conversions at once (080 BackFlushWork.cs:1879, SrcOrderScheduleQuery.cs:380/714, ...)</summary>
+        /// <summary>Rates of several conversions at once (080 BackFlushWork.cs:1878, SrcOrderScheduleQuery.cs:380/714, ...)</summary>
         public static Dictionary<long, UnitConvert> GetUnitConvertRateList(Context ctx, List<GetUnitConvertRateArgs> args)
         {
             IUnitConvertService service = ServiceFactory.GetService<IUnitConvertService>(ctx);
@@ -31,7 +31,7 @@ namespace IxbeNo.BD.ServiceHelper
     /// <summary>制造为基础资料提供的服务</summary>
     public static class MFGServiceHelperForBD
     {
-        /// <summary>Each order's type (080 InStockEdit.cs:243, PRDReportBillEdit.3.cs:309, PRDReportBillEdit.6.cs:159)</summary>
+        /// <summary>Each order's type (080 InStockEdit.cs:243, PRDReportBillEdit.DataChanges.cs:309, PRDReportBillEdit.EntityRowClick.cs:159)</summary>
         public static Dictionary<long, string> GetMoTypeByMoId(Context ctx, List<long> moIds)
         {
             IMFGServiceForBD service = ServiceFactory.GetService<IMFGServiceForBD>(ctx);

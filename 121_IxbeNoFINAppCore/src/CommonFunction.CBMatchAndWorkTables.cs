@@ -1,5 +1,5 @@
 // Part 121: the last IxbeNo.FIN.App.Core members 051's cost reports call — the cost-item match
-// set of an accounting org (CostCalBillRpt.2.cs:270, SFCCostCalBillRpt.cs:264), the id work tables of ComFuncFINOthers
+// set of an accounting org (CostCalBillRpt.Headers.cs:270, SFCCostCalBillRpt.cs:264), the id work tables of ComFuncFINOthers
 // (ProductPerRealCostDiffRpt.cs:392,460), the log sub-systems and the cost detail line types the reports name unqualified.
 // No file of the tree shows where the match set is kept: it is read from T_CB_COSTITEMMATCHSET (FACCTORGID, FCOSTITEMID,
 // FCOSTCENTERATTR = CostCenterBizType, FEXPENSETYPE = ExpenseType; chosen names) and is empty while that table is absent.
@@ -81,7 +81,7 @@ namespace IxbeNo.FIN.App.Core
 
     /// <summary>
     /// The line types of the product cost restore work table (FLINEDATATYPE). The report itself marks restored consumption
-    /// with FNeedRestore = 1 AND FLINEDATATYPE = 20 (ProductRestoreCostDiffRpt.10.cs:351) where it otherwise names CurrOut, and
+    /// with FNeedRestore = 1 AND FLINEDATATYPE = 20 (ProductRestoreCostDiffRpt.RestoreFromCalData.cs:351) where it otherwise names CurrOut, and
     /// numbers its lines 10/20/30/40 (CBCA_CalLineType); the other three follow that numbering (chosen).
     /// </summary>
     public enum CostDetailDataType

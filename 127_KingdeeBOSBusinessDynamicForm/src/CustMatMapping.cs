@@ -1,5 +1,5 @@
 // IxbeNo.BD.Business.PlugIn.Common.CustMatMapping: the customer-material mapping helper of the sales-side bill plug-ins
-// (assembly IxbeNo.BD.Business.PlugIn, in no part; 050's BaseFunction.5.cs calls it). Written from its callers and from
+// (assembly IxbeNo.BD.Business.PlugIn, in no part; 050's BaseFunction.Checks.cs calls it). Written from its callers and from
 // 057 ForecastEdit, whose private methods of the same names do the same work for its own form: the mapping is asked of
 // the supply-chain service through 120's SCGaldeRoHelperForBD; the control types come from the base-data control
 // policies (T_ORG_BDCtrlPolicy).

@@ -1,5 +1,5 @@
 // Assembly IxbeNo.FIN.CB.Contracts: the cost (CB) contracts 051's reports ask for through this
-// assembly's service table (ProductRestoreCostDiffRpt.2.cs:200, PutInOutPutRpt.cs:532), like 122's IxbeNo.FIN.Contracts:
+// assembly's service table (ProductRestoreCostDiffRpt.TempData.cs:200, PutInOutPutRpt.cs:532), like 122's IxbeNo.FIN.Contracts:
 // each contract maps to the CB application class (IxbeNo.FIN.CB.App.Core) that implements it.
 using System;
 using Kingdee.BOS;

@@ -1,5 +1,5 @@
 // Assembly IxbeNo.FIN.CB.App.Core: the cost (CB) application services 051's reports use —
-// CBCommonService (ICBCommonService of IxbeNo.FIN.CB.Contracts; also made directly: AbstractHSRelatedRpt.cs:901,
+// CBCommonService (ICBCommonService of IxbeNo.FIN.CB.Contracts; also made directly: AbstractHSRelatedRpt.cs:900,
 // CompletionQtyRpt.cs:229, StockInCostDetailRpt.cs:673), StartEnableCBService (IStartEnableCB) and CBServiceForHS
 // (IxbeNo.FIN.Contracts.ICBServiceForHS). Cost-centre children: T_CB_COSTCENTER.FPARENTID (chosen, no evidence).
 // Unit rates: T_BD_UNITCONVERTRATE (FMATERIALID, FCURRENTUNITID, FDESTUNITID, FCONVERTNUMERATOR, FCONVERTDENOMINATOR;

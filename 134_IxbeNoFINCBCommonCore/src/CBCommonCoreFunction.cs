@@ -1,6 +1,6 @@
 // Assembly IxbeNo.FIN.CB.Common.Core: the shared cost (CB) helpers 051's reports call —
 // CBCommonCoreFunction.GetNeedSumFieldsList (AbstractCBBillReportService.cs:245) and BulkInsertAdapter
-// (ProductRestoreCostDiffRpt.4.cs:243), written from those callers.
+// (ProductRestoreCostDiffRpt.PeriodsAndLevels.cs:243), written from those callers.
 using System;
 using System.Collections.Generic;
 using System.Data;

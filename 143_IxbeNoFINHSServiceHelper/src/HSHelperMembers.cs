@@ -77,7 +77,7 @@ namespace IxbeNo.FIN.HS.ServiceHelper
             throw AppServer.Missing("AcctgErrorLogService.GetAcctgCheckResultSum");
         }
 
-        /// <summary>Runs on the costing application server (AcctgErrorLogService); refuses. Called by 053 OutStockAcctg/AcctgErrorDetailEdit.cs:527.</summary>
+        /// <summary>Runs on the costing application server (AcctgErrorLogService); refuses. Called by 053 OutStockAcctg/AcctgErrorDetailEdit.cs:525.</summary>
         public static DynamicObjectCollection GetAcctgTableInfo(Context ctx, long arg1)
         {
             throw AppServer.Missing("AcctgErrorLogService.GetAcctgTableInfo");
@@ -92,7 +92,7 @@ namespace IxbeNo.FIN.HS.ServiceHelper
 
     public static partial class AdjustmentBillServiceHelper
     {
-        /// <summary>Runs on the costing application server (AdjustmentBillService); refuses. Called by 053 AdjustmentBillEdit.cs:1240.</summary>
+        /// <summary>Runs on the costing application server (AdjustmentBillService); refuses. Called by 053 AdjustmentBillEdit.cs:1239.</summary>
         public static HS_AdjustmentBill ImportSrcBillData(Context ctx, long arg1, long arg2, long arg3, string arg4, string arg5)
         {
             throw AppServer.Missing("AdjustmentBillService.ImportSrcBillData");
@@ -101,7 +101,7 @@ namespace IxbeNo.FIN.HS.ServiceHelper
 
     public static partial class ArticulationServiceHelper
     {
-        /// <summary>Runs on the costing application server (ArticulationService); refuses. Called by 053 PurchaseCrossCheckEdit.cs:991.</summary>
+        /// <summary>Runs on the costing application server (ArticulationService); refuses. Called by 053 PurchaseCrossCheckEdit.cs:990.</summary>
         public static DataTable GetDataTable(Context ctx, FilterParameter filter, ArticulationParameters arg2)
         {
             throw AppServer.Missing("ArticulationService.GetDataTable");
@@ -137,7 +137,7 @@ namespace IxbeNo.FIN.HS.ServiceHelper
 
     public static partial class CostDataPrepareServiceHelper
     {
-        /// <summary>Runs on the costing application server (CostDataPrepareService); refuses. Called by 053 OutStockAcctg/StockCalEdit.cs:459.</summary>
+        /// <summary>Runs on the costing application server (CostDataPrepareService); refuses. Called by 053 OutStockAcctg/StockCalEdit.cs:458.</summary>
         public static DynamicObjectCollection GetDataPackageStatuRows(Context ctx, long arg1, long arg2, long arg3, DynamicObjectType dynamicObjectType)
         {
             throw AppServer.Missing("CostDataPrepareService.GetDataPackageStatuRows");
@@ -176,19 +176,19 @@ namespace IxbeNo.FIN.HS.ServiceHelper
 
     public static partial class HSBillMaintainServiceHelper
     {
-        /// <summary>Runs on the costing application server (HSBillMaintainService); refuses. Called by 053 HSBillMaintain.cs:305.</summary>
+        /// <summary>Runs on the costing application server (HSBillMaintainService); refuses. Called by 053 HSBillMaintain.cs:302.</summary>
         public static Tuple<bool, string> CheckInnerTransferModifyBillCost(Context ctx, long arg1, string arg2, long arg3)
         {
             throw AppServer.Missing("HSBillMaintainService.CheckInnerTransferModifyBillCost");
         }
 
-        /// <summary>Runs on the costing application server (HSBillMaintainService); refuses. Called by 053 HSBillMaintain.cs:481.</summary>
+        /// <summary>Runs on the costing application server (HSBillMaintainService); refuses. Called by 053 HSBillMaintain.cs:477.</summary>
         public static DynamicObjectCollection GetSameZeroCostMaterialData(Context ctx, string arg1, string arg2, long arg3, long arg4, bool arg5)
         {
             throw AppServer.Missing("HSBillMaintainService.GetSameZeroCostMaterialData");
         }
 
-        /// <summary>Runs on the costing application server (HSBillMaintainService); refuses. Called by 053 HSBillMaintain.cs:473.</summary>
+        /// <summary>Runs on the costing application server (HSBillMaintainService); refuses. Called by 053 HSBillMaintain.cs:469.</summary>
         public static bool UpdateHsBillPrice(Context ctx, OutStockAcctgParameters arg1)
         {
             throw AppServer.Missing("HSBillMaintainService.UpdateHsBillPrice");
@@ -212,13 +212,13 @@ namespace IxbeNo.FIN.HS.ServiceHelper
 
     public static partial class HSPublicServiceHelper
     {
-        /// <summary>Runs on the costing application server (HSPublicService); refuses. Called by 053 CommonBusinessUtils.cs:1085.</summary>
+        /// <summary>Runs on the costing application server (HSPublicService); refuses. Called by 053 CommonBusinessUtils.cs:1081.</summary>
         public static Dictionary<string, object> BindInStockEstimatePerporty(Context ctx, CalDimension arg1, int arg2, int arg3, string arg4)
         {
             throw AppServer.Missing("HSPublicService.BindInStockEstimatePerporty");
         }
 
-        /// <summary>Runs on the costing application server (HSPublicService); refuses. Called by 053 OutSrcInStockCalEdit.cs:2152.</summary>
+        /// <summary>Runs on the costing application server (HSPublicService); refuses. Called by 053 OutSrcInStockCalEdit.cs:2150.</summary>
         public static bool CheckCanClearPURMaterialData(Context ctx, long arg1, long arg2, long arg3)
         {
             throw AppServer.Missing("HSPublicService.CheckCanClearPURMaterialData");
@@ -258,7 +258,7 @@ namespace IxbeNo.FIN.HS.ServiceHelper
             throw AppServer.Missing("HookService.SendService");
         }
 
-        /// <summary>Runs on the costing application server (HookService); refuses. Called by 053 StorageAccountWizard.cs:1336.</summary>
+        /// <summary>Runs on the costing application server (HookService); refuses. Called by 053 StorageAccountWizard.cs:1335.</summary>
         public static void WizardCalMaterialCost(Context ctx, List<StorageAccountPara> arg1)
         {
             throw AppServer.Missing("HookService.WizardCalMaterialCost");
@@ -288,7 +288,7 @@ namespace IxbeNo.FIN.HS.ServiceHelper
 
     public static partial class InStockEstimateServiceHelper
     {
-        /// <summary>Runs on the costing application server (InStockEstimateService); refuses. Called by 053 BatchEstimate/BatchEstimateByBillType.cs:113.</summary>
+        /// <summary>Runs on the costing application server (InStockEstimateService); refuses. Called by 053 BatchEstimate/BatchEstimateByBillType.cs:112.</summary>
         public static DynamicObjectCollection GetBillFormAndName(Context ctx, string arg1)
         {
             throw AppServer.Missing("InStockEstimateService.GetBillFormAndName");
@@ -333,7 +333,7 @@ namespace IxbeNo.FIN.HS.ServiceHelper
 
     public static partial class InitCalculateServiceHelper
     {
-        /// <summary>Runs on the costing application server (InitCalculateService); refuses. Called by 053 InitCalculateEdit.cs:1780.</summary>
+        /// <summary>Runs on the costing application server (InitCalculateService); refuses. Called by 053 InitCalculateEdit.cs:1778.</summary>
         public static IOperationResult CheckAcctScope(Context ctx, long arg1, long arg2, DynamicObject dataObject)
         {
             throw AppServer.Missing("InitCalculateService.CheckAcctScope");
@@ -345,13 +345,13 @@ namespace IxbeNo.FIN.HS.ServiceHelper
             throw AppServer.Missing("InitCalculateService.DoImport");
         }
 
-        /// <summary>Runs on the costing application server (InitCalculateService); refuses. Called by 053 InitCalculateImport.cs:259.</summary>
+        /// <summary>Runs on the costing application server (InitCalculateService); refuses. Called by 053 InitCalculateImport.cs:258.</summary>
         public static int ExecInnerImport(Context ctx, Dictionary<string, object> arg1)
         {
             throw AppServer.Missing("InitCalculateService.ExecInnerImport");
         }
 
-        /// <summary>Runs on the costing application server (InitCalculateService); refuses. Called by 053 InitCalculateEdit.cs:1926.</summary>
+        /// <summary>Runs on the costing application server (InitCalculateService); refuses. Called by 053 InitCalculateEdit.cs:1924.</summary>
         public static DataTable GetInitCalculateData(Context ctx, long arg1, long arg2, long arg3, long arg4, long arg5)
         {
             throw AppServer.Missing("InitCalculateService.GetInitCalculateData");
@@ -369,31 +369,31 @@ namespace IxbeNo.FIN.HS.ServiceHelper
             throw AppServer.Missing("InitCalculateService.GetOutPutExpenseHead");
         }
 
-        /// <summary>Runs on the costing application server (InitCalculateService); refuses. Called by 053 InitCalculateEdit.cs:2025.</summary>
+        /// <summary>Runs on the costing application server (InitCalculateService); refuses. Called by 053 InitCalculateEdit.cs:2023.</summary>
         public static long GetPrimaryKey(Context ctx, long arg1, long arg2, long arg3, long arg4, long arg5, long arg6)
         {
             throw AppServer.Missing("InitCalculateService.GetPrimaryKey");
         }
 
-        /// <summary>Runs on the costing application server (InitCalculateService); refuses. Called by 053 InitCalculateEdit.cs:1196.</summary>
+        /// <summary>Runs on the costing application server (InitCalculateService); refuses. Called by 053 InitCalculateEdit.cs:1195.</summary>
         public static bool IsInitLoad(Context ctx, long arg1, long arg2, long arg3, long arg4, long arg5)
         {
             throw AppServer.Missing("InitCalculateService.IsInitLoad");
         }
 
-        /// <summary>Runs on the costing application server (InitCalculateService); refuses. Called by 053 InitCalculateEdit.cs:2020.</summary>
+        /// <summary>Runs on the costing application server (InitCalculateService); refuses. Called by 053 InitCalculateEdit.cs:2018.</summary>
         public static IOperationResult SaveEntity(Context ctx, BusinessInfo businessInfo, DataTable data, string bindKey, DynamicObjectType dynamicObjectType, long acctSysId, long acctOrgId, long acctPolicyId, long stockOrgId, long stockId, long currencyId, ref double percent)
         {
             throw AppServer.Missing("InitCalculateService.SaveEntity");
         }
 
-        /// <summary>Runs on the costing application server (InitCalculateService); refuses. Called by 053 InitCalculateEdit.cs:1902.</summary>
+        /// <summary>Runs on the costing application server (InitCalculateService); refuses. Called by 053 InitCalculateEdit.cs:1900.</summary>
         public static DataTable UpdateHSData(Context ctx, long arg1, long arg2, long arg3, long arg4, long arg5)
         {
             throw AppServer.Missing("InitCalculateService.UpdateHSData");
         }
 
-        /// <summary>Runs on the costing application server (InitCalculateService); refuses. Called by 053 InitCalculateEdit.cs:1242.</summary>
+        /// <summary>Runs on the costing application server (InitCalculateService); refuses. Called by 053 InitCalculateEdit.cs:1241.</summary>
         public static IOperationResult UpdateInitStockAmt(Context ctx, long arg1, long arg2, long arg3, long arg4, long arg5)
         {
             throw AppServer.Missing("InitCalculateService.UpdateInitStockAmt");
@@ -423,19 +423,19 @@ namespace IxbeNo.FIN.HS.ServiceHelper
             throw AppServer.Missing("IntelligentCheckOutService.GetAcctgStatusByYearPeriod");
         }
 
-        /// <summary>Runs on the costing application server (IntelligentCheckOutService); refuses. Called by 053 Workbench/WorkbenchIntelligentCheckOut.cs:1326.</summary>
+        /// <summary>Runs on the costing application server (IntelligentCheckOutService); refuses. Called by 053 Workbench/WorkbenchIntelligentCheckOut.cs:1325.</summary>
         public static Dictionary<string, int> GetAutoMateOverview(Context ctx, int arg1, int arg2)
         {
             throw AppServer.Missing("IntelligentCheckOutService.GetAutoMateOverview");
         }
 
-        /// <summary>Runs on the costing application server (IntelligentCheckOutService); refuses. Called by 053 Workbench/WorkbenchIntelligentCheckOut.cs:1461.</summary>
+        /// <summary>Runs on the costing application server (IntelligentCheckOutService); refuses. Called by 053 Workbench/WorkbenchIntelligentCheckOut.cs:1460.</summary>
         public static DynamicObjectCollection GetAutoMateStatus(Context ctx, int arg1, int arg2, List<long> arg3)
         {
             throw AppServer.Missing("IntelligentCheckOutService.GetAutoMateStatus");
         }
 
-        /// <summary>Runs on the costing application server (IntelligentCheckOutService); refuses. Called by 053 Workbench/WorkbenchIntelligentCheckOut.cs:1363.</summary>
+        /// <summary>Runs on the costing application server (IntelligentCheckOutService); refuses. Called by 053 Workbench/WorkbenchIntelligentCheckOut.cs:1362.</summary>
         public static List<string> GetAutoMateSuggest(Context ctx, int arg1, int arg2)
         {
             throw AppServer.Missing("IntelligentCheckOutService.GetAutoMateSuggest");
@@ -450,31 +450,31 @@ namespace IxbeNo.FIN.HS.ServiceHelper
 
     public static partial class OtherStockCalListServiceHelper
     {
-        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCal.cs:159.</summary>
+        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCal.cs:158.</summary>
         public static void Caculate(Context ctx, JSONObject para)
         {
             throw AppServer.Missing("OtherStockCalListService.Caculate");
         }
 
-        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCalListEdit.cs:303.</summary>
+        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCalListEdit.cs:302.</summary>
         public static bool CheckSaveWeightQty(Context ctx, List<OtherStockCalObject> arg1, long arg2, long arg3, long arg4, int arg5, int arg6)
         {
             throw AppServer.Missing("OtherStockCalListService.CheckSaveWeightQty");
         }
 
-        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCalListEdit.cs:474.</summary>
+        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCalListEdit.cs:472.</summary>
         public static void DeleteWeightQty(Context ctx, JSONObject para)
         {
             throw AppServer.Missing("OtherStockCalListService.DeleteWeightQty");
         }
 
-        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCal.cs:173.</summary>
+        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCal.cs:172.</summary>
         public static DynamicObjectCollection GetExpenseItemData(Context ctx, JSONObject para)
         {
             throw AppServer.Missing("OtherStockCalListService.GetExpenseItemData");
         }
 
-        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCalListEdit.cs:2306.</summary>
+        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCalListEdit.cs:2296.</summary>
         public static Dictionary<string, bool> GetMutiWeightSrcDict(Context ctx, JSONObject para)
         {
             throw AppServer.Missing("OtherStockCalListService.GetMutiWeightSrcDict");
@@ -486,31 +486,31 @@ namespace IxbeNo.FIN.HS.ServiceHelper
             throw AppServer.Missing("OtherStockCalListService.GetOtherStockAcctListEntry");
         }
 
-        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCalListEdit.cs:2286.</summary>
+        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCalListEdit.cs:2277.</summary>
         public static Dictionary<int, DynamicObject> GetWeightFormSrouceTypePrice(Context ctx, long arg1, long arg2, DynamicObjectCollection arg3, string arg4, int arg5, int arg6)
         {
             throw AppServer.Missing("OtherStockCalListService.GetWeightFormSrouceTypePrice");
         }
 
-        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCalListEdit.cs:2235.</summary>
+        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCalListEdit.cs:2226.</summary>
         public static void SaveAmount(Context ctx, JSONObject para)
         {
             throw AppServer.Missing("OtherStockCalListService.SaveAmount");
         }
 
-        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCal.cs:66.</summary>
+        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCal.cs:65.</summary>
         public static void SaveWeightQty(Context ctx, JSONObject para, bool arg2)
         {
             throw AppServer.Missing("OtherStockCalListService.SaveWeightQty");
         }
 
-        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCalListEdit.cs:2351.</summary>
+        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCalListEdit.cs:2340.</summary>
         public static void SetFixCostFlag(Context ctx, JSONObject para)
         {
             throw AppServer.Missing("OtherStockCalListService.SetFixCostFlag");
         }
 
-        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCalListEdit.cs:1685.</summary>
+        /// <summary>Runs on the costing application server (OtherStockCalListService); refuses. Called by 053 OtherStockCalListEdit.cs:1676.</summary>
         public static void UpdateBalance(Context ctx, JSONObject para)
         {
             throw AppServer.Missing("OtherStockCalListService.UpdateBalance");
@@ -519,7 +519,7 @@ namespace IxbeNo.FIN.HS.ServiceHelper
 
     public static partial class OutSrcInStockCalServiceHelper
     {
-        /// <summary>Runs on the costing application server (OutSrcInStockCalService); refuses. Called by 053 OutSrcInStockCalEdit.cs:2170.</summary>
+        /// <summary>Runs on the costing application server (OutSrcInStockCalService); refuses. Called by 053 OutSrcInStockCalEdit.cs:2168.</summary>
         public static DynamicObjectCollection GetEntry(Context ctx, long arg1, long arg2, long arg3, int arg4, int arg5, string arg6, string arg7)
         {
             throw AppServer.Missing("OutSrcInStockCalService.GetEntry");
@@ -531,7 +531,7 @@ namespace IxbeNo.FIN.HS.ServiceHelper
             throw AppServer.Missing("OutSrcInStockCalService.GetExpenseTypes");
         }
 
-        /// <summary>Runs on the costing application server (OutSrcInStockCalService); refuses. Called by 053 OutSrcInStockCalEdit.cs:2433.</summary>
+        /// <summary>Runs on the costing application server (OutSrcInStockCalService); refuses. Called by 053 OutSrcInStockCalEdit.cs:2429.</summary>
         public static IOperationResult UpdateSouceEntry(Context ctx, List<OutSrcInStockCalObject> arg1, long arg2)
         {
             throw AppServer.Missing("OutSrcInStockCalService.UpdateSouceEntry");
@@ -549,7 +549,7 @@ namespace IxbeNo.FIN.HS.ServiceHelper
 
     public static partial class ProvisionPrepareCalServiceHelper
     {
-        /// <summary>Runs on the costing application server (ProvisionPrepareCalService); refuses. Called by 053 ProvisionPrepare/ProvisionPrepareCalWizardPlugIn.cs:513.</summary>
+        /// <summary>Runs on the costing application server (ProvisionPrepareCalService); refuses. Called by 053 ProvisionPrepare/ProvisionPrepareCalWizardPlugIn.cs:512.</summary>
         public static bool CheckHavingProvisionRule(Context ctx, long arg1, long arg2, long arg3, List<int> arg4)
         {
             throw AppServer.Missing("ProvisionPrepareCalService.CheckHavingProvisionRule");
@@ -604,7 +604,7 @@ namespace IxbeNo.FIN.HS.ServiceHelper
 
     public static partial class StartEnableHSHelper
     {
-        /// <summary>Runs on the costing application server (StartEnableHSService); refuses. Called by 053 StartEnableHS.cs:177.</summary>
+        /// <summary>Runs on the costing application server (StartEnableHSService); refuses. Called by 053 StartEnableHS.cs:176.</summary>
         public static Tuple<bool, string> CheckExitInit(Context ctx)
         {
             throw AppServer.Missing("StartEnableHSService.CheckExitInit");
@@ -616,13 +616,13 @@ namespace IxbeNo.FIN.HS.ServiceHelper
             throw AppServer.Missing("StartEnableHSService.DisableHS");
         }
 
-        /// <summary>Runs on the costing application server (StartEnableHSService); refuses. Called by 053 StartEnableHS.cs:212.</summary>
+        /// <summary>Runs on the costing application server (StartEnableHSService); refuses. Called by 053 StartEnableHS.cs:211.</summary>
         public static void EnableTableSplit(Context ctx)
         {
             throw AppServer.Missing("StartEnableHSService.EnableTableSplit");
         }
 
-        /// <summary>Runs on the costing application server (StartEnableHSService); refuses. Called by 053 StartEnableHS.cs:213.</summary>
+        /// <summary>Runs on the costing application server (StartEnableHSService); refuses. Called by 053 StartEnableHS.cs:212.</summary>
         public static void StartHSEnableTableSplit(Context ctx)
         {
             throw AppServer.Missing("StartEnableHSService.StartHSEnableTableSplit");
@@ -713,13 +713,13 @@ namespace IxbeNo.FIN.HS.ServiceHelper
 
     public static partial class ValuationMethodChangeHelper
     {
-        /// <summary>Runs on the costing application server (ValuationMethodChangeService); refuses. Called by 053 ValuationMethod/ValuationMethodChangeEdit.cs:512.</summary>
+        /// <summary>Runs on the costing application server (ValuationMethodChangeService); refuses. Called by 053 ValuationMethod/ValuationMethodChangeEdit.cs:484.</summary>
         public static IEnumerable<DynamicObject> BuildEntityModel(Context ctx, DynamicObjectType dynamicObjectType, long arg2, long arg3, long arg4, long arg5, int arg6, int arg7, bool arg8, bool arg9)
         {
             throw AppServer.Missing("ValuationMethodChangeService.BuildEntityModel");
         }
 
-        /// <summary>Runs on the costing application server (ValuationMethodChangeService); refuses. Called by 053 ValuationMethod/ValuationMethodChangeEdit.cs:691.</summary>
+        /// <summary>Runs on the costing application server (ValuationMethodChangeService); refuses. Called by 053 ValuationMethod/ValuationMethodChangeEdit.cs:653.</summary>
         public static DynamicObjectCollection GetExistsValMethd(Context ctx, string arg1)
         {
             throw AppServer.Missing("ValuationMethodChangeService.GetExistsValMethd");

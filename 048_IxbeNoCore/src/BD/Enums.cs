@@ -191,7 +191,7 @@ namespace IxbeNo.Core.BD
             ArtNumID = 10008,
             InterecdItem = 10009, // 079 (AbstractPPBomSubStrategy.cs:1242); no value for it in the tree: the next free number
             WIP = 10010, // 079 (MrpNetCalcUtil.cs:579); no value for it in the tree: the next free number
-            PLAN = 10011, // 057 (ReverseView.5.cs:184); value without evidence: the next free number
+            PLAN = 10011, // 057 (ReverseView.DemandData.cs:184); value without evidence: the next free number
         }
         /// <summary>
         /// 属性互检启用状态

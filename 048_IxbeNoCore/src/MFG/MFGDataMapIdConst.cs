@@ -4,7 +4,7 @@ namespace IxbeNo.Core.MFG
     /// Bill numbers of the preset data-map definitions that the MFG code loads by number: field links (T_MFG_BILLLINK, form
     /// MFG_BILLFIELDLINK) and MRP business models (T_MRP_BIZMODEL, form MRP_BUSINESSMODEL). The preset rows are not in the
     /// tree, so a number is its definition's name (as 022 writes them): a preset row carries the number given here.
-    /// Values without evidence. Callers: 057 MrpComputeWizardPlugIn.6.cs, 078 PlanOrderService.cs, 079 MrpModelUtil.cs,
+    /// Values without evidence. Callers: 057 MrpComputeWizardPlugIn.Load.cs, 078 PlanOrderService.cs, 079 MrpModelUtil.cs,
     /// MrpTransferDSBomExpandServicePlugIn.cs, 022 MFGBillFieldLinkUtil.cs.
     /// </summary>
     public static class MFGDataMapIdConst

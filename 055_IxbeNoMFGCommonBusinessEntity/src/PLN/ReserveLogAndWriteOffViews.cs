@@ -6,7 +6,7 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 {
     /// <summary>
-    /// A reserve-link convert log row (table T_PLN_LINKCONVERTLOG, which 078 ReserveDataService.7.cs reads by FId and
+    /// A reserve-link convert log row (table T_PLN_LINKCONVERTLOG, which 078 ReserveDataService.ConvertLogsAndExpandQty.cs reads by FId and
     /// loads, saves and deletes through this type).
     /// </summary>
     public class ReserveLinkConvertLogView : IdView

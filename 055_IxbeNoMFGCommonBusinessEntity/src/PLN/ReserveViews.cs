@@ -44,7 +44,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
             return dt;
         }
 
-        /// <summary>A new, empty demand link (078 ReserveDataService.5.cs fills it from a query row).</summary>
+        /// <summary>A new, empty demand link (078 ReserveDataService.DemandBillsAndInventory.cs fills it from a query row).</summary>
         public static ReserveLinkView Create()
         {
             return new ReserveLinkView(new DynamicObject(DemandLinkType));
@@ -66,7 +66,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
         public ReserveLinkView(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
 
-        /// <summary>The link row as an id view (079 NetCalcLogicUnit.cs:1120 reads its Id so).</summary>
+        /// <summary>The link row as an id view (079 NetCalcLogicUnit.cs:1118 reads its Id so).</summary>
         public static explicit operator IdView(ReserveLinkView view)
         {
             return view == null ? null : new IdView(view.DataEntity);
@@ -322,7 +322,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN
 
             public Entity(IDynamicFormModel model, DynamicObject obj) : base(model, obj) { }
 
-            /// <summary>The row as an id view (079 NetCalcLogicUnit.cs:1121).</summary>
+            /// <summary>The row as an id view (079 NetCalcLogicUnit.cs:1119).</summary>
             public static explicit operator IdView(Entity view)
             {
                 return view == null ? null : new IdView(view.DataEntity);

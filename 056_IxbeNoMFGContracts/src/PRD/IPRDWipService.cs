@@ -6,7 +6,7 @@ namespace IxbeNo.MFG.Contracts.PRD
 {
     /// <summary>
     /// 生产在制品服务: updates the consumption held in memory for production order entries at the
-    /// given deduction time (022 CommonService.11.cs, AbstractWIPConsumeService). No part holds
+    /// given deduction time (022 CommonService.Workflow.cs, AbstractWIPConsumeService). No part holds
     /// its implementation, so MFGServiceFactory has no row for it.
     /// </summary>
     public interface IPRDWipService

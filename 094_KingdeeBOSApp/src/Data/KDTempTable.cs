@@ -1,5 +1,5 @@
 // The table model of a session work table that DBUtils.CreateDynamicSessionTempTable /
-// CreateDynamicSessionTempTableIndex turn into KSQL DDL (058 StockInvService.2.cs). Types: the KSQL column kinds used.
+// CreateDynamicSessionTempTableIndex turn into KSQL DDL (058 StockInvService.SumLevels.cs). Types: the KSQL column kinds used.
 using System;
 using System.Collections.Generic;
 using System.Text;

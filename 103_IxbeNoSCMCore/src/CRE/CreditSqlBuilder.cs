@@ -1,7 +1,7 @@
 // Assembly IxbeNo.SCM.Core: CreditSqlBuilder, the SELECT of a bill's credit rows that 059 appends to
 // "INSERT INTO T_CRE_CREDITBILLALLDATA/<temp table> (FSESSIONID,FBILLFORMID,FBILLTYPEID,FBILLID,FENTRYID,FORGID,FCUSTID,FDEPTID,
 // FSALERID,FSALEGROUPID,FCURRENCYID,FBASEUNITQTY,FSRCTYPE,FBILLCREDITAMOUNT,FDOCUMENTSTATUS,FORIENT,FMATERIALID)"
-// (CreditService.26.cs, CreditCheck.cs). Columns come from the field keys of the bill's credit setting; a key the setting
+// (CreditService.ArchivesAndBatchEdit.cs, CreditCheck.cs). Columns come from the field keys of the bill's credit setting; a key the setting
 // leaves blank gives 0 (' ' for the text columns).
 using System.Collections.Generic;
 using System.Linq;

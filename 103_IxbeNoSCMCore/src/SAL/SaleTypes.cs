@@ -213,7 +213,7 @@ namespace IxbeNo.SCM.Core.SAL
         }
     }
 
-    /// <summary>Filter of a sale price list query (058 PriceService.9.cs): empty lists do not filter.</summary>
+    /// <summary>Filter of a sale price list query (058 PriceService.PriceListQuery.cs): empty lists do not filter.</summary>
     public class QuerySalePriceArgs
     {
         public List<long> OrgIds { get; set; } = new List<long>();

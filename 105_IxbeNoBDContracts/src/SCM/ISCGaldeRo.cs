@@ -16,7 +16,7 @@ namespace IxbeNo.BD.Contracts.SCM
 
         bool IsUpdateStockPointApprove(Context ctx, long orgId, long updatePoint = 2);
 
-        // Called by 078 (ReserveLinkQueryService.cs:1447, ReserveLinkService.4.cs:143); 058 SCGaldeRoForMFG implements them.
+        // Called by 078 (ReserveLinkQueryService.cs:1444, ReserveLinkService.Maintenance.cs:143); 058 SCGaldeRoForMFG implements them.
         void BatchUpdateLockQtyAndLockFlag(Context ctx, List<long> entryIds);
         void ClearAllLockInfoToOrder(Context ctx);
     }

@@ -1,7 +1,7 @@
 // Kingdee.BOS.Model (part 106): the common filter model behind a filter form. It holds the filter,
 // sort and column objects of a form, reads the form's saved schemes through the scheme service
 // (ServiceFactory.GetSchemeDataService) and turns the current conditions into a FilterParameter.
-// Written from its callers (059 CreditService.27.cs, 050 CommonFilterModel) and 031's
+// Written from its callers (059 CreditService.ApiCreditInfo.cs, 050 CommonFilterModel) and 031's
 // ICommonFilterModelService; only the members callers use. It is a dynamic-form model (106 DynamicFormModel: context,
 // business info and form values come from there), so a list filter model can stand where an ICommonFilterModel is wanted.
 using System;

@@ -1,6 +1,6 @@
 // Kingdee.BOS.Model (part 106): the filter model of a system report. Besides the common filter
 // model it knows the report's business info and hands the report the fields its filter uses
-// (FilterFieldInfo). Written from its callers (059 CreditService.27.cs) and 031's
+// (FilterFieldInfo). Written from its callers (059 CreditService.ApiCreditInfo.cs) and 031's
 // ISysReportFilterModel/ISysReportFilterModelService; only the members callers use.
 using System.Collections.Generic;
 using Kingdee.BOS.Contracts;

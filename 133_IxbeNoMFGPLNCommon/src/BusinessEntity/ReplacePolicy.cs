@@ -3,7 +3,7 @@ namespace IxbeNo.MFG.PLN.Common.BusinessEntity
 {
     /// <summary>
     /// 替代策略: the value of a BOM child row's "ReplacePolicy" property, compared as its number text
-    /// (`ReplacePolicy.整批替代.ToString("d")`, 057 ReverseView.8.cs).
+    /// (`ReplacePolicy.整批替代.ToString("d")`, 057 ReverseView.Validation.cs).
     /// </summary>
     public enum ReplacePolicy
     {

@@ -1,5 +1,5 @@
 // Written for 020 (IxbeNo.Core.MFG), src/PRD/MOScheduling/, from 080's callers
-// (MulLineScheduleQuery.cs:382-432 fills it and opens the adjust form with it as custom parameter
+// (MulLineScheduleQuery.cs:381-431 fills it and opens the adjust form with it as custom parameter
 // "moLineScheduleAdjustOption"; MoLineScheduleAdjust.cs:32-60/451 reads it back with MFGBillUtil.GetParam).
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Written for 020 (IxbeNo.Core.MFG) src/PRD/ParamOption/UpdateMoConveyDateOption.cs — the members 080 sets
-// (MOBillEdit.17.cs:206-214) before IMOService's update of the orders' convey date.
+// (MOBillEdit.ConveyDate.cs:206-214) before IMOService's update of the orders' convey date.
 using System;
 using System.Collections.Generic;
 using Kingdee.BOS.Orm.DataEntity;

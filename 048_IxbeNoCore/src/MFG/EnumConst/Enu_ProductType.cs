@@ -14,6 +14,6 @@ namespace IxbeNo.Core.MFG.EnumConst
 
         /// <summary>副产品</summary>
         ByProduct = 3,
-        BACKWASH = 4, // 080 (MOBillEdit.14.cs:252); value without evidence: the next free number
+        BACKWASH = 4, // 080 (MOBillEdit.RowHelpers.cs:252); value without evidence: the next free number
     }
 }

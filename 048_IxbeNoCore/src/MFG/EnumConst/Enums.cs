@@ -10,7 +10,7 @@ namespace IxbeNo.Core.MFG.EnumConst
     /// </summary>
     public class Enums : BOSEnums
     {
-        // 080 PRDReportBillEdit.10.cs:119-154 (under using static Enums). Values without evidence.
+        // 080 PRDReportBillEdit.SNMenu.cs:119-154 (under using static Enums). Values without evidence.
         /// <summary>序列号等文本字段的录入方式</summary>
         public enum TextEditStyle
         {
@@ -53,13 +53,13 @@ namespace IxbeNo.Core.MFG.EnumConst
                 DemandStrongRule = 7, // 079 (DeleteReserveLinkPolicy.cs:132); no value for it in the tree: the next free number
                 ReserveBuild = 8, // 079 (NetCalcCsdSubsItem.cs:160); no value for it in the tree: the next free number
                 Enu_PPBomInput = 9, // 078 (CascadeAdj/CascadeUpdateReserveLinkAction.cs:587); value without evidence: the next free number
-                Enum_DirectReserve = 10, // 078 (ReserveLinkService.3.cs:311); value without evidence: the next free number
+                Enum_DirectReserve = 10, // 078 (ReserveLinkService.ReleaseInBusinessFlow.cs:311); value without evidence: the next free number
                 Normal = 11, // 078 (Reserve/ReserveBillConvert.cs:184); value without evidence: the next free number
-                PurchaseOrder = 12, // 078 (ReserveLinkService.7.cs:126); value without evidence: the next free number
-                TrackingLink = 13, // 078 (ReserveLinkService.10.cs:397); value without evidence: the next free number
-                Weak = 14, // 078 (ReserveLinkService.5.cs:137); value without evidence: the next free number
-                isManualBom = 15, // 078 (ReserveLinkService.10.cs:392); value without evidence: the next free number
-                isManualReserve = 16, // 078 (ReserveLinkService.10.cs:392); value without evidence: the next free number
+                PurchaseOrder = 12, // 078 (ReserveLinkService.MrpLinkData.cs:126); value without evidence: the next free number
+                TrackingLink = 13, // 078 (ReserveLinkService.ParentDemandQty.cs:397); value without evidence: the next free number
+                Weak = 14, // 078 (ReserveLinkService.MrpLinkCreation.cs:133); value without evidence: the next free number
+                isManualBom = 15, // 078 (ReserveLinkService.ParentDemandQty.cs:392); value without evidence: the next free number
+                isManualReserve = 16, // 078 (ReserveLinkService.ParentDemandQty.cs:392); value without evidence: the next free number
             }
 
             /// <summary>
@@ -129,9 +129,9 @@ namespace IxbeNo.Core.MFG.EnumConst
                 KdAsAllDirect = 5,
                 // Default of optional parameters in IxbeNo.MFG.Contracts; no value for it is in the tree: the next free number, chosen without evidence.
                 None = 6,
-                DestBill = 7, // 080 (TraceMtrlForPcPlatformEdit.cs:375); value without evidence: the next free number
-                AllLink = 8, // 078 (ReserveLinkService.cs:276); value without evidence: the next free number
-                AllType = 9, // 078 (Reserve/ReserveDataService.2.cs:205); value without evidence: the next free number
+                DestBill = 7, // 080 (TraceMtrlForPcPlatformEdit.cs:360); value without evidence: the next free number
+                AllLink = 8, // 078 (ReserveLinkService.cs:264); value without evidence: the next free number
+                AllType = 9, // 078 (Reserve/ReserveDataService.RelationLinks.cs:205); value without evidence: the next free number
                 ReservedLinkViewData = 10, // 078 (Reserve/ReleaseLinkAction/ReleaseLinkByReserveType.cs:127); value without evidence: the next free number
             }
             /// <summary>The kind of a reserve link row (078 GetDSBySelBillAction.cs:109/122, OutStockOnReserveUnEnable.cs:180 compare it, cast to int, with ReserveLinkView.Entity.LinkType). Values without evidence.</summary>
@@ -163,7 +163,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// 已释放，将预留出来的物料删了
                 /// </summary>
                 KdRelease = 3,
-                PROVISIONAL = 4, // 078 (ReserveDataService.7.cs:215); value without evidence: the next free number
+                PROVISIONAL = 4, // 078 (ReserveDataService.ConvertLogsAndExpandQty.cs:215); value without evidence: the next free number
                 AlreadyReserve = 5, // 078 (Reserve/ReserveBillConvert.cs:201); value without evidence: the next free number
                 Available = 6, // 078 (Reserve/ReleaseLinkAction/OutStockWithNoReserveAction.cs:179); value without evidence: the next free number
                 C = 7, // 078 (Reserve/DefaultPolicyAction/DeleteReserveLinkAction.cs:148); value without evidence: the next free number
@@ -203,7 +203,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 KdNoLink = 2,
                 Enu_NoReserve = 4, // 079 (UpdatePLBomData.cs:43); no value for it in the tree: the next free number
                 NotRequiredReserve = 5, // 079 (AbstractDemandDataPolicy.cs:361); no value for it in the tree: the next free number
-                ENGREVERSE = 6, // 057 (ReverseView.12.cs:118); value without evidence: the next free number
+                ENGREVERSE = 6, // 057 (ReverseView.AfterSave.cs:118); value without evidence: the next free number
                 LessCloth = 7, // 078 (Reserve/ReserveBillConvert.cs:112); value without evidence: the next free number
                 LessReserve = KdWeaked, // 078 (Reserve/ReleaseLinkAction/ReleaseLinkByInvAction.cs:185/219): links are written with 1 for a weak reserve; the weak (less) reserve it releases is that value
                 NoTrackReserve = 9, // 078 (Reserve/ReserveBillConvert.cs:112); value without evidence: the next free number
@@ -234,9 +234,9 @@ namespace IxbeNo.Core.MFG.EnumConst
                 Expand = 2, // 079 (CreateDelayDemandByVirtualMtrl.cs:727); no value for it in the tree: the next free number
                 PlanToBoms = 3, // 079 (CreatePLBomPolicy.cs:114); no value for it in the tree: the next free number
                 SingleMaterialExpand = 4, // 079 (GetRelativeMaterialDataPolicy.cs:76); no value for it in the tree: the next free number
-                Real = 5, // 057 (MrpComputeWizardPlugIn.4.cs:312); value without evidence: the next free number
+                Real = 5, // 057 (MrpComputeWizardPlugIn.RunMrp.cs:312); value without evidence: the next free number
                 SmallLargeQty = 6, // 057 (LowestBomCode.cs:1217); value without evidence: the next free number
-                Direct = 7, // 078 (PlanOrderService.cs:816); value without evidence: the next free number
+                Direct = 7, // 078 (PlanOrderService.cs:815); value without evidence: the next free number
             }
 
             /// <summary>
@@ -369,7 +369,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// 根据物料ID按日合并
                 /// </summary>
                 KdMergeByMaterialId = 5,
-                FOInClude = 6, // 079 (MrpGlobalDataContext.cs:975); no value for it in the tree: the next free number
+                FOInClude = 6, // 079 (MrpGlobalDataContext.cs:974); no value for it in the tree: the next free number
             }
 
             /// <summary>
@@ -524,12 +524,12 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// 按照模拟数据库运算
                 /// </summary>
                 KdRunSim = 2,
-                ByWeek = 3, // 079 (PrdPPBOMDataPolicy.cs:138); no value for it in the tree: the next free number
+                ByWeek = 3, // 079 (PrdPPBOMDataPolicy.cs:137); no value for it in the tree: the next free number
                 CalcAndViewMode = 4, // 079 (GetSupplyDataLogicUnit.cs:68); no value for it in the tree: the next free number
-                Develop = 5, // 079 (MrpCommonPolicy.cs:64); no value for it in the tree: the next free number
+                Develop = 5, // 079 (MrpCommonPolicy.cs:63); no value for it in the tree: the next free number
                 FULL = 6, // 079 (WORDataPolicy.cs:137); no value for it in the tree: the next free number
                 GrossRequirement = 7, // 079 (GetRelativeMaterialDataPolicy.cs:69); no value for it in the tree: the next free number
-                KdTrial = 8, // 079 (NetCalcLogicUnit.cs:778); no value for it in the tree: the next free number
+                KdTrial = 8, // 079 (NetCalcLogicUnit.cs:776); no value for it in the tree: the next free number
                 KeepAll = 9, // 079 (PrdPPBOMDataCloseForAtoPolicy.cs:28); no value for it in the tree: the next free number
                 KeepChanged = 10, // 079 (ReserveBillDataPolicy.cs:53); no value for it in the tree: the next free number
                 LJ = 11, // 079 (FODataPolicy.cs:86); no value for it in the tree: the next free number
@@ -542,7 +542,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 RopPlan = 18, // 079 (SafeStockDataPolicy.cs:202); no value for it in the tree: the next free number
                 SingleRun = 19, // 079 (SubPPBOMDataPolicy.cs:153); no value for it in the tree: the next free number
                 TarGetSupply = 20, // 079 (SODataPolicy.cs:83); no value for it in the tree: the next free number
-                View = 21, // 079 (MrpGlobalDataContext.cs:1042); no value for it in the tree: the next free number
+                View = 21, // 079 (MrpGlobalDataContext.cs:1041); no value for it in the tree: the next free number
                 batchPlan = 22, // 079 (AbstractDemandIndDataPolicy.cs:106); no value for it in the tree: the next free number
                 realtimePlan = 23, // 079 (GetSubPPBomAddedMtrlPolicy.cs:95); no value for it in the tree: the next free number
             }
@@ -736,14 +736,14 @@ namespace IxbeNo.Core.MFG.EnumConst
                 BOS_Reserved_Bit11 = 2097152L, // 079 (NetCalcCsdSubsItem.cs:971); no value for it in the tree: the next free bit
                 BOS_Reserved_Bit8 = 4194304L, // 079 (NetCalcCsdSubsItem.cs:50); no value for it in the tree: the next free bit
                 BaseOnVirtual = 8388608L, // 079 (MrpNetCalcUtil.cs:1366); no value for it in the tree: the next free bit
-                CSDSubsMtrl = 16777216L, // 079 (NetCalcLogicUnit.cs:666); no value for it in the tree: the next free bit
+                CSDSubsMtrl = 16777216L, // 079 (NetCalcLogicUnit.cs:664); no value for it in the tree: the next free bit
                 DelayAction = 33554432L, // 079 (MrpDynamicPolicyFactory.cs:148); no value for it in the tree: the next free bit
                 Enu_DelayDemand_11 = 67108864L, // 079 (UpdatePLBomData.cs:45); no value for it in the tree: the next free bit
                 FixSupMngPolicyMarker = 134217728L, // 079 (CreateNetDemandPolicy.cs:339); no value for it in the tree: the next free bit
                 HASREPLACEMARK = 268435456L, // 079 (DemandQueueBuilder.cs:356); no value for it in the tree: the next free bit
                 HasParentDemand = 536870912L, // 079 (MrpNetCalcUtil.cs:1549); no value for it in the tree: the next free bit
                 HasSupplyOrg = 1073741824L, // 079 (CreateDelayDemandByGrapDemand.cs:526); no value for it in the tree: the next free bit
-                HiddenPlanOrderMaker = 2147483648L, // 079 (CreateNetDemandPolicy.cs:778); no value for it in the tree: the next free bit
+                HiddenPlanOrderMaker = 2147483648L, // 079 (CreateNetDemandPolicy.cs:777); no value for it in the tree: the next free bit
                 InDate = 4294967296L, // 079 (CreateDelayDemandByGrapDemand.cs:386); no value for it in the tree: the next free bit
                 IsDemandMaster = 8589934592L, // 079 (AbstractPPBomSubStrategy.cs:1175); no value for it in the tree: the next free bit
                 IsSafeDmd = 17179869184L, // 079 (MrpDSDataUtil.cs:528); no value for it in the tree: the next free bit
@@ -751,7 +751,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 MrpDemandExtendControlModified_DelayDemandMainLink = 68719476736L, // 079 (CreateDelayDemandBySubsMtrl.cs:85); no value for it in the tree: the next free bit
                 MrpDemandExtendControlModified_DelayDemandModifiedPlanOrderInfo = 137438953472L, // 079 (CreateDelayDemandBySubsMtrl.cs:319); no value for it in the tree: the next free bit
                 MrpDemandExtendControlModified_DelayDemandPLanOrdeKeyItem = 274877906944L, // 079 (CreateDelayDemandBySubsMtrl.cs:182); no value for it in the tree: the next free bit
-                NoSubMtr = 549755813888L, // 079 (CreateNetDemandPolicy.cs:780); no value for it in the tree: the next free bit
+                NoSubMtr = 549755813888L, // 079 (CreateNetDemandPolicy.cs:779); no value for it in the tree: the next free bit
                 NonInOrg = 1099511627776L, // 079 (CreateDelayDemandByGrapDemand.cs:355); no value for it in the tree: the next free bit
                 Order = 2199023255552L, // 079 (AbstractDemandDataPolicy.cs:360); no value for it in the tree: the next free bit
                 PlanToProduce = 4398046511104L, // 079 (MrpNetDataManage.cs:225); no value for it in the tree: the next free bit
@@ -764,13 +764,13 @@ namespace IxbeNo.Core.MFG.EnumConst
                 SupplyOrgIdNotEq = 562949953421312L, // 079 (MrpNetCalcUtil.cs:1124); no value for it in the tree: the next free bit
                 VirtualMtrl = 1125899906842624L, // 079 (MrpNetCalcUtil.cs:1552); no value for it in the tree: the next free bit
                 VirtualMtrlExpanded = 2251799813685248L, // 079 (CreateDelayDemandByVirtualMtrl.cs:1101); no value for it in the tree: the next free bit
-                AccurateReserveLink = 4503599627370496L, // 078 (ReserveLinkService.9.cs:326); value without evidence: the next free bit
-                AssignQtyHasToParent = 9007199254740992L, // 078 (ReserveLinkService.10.cs:71); value without evidence: the next free bit
-                BomBuildSrc = 18014398509481984L, // 078 (ReserveLinkService.7.cs:261); value without evidence: the next free bit
+                AccurateReserveLink = 4503599627370496L, // 078 (ReserveLinkService.ExistingLinks.cs:326); value without evidence: the next free bit
+                AssignQtyHasToParent = 9007199254740992L, // 078 (ReserveLinkService.ParentDemandQty.cs:71); value without evidence: the next free bit
+                BomBuildSrc = 18014398509481984L, // 078 (ReserveLinkService.MrpLinkData.cs:261); value without evidence: the next free bit
                 CsdFormulaSubs = 36028797018963968L, // 078 (MrpDSDataService.cs:833); value without evidence: the next free bit
-                IsFixScrapAtPoOrHistory = 72057594037927936L, // 078 (ReserveLinkService.8.cs:413); value without evidence: the next free bit
-                NoSupplyOneself = 144115188075855872L, // 078 (MrpDSDataService.cs:1480); value without evidence: the next free bit
-                ReserveSrcPHSource = 288230376151711744L, // 078 (ReserveLinkService.7.cs:286); value without evidence: the next free bit
+                IsFixScrapAtPoOrHistory = 72057594037927936L, // 078 (ReserveLinkService.GetOrCreateLinks.cs:412); value without evidence: the next free bit
+                NoSupplyOneself = 144115188075855872L, // 078 (MrpDSDataService.cs:1479); value without evidence: the next free bit
+                ReserveSrcPHSource = 288230376151711744L, // 078 (ReserveLinkService.MrpLinkData.cs:285); value without evidence: the next free bit
             }
             /// <summary>
             /// MRP日志种类的枚举
@@ -828,19 +828,19 @@ namespace IxbeNo.Core.MFG.EnumConst
                 AllMrpLog = 12, // 079 (SODataPolicy.cs:199); no value for it in the tree: the next free number
                 BomView = 13, // 079 (InitializeLogicUnit.cs:111); no value for it in the tree: the next free number
                 Cal = 14, // 079 (InitializeLogicUnit.cs:163); no value for it in the tree: the next free number
-                CreateOptimizeArithmeticUnit = 15, // 079 (MrpModelUtil.cs:247); no value for it in the tree: the next free number
-                DataQuality = 16, // 079 (NetCalcLogicUnit.cs:868); no value for it in the tree: the next free number
+                CreateOptimizeArithmeticUnit = 15, // 079 (MrpModelUtil.cs:246); no value for it in the tree: the next free number
+                DataQuality = 16, // 079 (NetCalcLogicUnit.cs:866); no value for it in the tree: the next free number
                 Demand = 17, // 079 (WORDataPolicy.cs:345); no value for it in the tree: the next free number
                 Error = 18, // 079 (InitializeLogicUnit.cs:64); no value for it in the tree: the next free number
-                FatalErrorClass = 19, // 079 (CreateNetDemandPolicy.cs:1531); no value for it in the tree: the next free number
+                FatalErrorClass = 19, // 079 (CreateNetDemandPolicy.cs:1530); no value for it in the tree: the next free number
                 GenerateOrder = 20, // 079 (CompleteMrpLogicUnit.cs:73); no value for it in the tree: the next free number
-                HeadClass_01 = 21, // 079 (AbstractPPBomSubStrategy.cs:1514); no value for it in the tree: the next free number
+                HeadClass_01 = 21, // 079 (AbstractPPBomSubStrategy.cs:1513); no value for it in the tree: the next free number
                 Hint = 22, // 079 (CreateDelayDemandByGrapDemand.cs:563); no value for it in the tree: the next free number
                 Information = 23, // 079 (AbstractDemandDataPolicy.cs:527); no value for it in the tree: the next free number
                 MatchingResult = 24, // 079 (CompleteMrpLogicUnit.cs:70); no value for it in the tree: the next free number
-                MaterialResult = 25, // 079 (CompleteMrpLogicUnit.cs:1492); no value for it in the tree: the next free number
+                MaterialResult = 25, // 079 (CompleteMrpLogicUnit.cs:1489); no value for it in the tree: the next free number
                 Message = 26, // 079 (CreateNetDemandPolicy.cs:506); no value for it in the tree: the next free number
-                MrpAndPlanOrder = 27, // 079 (MrpCommonPolicy.cs:66); no value for it in the tree: the next free number
+                MrpAndPlanOrder = 27, // 079 (MrpCommonPolicy.cs:65); no value for it in the tree: the next free number
                 MrpCalcTotalLog = 28, // 079 (AbstractSusDemandStrategy.cs:190); no value for it in the tree: the next free number
                 MrpCompLog = 29, // 079 (AtoWriteOffPolicy.cs:131); no value for it in the tree: the next free number
                 NonCalc = 30, // 079 (WORDataPolicy.cs:340); no value for it in the tree: the next free number
@@ -850,7 +850,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 Progress = 34, // 079 (DeleteROPolicy.cs:342); no value for it in the tree: the next free number
                 ROP = 35, // 079 (CreateROPNetDemandPolicy.cs:56); no value for it in the tree: the next free number
                 Record = 36, // 079 (DemandQueueBuilder.cs:1121); no value for it in the tree: the next free number
-                SimMrpExceptionLog = 37, // 079 (SimMrpCompleteMrpLogicUnit.cs:363); no value for it in the tree: the next free number
+                SimMrpExceptionLog = 37, // 079 (SimMrpCompleteMrpLogicUnit.cs:356); no value for it in the tree: the next free number
                 Supply = 38, // 079 (AbstractSupplyDataPolicy.cs:244); no value for it in the tree: the next free number
                 SysInfoClass = 39, // 079 (PODataPolicy.cs:95); no value for it in the tree: the next free number
                 SystemLog = 40, // 079 (MrpDSDataUtil.cs:150); no value for it in the tree: the next free number
@@ -1091,37 +1091,37 @@ namespace IxbeNo.Core.MFG.EnumConst
                 AddAndMinus = 123, // 079 (InitializeLogicUnit.cs:163); no value for it in the tree: the next free number
                 AllMrpDetailLog = 124, // 079 (SODataPolicy.cs:199); no value for it in the tree: the next free number
                 BomInvalid = 125, // 079 (AbstractDemandDataPolicy.cs:311); no value for it in the tree: the next free number
-                CalBill_CreateOptimizeArithmeticError_ComputeFailMsg = 128, // 079 (MrpModelUtil.cs:247); no value for it in the tree: the next free number
+                CalBill_CreateOptimizeArithmeticError_ComputeFailMsg = 128, // 079 (MrpModelUtil.cs:246); no value for it in the tree: the next free number
                 CustomBill = 129, // 079 (DefaultDataPolicy.cs:47); no value for it in the tree: the next free number
                 DelInfo = 130, // 079 (TakeSnapshotMrpLogicUnit.cs:683); no value for it in the tree: the next free number
                 DeleteROPolicy = 131, // 079 (DeleteROPolicy.cs:343); no value for it in the tree: the next free number
                 DemandReplaceNested = 132, // 079 (DemandQueueBuilder.cs:1121); no value for it in the tree: the next free number
-                DetailClass_83 = 133, // 079 (AbstractPPBomSubStrategy.cs:1514); no value for it in the tree: the next free number
+                DetailClass_83 = 133, // 079 (AbstractPPBomSubStrategy.cs:1513); no value for it in the tree: the next free number
                 ExistingMftOrder = 134, // 079 (AbstractDemandDataPolicy.cs:532); no value for it in the tree: the next free number
                 ExistingPlanOrder = 135, // 079 (AbstractDemandDataPolicy.cs:530); no value for it in the tree: the next free number
                 ExistingPurOrder = 136, // 079 (AbstractDemandDataPolicy.cs:533); no value for it in the tree: the next free number
                 ExistingPurRequest = 137, // 079 (AbstractDemandDataPolicy.cs:531); no value for it in the tree: the next free number
-                FailToGeneratePlanOrder = 139, // 079 (CreateNetDemandPolicy.cs:1531); no value for it in the tree: the next free number
+                FailToGeneratePlanOrder = 139, // 079 (CreateNetDemandPolicy.cs:1530); no value for it in the tree: the next free number
                 GenerateAlanOrderMainMaterialMessage = 140, // 079 (CreateNetDemandPolicy.cs:506); no value for it in the tree: the next free number
                 Generate_InterOrgReqOrder = 141, // 079 (CompleteMrpLogicUnit.cs:74); no value for it in the tree: the next free number
                 Generate_PlanOrder = 142, // 079 (CompleteMrpLogicUnit.cs:71); no value for it in the tree: the next free number
                 InvalidBOM = 144, // 079 (CreateDelayDemandByGrapDemand.cs:563); no value for it in the tree: the next free number
                 LackInfo = 145, // 079 (AbstractSusDemandStrategy.cs:190); no value for it in the tree: the next free number
                 MatchAtoScheme = 146, // 079 (AtoWriteOffPolicy.cs:131); no value for it in the tree: the next free number
-                MaterialNotFindLowestBomcode_107 = 147, // 079 (MrpCommonPolicy.cs:66); no value for it in the tree: the next free number
-                Material_Forecast_RequireCount = 148, // 079 (CompleteMrpLogicUnit.cs:1501); no value for it in the tree: the next free number
-                Material_InventorySafe_RequireCount = 149, // 079 (CompleteMrpLogicUnit.cs:1503); no value for it in the tree: the next free number
-                Material_MO_RequireCount = 150, // 079 (CompleteMrpLogicUnit.cs:1502); no value for it in the tree: the next free number
-                Material_SO_RequireCount = 151, // 079 (CompleteMrpLogicUnit.cs:1500); no value for it in the tree: the next free number
+                MaterialNotFindLowestBomcode_107 = 147, // 079 (MrpCommonPolicy.cs:65); no value for it in the tree: the next free number
+                Material_Forecast_RequireCount = 148, // 079 (CompleteMrpLogicUnit.cs:1498); no value for it in the tree: the next free number
+                Material_InventorySafe_RequireCount = 149, // 079 (CompleteMrpLogicUnit.cs:1500); no value for it in the tree: the next free number
+                Material_MO_RequireCount = 150, // 079 (CompleteMrpLogicUnit.cs:1499); no value for it in the tree: the next free number
+                Material_SO_RequireCount = 151, // 079 (CompleteMrpLogicUnit.cs:1497); no value for it in the tree: the next free number
                 MftPlanCalcDetailLog = 152, // 079 (SODataPolicy.cs:56); no value for it in the tree: the next free number
                 MrpCalcCheckPoint = 155, // 079 (NetCalcLogicUnit.cs:196); no value for it in the tree: the next free number
-                MrpCalcCheckPointNotActiveBom = 156, // 079 (NetCalcLogicUnit.cs:868); no value for it in the tree: the next free number
+                MrpCalcCheckPointNotActiveBom = 156, // 079 (NetCalcLogicUnit.cs:866); no value for it in the tree: the next free number
                 MrpCalcCheckPointPlanArea = 157, // 079 (NetCalcLogicUnit.cs:204); no value for it in the tree: the next free number
                 MrpLogDetailClass_Supply_REMLinePlan = 159, // 079 (REMProdSubDayPlanDataPolicy.cs:18); no value for it in the tree: the next free number
                 MrpModel_MrpErrorInfo2 = 161, // 079 (WORDataPolicy.cs:184); no value for it in the tree: the next free number
                 MrpMsgDetailLog = 162, // 079 (MrpDSDataUtil.cs:150); no value for it in the tree: the next free number
                 NestDownLLc = 163, // 079 (InitializeLogicUnit.cs:111); no value for it in the tree: the next free number
-                NoParticipateSimMrp = 164, // 079 (SimMrpCompleteMrpLogicUnit.cs:363); no value for it in the tree: the next free number
+                NoParticipateSimMrp = 164, // 079 (SimMrpCompleteMrpLogicUnit.cs:356); no value for it in the tree: the next free number
                 NoRopReOrderInfo = 165, // 079 (CreateROPNetDemandPolicy.cs:56); no value for it in the tree: the next free number
                 OtherInfo = 166, // 079 (TakeSnapshotMrpLogicUnit.cs:153); no value for it in the tree: the next free number
                 Others = 168, // 079 (InitializeLogicUnit.cs:64); no value for it in the tree: the next free number
@@ -1146,7 +1146,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 物料需求供应运算过程_未知异常 = 210, // 079 (MrpNetCalcUtil.cs:1140); no value for it in the tree: the next free number
                 RemoveOrder = 211, // 079 (DeletePLPolicy.cs:440); no value for it in the tree: the next free number
                 ERROREND = (char)212, // 078 (MrpComputeService.cs:208); value without evidence: the next free number
-                Error_000083 = (char)213, // 078 (MrpDSDataService.cs:1313); value without evidence: the next free number
+                Error_000083 = (char)213, // 078 (MrpDSDataService.cs:1312); value without evidence: the next free number
                 LogPPBOM = (char)214, // 078 (MrpLogToDbService.cs:658); value without evidence: the next free number
                 LogREQ = (char)215, // 078 (MrpLogToDbService.cs:661); value without evidence: the next free number
                 LogSUBREQ = (char)216, // 078 (MrpLogToDbService.cs:664); value without evidence: the next free number
@@ -1535,7 +1535,7 @@ namespace IxbeNo.Core.MFG.EnumConst
                 /// 生产委外日计划
                 /// </summary>
                 kdREMProdSubDayPlan = 12,
-                RequestSupply = 13, // 078 (SupplyDemandStateRptService.10.cs:86); value without evidence: the next free number
+                RequestSupply = 13, // 078 (SupplyDemandStateRptService.ServiceMethods.cs:86); value without evidence: the next free number
                 TransferInOut = 14, // 078 (PlanSchemaService.cs:148); value without evidence: the next free number
                 UrgentRequirementPlan = 15, // 078 (PlanSchemaService.cs:136); value without evidence: the next free number
             }
@@ -1620,8 +1620,8 @@ namespace IxbeNo.Core.MFG.EnumConst
                 RemindFinish = 26, // 079 (MrpAdjustUtil.cs:1495); no value for it in the tree: the next free number
                 RemindStart = 27, // 079 (MrpAdjustUtil.cs:1084); no value for it in the tree: the next free number
                 StockInSupply = 28, // 079 (MrpAdjustUtil.cs:115); no value for it in the tree: the next free number
-                Modify = 29, // 078 (PlanPlatForm/PlanPlatForgaldeRo.cs:744); value without evidence: the next free number
-                Release = 30, // 078 (PlanPlatForm/PlanPlatForgaldeRo.cs:741); value without evidence: the next free number
+                Modify = 29, // 078 (PlanPlatForm/PlanPlatForgaldeRo.cs:738); value without evidence: the next free number
+                Release = 30, // 078 (PlanPlatForm/PlanPlatForgaldeRo.cs:735); value without evidence: the next free number
             }
 
 
@@ -1792,8 +1792,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             APT_MtrlAttrItem = AuxId,
             APT_Batch = 8, // no evidence for its value: the next free number. (flags)
             APT_Serial = 16, // no evidence for its value: the next free number. (flags)
-            AvailableInvPty = 32, // 078 (Reserve/ReserveDataService.5.cs:435); value without evidence: the next free bit
-            OnWayInvPty = 64, // 078 (Reserve/ReserveDataService.5.cs:439); value without evidence: the next free bit
+            AvailableInvPty = 32, // 078 (Reserve/ReserveDataService.DemandBillsAndInventory.cs:435); value without evidence: the next free bit
+            OnWayInvPty = 64, // 078 (Reserve/ReserveDataService.DemandBillsAndInventory.cs:439); value without evidence: the next free bit
         }
 
         /// <summary>
@@ -1909,9 +1909,9 @@ namespace IxbeNo.Core.MFG.EnumConst
             LotBased = 3,
             ChangeRate = 4, // 079 (CreateDelayDemandByVirtualMtrl.cs:1202); no value for it in the tree: the next free number
             SegmentLotSize = 5, // 079 (CreateDelayDemandBySubsMtrl.cs:1377); no value for it in the tree: the next free number
-            INTEGER = 6, // 078 (Reserve/ReserveDataService.7.cs:282); value without evidence: the next free number
+            INTEGER = 6, // 078 (Reserve/ReserveDataService.ConvertLogsAndExpandQty.cs:282); value without evidence: the next free number
             Quantitative = 7, // 078 (Reserve/PPBomCreateAction/AbsPPBomCreateLinkAction.cs:861); value without evidence: the next free number
-            SUBSTITUTE = 8, // 078 (ReserveLinkService.10.cs:436); value without evidence: the next free number
+            SUBSTITUTE = 8, // 078 (ReserveLinkService.ParentDemandQty.cs:436); value without evidence: the next free number
         }
 
         /// <summary>
@@ -2027,11 +2027,11 @@ namespace IxbeNo.Core.MFG.EnumConst
             Produce = ZZBOM,
             PRODUCTION = ZZBOM,
             SUBCONTRACTING = WWBOM,
-            BD_MAIN = 100, // 057 (PlBatchEditPlugIn.7.cs:343); value without evidence: the next free number
-            Backflush = 101, // 057 (PlBatchEditPlugIn.4.cs:67); value without evidence: the next free number
-            C = 102, // 057 (PlanOrderEdit.6.cs:64); value without evidence: the next free number
-            X = 103, // 057 (PlanOrderEdit.6.cs:67); value without evidence: the next free number
-            Z = 104, // 057 (PlanOrderEdit.6.cs:52); value without evidence: the next free number
+            BD_MAIN = 100, // 057 (PlBatchEditPlugIn.DataChanged.cs:333); value without evidence: the next free number
+            Backflush = 101, // 057 (PlBatchEditPlugIn.FieldChanges.cs:67); value without evidence: the next free number
+            C = 102, // 057 (PlanOrderEdit.DefaultsAndFilters.cs:64); value without evidence: the next free number
+            X = 103, // 057 (PlanOrderEdit.DefaultsAndFilters.cs:67); value without evidence: the next free number
+            Z = 104, // 057 (PlanOrderEdit.DefaultsAndFilters.cs:52); value without evidence: the next free number
             Design = 105, // 057 (FOChangeEdit.cs:230); value without evidence: the next free number
             Process = 106, // 057 (FOChangeEdit.cs:234); value without evidence: the next free number
             SimuBom = 107, // 057 (SimuMrpBillEdit.cs:1924); value without evidence: the next free number
@@ -2294,9 +2294,9 @@ namespace IxbeNo.Core.MFG.EnumConst
             // 057 PlanOrderSplitForm: the organisation's / the department's calendar
             OrgCalendar = KdOrgan,
             DeptCalendar = KdDepart,
-            MainOrgId1 = 6, // 057 (PlanOrderEdit.6.cs:267); value without evidence: the next free number
-            MainOrgId2 = 7, // 057 (PlanOrderEdit.6.cs:298); value without evidence: the next free number
-            United = 8, // 057 (PlBatchEditPlugIn.7.cs:101); value without evidence: the next free number
+            MainOrgId1 = 6, // 057 (PlanOrderEdit.DefaultsAndFilters.cs:267); value without evidence: the next free number
+            MainOrgId2 = 7, // 057 (PlanOrderEdit.DefaultsAndFilters.cs:298); value without evidence: the next free number
+            United = 8, // 057 (PlBatchEditPlugIn.DataChanged.cs:99); value without evidence: the next free number
             AFFAIRENTRY = 9, // 080 (MoBillSplit.cs); value without evidence: the next free number
             BillOrgLayer = 10, // 080 (MatchAnalyseBillEdit.cs:1051); value without evidence: the next free number
             Station = 11, // 080 (MOChangeEdit.cs); value without evidence: the next free number
@@ -2674,10 +2674,10 @@ namespace IxbeNo.Core.MFG.EnumConst
             PreferMovement = 15, // 079 (CreateDelayDemandByVirtualMtrl.cs:189); no value for it in the tree: the next free number
             TransferBackflush = 16, // 079 (AbstractDelayDemandStrategy.cs:229); no value for it in the tree: the next free number
             TransferPick = 17, // 079 (AbstractDelayDemandStrategy.cs:229); no value for it in the tree: the next free number
-            DIRECT = 18, // 080 (PPBOMEdit.cs:1109); value without evidence: the next free number
-            TRANSFER = 19, // 080 (PPBOMEdit.cs:1110); value without evidence: the next free number
-            PICKMTRL = 20, // 080 (PPBOMEdit.cs:1975); value without evidence: the next free number
-            BACKFLUSH = 21, // 080 (PPBOMEdit.cs:1976); value without evidence: the next free number
+            DIRECT = 18, // 080 (PPBOMEdit.cs:1106); value without evidence: the next free number
+            TRANSFER = 19, // 080 (PPBOMEdit.cs:1107); value without evidence: the next free number
+            PICKMTRL = 20, // 080 (PPBOMEdit.cs:1971); value without evidence: the next free number
+            BACKFLUSH = 21, // 080 (PPBOMEdit.cs:1972); value without evidence: the next free number
             REPLACE = 22, // 080 (PPBOMEdit.cs:696); value without evidence: the next free number
             AGENT = 23, // 078 (PlanOrder/ReleaseSubRequest.cs:783); value without evidence: the next free number
             STATION = 24, // 078 (PlanOrder/ReleaseSubRequest.cs:783); value without evidence: the next free number
@@ -2998,8 +2998,8 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// </summary>
             ReturnMoType=2,
             BFE001 = ReturnMoType, // the rework order type (022 Common2MOConvert: 返修)
-            CallbackOrder = 3, // 080 (MOBillEdit.12.cs:411); value without evidence: the next free number
-            Enu_EntrustPickMto = 4, // 080 (MOBillEdit.11.cs:59); value without evidence: the next free number
+            CallbackOrder = 3, // 080 (MOBillEdit.MaterialBomChanges.cs:409); value without evidence: the next free number
+            Enu_EntrustPickMto = 4, // 080 (MOBillEdit.BatchCreate.cs:59); value without evidence: the next free number
             JointMO = 5, // 080 (PPBOMChangeEdit.cs:1639); value without evidence: the next free number
         }
 
@@ -3038,7 +3038,7 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// 返修
             /// </summary>
             ReMade = 5,
-            Inspected = 6, // 080 (PRDReportBillEdit.12.cs:138); value without evidence: the next free number
+            Inspected = 6, // 080 (PRDReportBillEdit.ValidateSerialNo.cs:138); value without evidence: the next free number
 
 
         }
@@ -3502,7 +3502,7 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// 合并产生
             /// </summary>
             KdCreateByMerge = 4,
-            MRP = 5, // 079 (CreateNetDemandPolicy.cs:661); no value for it in the tree: the next free number
+            MRP = 5, // 079 (CreateNetDemandPolicy.cs:660); no value for it in the tree: the next free number
             MrpCompute = 6, // 079 (ReleaseOrderLogicUnit.cs:276); no value for it in the tree: the next free number
             Generate = 7, // 078 (MPSScheduleCompute/MPSLogicUnitImpl/BuildScheduleLogicUnit.cs:1176); value without evidence: the next free number
         }
@@ -4477,34 +4477,34 @@ namespace IxbeNo.Core.MFG.EnumConst
             Plan = 18, // 079 (MrpDSDataUtil.cs:472); no value for it in the tree: the next free number
             SubPurchase = 20, // 079 (MrpNetCalcUtil.cs:301); no value for it in the tree: the next free number
             WBTZ_81 = 22, // 079 (CreatePLBomPolicy.cs:162); no value for it in the tree: the next free number
-            ATO = 23, // 057 (PlBatchEditPlugIn.4.cs:62); value without evidence: the next free number
-            PACK = 24, // 057 (PlBatchEditPlugIn.4.cs:63); value without evidence: the next free number
-            Assemble = 25, // 057 (PlBatchEditPlugIn_.cs:177); value without evidence: the next free number
-            JI = 26, // 057 (PlanOrderEdit.6.cs:61); value without evidence: the next free number
-            ZI = 27, // 057 (PlanOrderEdit.6.cs:62); value without evidence: the next free number
-            CI = 28, // 057 (PlanOrderEdit.6.cs:63); value without evidence: the next free number
+            ATO = 23, // 057 (PlBatchEditPlugIn.FieldChanges.cs:62); value without evidence: the next free number
+            PACK = 24, // 057 (PlBatchEditPlugIn.FieldChanges.cs:63); value without evidence: the next free number
+            Assemble = 25, // 057 (PlBatchEditPlugIn.DeleteAndDefaults.cs:177); value without evidence: the next free number
+            JI = 26, // 057 (PlanOrderEdit.DefaultsAndFilters.cs:61); value without evidence: the next free number
+            ZI = 27, // 057 (PlanOrderEdit.DefaultsAndFilters.cs:62); value without evidence: the next free number
+            CI = 28, // 057 (PlanOrderEdit.DefaultsAndFilters.cs:63); value without evidence: the next free number
             Happened = 29, // 057 (MasterPlanApproval.cs:994); value without evidence: the next free number
             VirtualMaterial = 30, // 057 (MasterPlanApproval.cs:988); value without evidence: the next free number
-            ProductEnu = 31, // 057 (PlanOrderEdit.4.cs:326); value without evidence: the next free number
-            ReleaseEnu = 32, // 057 (PlanOrderEdit.4.cs:341); value without evidence: the next free number
-            OutstockEnu = 33, // 057 (PlanOrderEdit.4.cs:355); value without evidence: the next free number
-            InstockEnu = 34, // 057 (PlanOrderEdit.4.cs:361); value without evidence: the next free number
-            ManProdOrderONLY = 35, // 057 (PlBatchEditPlugIn.6.cs:461); value without evidence: the next free number
-            ReworkOrder = 36, // 057 (PlBatchEditPlugIn.6.cs:460); value without evidence: the next free number
-            ProductByFill = 37, // 057 (PlanOrderEdit.7.cs:206); value without evidence: the next free number
-            ProductByFeed = 38, // 057 (PlanOrderEdit.7.cs:209); value without evidence: the next free number
-            SMTProduction = 39, // 057 (PlanOrderEdit.5.cs:145); value without evidence: the next free number
+            ProductEnu = 31, // 057 (PlanOrderEdit.AuxPropFilters.cs:326); value without evidence: the next free number
+            ReleaseEnu = 32, // 057 (PlanOrderEdit.AuxPropFilters.cs:341); value without evidence: the next free number
+            OutstockEnu = 33, // 057 (PlanOrderEdit.AuxPropFilters.cs:355); value without evidence: the next free number
+            InstockEnu = 34, // 057 (PlanOrderEdit.AuxPropFilters.cs:361); value without evidence: the next free number
+            ManProdOrderONLY = 35, // 057 (PlBatchEditPlugIn.FieldLocks.cs:461); value without evidence: the next free number
+            ReworkOrder = 36, // 057 (PlBatchEditPlugIn.FieldLocks.cs:460); value without evidence: the next free number
+            ProductByFill = 37, // 057 (PlanOrderEdit.ReleaseTypes.cs:206); value without evidence: the next free number
+            ProductByFeed = 38, // 057 (PlanOrderEdit.ReleaseTypes.cs:209); value without evidence: the next free number
+            SMTProduction = 39, // 057 (PlanOrderEdit.FieldChanges.cs:145); value without evidence: the next free number
             SCLSCDJH = 40, // 057 (PlanOrderSplitForm.cs:351); value without evidence: the next free number
             PPBOM = 41, // 079 (FODataPolicy.cs:299: a store-out organisation releases the demand as PPBOM); no value for it in the tree: the next free number
-            COMMISSION = 42, // 078 (PlanOrder/AbstractBaseRelease.cs:385); value without evidence: the next free number
-            EntrustReservation = 43, // 078 (PlanOrder/ReleaseMo.cs:1430); value without evidence: the next free number
-            INPRODUCE = 44, // 078 (MergeService.cs:678); value without evidence: the next free number
-            INPRODUCEBYECN = 45, // 078 (MergeService.cs:701); value without evidence: the next free number
-            INSUBCON = 46, // 078 (MergeService.cs:691); value without evidence: the next free number
-            INTRUSTPRODUCE = 47, // 078 (MergeService.cs:685); value without evidence: the next free number
-            PRODUCT = 48, // 078 (PlanOrder/AbstractBaseRelease.cs:393); value without evidence: the next free number
+            COMMISSION = 42, // 078 (PlanOrder/AbstractBaseRelease.cs:384); value without evidence: the next free number
+            EntrustReservation = 43, // 078 (PlanOrder/ReleaseMo.cs:1429); value without evidence: the next free number
+            INPRODUCE = 44, // 078 (MergeService.cs:677); value without evidence: the next free number
+            INPRODUCEBYECN = 45, // 078 (MergeService.cs:700); value without evidence: the next free number
+            INSUBCON = 46, // 078 (MergeService.cs:690); value without evidence: the next free number
+            INTRUSTPRODUCE = 47, // 078 (MergeService.cs:684); value without evidence: the next free number
+            PRODUCT = 48, // 078 (PlanOrder/AbstractBaseRelease.cs:392); value without evidence: the next free number
             Plan_Order = 49, // 078 (MPSScheduleCompute/MPSLogicUnitImpl/BuildScheduleLogicUnit.cs:1162); value without evidence: the next free number
-            REM = 50, // 078 (ReleaseService.cs:168); value without evidence: the next free number
+            REM = 50, // 078 (ReleaseService.cs:165); value without evidence: the next free number
             SelfCombine = 51, // 078 (ReleaseService.cs:52); value without evidence: the next free number
         }
 
@@ -4534,7 +4534,7 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// 替代方式=KdSingle and 替代类型=KdFixed
             /// </summary>
             kdSingleAndFixed = 4,
-            BreakRelationMaterial = 5, // 079 (NetCalcLogicUnit.cs:673); no value for it in the tree: the next free number
+            BreakRelationMaterial = 5, // 079 (NetCalcLogicUnit.cs:671); no value for it in the tree: the next free number
             ByRate = 6, // 079 (AbstractPPBomSubStrategy.cs:855); no value for it in the tree: the next free number
             FixedPriority = 7, // 079 (NetCalcCsdSubsItem.cs:1251); no value for it in the tree: the next free number
             NOTSUBS = 8, // 079 (NetCalcCsdSubsItem.cs:1236); no value for it in the tree: the next free number
@@ -4848,16 +4848,16 @@ namespace IxbeNo.Core.MFG.EnumConst
             BaseRate = 13, // 057 (CascadeDataManage.cs:629); value without evidence: the next free number
             STScrapRateType = 14, // 057 (PPBomAdjustEdit.cs:833); value without evidence: the next free number
             Yield = 15, // 057 (CascadeUpdateBill.cs:685); value without evidence: the next free number
-            倒扣 = 16, // 057 (ReverseView.10.cs:315); value without evidence: the next free number
-            正扣 = 17, // 057 (ReverseView.10.cs:341); value without evidence: the next free number
+            倒扣 = 16, // 057 (ReverseView.Cascade.cs:315); value without evidence: the next free number
+            正扣 = 17, // 057 (ReverseView.Cascade.cs:341); value without evidence: the next free number
             BeforUseQtyBom = 18, // 078 (CascadeAdj/CascadeCalcLogic/CascadeCalDataManage.cs:764); value without evidence: the next free number
-            BothSide = 19, // 078 (ReserveLinkService.10.cs:468); value without evidence: the next free number
-            DIVISION_BYa1 = 20, // 078 (Reserve/ReserveDataService.7.cs:306); value without evidence: the next free number
-            DenominatorScrapRate = 21, // 078 (CascadeAdjustService.cs:583); value without evidence: the next free number
+            BothSide = 19, // 078 (ReserveLinkService.ParentDemandQty.cs:468); value without evidence: the next free number
+            DIVISION_BYa1 = 20, // 078 (Reserve/ReserveDataService.ConvertLogsAndExpandQty.cs:306); value without evidence: the next free number
+            DenominatorScrapRate = 21, // 078 (CascadeAdjustService.cs:581); value without evidence: the next free number
             Enu_ScrapRateType2 = 22, // 078 (Reserve/PPBomCreateAction/AbsPPBomCreateLinkAction.cs:878); value without evidence: the next free number
-            MULTIPLY_BY1 = 23, // 078 (Reserve/ReserveDataService.7.cs:382); value without evidence: the next free number
-            MergeBilateralSuffering = 24, // 078 (PlanOrderService.cs:1296); value without evidence: the next free number
-            StandScrapRate = 25, // 078 (CascadeAdjustService.cs:557); value without evidence: the next free number
+            MULTIPLY_BY1 = 23, // 078 (Reserve/ReserveDataService.ConvertLogsAndExpandQty.cs:382); value without evidence: the next free number
+            MergeBilateralSuffering = 24, // 078 (PlanOrderService.cs:1295); value without evidence: the next free number
+            StandScrapRate = 25, // 078 (CascadeAdjustService.cs:555); value without evidence: the next free number
         }
 
         /// <summary>
@@ -5032,7 +5032,7 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// 跨仓调拨
             /// </summary>
             KdCrossOrgTransfer = 3,
-            InternalTransfer = 4, // 079 (CreateNetDemandPolicy.cs:1161); no value for it in the tree: the next free number
+            InternalTransfer = 4, // 079 (CreateNetDemandPolicy.cs:1160); no value for it in the tree: the next free number
             DemandOrg = 5, // 078 (MPSScheduleCompute/MPSLogicUnitImpl/BuildScheduleLogicUnit.cs:1084); value without evidence: the next free number
             SupplyOrg = 6, // 078 (MPSScheduleCompute/MPSLogicUnitImpl/BuildScheduleLogicUnit.cs:1080); value without evidence: the next free number
         }
@@ -5157,12 +5157,12 @@ namespace IxbeNo.Core.MFG.EnumConst
             /// 按减少
             /// </summary>
             KdSubtractLoss = 2,
-            LExtent = 3, // 057 (PlanOrderEdit.8.cs:337); value without evidence: the next free number
-            ONE = 4, // 057 (PlBatchEditPlugIn.4.cs:354); value without evidence: the next free number
+            LExtent = 3, // 057 (PlanOrderEdit.PlBomChanges.cs:337); value without evidence: the next free number
+            ONE = 4, // 057 (PlBatchEditPlugIn.FieldChanges.cs:354); value without evidence: the next free number
             COMMON = 5, // 078 (IxbeNo.MFG.PLN.App.Core.PlanOrder.SplitService.cs:484); value without evidence: the next free number
             Formula_1 = 6, // 078 (MasterPlanApproval/MasterPlanApprovalAction/MPAUpdateDataAction.cs:191); value without evidence: the next free number
             Loss_FormulaOne = 7, // 078 (PlanBillListQuery/BomSynsUpdatePLBomAction/AbstractUpdatePLBomAction.cs:338); value without evidence: the next free number
-            OLDSCRAPRATE = 8, // 078 (MergeService.cs:606); value without evidence: the next free number
+            OLDSCRAPRATE = 8, // 078 (MergeService.cs:605); value without evidence: the next free number
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// Written for 048 from 078's callers (DynamicReport/DToSExprSvc.cs, SupplyDemandStateRptService.10.cs:248-284):
+// Written for 048 from 078's callers (DynamicReport/DToSExprSvc.cs, SupplyDemandStateRptService.ServiceMethods.cs:248-284):
 // the arithmetic formula engine of the supply-demand report. A formula such as "FQtyA+FQtyB*2" names numeric fields;
 // the caller takes the names from SyntaxAnalyseUtil, puts each field's value in as text (negatives in parentheses)
 // and evaluates the result with ReversePolishExpression.

@@ -1,5 +1,5 @@
 // Written for 048 from 080's callers: the MFG text-edit style of a field editor over the platform's
-// FieldEditor.SetTextEditStyle (080 PRDReportBillEdit.10.cs imports IxbeNo.Core.MFG.Utils).
+// FieldEditor.SetTextEditStyle (080 PRDReportBillEdit.SNMenu.cs imports IxbeNo.Core.MFG.Utils).
 using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using IxbeNo.Core.MFG.EnumConst;
 

@@ -11,7 +11,7 @@ namespace IxbeNo.MFG.Common.BusinessEntity.PLN.MrpModel
 {
     public partial class MrpLogicView
     {
-        /// <summary>The logic unit's class list, separated by ';' (079 MrpModelUtil.cs:227).</summary>
+        /// <summary>The logic unit's class list, separated by ';' (079 MrpModelUtil.cs:226).</summary>
         public string LogicUnit
         {
             get { return Convert.ToString(this.DataEntity["LogicUnit"]); }

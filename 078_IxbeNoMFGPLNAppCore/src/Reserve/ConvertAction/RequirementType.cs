@@ -10,6 +10,6 @@ namespace IxbeNo.MFG.PLN.App.Core.Reserve.ConvertAction
         /// <summary>
         /// 自制（MRP）：MRP 取为供应的生产订单
         /// </summary>
-        SelfMRP = 1, // the FReqType='1' the MRP supply data policy MRP_DP_MO_S filters PRD_MO with (MrpModelService.15.cs:270)
+        SelfMRP = 1, // the FReqType='1' the MRP supply data policy MRP_DP_MO_S filters PRD_MO with (MrpModelService.StockAndOrderSupplyMappings.cs:270)
     }
 }

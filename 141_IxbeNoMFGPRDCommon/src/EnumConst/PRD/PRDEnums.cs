@@ -3,7 +3,7 @@ namespace IxbeNo.MFG.PRD.Common.EnumConst.PRD
 {
     /// <summary>
     /// 缺料分析单行的订单类型 (FSelOrderType, stored as the name): A a production order, B a subcontract order
-    /// (080 LackBillEdit.3.cs takes the production BOM use for "A", the subcontract one otherwise).
+    /// (080 LackBillEdit.SelectAndForms.cs takes the production BOM use for "A", the subcontract one otherwise).
     /// </summary>
     public enum OrderType
     {
@@ -26,7 +26,7 @@ namespace IxbeNo.MFG.PRD.Common.EnumConst.PRD
     /// <summary>下推规则与表单标识 (value = name).</summary>
     public static class PkEnumConst
     {
-        /// <summary>用料清单下推直接调拨单的规则 (PRD_PPBOM-STK_TransferDirect_PM, as 080 MOBillEdit.2.cs names it).</summary>
+        /// <summary>用料清单下推直接调拨单的规则 (PRD_PPBOM-STK_TransferDirect_PM, as 080 MOBillEdit.ConvertOptions.cs names it).</summary>
         public const string STK_TransferDirect_PM = "STK_TransferDirect_PM";
 
         /// <summary>排程异常日志 (080 MoSchedule.cs opens the same form id).</summary>

@@ -1,7 +1,7 @@
 // (written for 048 IxbeNo.Core, namespace IxbeNo.Core.MFG.EntityHelper.DLinq, beside ComparerBuilderBase)
 // Orders data entities by an order-by text "BaseSupplyQty ASC,MRPPriority DESC" (property names of each row's type; ASC
 // when no direction is written). The sort is stable. Used by 079's net calculation (DefaultNetCalc.cs:1108-1264,
-// NetCalcCsdSubsItem.cs:616-879, DemandQueueBuilder.cs:949, NetCalcLogicUnit.cs:1139, MrpNetCalcUtil.cs:1170).
+// NetCalcCsdSubsItem.cs:616-879, DemandQueueBuilder.cs:949, NetCalcLogicUnit.cs:1137, MrpNetCalcUtil.cs:1170).
 using System;
 using System.Collections;
 using System.Collections.Generic;
