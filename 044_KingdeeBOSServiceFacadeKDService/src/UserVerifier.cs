@@ -9,7 +9,7 @@ namespace Kingdee.BOS.ServiceFacade.KDServiceFx
         /// <returns></returns>
         public static bool Verify(string token)
         {
-            return !string.IsNullOrEmpty(token);
+            return SessionManager.GetByUserToken(token) != null;
         }
 
         /// <summary>

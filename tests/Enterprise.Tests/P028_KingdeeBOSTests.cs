@@ -347,5 +347,13 @@ namespace Enterprise.Tests
             Assert.Equal(20, loaded.FooterHeightData);
             Assert.Equal("B", loaded.GetGroups());
         }
+
+        [Fact]
+        public void ThePythonCheckRefusesAForbiddenFunctionCalledOrPassedByNameAndLetsAPlainRuleThrough()
+        {
+            Assert.Throws<KDException>(() => Kingdee.BOS.Scripting.PythonDetection.PythonSyntaxAdaptUtil.AnalyseSyntax("eval('1')", Microsoft.Scripting.SourceCodeKind.Expression));
+            Assert.Throws<KDException>(() => Kingdee.BOS.Scripting.PythonDetection.PythonSyntaxAdaptUtil.AnalyseSyntax("(lambda f: f('1'))(eval)", Microsoft.Scripting.SourceCodeKind.Expression));
+            Assert.Contains("FQty", Kingdee.BOS.Scripting.PythonDetection.PythonSyntaxAdaptUtil.AnalyseSyntax("FQty > 1 and FPrice < 2", Microsoft.Scripting.SourceCodeKind.Expression).RealExpression);
+        }
     }
 }

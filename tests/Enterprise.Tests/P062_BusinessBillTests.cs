@@ -277,6 +277,35 @@ namespace Enterprise.Tests
         }
 
         /// <summary>
+        /// Next record from a bill opened for editing and shown in view mode, by a user with neither the edit nor
+        /// the view right on that record: the view status is checked in its turn and the navigation refused.
+        /// </summary>
+        [Fact]
+        public void NextRecordIsRefusedWhenTheUserMayNeitherEditNorViewIt()
+        {
+            BillOpenParameter open = new BillOpenParameter("TEST_P062_NAV", null) { InitStatus = OperationStatus.EDIT, Status = OperationStatus.VIEW };
+            List<string> checkedItems = new List<string>();
+            ScriptedView script = new ScriptedView();
+            script.Answers["get_OpenParameter"] = args => open;
+            script.Answers["get_IdList"] = args => new IDList(new List<IDBill> { new IDBill { id = "1" }, new IDBill { id = "2" } }, "1");
+            script.Answers["GetPKValue"] = args => "1";
+            script.Answers["FuncPermissionAuth"] = args =>
+            {
+                checkedItems.Add((string)args[1]);
+                return ((string[])args[0]).Select(id => new Kingdee.BOS.Core.Permission.PermissionAuthResult { Id = id, Passed = false }).ToList();
+            };
+            IFormOperation service = new FormOperation
+            {
+                ServiceClass = "Kingdee.BOS.Business.Bill.Operation.Next, Kingdee.BOS.Business.Bill"
+            }.CreateOperationService();
+            service.Initialize(script.Create<IBillView>());
+
+            System.Reflection.MethodInfo check = service.GetType().GetMethod("NavigationCheckAndPermissionAuth", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Assert.False((bool)check.Invoke(service, new object[] { "last" }));
+            Assert.Equal(new[] { "f323992d896745fbaab4a2717c79ce2e", "6e44119a58cb4a8e86f6c385e14a17ad" }, checkedItems);
+        }
+
+        /// <summary>
         /// Freeze column in a system report whose user lacks the freeze permission: the refusal's own message is
         /// shown once as the advisory and the operation reports itself not done.
         /// </summary>

@@ -352,5 +352,31 @@ namespace Enterprise.Tests
             Assert.Equal(System.Drawing.Color.Orange.ToArgb(), back.getBorderColor(Position.LEFT).ToArgb());
             Assert.True(back.isNotShowZero());
         }
+
+        // Answers the print's data helper: no rights on the field FSecret of any data source.
+        private sealed class FieldRights : Castle.DynamicProxy.IInterceptor
+        {
+            public IDataHelper Helper;
+
+            public void Intercept(Castle.DynamicProxy.IInvocation invocation)
+            {
+                if (invocation.Method.Name == "get_DataHelper") invocation.ReturnValue = Helper;
+                else if (invocation.Method.Name == "HasPermission") invocation.ReturnValue = (string)invocation.Arguments[1] != "FSecret";
+            }
+        }
+
+        [Fact]
+        public void ARowShiftingWrapperAsksTheFieldRightsOfEveryDataSource()
+        {
+            var generator = new Castle.DynamicProxy.ProxyGenerator();
+            var rights = new FieldRights();
+            rights.Helper = generator.CreateInterfaceProxyWithoutTarget<IDataHelper>(rights);
+            var wrapper = new Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Data.DataHelperWrapper(
+                generator.CreateInterfaceProxyWithoutTarget<IWidgetExecuteHelper>(rights), "Entry");
+
+            Assert.False(wrapper.HasPermission("Entry", "FSecret"));
+            Assert.False(wrapper.HasPermission("Head", "FSecret"));
+            Assert.True(wrapper.HasPermission("Head", "FName"));
+        }
     }
 }

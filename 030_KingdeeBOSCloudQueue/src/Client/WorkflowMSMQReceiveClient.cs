@@ -111,7 +111,7 @@ namespace Kingdee.BOS.CloudQueue.Client
 			}
 			MessageQueue queue = MessageQueue.Create(".\\private$\\K3AsyncQueue", true);
 			queue.SetPermissions("SYSTEM", MessageQueueAccessRights.FullControl);
-			queue.SetPermissions("Everyone", MessageQueueAccessRights.FullControl);
+			queue.SetPermissions("Everyone", MessageQueueAccessRights.GenericWrite);
             System.Messaging.Trustee trustee = new System.Messaging.Trustee();
 			trustee.Name = "Administrators";
 			trustee.TrusteeType = TrusteeType.Group;

@@ -142,14 +142,18 @@ namespace Kingdee.BOS.Business.Bill.Operation
 			// 为了兼容单据类型的权限验证机制，切换为应用级再进行权限验证
 			// (如：界面设置启用行政组织权限控制，且设置权限对象为创建组织，但是业务数据创建组织为空，则权限验证不通过)
 			OperationStatus orginalOS = this.View.OpenParameter.Status;
-			// The permission check runs against the initial status; on failure the status is
-			// restored only when it had been changed, otherwise navigation is refused.
+			// The permission check runs against the initial status; on failure a changed status is
+			// restored and checked in its turn, otherwise navigation is refused.
 			this.View.OpenParameter.Status = this.View.OpenParameter.InitStatus;
 			if (!FuncPermissionAuth(pkValue, false, GetPermissionItemId(), true))
 			{
 				if (orginalOS != this.View.OpenParameter.Status)
 				{
 					this.View.OpenParameter.Status = orginalOS;
+					if (!FuncPermissionAuth(pkValue, false, GetPermissionItemId(), true))
+					{
+						return false;
+					}
 				}
 				else
 				{

@@ -22,6 +22,16 @@ namespace Kingdee.BOS.Scripting.PythonDetection
             return base.Walk(node);
         }
 
+        /// <summary>
+        /// A name used without a call (an alias such as f = eval, or an argument) is kept as well,
+        /// so a forbidden function is seen however it is reached by name.
+        /// </summary>
+        public override bool Walk(NameExpression node)
+        {
+            this.CallableNodes.Add(node.Name);
+            return base.Walk(node);
+        }
+
 
         /// <summary>
         /// 源码表达式，会根据实际情况做出相关替换

@@ -267,7 +267,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Data
         }
 
         /// <summary>
-        /// Permissions are checked only for the shifted source. Every other source reports true.
+        /// Permissions are asked of the wrapped helper, for the shifted source and every other one.
         /// </summary>
         public bool HasPermission(string ds, string field)
         {
@@ -275,7 +275,7 @@ namespace Kingdee.BOS.NotePrinting.ReportOne.Print.Engine.Data
             {
                 return _sourceDataHelper.HasPermission(ds, field);
             }
-            return true;
+            return _sourceDataHelper.HasPermission(ds, field);
         }
 
         public bool IsHeadOrSubHead(string ds)
