@@ -78,6 +78,27 @@ namespace Enterprise.Tests
             Assert.False(close.Cancel);
         }
 
+        /// <summary>A change-org check plug-in that still reads the older OrgList.</summary>
+        public class OrgListCheckPlugIn : Kingdee.BOS.Core.Base.Organization.PlugIn.AbstractChangeOrgPlugIn
+        {
+            public override void OnValidate(Kingdee.BOS.Core.Base.Organization.PlugIn.Args.OnCheckArgs e)
+            {
+                e.ChangeOrgResult.Add(new Kingdee.BOS.Core.Base.Organization.ChangeOrgResult { ObjectType = string.Join(",", this.OrgList) });
+            }
+        }
+
+        [Fact]
+        public void ChangeOrgCheckPlugInsCreatedByClassNameAlsoReadTheOrgsThroughOrgList()
+        {
+            var proxy = new Kingdee.BOS.Core.Base.Organization.PlugIn.ChangeOrgPlugInProxy();
+            proxy.InitProxy(new List<long> { 100, 200 }, new List<string> { ByClass(typeof(OrgListCheckPlugIn), 0).ClassName }, new Context());
+            var e = new Kingdee.BOS.Core.Base.Organization.PlugIn.Args.OnCheckArgs();
+
+            proxy.FireOnValidate(e, (progress, tip) => { }, (results, tip) => { });
+
+            Assert.Equal(new[] { "100,200" }, e.ChangeOrgResult.Select(r => r.ObjectType));
+        }
+
         /// <summary>The element types of the bill's elements, by code, as the domain model holds them.</summary>
         private static DomainModel Model(BusinessInfo info)
         {

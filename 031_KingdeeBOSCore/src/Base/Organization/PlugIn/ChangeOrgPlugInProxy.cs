@@ -24,6 +24,7 @@ namespace Kingdee.BOS.Core.Base.Organization.PlugIn
 			this._plugIns = PlugInUtil<AbstractChangeOrgPlugIn>.CreatePlugIns(plugIns);
 			foreach (AbstractChangeOrgPlugIn plugIn in this._plugIns)
 			{
+				plugIn.OrgList = orgList;
 				plugIn.Orgs = orgList;
 				plugIn.Context = context;
 			}
