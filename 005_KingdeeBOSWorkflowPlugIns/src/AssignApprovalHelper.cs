@@ -286,7 +286,7 @@ namespace Kingdee.BOS.Workflow.PlugIns
 
         public static bool IsEmpty(this NextPersonModelList lst)
         {
-            return lst != null && lst.ModelList.Count > 0;
+            return lst == null || lst.ModelList.Count == 0;
         }
     }
 }

@@ -11,7 +11,13 @@ using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata.FieldElement;
 using Kingdee.BOS.Core.Permission;
+using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.JSON;
+using Kingdee.BOS.Workflow;
+using Kingdee.BOS.Workflow.ActionEvents;
+using Kingdee.BOS.Workflow.Elements;
+using Kingdee.BOS.Workflow.Hosting;
+using Kingdee.BOS.Workflow.Models.ApprovalAssignment;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -45,6 +51,8 @@ namespace Enterprise.Tests
         {
             public object Model;
             public object State;
+            public object BusinessInfo;
+            public object Returned;
             public readonly Dictionary<string, object> Values = new Dictionary<string, object>();
             public readonly List<string> Calls = new List<string>();
 
@@ -54,6 +62,8 @@ namespace Enterprise.Tests
                 switch (invocation.Method.Name)
                 {
                     case "get_Model": invocation.ReturnValue = this.Model; return;
+                    case "get_BusinessInfo": invocation.ReturnValue = this.BusinessInfo; return;
+                    case "ReturnToParentWindow": this.Returned = args[0]; return;
                     case "SetValue": this.Values[(string)args[0]] = args[1]; return;
                     case "GetValue": this.Values.TryGetValue((string)args[0], out object value); invocation.ReturnValue = value; return;
                     case "FuncPermissionAuth":
@@ -136,6 +146,78 @@ namespace Enterprise.Tests
             plugIn.PrepareFilterParameter(args);
 
             Assert.StartsWith(" (FCONSIGNER = 100 OR FCONSIGNEE = 100) and FTMPID in (", args.FilterString);
+        }
+
+        /// <summary>
+        /// The next-person list's IsEmpty extension says true for an absent or empty list and false for one with a
+        /// step in it.
+        /// </summary>
+        [Fact]
+        public void ANextPersonListIsEmptyOnlyWithoutSteps()
+        {
+            System.Reflection.MethodInfo isEmpty = typeof(Kingdee.BOS.Workflow.PlugIns.AssignNextHandlerBase).Assembly
+                .GetType("Kingdee.BOS.Workflow.PlugIns.AssignApprovalHelper", true).GetMethod("IsEmpty");
+            NextPersonModelList withStep = new NextPersonModelList();
+            withStep.ModelList.Add(new NextPersonModel { ActivityId = 2 });
+
+            Assert.True((bool)isEmpty.Invoke(null, new object[] { null }));
+            Assert.True((bool)isEmpty.Invoke(null, new object[] { new NextPersonModelList() }));
+            Assert.False((bool)isEmpty.Invoke(null, new object[] { withStep }));
+        }
+
+        /// <summary>
+        /// The mobile batch approval plug-in, created by class name and opened with no batch: an action click
+        /// approves nothing and shows nothing.
+        /// </summary>
+        [Fact]
+        public void TheMobileBatchApprovalSendsNothingWithoutACurrentBatch()
+        {
+            EffAnalyForm form = new EffAnalyForm();
+            ProxyGenerator generator = new ProxyGenerator();
+            form.Model = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormModel>(form);
+            IDynamicFormView view = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormView>(form);
+            AbstractDynamicFormPlugIn plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(
+                "Kingdee.BOS.Workflow.PlugIns.Mobile.BatchApprovalEdit, Kingdee.BOS.Workflow.PlugIns");
+            plugIn.SetContext(new Context(), view);
+
+            plugIn.ButtonClick(new ButtonClickEventArgs("Agree", ""));
+
+            Assert.Empty(form.Calls);
+        }
+
+        // The bill-submit action's property page as the designer opens it: the node it edits is the one given.
+        private sealed class BillSubmitPage : Kingdee.BOS.Workflow.PlugIns.ProcDesign.ProcDesignBillSubmitInfo
+        {
+            public BillSubmitPage(ActionEventExtend node) { this._wfElement = node; }
+        }
+
+        /// <summary>
+        /// The bill-submit action's property page: a station changed in the panel is written back to the action
+        /// that Save returns to the designer.
+        /// </summary>
+        [Fact]
+        public void TheBillSubmitPageSavesTheChangedStation()
+        {
+            // The designer's start: the serialization binder learns the workflow element types.
+            if (!WorkflowLoader.IsInitialized)
+            {
+                WorkflowLoader.Initialize(DesignerConfig.Load());
+            }
+            EffAnalyForm form = new EffAnalyForm();
+            ProxyGenerator generator = new ProxyGenerator();
+            form.Model = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormModel>(form);
+            form.BusinessInfo = new BusinessInfo();
+            AutoSubmitAction action = new AutoSubmitAction { ActionEventId = 1, DisplayName = new LocaleValue("提交", 2052), StationID = new InArgument<string> { Expression = new ConstExpression("S1") } };
+            BillSubmitPage page = new BillSubmitPage(new ActionEventExtend { ActionEvent = action });
+            page.SetContext(new Context(), generator.CreateInterfaceProxyWithoutTarget<IDynamicFormView>(form));
+            page.AfterCreateNewData(EventArgs.Empty);
+            Assert.Equal("S1", form.Values["FStation"]);
+
+            form.Values["FStation"] = "S2";
+            page.BarItemClick(new BarItemClickEventArgs("", "", "tbSave"));
+
+            Assert.NotNull(form.Returned);
+            Assert.Equal("S2", ((ConstExpression)action.StationID.Expression).ConstStorage.GetValue());
         }
     }
 

@@ -144,9 +144,6 @@ namespace Kingdee.BOS.Workflow.PlugIns.Assignment
             {
                 // 节点
                 case "FNextNode":
-                    // This runs first, so that a countersign step has already forced PersonSelect
-                    // before the grid is saved and reloaded with the current policy.
-                    SetRejectPolicy();
                     // 处理人处理
                     int oldActId = Convert.ToInt32(e.OldValue);
                     int newActId = Convert.ToInt32(e.NewValue);
@@ -156,8 +153,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.Assignment
                     // 保存当前的数据到模型中
                     GetEntryData(oldActId, oldPolicy);
 
+                    // The old step's rows are saved under the policy they were entered with; only
+                    // then may a countersign step force PersonSelect before the grid is reloaded.
+                    SetRejectPolicy();
+
                     // 设置分录数据
-                    SetEntryData(newActId, oldPolicy);
+                    SetEntryData(newActId, (RejectPolicy)Convert.ToInt32(View.Model.GetValue("FRadioGroup")));
                     SetEnabled();
                     break;
                 case "FRadioGroup":

@@ -151,6 +151,12 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
         /// <param name="e"></param>
         public override void ButtonClick(ButtonClickEventArgs e)
         {
+            // Without a policy or current batch there is nothing to approve; the earlier batch's
+            // _arg is not sent again.
+            if (_policy == null || _currBatchAssign == null)
+            {
+                return;
+            }
             MobileWFProvider provider = new MobileWFProvider(this.Context);
             CreateApprovalArg(e.Key);
             var ops = provider.BatchApproval(_arg);
@@ -192,8 +198,8 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
         /// <param name="actionResult">行为结果ID</param>
         private void CreateApprovalArg(string actionResult)
         {
-            // Without a policy or current batch the earlier _arg is sent unchanged, since _arg is
-            // reused across clicks.
+            // _arg is reused across clicks; ButtonClick sends nothing without a policy or current
+            // batch, so these early returns leave it unsent.
             if (_policy == null)
             {
                 return;

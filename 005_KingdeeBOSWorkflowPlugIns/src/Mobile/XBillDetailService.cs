@@ -304,7 +304,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                     var permitem = authResult.FirstOrDefault();
                     if (permitem != null && !permitem.Passed)
                     {
-                        downloadReadable = false;
+                        onlineViewReadable = false;
                     }
                 }
 
@@ -316,7 +316,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.Mobile
                     var permitem = authResult.FirstOrDefault();
                     if (permitem != null && !permitem.Passed)
                     {
-                        onlineViewReadable = false;
+                        downloadReadable = false;
                     }
                 }
             }

@@ -48,6 +48,7 @@ namespace Kingdee.BOS.Workflow.PlugIns.ProcDesign
           WorkflowElementExtend.SetVariable(autoSubmitAction.KeyValue, this._keyValueVariable);
             // Check-permission is stored as a constant argument, not a variable binding.
             autoSubmitAction.CheckPermission = this.GetConstArgument<InArgument<bool>>(CheckPermission_KEY);
+            autoSubmitAction.StationID = this.GetConstArgument<InArgument<string>>(STATION_KEY);
         }
         #endregion
 
