@@ -417,6 +417,23 @@ namespace IxbeNo.SCM.App.Core
         }
 
         /// <summary>
+        /// Tells whether the price list is one that GetPricePolicy lists for the user: audited, not
+        /// forbidden, and of or issued to one of the user's organisations.
+        /// </summary>
+        private static bool IsPolicyPermitted(Context ctx, long policyID)
+        {
+            var orgIds = GetUserOrg(ctx);
+            if (orgIds.Count == 0)
+            {
+                return false;
+            }
+            using (var dr = DBUtils.ExecuteReader(ctx, BuildGetPricePolicySql(ctx, orgIds, policyID)))
+            {
+                return dr.Read();
+            }
+        }
+
+        /// <summary>
         /// Maps a policy row to the names of the dimensions it is priced or limited by. A null or
         /// blank column adds nothing, so the list has 0 to 3 entries.
         /// </summary>
@@ -521,6 +538,15 @@ namespace IxbeNo.SCM.App.Core
 
             try
             {
+                // Only a price list that GetPricePolicy offers the user is answered.
+                if (!IsPolicyPermitted(ctx, policyID))
+                {
+                    result.Add("Result", 2);
+                    result.Add("Message", ResManager.LoadKDString("没有权限组织", "004001030003700", SubSystemType.SCM));
+                    result.Add("TotalCount", 0);
+                    result.Add("Data", Data);
+                    return result;
+                }
                 // The filter conditions and their parameters are built first, so the count query
                 // and the detail query share the same filters and parameter names.
                 var filterKeys = GetFilterKeys(ctx, item, policyID, param);
@@ -683,9 +709,9 @@ namespace IxbeNo.SCM.App.Core
             var orgIds = GetUserOrg(ctx);
             var strSql = BuildGetPricePolicySql(ctx,orgIds, policyID);
             List<string> priceKeys = new List<string>();
-            // The policy query is limited to the user's organisations. When the policy is not
-            // visible, no rows come back and no filter is added. When it is visible through
-            // several organisations, each returned row adds the same conditions again.
+            // The policy query is limited to the user's organisations. NewSellPrice calls this only
+            // for a visible policy, so rows come back. When it is visible through several
+            // organisations, each returned row adds the same conditions again.
             using (var dr = DBUtils.ExecuteReader(ctx, strSql))
             {
                 while (dr.Read())
@@ -766,6 +792,15 @@ namespace IxbeNo.SCM.App.Core
             string sqlWhere1 = "";
             try
             {
+                // Only a price list that GetPricePolicy offers the user is answered.
+                if (!IsPolicyPermitted(ctx, policyID))
+                {
+                    result.Add("Result", 2);
+                    result.Add("Message", ResManager.LoadKDString("没有权限组织", "004001030003700", SubSystemType.SCM));
+                    result.Add("TotalCount", 0);
+                    result.Add("Data", Data);
+                    return result;
+                }
                 // The count query uses only these two parameters. Paging parameters are added
                 // after it runs.
                 param.Add(new SqlParam("@policyID", System.Data.DbType.Int64, policyID));

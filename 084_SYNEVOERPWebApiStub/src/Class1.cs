@@ -44,6 +44,14 @@ namespace SYNEVO.ERPWebApi.Stub
         }
 
         /// <summary>
+        /// The DES key the clients encrypt the SQL with: the appSetting ERPWebApiSqlKey, else the key built in before.
+        /// </summary>
+        private static string SqlKey
+        {
+            get { return System.Configuration.ConfigurationManager.AppSettings["ERPWebApiSqlKey"] ?? "CHANGEME"; }
+        }
+
+        /// <summary>
         /// 执行sql语句返回dataset
         /// </summary>
         /// <param name="sql">前端输入的参数</param>
@@ -68,7 +76,14 @@ namespace SYNEVO.ERPWebApi.Stub
             }
             
             rtn.resultCode = "0000";
-            sql = DESHelper.Decrypt(sql, "CHANGEME");
+            sql = DESHelper.Decrypt(sql, SqlKey);
+            // Decrypt gives an empty string for a message it cannot read (another key, broken text): nothing is run.
+            if (String.IsNullOrWhiteSpace(sql))
+            {
+                rtn.resultCode = "0001";
+                rtn.resultMsg = "参数无法解密，请传正确的参数！";
+                return rtn;
+            }
 
             try
             {
@@ -108,7 +123,14 @@ namespace SYNEVO.ERPWebApi.Stub
             }
             
             rtn.resultCode = "0000";
-            sql = DESHelper.Decrypt(sql, "CHANGEME");
+            sql = DESHelper.Decrypt(sql, SqlKey);
+            // Decrypt gives an empty string for a message it cannot read (another key, broken text): nothing is run.
+            if (String.IsNullOrWhiteSpace(sql))
+            {
+                rtn.resultCode = "0001";
+                rtn.resultMsg = "参数无法解密，请传正确的参数！";
+                return rtn;
+            }
 
             try
             {
@@ -147,7 +169,14 @@ namespace SYNEVO.ERPWebApi.Stub
             }
             
             rtn.resultCode = "0000";
-            sql = DESHelper.Decrypt(sql, "CHANGEME");
+            sql = DESHelper.Decrypt(sql, SqlKey);
+            // Decrypt gives an empty string for a message it cannot read (another key, broken text): nothing is run.
+            if (String.IsNullOrWhiteSpace(sql))
+            {
+                rtn.resultCode = "0001";
+                rtn.resultMsg = "参数无法解密，请传正确的参数！";
+                return rtn;
+            }
             var sqlList = sql.Split(';').ToList();
 
             try

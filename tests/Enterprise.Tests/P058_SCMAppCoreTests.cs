@@ -459,5 +459,109 @@ namespace Enterprise.Tests
                 DBUtils.Execute(ctx, "DROP SEQUENCE IF EXISTS z_t_stk_lockstocklog");
             }
         }
+
+        [Fact]
+        public void NewSellPriceAnswersAPriceListOfAPermittedOrganisationAndRefusesAnother()
+        {
+            FreshDomain.Run(NewSellPriceOnlyForPermittedLists);
+        }
+
+        [Fact]
+        public void SellPriceDetailAnswersAPriceListOfAPermittedOrganisationAndRefusesAnother()
+        {
+            FreshDomain.Run(SellPriceDetailOnlyForPermittedLists);
+        }
+
+        static readonly string[] PriceTables = { "T_SAL_PRICELIST", "T_SAL_PRICELIST_L", "T_SAL_PRICELIST_ISSUE", "T_ORG_ORGANIZATIONS_L", "T_SAL_PRICELISTENTRY",
+            "T_BD_MATERIAL", "T_BD_MATERIAL_L", "T_BD_MATERIALCATEGORY_L", "T_BD_UNIT_L", "t_BD_MaterialSale", "T_BD_CURRENCY", "T_BD_CURRENCY_L",
+            "T_BAS_ASSISTANTDATAENTRY_L", "T_SAL_APPLYCUSTOMER", "T_BD_CUSTOMER_L", "T_SAL_APPLYSALESMAN", "V_BD_SALESMAN_L", "T_BD_DEPARTMENT_L", "V_BD_OPERATORGROUP_L" };
+
+        // The user (id 0) may use organisation 100 only. Price list 1 belongs to organisation 100, price list 2 to organisation 200;
+        // each prices material M1 at 9.5.
+        static Context PriceListsOfTwoOrganisations()
+        {
+            var ctx = new Context();
+            // The permission service is not in this build: the user's organisations go into the service's per-user cache.
+            var cache = (System.Collections.Generic.Dictionary<long, System.Collections.Generic.List<long>>)typeof(MobileService)
+                .GetField("UserOrgCache", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            cache[ctx.UserId] = new System.Collections.Generic.List<long> { 100 };
+            DropPriceTables(ctx);
+            DBUtils.Execute(ctx, "CREATE TABLE T_SAL_PRICELIST (FID BIGINT, FNUMBER VARCHAR(30), FSALEORGID BIGINT, FPRICEOBJECT VARCHAR(10), FLIMITCUSTOMER VARCHAR(10), FLIMITSALESMAN VARCHAR(10), FDOCUMENTSTATUS CHAR(1), FFORBIDSTATUS CHAR(1), FCURRENCYID BIGINT, FPRICETYPE VARCHAR(36))");
+            DBUtils.Execute(ctx, "CREATE TABLE T_SAL_PRICELIST_L (FID BIGINT, FNAME VARCHAR(80), FLOCALEID INT)");
+            DBUtils.Execute(ctx, "CREATE TABLE T_SAL_PRICELIST_ISSUE (FID BIGINT, FISSUEORGID BIGINT)");
+            DBUtils.Execute(ctx, "CREATE TABLE T_ORG_ORGANIZATIONS_L (FORGID BIGINT, FNAME VARCHAR(80), FLOCALEID INT)");
+            DBUtils.Execute(ctx, "CREATE TABLE T_SAL_PRICELISTENTRY (FID BIGINT, FMATERIALID BIGINT, FMATERIALTYPEID BIGINT, FUNITID BIGINT, FPRICEBASE DECIMAL(23,10), FPRICE DECIMAL(23,10), FTOQTY DECIMAL(23,10), FEFFECTIVEDATE TIMESTAMP, FEXPRIYDATE TIMESTAMP, FFORBIDSTATUS CHAR(1), FROWAUDITSTATUS CHAR(1), FAUXPROPID BIGINT)");
+            DBUtils.Execute(ctx, "CREATE TABLE T_BD_MATERIAL (FMATERIALID BIGINT, FNUMBER VARCHAR(30))");
+            DBUtils.Execute(ctx, "CREATE TABLE T_BD_MATERIAL_L (FMATERIALID BIGINT, FNAME VARCHAR(80), FSPECIFICATION VARCHAR(80), FLOCALEID INT)");
+            DBUtils.Execute(ctx, "CREATE TABLE T_BD_MATERIALCATEGORY_L (FCATEGORYID BIGINT, FNAME VARCHAR(80), FLOCALEID INT)");
+            DBUtils.Execute(ctx, "CREATE TABLE T_BD_UNIT_L (FUNITID BIGINT, FNAME VARCHAR(80), FLOCALEID INT)");
+            DBUtils.Execute(ctx, "CREATE TABLE t_BD_MaterialSale (FMATERIALID BIGINT, FSALEPRICEUNITID BIGINT)");
+            DBUtils.Execute(ctx, "CREATE TABLE T_BD_CURRENCY (FCURRENCYID BIGINT, FPRICEDIGITS INT)");
+            DBUtils.Execute(ctx, "CREATE TABLE T_BD_CURRENCY_L (FCURRENCYID BIGINT, FNAME VARCHAR(80), FLOCALEID INT)");
+            DBUtils.Execute(ctx, "CREATE TABLE T_BAS_ASSISTANTDATAENTRY_L (FENTRYID VARCHAR(36), FDATAVALUE VARCHAR(80), FLOCALEID INT)");
+            DBUtils.Execute(ctx, "CREATE TABLE T_SAL_APPLYCUSTOMER (FID BIGINT, FCUSTID BIGINT, FCUSTTYPEID VARCHAR(36))");
+            DBUtils.Execute(ctx, "CREATE TABLE T_BD_CUSTOMER_L (FCUSTID BIGINT, FNAME VARCHAR(80), FLOCALEID INT)");
+            DBUtils.Execute(ctx, "CREATE TABLE T_SAL_APPLYSALESMAN (FID BIGINT, FSALERID BIGINT, FDEPTID BIGINT, FSALEGROUPID BIGINT)");
+            DBUtils.Execute(ctx, "CREATE TABLE V_BD_SALESMAN_L (FID BIGINT, FNAME VARCHAR(80), FLOCALEID INT)");
+            DBUtils.Execute(ctx, "CREATE TABLE T_BD_DEPARTMENT_L (FDEPTID BIGINT, FNAME VARCHAR(80), FLOCALEID INT)");
+            DBUtils.Execute(ctx, "CREATE TABLE V_BD_OPERATORGROUP_L (FENTRYID BIGINT, FNAME VARCHAR(80), FLOCALEID INT)");
+            DBUtils.Execute(ctx, "INSERT INTO T_SAL_PRICELIST VALUES (1, 'P1', 100, NULL, NULL, NULL, 'C', 'A', 1, ' '), (2, 'P2', 200, NULL, NULL, NULL, 'C', 'A', 1, ' ')");
+            DBUtils.Execute(ctx, "INSERT INTO T_SAL_PRICELIST_L VALUES (1, 'List 1', 2052), (2, 'List 2', 2052)");
+            DBUtils.Execute(ctx, "INSERT INTO T_ORG_ORGANIZATIONS_L VALUES (100, 'Org 100', 2052), (200, 'Org 200', 2052)");
+            DBUtils.Execute(ctx, "INSERT INTO T_SAL_PRICELISTENTRY VALUES (1, 7, 0, 5, 1, 9.5, 100, NULL, NULL, 'A', 'A', 0), (2, 7, 0, 5, 1, 9.5, 100, NULL, NULL, 'A', 'A', 0)");
+            DBUtils.Execute(ctx, "INSERT INTO T_BD_MATERIAL VALUES (7, 'M1')");
+            DBUtils.Execute(ctx, "INSERT INTO T_BD_MATERIAL_L VALUES (7, 'Bolt', ' ', 2052)");
+            DBUtils.Execute(ctx, "INSERT INTO T_BD_UNIT_L VALUES (5, 'pcs', 2052)");
+            DBUtils.Execute(ctx, "INSERT INTO t_BD_MaterialSale VALUES (7, 5)");
+            DBUtils.Execute(ctx, "INSERT INTO T_BD_CURRENCY VALUES (1, 2)");
+            DBUtils.Execute(ctx, "INSERT INTO T_BD_CURRENCY_L VALUES (1, 'CNY', 2052)");
+            return ctx;
+        }
+
+        static void DropPriceTables(Context ctx)
+        {
+            foreach (string table in PriceTables)
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table);
+            }
+        }
+
+        static void NewSellPriceOnlyForPermittedLists()
+        {
+            var ctx = PriceListsOfTwoOrganisations();
+            try
+            {
+                var own = new MobileService().NewSellPrice(ctx, 1, new Kingdee.BOS.JSON.JSONArray(), 1, -1);
+                Assert.Equal(1, own["Result"]);
+                Assert.Single((Kingdee.BOS.JSON.JSONArray)own["Data"]);
+
+                var other = new MobileService().NewSellPrice(ctx, 2, new Kingdee.BOS.JSON.JSONArray(), 1, -1);
+                Assert.Equal(2, other["Result"]);
+                Assert.Empty((Kingdee.BOS.JSON.JSONArray)other["Data"]);
+            }
+            finally
+            {
+                DropPriceTables(ctx);
+            }
+        }
+
+        static void SellPriceDetailOnlyForPermittedLists()
+        {
+            var ctx = PriceListsOfTwoOrganisations();
+            try
+            {
+                var own = new MobileService().SellPriceDetail(ctx, 1, "M1", 1, -1);
+                Assert.Equal(1, own["Result"]);
+                Assert.Single((Kingdee.BOS.JSON.JSONArray)own["Data"]);
+
+                var other = new MobileService().SellPriceDetail(ctx, 2, "M1", 1, -1);
+                Assert.Equal(2, other["Result"]);
+                Assert.Empty((Kingdee.BOS.JSON.JSONArray)other["Data"]);
+            }
+            finally
+            {
+                DropPriceTables(ctx);
+            }
+        }
     }
 }
