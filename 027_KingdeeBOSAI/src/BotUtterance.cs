@@ -98,9 +98,9 @@ namespace Kingdee.BOS.AI
                     }
                     else
                     {
-                        // Falls back to the first merged slot whose original word contains
-                        // "keyword"; that whole word becomes the keyword.
-                        var t = result.Schema.BotMergedSlots.Where(slot => slot.OriginalWord.IndexOf("keyword") > -1).FirstOrDefault();
+                        // Falls back to the first merged slot whose type contains "keyword"; its
+                        // original word becomes the keyword.
+                        var t = result.Schema.BotMergedSlots.Where(slot => slot.SlotType.IndexOf("keyword") > -1).FirstOrDefault();
                         if (t != null)
                         {
                             keyword = t.OriginalWord;

@@ -6,8 +6,11 @@ using System.Text;
 using System.Threading;
 using Kingdee.BOS;
 using Kingdee.BOS.AI;
+using Kingdee.BOS.AI.Entity.BaiduUnit;
 using Kingdee.BOS.BusinessEntity;
 using Kingdee.BOS.Core.Robot;
+using Kingdee.BOS.JSON;
+using Kingdee.BOS.Orm.DataEntity;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -37,6 +40,39 @@ namespace Enterprise.Tests
 
             Assert.False(result.Successful);
             Assert.Equal("系统出现问题，Unit场景中配置的关键字和系统不一致请核实。", result.Message);
+        }
+
+        [Fact]
+        public void WithoutMainExeTheKeywordIsTheWordOfTheKeywordSlot()
+        {
+            // The scene's keyword slot (type user_keyword) holds the command; another slot holds a plain input.
+            var bot = new KeywordProbe("{\"error_code\":0,\"result\":{\"session_id\":\"s-27\",\"action_list\":[{\"action_id\":\"a1\",\"action_type\":{\"act_type\":\"satisfy\"}}],"
+                + "\"schema\":{\"bot_merged_slots\":[{\"type\":\"user_date\",\"original_word\":\"今天\"},{\"type\":\"user_keyword\",\"original_word\":\"库存查询\"}]}}}");
+
+            var result = bot.DoUnit("今天库存查询", "s-27");
+
+            Assert.Equal("库存查询", bot.Asked);
+            Assert.Equal("no such keyword", result.Message);
+        }
+
+        // The understanding result is given; the keyword lookup only records what it is asked.
+        private sealed class KeywordProbe : BaiduBotUtterance
+        {
+            private readonly string answer;
+            public string Asked;
+
+            public KeywordProbe(string answer) : base(new Context()) { this.answer = answer; }
+
+            protected override BaiduUtteranceResult GetUtteranceResult(string sContent, string sSessionId)
+            {
+                return new BaiduUtteranceResult(JSONObject.Parse(answer));
+            }
+
+            protected override ResultInfo<DynamicObject> QueryKeyWordByText(string sKeyWord)
+            {
+                Asked = sKeyWord;
+                return new ResultInfo<DynamicObject> { Message = "no such keyword" };
+            }
         }
 
         // The AI service (an outside server) is played on loopback: it hands out a token, then
