@@ -207,8 +207,9 @@ namespace IxbeNo.MFG.App
             // Rows are filtered by form id, operation number, type 6 and a started flag. Single
             // quotes are doubled above because the condition is built as SQL text.
             var listNetworkCtrlObjects = AppServiceContext.NetworkCtrlService.GetNetCtrlList(ctx, strWhere);
-            // If no matching control record exists, netItem is null and the loop below fails on
-            // NetCtrlName once there is at least one bill.
+            // If no matching control record exists, netItem is null: the bills still go to the
+            // service without a control record (as the plan order split does) and with no
+            // operation name.
             var netItem = listNetworkCtrlObjects.FirstOrDefault();
             //构建运行参数
             List<NetWorkRunTimeParam> lstNetWorkRunTimeParams = new List<NetWorkRunTimeParam>();
@@ -229,7 +230,7 @@ namespace IxbeNo.MFG.App
                 // StopNetworkCtrl match results back by this string.
                 r.InterID = item["Id"].ToString();
                 r.OperationDesc = targertFormMeta.Name.ToString(ctx.CurrentThread.CurrentCulture) + tsx + "-" + desction;
-                r.OperationName = netItem.NetCtrlName;
+                r.OperationName = netItem == null ? null : netItem.NetCtrlName;
                 lstNetWorkRunTimeParams.Add(r);
             }
             //2) 开始网控

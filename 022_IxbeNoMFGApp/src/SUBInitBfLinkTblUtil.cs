@@ -26,7 +26,7 @@ namespace IxbeNo.MFG.App
         /// <param name="tmpBfLinkTbl">倒冲中间表表名</param>
         /// <param name="filterParam">过滤参数</param>
         /// <param name="targetTable">目标表名</param>
-        public static void CreateBfLinkTbl(Context ctx, string tmpBfLinkTbl, SUBBackFlushSearchParam filterParam, string targetTable)
+        public static void CreateBfLinkTbl(Context ctx, ref string tmpBfLinkTbl, SUBBackFlushSearchParam filterParam, string targetTable)
         {
             #region 获取待倒冲的入库单明细
             StringBuilder sbFilter = new StringBuilder();
@@ -64,11 +64,11 @@ namespace IxbeNo.MFG.App
             // joins requisition lines to targets through FPURORDERENTRYID = FPOORDERENTRYID.
             if (purDataRelate == 1)
             {
-                CreateBfLinkTbl(ctx, tmpBfLinkTbl, formBillEntryIds, targetTable);
+                CreateBfLinkTbl(ctx, ref tmpBfLinkTbl, formBillEntryIds, targetTable);
             }
             else
             {
-                CreateSubIdsTbl(ctx, tmpBfLinkTbl, formBillEntryIds, targetTable);
+                CreateSubIdsTbl(ctx, ref tmpBfLinkTbl, formBillEntryIds, targetTable);
             }
         }
 
@@ -79,7 +79,7 @@ namespace IxbeNo.MFG.App
         /// <param name="tmpBfLinkTbl">倒冲中间表表名</param>
         /// <param name="mrbIds">采购入库单Id文本</param>
         /// <param name="mrbEntryIds">采购入库单明细主子集Id文本</param>
-        public static void CreateBfLinkTblFromBackstage(Context ctx, string tmpBfLinkTbl, List<string> mrbIds, List<string> mrbEntryIds)
+        public static void CreateBfLinkTblFromBackstage(Context ctx, ref string tmpBfLinkTbl, List<string> mrbIds, List<string> mrbEntryIds)
         {
             #region 获取待倒冲的入库单明细
 
@@ -111,11 +111,11 @@ namespace IxbeNo.MFG.App
                                 GetSystemProfile<int>(ctx,ctx.CurrentOrganizationInfo.ID, "MFG_SubContractParameter", "PurDataRelate",1);
             if (purDataRelate == 1)
             {
-                CreateBfLinkTbl(ctx, tmpBfLinkTbl, mrbEntryIds, "T_PUR_MRBENTRY");
+                CreateBfLinkTbl(ctx, ref tmpBfLinkTbl, mrbEntryIds, "T_PUR_MRBENTRY");
             }
             else
             {
-                CreateSubIdsTbl(ctx, tmpBfLinkTbl, mrbEntryIds, "T_PUR_MRBENTRY");
+                CreateSubIdsTbl(ctx, ref tmpBfLinkTbl, mrbEntryIds, "T_PUR_MRBENTRY");
             }
         }
 
@@ -228,7 +228,7 @@ namespace IxbeNo.MFG.App
         /// <param name="tmpBfLinkTbl">倒冲中间表表名</param>
         /// <param name="mrbEntryIds">待倒冲的入库单明细内码</param>
         /// <param name="targetTable">目标表名</param>
-        private static void CreateBfLinkTbl(Context ctx, string tmpBfLinkTbl, List<string> mrbEntryIds, string targetTable)
+        private static void CreateBfLinkTbl(Context ctx, ref string tmpBfLinkTbl, List<string> mrbEntryIds, string targetTable)
         {
             #region 检查传入参数是否合法，并初始化一些变量
             //检查传入参数是否合法
@@ -318,7 +318,7 @@ namespace IxbeNo.MFG.App
         /// <param name="tmpBfLinkTbl">倒冲中间表表名</param>
         /// <param name="mrbEntryIds">待倒冲的入库单明细内码</param>
         /// <param name="targetTable">目标表名</param>
-        private static void CreateSubIdsTbl(Context ctx, string tmpBfLinkTbl, List<string> mrbEntryIds, string targetTable)
+        private static void CreateSubIdsTbl(Context ctx, ref string tmpBfLinkTbl, List<string> mrbEntryIds, string targetTable)
         {
             #region 检查传入参数是否合法，并初始化一些变量
             //检查传入参数是否合法

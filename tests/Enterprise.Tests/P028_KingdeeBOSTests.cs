@@ -76,6 +76,26 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void AServerAddedAgainForAnInterfaceReplacesTheEarlierOne()
+        {
+            // Own domain: the container's first use touches System.Web, after which Mono's configuration no longer reads App.config.
+            FreshDomain.Run(AddTwice);
+        }
+
+        private static void AddTwice()
+        {
+            var container = new ServicesContainer();
+            container.Add("P028.IAnyService", typeof(P028FirstServer).FullName + "," + typeof(P028FirstServer).Assembly.GetName().Name);
+            container.Add("P028.IAnyService", typeof(P028SecondServer).FullName + "," + typeof(P028SecondServer).Assembly.GetName().Name);
+
+            Assert.IsType<P028SecondServer>(container.GetService<object>("P028.IAnyService", null));
+        }
+
+        public class P028FirstServer { }
+
+        public class P028SecondServer { }
+
+        [Fact]
         public void ConfigurationReadsAppSettingsAndPackageSectionOfTheConfigFile()
         {
             FreshDomain.Run(ReadConfiguration);
