@@ -70,5 +70,24 @@ namespace Enterprise.Tests
             Assert.True(IxbeNo.Core.MFG.Utils.MFGBillUtil.IsOverlapPeriod(
                 new DateTime(2024, 3, 1, 22, 30, 0), new DateTime(2024, 3, 1, 23, 30, 0), start, end));
         }
+
+        [Fact]
+        public void TheOrderBatchEditStartsNetworkControlWhenNoControlRecordIsConfigured()
+        {
+            // Own domain: the service table is changed for the test (the store of P022 has no control records).
+            FreshDomain.Run(StartWithoutControlRecord);
+        }
+
+        static void StartWithoutControlRecord()
+        {
+            Kingdee.BOS.Contracts.ServiceFactory._mapServer.Add(typeof(Kingdee.BOS.Contracts.INetworkCtrlService).AssemblyQualifiedName, typeof(NetworkCtrlStore).FullName + "," + typeof(NetworkCtrlStore).Assembly.GetName().Name);
+            var info = new Kingdee.BOS.Core.Metadata.BusinessInfo();
+            info.Add(new Kingdee.BOS.Core.Metadata.FormElement.Form(Kingdee.BOS.Core.Metadata.Appearance.FORM_KEY) { Id = "PRD_MO", Name = new LocaleValue("生产订单", 2052), ElementType = 100 });
+
+            var results = IxbeNo.Core.MFG.Utils.MFGCommonUtil.StartNetworkCtrl(new Context(), new Kingdee.BOS.Core.Metadata.FormMetadata(info, new List<Kingdee.BOS.Core.Metadata.ControlElement.LayoutInfo>()),
+                new Dictionary<object, string> { { 1001L, "MO0001" } }, "Edit", "批改");
+
+            Assert.Equal("1001", Assert.Single(results).InterID);
+        }
     }
 }

@@ -548,8 +548,8 @@ namespace IxbeNo.Core.MFG.Utils
             // The operation number is quote-escaped because it goes into the SQL text. The filter
             // is the same type-6, started filter, keyed by operation number.
             string strWhere = string.Format(" FMetaObjectID = '{0}' and FNumber = '{1}'  and ftype={2}  and FStart = '1'  ", targertFormMeta.BusinessInfo.GetForm().Id, (OperationNumber ?? string.Empty).Replace("'", "''"), 6);
-            // If no control object is configured for this operation, netCtrlObject is null and
-            // reading NetCtrlName below throws.
+            // If no control object is configured for this operation, netCtrlObject is null: the
+            // bills still go to the service without a control object and with no operation name.
             NetworkCtrlObject netCtrlObject = NetworkCtrlServiceHelper.GetNetCtrlList(ctx, strWhere).FirstOrDefault();
             //同时影响分析的参数
             foreach (var dicBillDataItem in dicBillData)
@@ -564,7 +564,7 @@ namespace IxbeNo.Core.MFG.Utils
                 paramItem.InterID = dicBillDataItem.Key.ToString();
 
                 paramItem.OperationDesc = string.Format("{0}{1}-{2}", targertFormMeta.Name.ToString(ctx.CurrentThread.CurrentCulture), strProp, desction);
-                paramItem.OperationName = netCtrlObject.NetCtrlName;
+                paramItem.OperationName = netCtrlObject == null ? null : netCtrlObject.NetCtrlName;
                 lstWorkRunTimeParam.Add(paramItem);
             }
 
