@@ -30,7 +30,7 @@ namespace Enterprise.Tests
         }
         class Link : ITransition
         {
-            public Rule Rule => null; public List<Kingdee.BOS.Condition.CustomizeConditionRow> CustomizeConditionRows => null;
+            public Rule Rule { get; set; } public List<Kingdee.BOS.Condition.CustomizeConditionRow> CustomizeConditionRows { get; set; }
             public int Origination { get; set; } public int Destination { get; set; }
             public int GetLineId() => Origination * 100 + Destination;
         }
@@ -162,6 +162,27 @@ namespace Enterprise.Tests
             Assert.Equal(MapResult.Completed, instance.Result);
             Assert.Null(instance.FailureItem);
             Assert.Equal("0 1 1 2", string.Join(" ", log));
+        }
+
+        [Fact]
+        public void ALinksConditionRowsAreAndedWithItsRuleOnEachRunWithoutChangingTheRule()
+        {
+            var log = new List<string>();
+            Map map = NewMap(0, new[] { 0, 1 }, (0, 1));
+            foreach (var s in map.MapStates) s.ActionEvents.Add(new Act(log, null));
+            var link = (Link)map.Transitions[0];
+            link.Rule = new Kingdee.BOS.Scripting.BOSExpression("True");
+            link.CustomizeConditionRows = new List<Kingdee.BOS.Condition.CustomizeConditionRow> { new Kingdee.BOS.Condition.CustomizeConditionRow { ConditionResult = true } };
+            var transitor = new MapTransitor(new Session(map));
+
+            for (int run = 0; run < 2; run++)
+            {
+                IMapInstance instance = InstanceCreator.CreateMapInstance(map);
+                transitor.Transit(instance);
+                Assert.Equal(MapResult.Completed, instance.Result);
+            }
+            Assert.Equal("0 1 0 1", string.Join(" ", log));
+            Assert.Equal("True", link.Rule.ExpressionText);
         }
     }
 }

@@ -192,9 +192,9 @@ namespace Kingdee.BOS.Workflow.Kernel.Runtime
         }
 
         /// <summary>
-        /// A null rule counts as true. Customized rows are ANDed with the rule's text, and the
-        /// combined text is written back into the passed expression object. For example, "A" and
-        /// rows "B" become " ( A ) And ( B ) ".
+        /// A null rule counts as true. Customized rows are ANDed with the rule's text in a new
+        /// expression; the link's own rule is left as it is. For example, "A" and rows "B" become
+        /// " ( A ) And ( B ) ".
         /// </summary>
         private bool EvaluateToBool(Scripting.Expression rule, List<CustomizeConditionRow> customizeConditionRows = null)
         {
@@ -214,7 +214,7 @@ namespace Kingdee.BOS.Workflow.Kernel.Runtime
                         }
                         else
                         {
-                            rule.ExpressionText = string.IsNullOrWhiteSpace(rule.ExpressionText) ? parseExp : string.Format(" ( {0} ) And ( {1} ) ", rule.ExpressionText, parseExp);
+                            rule = new Scripting.BOSExpression(string.IsNullOrWhiteSpace(rule.ExpressionText) ? parseExp : string.Format(" ( {0} ) And ( {1} ) ", rule.ExpressionText, parseExp), rule.CodeKind);
                         }
                     }
                 }
