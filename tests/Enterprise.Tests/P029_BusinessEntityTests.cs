@@ -1,11 +1,25 @@
 using System.Linq;
 using Kingdee.BOS.BusinessEntity.BillTrack;
+using Kingdee.BOS.BusinessEntity.MainConsole;
 using Xunit;
 
 namespace Enterprise.Tests
 {
     public class P029_BusinessEntityTests
     {
+        [Fact]
+        public void TheChildStatusCheckOfChosenMenusLooksAtThoseMenusAlone()
+        {
+            var menus = new MenuSettingStatusContainer();
+            foreach (var (id, status) in new[] { ("A", MenuSettingStatus.ValidStatus), ("B", MenuSettingStatus.InvaliStatus) })
+            {
+                menus.Add(new MenuSettingStatusInfo { Id = id, ParentId = "P", MenuLevelType = MenuLevelType.MenuLevel1, SettingStatus = status });
+            }
+
+            Assert.True(menus.ChildMenuSettingIsStatus(MenuLevelType.MenuLevel1, "P", new System.Collections.Generic.List<string> { "A" }, MenuSettingStatus.ValidStatus));
+            Assert.False(menus.ChildMenuSettingIsStatus(MenuLevelType.MenuLevel1, "P", MenuSettingStatus.ValidStatus));
+        }
+
         [Fact]
         public void BillTrackSkipsLinksWhoseSourceOrTargetIsNotSet()
         {

@@ -4,8 +4,8 @@ namespace Kingdee.BOS.BusinessEntity.CloudHealthCenter
     {
         /// <summary>
         /// Flag test: it is true when every flag of the second value is set in the first. For
-        /// example, with A=1, B=2 and C=4, the call (A|B).Equals(B) is true. As an extension it is
-        /// only reached with instance-call syntax.
+        /// example, with A=1, B=2 and C=4, HealthCenterUtils.Equals(A|B, B) is true. It must be called
+        /// this way: with instance-call syntax, (A|B).Equals(B), C# picks Enum.Equals(object).
         /// </summary>
         public static bool Equals(this HostNodeType hostNodeType1,HostNodeType hostNodeType2)
         {

@@ -135,8 +135,7 @@ namespace Kingdee.BOS.BusinessEntity.MainConsole
         /// <returns></returns>
         public bool ChildMenuSettingIsStatus(MenuLevelType menuLevelType, string parentId, List<string> menuIds, MenuSettingStatus menuSettingStatus)
         {
-            // menuIds is not passed on, so this call behaves the same as the overload without it.
-            return this.MenuSettingStatusLevelCollection.ChildIsMenuSettingStatus(menuLevelType, parentId, menuSettingStatus);
+            return this.MenuSettingStatusLevelCollection.ChildMenuSettingIsStatus(menuLevelType, parentId, menuIds, menuSettingStatus);
         }
     }
 
