@@ -91,10 +91,10 @@ namespace Kingdee.BOS.WinForm
             if(prgInfo!=null)
             {
                 label1.Text = prgInfo.Message;
-                progressBar1.Value = prgInfo.Progress;
-                // ProgressBar throws if Value is outside Minimum..Maximum, so the saved Progress
-                // must fit the default Maximum of 100 before the new Maximum is applied.
+                // ProgressBar throws if Value is outside Minimum..Maximum, so the new Maximum is
+                // applied before the saved Progress.
                 progressBar1.Maximum = prgInfo.MaxPrg;                
+                progressBar1.Value = prgInfo.Progress;
                 return;
             }
             t.Interval = 100;//设置间隔时间为100毫秒（0.1秒）

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Kingdee.BOS;
 using Kingdee.BOS.JSON;
+using Kingdee.BOS.WinForm;
 using Kingdee.BOS.WinForm.Ctrl;
 using Xunit;
 
@@ -46,6 +47,9 @@ namespace Enterprise.Tests
             Assert.IsType<KDOtherCtl>(other);
             Assert.Equal("FX", other.Name);
             Assert.Equal(new Rectangle(1, 2, 30, 40), other.Bounds);
+
+            // A label or link button without a text key is built with an empty caption.
+            Assert.Equal("", Build("{\"xtype\":\"kdlinkbutton\",\"id\":\"L1\"}").Text);
         }
 
         [Fact]
@@ -80,6 +84,17 @@ namespace Enterprise.Tests
             // A text value while the default locale is not among the languages is no crash.
             KDMultiLangBox box = new KDMultiLangBox(new List<LanguageInfo> { new LanguageInfo(1033, "en") }, 2052);
             box.EditValue = "x";
+        }
+
+        [Fact]
+        public void ProgressDialogOpensWithProgressAboveHundred()
+        {
+            using (Form owner = new Form())
+            {
+                bool ran = false;
+                KDWaitForm.ShowProgressForm(owner, new ProgressInfor { Progress = 150, MaxPrg = 200 }, () => ran = true);
+                Assert.True(ran);
+            }
         }
     }
 }

@@ -14,9 +14,7 @@ namespace Kingdee.BOS.WinForm.Ctrl
         /// </summary>
         public virtual void LoadSubConfig(JSONObject config)
         {
-            // A config without a "text" key makes this line throw, since the indexer result is
-            // used without a check.
-            Text = config["text"].ToString();
+            Text = config.GetString("text");
         }
 
         /// <summary>
