@@ -148,13 +148,13 @@ namespace Kingdee.BOS.Package.ProductModel
                   new ResourceItem(ResourceType.PDB,
                       Path.Combine(OutputPath, string.Format("{0}.{1}", Path.GetFileNameWithoutExtension(OutputAssemblyFile), "PDB")));
 
-                // A null XmlDocFile means the default name ("Foo.dll" gives "Foo.xml"). An empty
-                // or blank value adds no XML item. Any other value is used as given.
-                if (XmlDocFile == null || !string.IsNullOrWhiteSpace(XmlDocFile))
+                // A null, empty or blank XmlDocFile means the default name ("Foo.dll" gives
+                // "Foo.xml"). "none" adds no XML item. Any other value is used as given.
+                if (XmlDocFile != "none")
                 {
                     yield return
                         new ResourceItem(ResourceType.XmlHelpDoc,
-                            Path.Combine(OutputPath, XmlDocFile ?? (Path.GetFileNameWithoutExtension(OutputAssemblyFile) + ".xml")));
+                            Path.Combine(OutputPath, string.IsNullOrWhiteSpace(XmlDocFile) ? Path.GetFileNameWithoutExtension(OutputAssemblyFile) + ".xml" : XmlDocFile));
                 }
                 // Extra outputs are yielded as configured, without OutputPath prefixed.
                 foreach (var item in OtherOutputResources)

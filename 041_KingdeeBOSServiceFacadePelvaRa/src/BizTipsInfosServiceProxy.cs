@@ -23,15 +23,15 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa
         /// <summary>
         /// Results are keyed by string, with one tip set per key.
         /// </summary>
-        public IDictionary<string, BizTipsInfo.IBizTipsInfos> GetBizTipsInfos(BizTipsInfo.KDBizTipsQueryParameter param)
+        public IDictionary<string, BizTipsInfo.IBizTipsInfos> GetBizTipsInfos(string bizHost, BizTipsInfo.KDBizTipsQueryParameter param)
         {
-            return ExecuteService<IDictionary<string, BizTipsInfo.IBizTipsInfos>>("GetBizTipsInfos", param);
+            return ExecuteService<IDictionary<string, BizTipsInfo.IBizTipsInfos>>("GetBizTipsInfos", bizHost, param);
         }
         /// <summary>
         /// Returns a per-key success flag instead of a single bool.
         /// </summary>
-        public Dictionary<string, bool> SaveBizTipsInfos(List<BizTipsInfo.IBizTipsInfos> tips) {
-            return ExecuteService<Dictionary<string, bool>>("SaveBizTipsInfos", tips);
+        public Dictionary<string, bool> SaveBizTipsInfos(string bizHost, List<BizTipsInfo.IBizTipsInfos> tips) {
+            return ExecuteService<Dictionary<string, bool>>("SaveBizTipsInfos", bizHost, tips);
         }
     }
 }

@@ -45,5 +45,14 @@ namespace Enterprise.Tests
             }
             finally { Directory.Delete(dir, true); }
         }
+
+        [Fact]
+        public void AnXmlDocFileOfNoneLeavesTheXmlDocOutAndAnEmptyOneGivesTheDefaultName()
+        {
+            var project = new DotNetProjectComponent { OutputAssemblyFile = "Foo.dll", XmlDocFile = "none" };
+            Assert.DoesNotContain(project.GetAllResourceItems(), i => i.ResourceType == ResourceType.XmlHelpDoc);
+            project.XmlDocFile = "";
+            Assert.Contains(project.GetAllResourceItems(), i => i.ResourceType == ResourceType.XmlHelpDoc && i.FilePath == "Foo.xml");
+        }
     }
 }

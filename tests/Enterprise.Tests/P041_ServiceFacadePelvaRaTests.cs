@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading;
 using Kingdee.BOS.Core.NotePrint;
 using Kingdee.BOS.ServiceFacade.PelvaRa;
+using Kingdee.BOS.ServiceFacade.PelvaRa.Metadata;
 using Kingdee.BOS.ServiceFacade.PelvaRa.Print;
 using Kingdee.BOS.ServiceFacade.PelvaRa.Remote;
 using Kingdee.BOS.ServiceFacade.PelvaRa.Report;
@@ -92,6 +93,22 @@ namespace Enterprise.Tests
             for (int i = 0; i < 3 && answers.TryTake(out string a, 10000); i++) got.Add(a);
             got.Sort();
             Assert.Equal(new[] { "group True", "mc True", "model" }, got);
+        }
+
+        [Fact]
+        public void TheTemplateFlagAndTheBizHostReachTheServerInItsArgumentOrder()
+        {
+            var seen = new BlockingCollection<string>();
+            string url = Listen(seen);
+
+            Assert.ThrowsAny<System.Exception>(() => new MetadataServiceProxy { HostURL = url, Compressed = false }.GetObjectTypeTemplate());
+            Assert.True(seen.TryTake(out string request, 10000));
+            Assert.Contains("ap2=true", request);
+
+            var query = new Kingdee.BOS.BizTipsInfo.KDBizTipsQueryParameter();
+            Assert.ThrowsAny<System.Exception>(() => new BizTipsInfosServiceProxy { HostURL = url, Compressed = false }.GetBizTipsInfos("erp1", query));
+            Assert.True(seen.TryTake(out request, 10000));
+            Assert.Contains("ap0=%22erp1%22", request);
         }
     }
 }

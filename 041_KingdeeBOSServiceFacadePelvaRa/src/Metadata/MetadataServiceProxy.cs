@@ -199,8 +199,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa.Metadata
             });
         }
         /// <summary>
-        /// Passing null for both filters with onlyTempalte true gives the template object types. In
-        /// the V9 branch, however, the onlyTempalte flag is never sent.
+        /// Passing null for both filters with onlyTempalte true gives the template object types.
         /// </summary>
         public ObjectType[] GetObjectTypeTemplate()
         {
@@ -221,7 +220,7 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa.Metadata
 
         /// <summary>
         /// In the V9 branch, both lists are sent as JSON strings and a null list is serialized as
-        /// JSON null. The onlyTempalte argument is not passed to either operation.
+        /// JSON null. The onlyTempalte flag follows them as a plain bool.
         /// </summary>
         public ObjectType[] GetObjectTypes(List<string> subsystemIDs, List<int> modelTypes, bool onlyTempalte)
         {
@@ -230,11 +229,11 @@ namespace Kingdee.BOS.ServiceFacade.PelvaRa.Metadata
                 var subSystemIDJson = KDJsonConverterHelper.Serialize(subsystemIDs, null);
                 var modelTypesJson = KDJsonConverterHelper.Serialize(modelTypes, null);
                 var arrNew = this.ExecuteService<DynamicObject[]>("GetObjectTypesV9",
-                    new object[] { subSystemIDJson, modelTypesJson });
+                    new object[] { subSystemIDJson, modelTypesJson, onlyTempalte });
                 var objectsNew = arrNew.Select(p => (ObjectType)p);
                 return objectsNew.ToArray();
             }
-            var arr = this.ExecuteService<DynamicObject[]>("GetObjectTypes", new object[]{subsystemIDs, modelTypes
+            var arr = this.ExecuteService<DynamicObject[]>("GetObjectTypes", new object[]{subsystemIDs, modelTypes, onlyTempalte
             });
             var objects = arr.Select(p => (ObjectType)p);
             return objects.ToArray();
