@@ -1029,7 +1029,6 @@ namespace Kingdee.BOS.DeployService
                         {
                             log = string.Format("The higher version {0} has been applied for package {1}({2}-{3}), don't  need to apply again", vpMf, ipi.PkgId, ipi.PkgName, verMf);
                             ret.AddError(log, milestone: ApplyPkgMileStone.VaildateSubPackage.SmCode());
-                            arg.NeedStartPkgs.Add(ipi);
                         }
                         else
                         {

@@ -20,7 +20,7 @@ namespace Kingdee.BOS.Install.Core
         /// <summary>
         /// 线程等待事件
         /// </summary>
-        private static AutoResetEvent autoConnectEvent = new AutoResetEvent(false);
+        private AutoResetEvent autoConnectEvent = new AutoResetEvent(false);
 
         /// <summary>
         /// 客户端Socket

@@ -1,9 +1,15 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
+using Kingdee.BOS.DataCenterInfo;
+using Kingdee.BOS.DeployService;
+using Kingdee.BOS.Install.Core;
+using Kingdee.BOS.Package.ProductModel;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -47,6 +53,22 @@ namespace Enterprise.Tests
                     DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table);
                 }
             }
+        }
+
+        [Fact]
+        public void AReplaceablePackageIsStartedOnlyOverAnOlderStartedVersion()
+        {
+            var dc = (Kingdee.BOS.DeployService.DataCenterInfo)FormatterServices.GetUninitializedObject(typeof(Kingdee.BOS.DeployService.DataCenterInfo));
+            dc.DataCenter = new PostgreSQLDataCenterInfo { DataCenterType = DataCenterType.Biz };
+            var arg = new StartArg { Result = new StartResult() };
+            Func<string, Manifest> pkg = id => new Manifest { PackageId = id, PackageName = id, Version = "2.0.0.0", IsReplace = true, packageType = typeof(AssemblyModel).FullName };
+            var started = new Dictionary<string, Version> { { "older", new Version(1, 0, 0, 0) }, { "newer", new Version(3, 0, 0, 0) } };
+
+            typeof(DeployerService).Assembly.GetType("Kingdee.BOS.DeployService.PackageDeployer")
+                .GetMethod("GetToBeStartPkg", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new object[] { new Context(), arg, new List<Manifest> { pkg("older"), pkg("newer") }, started, false, false, dc, false, null });
+
+            Assert.Equal(new[] { "older" }, arg.NeedStartPkgs.Select(p => p.PkgId));
         }
 
         static List<string> Tables(Context ctx)

@@ -111,6 +111,9 @@ namespace Enterprise.Tests
                 Assert.True(replies.TryTake(out reply, 10000));
                 Assert.Equal("echo:pong", reply);
                 second.Disconnect();
+                // Disposing one client leaves the next one able to connect.
+                second.Dispose();
+                Client(port, replies.Add).Disconnect();
 
                 // Protocol 2 carries a signature that must verify against the cloud key; a forged one closes the connection.
                 byte[] body = Encoding.UTF8.GetBytes("install");
@@ -156,6 +159,25 @@ namespace Enterprise.Tests
             {
                 server.Stop();
             }
+        }
+
+        public class Part
+        {
+            public string Name { get; set; }
+            public int Qty { get; set; }
+            public List<Part> Items { get; set; }
+        }
+
+        [Fact]
+        public void TheWebApiConverterWritesObjectsAndListsThatItReadsBack()
+        {
+            var part = new Part { Name = "bolt", Qty = 3, Items = new List<Part> { new Part { Name = "nut", Qty = 2 } } };
+            string json = Kingdee.BOS.Install.Core.WebApi.JsonConvert.SerializeObject(part);
+            Part back = Kingdee.BOS.Install.Core.WebApi.JsonConvert.DeserializeObject<Part>(json, typeof(Part));
+            Assert.Equal(("bolt", 3, "nut", 2), (back.Name, back.Qty, back.Items[0].Name, back.Items[0].Qty));
+            Assert.Equal("[1,2]", Kingdee.BOS.Install.Core.WebApi.JsonConvert.SerializeObject(new List<int> { 1, 2 }));
+            Assert.Equal("[1,2]", Kingdee.BOS.Install.Core.WebApi.JsonConvert.SerializeObject(new[] { 1, 2 }));
+            Assert.Equal("bolt", Kingdee.BOS.Install.Core.WebApi.JsonConvert.SerializeObject("bolt"));
         }
 
         [Fact]

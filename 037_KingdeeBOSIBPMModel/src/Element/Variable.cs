@@ -23,7 +23,7 @@ namespace Kingdee.BOS.IBPM.Model.Element
         public string Name { get; set; }
 
         [SimpleProperty]
-        private LocaleValue DisplayName { get; set; }
+        public LocaleValue DisplayName { get; set; }
 
         /// <summary>
         /// 描述信息

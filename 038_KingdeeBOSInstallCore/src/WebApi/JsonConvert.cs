@@ -32,12 +32,12 @@ namespace Kingdee.BOS.Install.Core.WebApi
                 return new Newtonsoft.Json.Linq.JValue(obj).ToString();
             }
             // Only List<T> is recognised, by its type name. Each element is written as a single
-            // JValue.
+            // value.
             if (obj.GetType().Name == "List`1")
             {
                 var sb = new StringBuilder("[");
 
-                foreach (var child in obj as IEnumerable<object>)
+                foreach (var child in obj as IEnumerable)
                 {
                     // Length > 1 means an item follows "[", so commas go only between items:
                     // [1,2].
@@ -46,14 +46,15 @@ namespace Kingdee.BOS.Install.Core.WebApi
                         sb.Append(",");
                     }
 
-                    sb.Append(new Newtonsoft.Json.Linq.JValue(child).ToString());
+                    sb.Append(SerializeObject(child));
                 }
 
                 sb.Append("]");
 
                 return sb.ToString();
             }
-            return new Newtonsoft.Json.Linq.JValue(obj).ToString();
+            // Plain values are written as the text DeserializeObject reads back; objects and arrays as JSON.
+            return obj is IConvertible ? new Newtonsoft.Json.Linq.JValue(obj).ToString() : Newtonsoft.Json.JsonConvert.SerializeObject(obj);
         }
 
         public static object DeserializeObject(string json, Type type)
@@ -143,14 +144,14 @@ namespace Kingdee.BOS.Install.Core.WebApi
 
                         // Skips the two quotes, the name and the colon. For "Items":[ at index 0,
                         // start is 8, the '['. The value must start right after the colon with {
-                        // or [.
+                        // or [; any other value, such as null, leaves the property unchanged.
                         int start = index + 3 + p.Name.Length;
 
                         string leftChar = json.Substring(start, 1);
                         string rightChar = ConvertRightChar(leftChar);
                         int end = GetEndChar(leftChar, rightChar, json, start);
                         // The slice keeps both the opening and the closing bracket.
-                        string val = json.Substring(start, end + 1 - start);
+                        string val = rightChar == null ? null : json.Substring(start, end + 1 - start);
                         if (!string.IsNullOrWhiteSpace(val))
                         {
                             if (leftChar == "{")
