@@ -605,5 +605,42 @@ namespace Enterprise.Tests
                 Assert.Contains((singleOrg ? "AND" : "WHERE") + " (t0.FBILLNO = '7' )", sql);
             }
         }
+
+        [Fact]
+        public void ANewOperationsReloadKeysCanBeAddedTo()
+        {
+            FormOperation operation = new FormOperation();
+            operation.ReLoadKeys.Add("FID");
+            Assert.Equal("[\"FID\"]", operation.LoadKeys);
+        }
+
+        [Fact]
+        public void ExpressionFieldsWhoseNamesStartAlikeAreEachReplacedByTheirOwnColumn()
+        {
+            BusinessInfo info = Bill();
+            info.Add(new DecimalField { Key = "FQtyBase", FieldName = "FQTYBASE", PropertyName = "QtyBase", EntityKey = "FBillHead" });
+            Assert.Equal("t0.FQTY + t0.FQTYBASE", new SelectorExprItemInfo("FQty + FQtyBase").GetSelectString(info.GetQueryInfo()));
+        }
+
+        [Fact]
+        public void ListSelectsAColumnOnceWhenACombinedFieldAlsoUsesIt()
+        {
+            foreach (int kind in new[] { 0, 1, 2 })
+            {
+                Kingdee.BOS.Core.Metadata.QueryElement.QueryInfo query = Bill().GetQueryInfo();
+                var combined = new Kingdee.BOS.Core.Metadata.QueryElement.SelectCombinedField { Key = "FCombo", FieldName = "FCOMBO", FullFieldName = "t0.FBILLNO", PropertyType = typeof(string), EntityTable = query.GetSelectField("FBillNo").EntityTable };
+                combined.FieldKeyList.Add("FBillNo");
+                query.AddSelectedField(combined);
+                SqlBuilderParameter parameter = new SqlBuilderParameter { SelectedFieldKeys = new List<string> { "FBillNo", "FCombo" } };
+                IListSqlBuilder builder = kind == 0 ? new ListSqlBuilderDT(new Context(), query, parameter, "TMP0123456789ABCDEF")
+                    : kind == 1 ? new Kingdee.BOS.Core.Objects.SqlBuilder.ListSqlBuilderForTempTable(new Context(), query, parameter, "TMP0123456789ABCDEF")
+                    : (IListSqlBuilder)new ListSqlBuilderDirectSQL(new Context(), query, parameter);
+                string tableName = "";
+
+                builder.BuildSqlForList(ref tableName);
+
+                Assert.Equal("FBILLNO,FCOMBO", ((DynamicSqlBuilder)builder).SQLFields);
+            }
+        }
     }
 }

@@ -161,18 +161,18 @@ namespace Kingdee.BOS.Core.Metadata
             SelectField field;
             foreach (KeyValuePair<string, SelectorItemInfo> kv in this.SqlFieldVariable)
             {
+                // The name is matched as literal text and only where it is not part of a longer name.
+                string pattern = @"(?<![\w.])" + Regex.Escape(kv.Key) + @"(?![\w.])";
                 if (kv.Value is SelectorDialectItemInfo)
                 {
-                    // kv.Key is used as a regular expression, so variable names that contain regex
-                    // metacharacters, or that occur inside other names, are also replaced there.
-                    selString = Regex.Replace(selString, kv.Key, (kv.Value as SelectorDialectItemInfo).GetSelectString());
+                    selString = Regex.Replace(selString, pattern, (kv.Value as SelectorDialectItemInfo).GetSelectString());
                 }
                 else
                 {
                     // Every non-dialect variable must already be registered as a select field in
                     // queryInfo, since the result is dereferenced directly.
                     field = queryInfo.GetSelectField(kv.Key);
-                    selString = Regex.Replace(selString, kv.Key, field.GetSelectFieldNameNoAs());
+                    selString = Regex.Replace(selString, pattern, field.GetSelectFieldNameNoAs());
                 }
             }
 

@@ -70,8 +70,8 @@ namespace Kingdee.BOS.Core.SqlBuilder
             FieldKeyMap = new Dictionary<string, string>();
             HashSet<string> selected = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             HashSet<BaseDataField> registed = new HashSet<BaseDataField>();
-            // Distinct is case-sensitive; case variants are handled later by the registered
-            // checks.
+            // Distinct is case-sensitive; case variants are handled later by the selected and
+            // registered checks.
             foreach (string selectFieldKey in SelectFieldKeys.Distinct())
             {
                 SelectField selectField = this.QueryInfo.GetSelectField(selectFieldKey);
@@ -127,6 +127,11 @@ namespace Kingdee.BOS.Core.SqlBuilder
             Field fieldExt)
         {
             AddFieldToSelected(selectField);
+            // A column already selected, directly or through a combined field, is not added again.
+            if (!(selectField is SelectLookUpField) && !selected.Add(selectField.FieldName))
+            {
+                return;
+            }
             //对于基础资料字段，需要使用Name(联查辅助字段)
             if (selectField is SelectLookUpField)
             {

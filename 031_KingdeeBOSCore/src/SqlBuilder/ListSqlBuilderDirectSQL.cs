@@ -570,6 +570,8 @@ namespace Kingdee.BOS.Core.SqlBuilder
         {
             // 用于翻译返回字段
             AddFieldToSelected(selectField);
+            // A column already selected, directly or through a combined field, is not added again.
+            if (!(selectField is SelectLookUpField) && !selected.Add(selectField.FieldName)) return;
             if (selectField is SelectLookUpField)
             {
                 SelectLookUpField lookUpField = (SelectLookUpField)selectField;

@@ -196,8 +196,7 @@ namespace Kingdee.BOS.Core.Metadata.FormElement
             ServicePlugins = new List<PlugIn>();
             AppBusinessService = new List<FormBusinessService>();
             ReLoadKeys = new List<string>();
-            // "null" is the serialized form of an empty reload-key list, so LoadKeys starts in
-            // step with ReLoadKeys after it is set.
+            // "null" reads back as an empty reload-key list, so ReLoadKeys stays empty after this.
             LoadKeys = "null";
             PermissionItemId = "";
             // The DefaultValue attribute only describes the serialized default; it does not assign
@@ -388,14 +387,14 @@ namespace Kingdee.BOS.Core.Metadata.FormElement
         public string LoadKeys
         {
             // LoadKeys is a JSON view of ReLoadKeys, not separate storage; setting it replaces the
-            // whole list.
+            // whole list, with an empty one for "null".
             get
             {
                 return KDObjectConverter.SerializeObject(ReLoadKeys);
             }
             set
             {
-                ReLoadKeys = KDObjectConverter.DeserializeObject<List<string>>(value);
+                ReLoadKeys = KDObjectConverter.DeserializeObject<List<string>>(value) ?? new List<string>();
             }
         }
 

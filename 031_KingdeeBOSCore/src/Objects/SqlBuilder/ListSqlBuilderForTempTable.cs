@@ -183,6 +183,11 @@ namespace Kingdee.BOS.Core.Objects.SqlBuilder
         private void AddSelectField(StringBuilder sbSelect, StringBuilder sbFields, HashSet<string> selected, List<string> listRegisted, SelectField selectField, Field fieldExt)
         {
             this.AddFieldToSelected(selectField);
+            // A column already selected, directly or through a combined field, is not added again.
+            if (!(selectField is SelectLookUpField) && !selected.Add(selectField.FieldName))
+            {
+                return;
+            }
             // SELECT A.FDATA CalcFDAta,
             if (selectField is SelectLookUpField)
             {

@@ -126,7 +126,7 @@ namespace Kingdee.BOS.Core.Permission.Objects
         /// <summary>
         /// 是否组织数据规则过滤
         /// </summary>
-        private bool IsOrgFilter { get; set; }
+        public bool IsOrgFilter { get; set; }
 
         /// <summary>
         /// 是否按群组进行过滤
