@@ -39,6 +39,17 @@ namespace Enterprise.Tests
         }
 
         [Fact]
+        public void AComparisonWithABlankCellGivesAResult()
+        {
+            var cells = new Cells();
+            cells.Values["A1"] = null;
+
+            Assert.Equal(true, new Expression("A1<1", new FunctionsProvider(), cells).Evaluate());
+            Assert.Equal(true, new Expression("1>A1", new FunctionsProvider(), cells).Evaluate());
+            Assert.Equal(false, new Expression("A1=1", new FunctionsProvider(), cells).Evaluate());
+        }
+
+        [Fact]
         public void ACellFunctionResultCarriesTheDecimalTypeSoArithmeticGoesOnWithIt()
         {
             Variant abs = ExcelFuncProvider.Excel_Function.ABS(new Variant(-2.5m));
@@ -85,6 +96,20 @@ namespace Enterprise.Tests
 
             Assert.Equal("abcTrue", sheet.GetCell(1, 0, false).GetValue().ToString());
             Assert.Equal("Trueabc", sheet.GetCell(1, 1, false).GetValue().ToString());
+        }
+
+        [Fact]
+        public void AFormulaWithAPercentOrTwoArgumentsReadsBackAsWrittenAfterCalculation()
+        {
+            KDSheet sheet = CalcSheet(@"<Cell><Data ss:Type=""Number"">1</Data></Cell>");
+            KDCell percent = sheet.GetCell(0, 1, true), sum = sheet.GetCell(0, 2, true);
+
+            percent.SetFormula("=50%+1");
+            sum.SetFormula("=SUM(R1C1,2)");
+            sheet.Book.Calc();
+
+            Assert.Equal("=50%+1", percent.GetFormula());
+            Assert.Equal("=SUM(R1C1,2)", sum.GetFormula());
         }
 
         [Fact]

@@ -128,5 +128,42 @@ namespace Enterprise.Tests
             Assert.Equal(42m, Convert.ToDecimal(cell.GetValue().GetValue()));
             Assert.Equal("=THEANSWER()", cell.GetFormula());
         }
+
+        [Fact]
+        public void AMergedCellIsReadBackAcrossItsColumnsAndDownItsRows()
+        {
+            GARTEDORWorkBook book = Book(@"<Row><Cell ss:MergeAcross=""2"" ss:MergeDown=""1""><Data ss:Type=""Number"">1</Data></Cell></Row>", 3, 2);
+            var merger = book.GetSheet(0).SheetOption.Merger;
+
+            Assert.NotNull(merger.SearchBlock(1, 2));
+            Assert.Null(merger.SearchBlock(2, 1));
+        }
+
+        [Fact]
+        public void SavingAWorkbookKeepsItsNameReferencesAndWritesEachOnceEscaped()
+        {
+            GARTEDORWorkBook book = Book(@"<Row><Cell><Data ss:Type=""Number"">1</Data></Cell></Row>", 1, 1);
+            book.Names["N"] = new KDName("N") { RefersTo = "A1<B1&C1&D1" };
+
+            string xml = Encoding.UTF8.GetString(book.SaveXml());
+            book.SaveXml();
+
+            Assert.Contains("<N>A1&lt;B1&amp;C1&amp;D1</N>", xml);
+            Assert.Contains(@"RefersTo=""A1&lt;B1&amp;C1&amp;D1""", xml);
+            Assert.Equal("A1<B1&C1&D1", book.Names["N"].RefersTo);
+        }
+
+        [Fact]
+        public void ADrillThroughReportIsReadBackFromTheDataItWritesWithItsBaseFields()
+        {
+            var report = new Kingdee.BOS.SyveDor.Entity.CREDalvaVia { FScopeId = 7, FRptID = Guid.NewGuid() };
+            var info = new System.Runtime.Serialization.SerializationInfo(report.GetType(), new System.Runtime.Serialization.FormatterConverter());
+            report.GetObjectData(info, default(System.Runtime.Serialization.StreamingContext));
+
+            var copy = new Kingdee.BOS.SyveDor.Entity.CREDalvaVia(info, default(System.Runtime.Serialization.StreamingContext));
+
+            Assert.Equal(7, copy.FScopeId);
+            Assert.Equal(report.FRptID, copy.FRptID);
+        }
     }
 }

@@ -140,6 +140,7 @@ namespace Kingdee.BOS.SyveDor.Entity
         /// <param name="context"></param>
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
+            base.GetObjectData(info, context);
             info.AddValue("mFSampleModel", (int)this._mFSampleModel);
             info.AddValue("mFCRSampleTypeId", this._mFCRSampleTypeId);
             info.AddValue("_mFScopeTypeId", this._mFScopeTypeId);

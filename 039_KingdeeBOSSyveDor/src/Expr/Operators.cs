@@ -109,7 +109,7 @@ namespace Kingdee.BOS.SyveDor.Expr
 			}
 			stack.Push(vResult);
 		}
-		public new string Decode(object exprDomain, object owner)
+		public override string Decode(object exprDomain, object owner)
 		{
 			return "%";
 		}
@@ -124,7 +124,7 @@ namespace Kingdee.BOS.SyveDor.Expr
 			// The comma joins two operands, the one before it and the one after it.
 			base._parameterCount = 2;
 		}
-		public new string Decode(object exprDomain, object owner)
+		public override string Decode(object exprDomain, object owner)
 		{
 			if (!Compact)
 			{

@@ -52,7 +52,8 @@ namespace Kingdee.BOS.SyveDor.Expressions
             var right = Result;
 
             // Arithmetic runs in decimal and Pow in double; comparisons convert the right operand
-            // to the left operand's runtime type, so the left value must not be null.
+            // to the left operand's runtime type. A null on either side, such as a blank cell, is
+            // compared as is, and Comparer.Default puts it below any value.
             switch (expression.Type)
             {
                 case BinaryExpressionType.And:
@@ -66,12 +67,12 @@ namespace Kingdee.BOS.SyveDor.Expressions
                     Result = Convert.ToDecimal(left) / Convert.ToDecimal(right);
                     break;
                 case BinaryExpressionType.Equal:
-                    Type t=left.GetType();
+                    Type t=left?.GetType();
                     int len=0;
                     // Decimal equality rounds both sides to a shared precision first. For "1.25"
                     // and "1.2", llen is 4 - 1 = 3 and rlen is 3 - 1 = 2, so both are rounded with
                     // len 2 before comparing.
-                    if (t.Name == "Decimal")
+                    if (t?.Name == "Decimal")
                     {
                         try
                         {
@@ -91,21 +92,21 @@ namespace Kingdee.BOS.SyveDor.Expressions
                     }
                     else
                     {
-                        Result = Comparer.Default.Compare(left, Convert.ChangeType(right, left.GetType())) == 0;
+                        Result = Comparer.Default.Compare(left, left == null || right == null ? right : Convert.ChangeType(right, left.GetType())) == 0;
                     }
                     break;
                     
                 case BinaryExpressionType.Greater:
-                    Result = Comparer.Default.Compare(left, Convert.ChangeType(right, left.GetType())) > 0;
+                    Result = Comparer.Default.Compare(left, left == null || right == null ? right : Convert.ChangeType(right, left.GetType())) > 0;
                     break;
                 case BinaryExpressionType.GreaterOrEqual:
-                    Result = Comparer.Default.Compare(left, Convert.ChangeType(right,  left.GetType())) >= 0;
+                    Result = Comparer.Default.Compare(left, left == null || right == null ? right : Convert.ChangeType(right,  left.GetType())) >= 0;
                     break;
                 case BinaryExpressionType.Lesser:
-                    Result = Comparer.Default.Compare(left, Convert.ChangeType(right,  left.GetType())) < 0;
+                    Result = Comparer.Default.Compare(left, left == null || right == null ? right : Convert.ChangeType(right,  left.GetType())) < 0;
                     break;
                 case BinaryExpressionType.LesserOrEqual:
-                    Result = Comparer.Default.Compare(left, Convert.ChangeType(right, left.GetType())) <= 0;
+                    Result = Comparer.Default.Compare(left, left == null || right == null ? right : Convert.ChangeType(right, left.GetType())) <= 0;
                     break;
                 case BinaryExpressionType.Minus:
                     Result = Convert.ToDecimal(left) - Convert.ToDecimal(right);
@@ -114,7 +115,7 @@ namespace Kingdee.BOS.SyveDor.Expressions
                     Result = Convert.ToDecimal(left) % Convert.ToDecimal(right);
                     break;
                 case BinaryExpressionType.NotEqual:
-                    Result = !(Comparer.Default.Compare(left, Convert.ChangeType(right,  left.GetType())) == 0);
+                    Result = !(Comparer.Default.Compare(left, left == null || right == null ? right : Convert.ChangeType(right,  left.GetType())) == 0);
                     break;
                 case BinaryExpressionType.Plus:
                     Result = Convert.ToDecimal(left) + Convert.ToDecimal(right);

@@ -153,10 +153,12 @@ namespace Kingdee.BOS.SyveDor.Util
             if (book.Names.Count > 0) {
                 foreach (string rkey in book.Names.Keys) {
                     robj = book.Names[rkey];
+                    string refersTo = robj.RefersTo;
                     if (!string.IsNullOrEmpty(robj.RefersTo)) {
                         // The pattern matches runs of the special characters. The switch below
                         // replaces only a run that is a single character.
                         MatchCollection mc = Regex.Matches(robj.RefersTo, SPECIALCHARSPATTERN);
+                        int shift = 0;
                         foreach (Match m in mc) {
                             string replacedstr = string.Empty;
                             switch (m.Value) {
@@ -169,15 +171,16 @@ namespace Kingdee.BOS.SyveDor.Util
 
                             }
                             if (replacedstr != string.Empty) {
-                                // This rewrites RefersTo on the book's own name object, not on a
-                                // copy, so the escaped text stays in the workbook after saving.
-                                robj.RefersTo = robj.RefersTo.Replace(m.Value, replacedstr);
+                                // Only this match is replaced, in a copy, so an entity already
+                                // written is not escaped again and the book keeps its own text.
+                                refersTo = refersTo.Remove(m.Index + shift, 1).Insert(m.Index + shift, replacedstr);
+                                shift += replacedstr.Length - 1;
                             }
                         }
                     }
                     // The name itself becomes the element tag, so it must be a valid XML element
                     // name.
-                    sw.WriteLine(" <" + robj.Name + ">" + robj.RefersTo + "</" + robj.Name + ">");
+                    sw.WriteLine(" <" + robj.Name + ">" + refersTo + "</" + robj.Name + ">");
                 }
             }
             if (book.Settings.ContainsKey("Tag")) {
@@ -540,9 +543,9 @@ namespace Kingdee.BOS.SyveDor.Util
                 sw.WriteLine("<KDNames>");
                 foreach (var kvNames in names) {
                     string refersTo = kvNames.Value.RefersTo ?? "";
-                    // Only double quotes are escaped, because RefersTo sits inside a double-quoted
-                    // attribute.
-                    refersTo = refersTo.Replace("\"", "&quot;");
+                    // RefersTo sits inside a double-quoted attribute, so it is escaped like the
+                    // sheet name.
+                    refersTo = SecurityElement.Escape(refersTo);
                     sw.Write(" <NamedRange Name=\"{0}\" RefersTo=\"{1}\" MacroType=\"{2}\" ", kvNames.Key, refersTo, kvNames.Value.MacroType);
                     // The Hidden attribute is written only when it is set. Otherwise it is
                     // omitted, not written as 0.

@@ -314,12 +314,12 @@ namespace Kingdee.BOS.SyveDor.Util
                     if (block.Row2 != block.Row)
                     {
 
-                        sw.Write(" ss:MergeAcross=\"{0:d}\"", (block.Row2 - block.Row));
+                        sw.Write(" ss:MergeDown=\"{0:d}\"", (block.Row2 - block.Row));
                     }
                     if (block.Col2 != block.Col)
                     {
 
-                        sw.Write(" ss:MergeDown=\"{0:d}\"", (block.Col2 - block.Col));
+                        sw.Write(" ss:MergeAcross=\"{0:d}\"", (block.Col2 - block.Col));
                     }
                 }
 

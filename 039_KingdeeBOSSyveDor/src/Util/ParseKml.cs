@@ -314,7 +314,7 @@ namespace Kingdee.BOS.SyveDor.Util
             // extents. A cell with neither attribute adds no merge block.
             if (mergeAcross != 0 || mergeDown != 0)
             {
-                kdrow.GetSheet().SheetOption.Merger.Insert(CellBlock.GetNewCellBlock(cell.Row, cell.Col, cell.Row + mergeAcross, cell.Col + mergeDown));
+                kdrow.GetSheet().SheetOption.Merger.Insert(CellBlock.GetNewCellBlock(cell.Row, cell.Col, cell.Row + mergeDown, cell.Col + mergeAcross));
             }
 
             String tmp2 = tr.GetAttribute("ss:Formula");
