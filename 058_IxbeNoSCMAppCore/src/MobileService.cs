@@ -183,7 +183,7 @@ namespace IxbeNo.SCM.App.Core
                            (CASE WHEN MS.FSTOREURNOM=0 THEN 0
                             ELSE I.FBASEQTY*MS.FSTOREURNUM/MS.FSTOREURNOM END) AS FQTY,
                             (CASE WHEN MS.FSTOREURNOM=0 THEN 0
-                             ELSE TSUB.FBASELOCKQTY*MS.FSTOREURNUM/MS.FSTOREURNOM END) AS FLOCKQTY,
+                             ELSE ISNULL(TSUB.FBASELOCKQTY,0)*MS.FSTOREURNUM/MS.FSTOREURNOM END) AS FLOCKQTY,
                             I.FSTOCKORGID,
                             OL.FNAME AS FSTOCKORGNAME,
                             (CASE WHEN I.FOWNERID>0 THEN 1 ELSE 0 END) AS FIsHasOwner

@@ -30,10 +30,9 @@ namespace IxbeNo.SCM.App.Core
 			sql.AppendLine().AppendFormat(" WHERE D.FENTRYID IN (SELECT /*+ cardinality(T2 {0})*/ t2.FID FROM table(fn_StrSplit(@FID, ',', 1)) T2)", lstPickMtrlEntryId.Distinct().Count());
 			if (allowDocStatus != null && allowDocStatus.Count() > 0)
 			{
-				// Statuses in allowDocStatus are excluded, not kept: a document survives only when
-				// its status is not among them. Each enum value is cast to its char and quoted, so
-				// C becomes 'C'.
-				sql.Append(string.Format(" AND M.FDOCUMENTSTATUS NOT IN ({0})", string.Join(",", from w in allowDocStatus select "'" + (char)w + "'")));
+				// Only documents whose status is in allowDocStatus are kept. Each enum value is cast
+				// to its char and quoted, so C becomes 'C'.
+				sql.Append(string.Format(" AND M.FDOCUMENTSTATUS IN ({0})", string.Join(",", from w in allowDocStatus select "'" + (char)w + "'")));
 			}
 			SqlParam param = new SqlParam("@FID", KDDbType.udt_inttable, lstPickMtrlEntryId.Distinct().ToArray());
 			return DBUtils.ExecuteDynamicObject(ctx, sql.ToString(), null, null, CommandType.Text, param);

@@ -214,7 +214,7 @@ namespace IxbeNo.SCM.App.Core
             if (scheme["BackUpType"].ToString() == "CloseDate" && orgDateList != null)     //盘点方案取备份数据为结账日期时，对业务过滤到的单据进行二次过滤使该方案不会受业务日期变化影响
             {
                 
-                OrgDate odData = orgDateList.Where(d=>d.OrgId== Convert.ToInt64(scheme["StockOrgId_Id"])).FirstOrDefault();
+                OrgDate odData = orgDateList.Where(d=>d.OrgId== Convert.ToInt64(scheme["StockOrgId_Id"]) && d.EndDate == Convert.ToDateTime(scheme["BackUpDATE"].ToString())).FirstOrDefault();
                 if (odData != null)
                 {
                     // BETWEEN includes both ends, so bills dated on the begin date and on the

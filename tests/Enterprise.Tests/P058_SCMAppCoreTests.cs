@@ -526,6 +526,63 @@ namespace Enterprise.Tests
             }
         }
 
+        [Fact]
+        public void InventorySearchAnswersAStockRowWithoutReservations()
+        {
+            FreshDomain.Run(InventorySearchUnreservedRow);
+        }
+
+        static readonly string[] InventoryTables = { "T_STK_INVENTORY", "T_PLN_RESERVELINKENTRY", "T_BD_MATERIAL", "T_BD_MATERIALSTOCK", "T_BD_MATERIAL_L",
+            "T_BD_UNIT", "T_BD_UNIT_L", "T_BD_STOCK", "T_BD_STOCK_L", "T_ORG_ORGANIZATIONS_L" };
+
+        static void InventorySearchUnreservedRow()
+        {
+            var ctx = new Context();
+            var cache = (System.Collections.Generic.Dictionary<long, System.Collections.Generic.List<long>>)typeof(MobileService)
+                .GetField("UserOrgCache", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            cache[ctx.UserId] = new System.Collections.Generic.List<long> { 100 };
+            try
+            {
+                foreach (string table in InventoryTables)
+                {
+                    DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table);
+                }
+                DBUtils.Execute(ctx, "CREATE TABLE T_STK_INVENTORY (FID VARCHAR(36), FSTOCKORGID BIGINT, FMATERIALID BIGINT, FSTOCKUNITID BIGINT, FSTOCKID BIGINT, FOWNERID BIGINT, FBASEQTY DECIMAL(23,10))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_PLN_RESERVELINKENTRY (FSUPPLYFORMID VARCHAR(50), FSUPPLYINTERID VARCHAR(36), FBASEQTY DECIMAL(23,10), FSECQTY DECIMAL(23,10))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BD_MATERIAL (FMATERIALID BIGINT, FMASTERID BIGINT, FUSEORGID BIGINT, FNUMBER VARCHAR(30), FMNEMONICCODE VARCHAR(30))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BD_MATERIALSTOCK (FMATERIALID BIGINT, FSTOREURNUM DECIMAL(23,10), FSTOREURNOM DECIMAL(23,10))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BD_MATERIAL_L (FMATERIALID BIGINT, FNAME VARCHAR(80), FSPECIFICATION VARCHAR(80), FLOCALEID INT)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BD_UNIT (FUNITID BIGINT, FPRECISION INT)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BD_UNIT_L (FUNITID BIGINT, FNAME VARCHAR(80), FLOCALEID INT)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BD_STOCK (FSTOCKID BIGINT, FNUMBER VARCHAR(30))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BD_STOCK_L (FSTOCKID BIGINT, FNAME VARCHAR(80), FLOCALEID INT)");
+                DBUtils.Execute(ctx, "CREATE TABLE T_ORG_ORGANIZATIONS_L (FORGID BIGINT, FNAME VARCHAR(80), FLOCALEID INT)");
+                // Material M1 of organisation 100 has 8 in stock and nothing reserved.
+                DBUtils.Execute(ctx, "INSERT INTO T_STK_INVENTORY VALUES ('INV1', 100, 7, 5, 3, 0, 8)");
+                DBUtils.Execute(ctx, "INSERT INTO T_BD_MATERIAL VALUES (7, 7, 100, 'M1', ' ')");
+                DBUtils.Execute(ctx, "INSERT INTO T_BD_MATERIALSTOCK VALUES (7, 1, 1)");
+                DBUtils.Execute(ctx, "INSERT INTO T_BD_MATERIAL_L VALUES (7, 'Bolt', ' ', 2052)");
+                DBUtils.Execute(ctx, "INSERT INTO T_BD_UNIT VALUES (5, 2)");
+                DBUtils.Execute(ctx, "INSERT INTO T_BD_UNIT_L VALUES (5, 'pcs', 2052)");
+                DBUtils.Execute(ctx, "INSERT INTO T_BD_STOCK VALUES (3, 'S1')");
+                DBUtils.Execute(ctx, "INSERT INTO T_BD_STOCK_L VALUES (3, 'Main', 2052)");
+
+                var found = new MobileService().InventorySearch(ctx, 100, "M1", 1, -1);
+
+                Assert.Equal(1, found["Result"]);
+                var row = (Kingdee.BOS.JSON.JSONObject)((Kingdee.BOS.JSON.JSONArray)found["Data"])[0];
+                Assert.Equal(8m, Convert.ToDecimal(row["Qty"]));
+                Assert.Equal(0m, Convert.ToDecimal(row["LockQty"]));
+            }
+            finally
+            {
+                foreach (string table in InventoryTables)
+                {
+                    DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table);
+                }
+            }
+        }
+
         static void NewSellPriceOnlyForPermittedLists()
         {
             var ctx = PriceListsOfTwoOrganisations();
@@ -562,6 +619,72 @@ namespace Enterprise.Tests
             {
                 DropPriceTables(ctx);
             }
+        }
+
+        [Fact]
+        public void PickMaterialEntriesAreKeptToTheAllowedDocumentStatuses()
+        {
+            FreshDomain.Run(PickMaterialAllowedStatuses);
+        }
+
+        static void PickMaterialAllowedStatuses()
+        {
+            var ctx = new Context();
+            try
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_SP_PICKMTRL, T_SP_PICKMTRLDATA");
+                DBUtils.Execute(ctx, "CREATE TABLE T_SP_PICKMTRL (FID BIGINT, FBILLNO VARCHAR(80), FDOCUMENTSTATUS CHAR(1))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_SP_PICKMTRLDATA (FID BIGINT, FENTRYID BIGINT, FAPPQTY DECIMAL(23,10), FACTUALQTY DECIMAL(23,10), FSELPRCDRETURNQTY DECIMAL(23,10), FBASEAPPQTY DECIMAL(23,10), FBASEACTUALQTY DECIMAL(23,10), FBASESELPRCDRETURNQTY DECIMAL(23,10))");
+                // Bill 1 is audited, bill 2 only created.
+                DBUtils.Execute(ctx, "INSERT INTO T_SP_PICKMTRL VALUES (1, 'PK1', 'C'), (2, 'PK2', 'A')");
+                DBUtils.Execute(ctx, "INSERT INTO T_SP_PICKMTRLDATA VALUES (1, 11, 5, 5, 0, 5, 5, 0), (2, 21, 5, 5, 0, 5, 5, 0)");
+
+                var rows = new SpPickMtrlService().GetSpPickMtrlEntryDataInfo(ctx, new System.Collections.Generic.List<long> { 11, 21 },
+                    new System.Collections.Generic.List<Kingdee.BOS.Core.Enums.BOSEnums.Enu_BillStatus> { Kingdee.BOS.Core.Enums.BOSEnums.Enu_BillStatus.KdApproved });
+
+                Assert.Single(rows);
+                Assert.Equal("PK1", Convert.ToString(rows[0]["FBILLNO"]));
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS T_SP_PICKMTRL, T_SP_PICKMTRLDATA");
+            }
+        }
+
+        [Fact]
+        public void StockCountSchemeFilterTakesTheEndDateOfItsOwnPlanInASharedOrganisation()
+        {
+            // Two close-date plans of organisation 1, backed up on 31 March and 30 June, in the order GetStockOrgDate lists them.
+            var orgDates = new System.Collections.Generic.List<IxbeNo.Core.SCM.STK.OrgDate>
+            {
+                new IxbeNo.Core.SCM.STK.OrgDate { OrgId = 1, BeginDate = new DateTime(2024, 1, 1), EndDate = new DateTime(2024, 3, 31) },
+                new IxbeNo.Core.SCM.STK.OrgDate { OrgId = 1, BeginDate = new DateTime(2024, 1, 1), EndDate = new DateTime(2024, 6, 30) }
+            };
+            var type = new Kingdee.BOS.Orm.Metadata.DataEntity.DynamicObjectType("StkCountScheme");
+            foreach (string name in new[] { "StockOrgId_Id", "BackUpType", "BackUpDATE", "OwnerTypeId", "OwnerId", "KeeperTypeId", "KeeperId", "StockId", "StockIdTo", "MaterialId", "MaterialIdTo", "FilterString" })
+            {
+                type.RegisterSimpleProperty(name, typeof(object));
+            }
+            var scheme = new Kingdee.BOS.Orm.DataEntity.DynamicObject(type);
+            scheme["StockOrgId_Id"] = 1L;
+            scheme["BackUpType"] = "CloseDate";
+            scheme["BackUpDATE"] = new DateTime(2024, 6, 30);
+
+            string filter = new StockCountService().GetSchemeFilter(new Context(), scheme, false, orgDates);
+
+            Assert.Contains("'2024-06-30 00:00:00'", filter);
+        }
+
+        [Fact]
+        public void StockBillMaterialCheckerFilterClosesEachBracketItOpens()
+        {
+            Type checkerType = typeof(StockCountService).Assembly.GetType("IxbeNo.SCM.App.Core.PAT.StockBillMatChecker");
+            object checker = Activator.CreateInstance(checkerType, new Context(), new System.Collections.Generic.List<IxbeNo.Core.SCM.STK.OrgDate>());
+            string filter = (string)checkerType.GetMethod("GetCommonFilter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(checker, null);
+
+            // The base checker puts the filter in brackets of its own: " AND (" + filter + " ) ".
+            string combined = " 1= 1 AND (" + filter + " ) ";
+            Assert.Equal(combined.Split('(').Length, combined.Split(')').Length);
         }
     }
 }

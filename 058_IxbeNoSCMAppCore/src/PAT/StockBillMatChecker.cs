@@ -105,9 +105,9 @@ FMATNAME NVARCHAR(255)
 
         protected override string GetCommonFilter()
         {
-            // The trailing ')' is kept as is; this text is combined with other filter parts
-            // elsewhere.
-            return " SETTING[FMATERIALID].FUseOrgId.Id <> SETTING[FSTOCKORGID])";
+            // The base checker puts this text in brackets of its own when it combines the filter
+            // parts.
+            return " SETTING[FMATERIALID].FUseOrgId.Id <> SETTING[FSTOCKORGID]";
         }
 
         /// <summary>
