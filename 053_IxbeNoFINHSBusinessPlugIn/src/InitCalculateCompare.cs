@@ -42,6 +42,7 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
         const string FMATERIALID = "FMATERIALID";
         const string FUNITID = "FUNITID";
         const string FPROPERTYID = "FPROPERTYID";
+        const string FLOT = "FLOT";
         const string FHSYTDQTY = "FHSYTDQTY";
         const string FHSYRTOTALQTY = "FHSYRTOTALQTY";
         const string FHSYSTOTALQTY = "FHSYSTOTALQTY";
@@ -196,10 +197,9 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                 this.Model.SetValue(FSTOCKPLACEID, Convert.ToInt64(dr[FSTOCKPLACEID] is DBNull ? 0 : dr[FSTOCKPLACEID]), rowIdx);
                 this.Model.SetValue(FMATERIALID, Convert.ToInt64(dr[FMATERIALID] is DBNull ? 0 : dr[FMATERIALID]), rowIdx);
                 this.Model.SetValue(FUNITID, Convert.ToInt64(dr[FUNITID] is DBNull ? 0 : dr[FUNITID]), rowIdx);
-                // Both the auxiliary property id and the lot number are written to FPROPERTYID;
-                // the second call replaces the first.
+                // The auxiliary property id goes to FPROPERTYID and the lot number to FLOT.
                 this.Model.SetValue(FPROPERTYID, Convert.ToInt64(dr["FAUXPROPID"] is DBNull ? 0 : dr["FAUXPROPID"]), rowIdx);
-                this.Model.SetValue(FPROPERTYID, dr["FLOTNO"] is DBNull ? "" : dr["FLOTNO"], rowIdx);
+                this.Model.SetValue(FLOT, dr["FLOTNO"] is DBNull ? "" : dr["FLOTNO"], rowIdx);
                 this.Model.SetValue(FHSYTDQTY, Convert.ToDecimal(dr[FHSYTDQTY] is DBNull ? 0 : dr[FHSYTDQTY]), rowIdx);
                 this.Model.SetValue(FHSYRTOTALQTY, Convert.ToDecimal(dr[FHSYRTOTALQTY] is DBNull ? 0 : dr[FHSYRTOTALQTY]), rowIdx);
                 this.Model.SetValue(FHSYSTOTALQTY, Convert.ToDecimal(dr[FHSYSTOTALQTY] is DBNull ? 0 : dr[FHSYSTOTALQTY]), rowIdx);

@@ -1398,7 +1398,10 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                         pcProcess.Visible = true;
                         SetControlEnabled(false);
 
-                        _processRate = 0;
+                        // The rate is set to 50 before queuing, so the polled bar jumps to half
+                        // and then climbs by one per poll. It never passes 96 on its own; only
+                        // AsyncCallback's 100 completes it, and it is not overwritten afterwards.
+                        _processRate = 50;
 
                         MainWorker.QuequeTask(this.Context,
                            () => this.WizardCalMaterialCost(),
@@ -1407,10 +1410,6 @@ namespace IxbeNo.FIN.HS.Business.PlugIn
                                AsyncCallback(result);
                            }
                            );
-                        // The rate is set to 50 immediately after queuing, so the polled bar jumps
-                        // to half and then climbs by one per poll. It never passes 96 on its own;
-                        // only AsyncCallback's 100 completes it.
-                        _processRate = 50;
                     }
                 }
             }

@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using Castle.DynamicProxy;
 using Kingdee.BOS;
 using Kingdee.BOS.App.Data;
@@ -12,6 +15,8 @@ using IxbeNo.FIN.HS.Business.PlugIn;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
+using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
+using Kingdee.BOS.Core.Metadata.ControlElement;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -349,6 +354,86 @@ namespace Enterprise.Tests
             view.RegisterPlugIns(new List<AbstractDynamicFormPlugIn> { result });
             view.FireEntityRowDoubleClick(new EntityRowClickEventArgs("FEntity", 0));
             Assert.Equal(new[] { "ShowForm STK_InStock" }, calls);
+        }
+
+        [Fact]
+        public void ADifferenceRowKeepsItsAuxiliaryPropertyAndShowsItsLotInTheLotField()
+        {
+            List<string> calls = new List<string>();
+            ProxyGenerator generator = new ProxyGenerator();
+            IDynamicFormModel model = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormModel>(new Answer(i =>
+            {
+                if (i.Method.Name == "get_BusinessInfo") return new Kingdee.BOS.Core.Metadata.BusinessInfo();
+                if (i.Method.Name == "SetValue" && i.Arguments[0] is string) calls.Add(i.Arguments[0] + " " + i.Arguments[1]);
+                return null;
+            }));
+            IDynamicFormView view = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormView>(new Answer(i =>
+                i.Method.Name == "get_Model" ? model : null));
+            AbstractDynamicFormPlugIn plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(
+                "IxbeNo.FIN.HS.Business.PlugIn.InitCalculateCompare, IxbeNo.FIN.HS.Business.PlugIn");
+            plugIn.SetContext(new Context(), view);
+            DataTable differences = new DataTable();
+            foreach (string column in new[] { "FACCTGSYSTEMID", "FOWNERID", "FSTOCKORGID", "FSTOCKID", "FSTOCKPLACEID", "FMATERIALID", "FUNITID", "FAUXPROPID", "FLOTNO",
+                "FHSYTDQTY", "FHSYRTOTALQTY", "FHSYSTOTALQTY", "FHSINITQTY", "FYTDQTY", "FYRECEIVEQTY", "FYSENDQTY", "FINITQTY" })
+            {
+                differences.Columns.Add(column);
+            }
+            DataRow row = differences.NewRow();
+            row["FAUXPROPID"] = 7;
+            row["FLOTNO"] = "LOT01";
+            differences.Rows.Add(row);
+
+            plugIn.GetType().GetMethod("BindEntity", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(plugIn, new object[] { differences });
+
+            Assert.Equal(new[] { "FPROPERTYID 7", "FLOT LOT01" }, calls.Where(c => c.StartsWith("FPROPERTYID ") || c.StartsWith("FLOT ")));
+        }
+
+        // Runs each task at once on the thread that queues it, so a background job ends before StartNew returns.
+        private sealed class InlineScheduler : TaskScheduler
+        {
+            protected override void QueueTask(Task task)
+            {
+                TryExecuteTask(task);
+            }
+
+            protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued)
+            {
+                return TryExecuteTask(task);
+            }
+
+            protected override IEnumerable<Task> GetScheduledTasks()
+            {
+                return new Task[0];
+            }
+        }
+
+        [Fact]
+        public void AStockInCostingThatEndsAtOnceStillBringsTheProgressToOneHundred()
+        {
+            ProxyGenerator generator = new ProxyGenerator();
+            LayoutInfo layout = new LayoutInfo();
+            ControlAppearance barAppearance = new ControlAppearance { Key = "FProgressBar" };
+            layout.Add(barAppearance);
+            IStyleManager styles = generator.CreateInterfaceProxyWithoutTarget<IStyleManager>(new Answer(i => null));
+            ProgressBar bar = new ProgressBar();
+            bar.Initializtion(generator.CreateInterfaceProxyWithoutTarget<IDynamicFormState>(new Answer(i => null)), barAppearance, styles);
+            IWizardFormView view = generator.CreateInterfaceProxyWithoutTarget<IWizardFormView>(new Answer(i =>
+            {
+                if (i.Method.Name == "get_LayoutInfo") return layout;
+                if (i.Method.Name == "get_StyleManager") return styles;
+                if (i.Method.Name == "GetControl") return bar;
+                return null;
+            }));
+            AbstractDynamicFormPlugIn plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(
+                "IxbeNo.FIN.HS.Business.PlugIn.StorageAccountWizard, IxbeNo.FIN.HS.Business.PlugIn");
+            plugIn.SetContext(new Context(), view);
+            MethodInfo start = plugIn.GetType().GetMethod("DoActionUnderNetworkControl", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            Task.Factory.StartNew(() => start.Invoke(plugIn, null), CancellationToken.None, TaskCreationOptions.None, new InlineScheduler()).Wait();
+            QueryProgressValueEventArgs poll = new QueryProgressValueEventArgs("FProgressBar", 0);
+            plugIn.OnQueryProgressValue(poll);
+
+            Assert.Equal(100, poll.Value);
         }
     }
 }

@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using Castle.DynamicProxy;
 using Kingdee.BOS;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
+using Kingdee.BOS.Core.DynamicForm.PlugIn.ControlModel;
 using Kingdee.BOS.Core.List;
 using Kingdee.BOS.Core.List.PlugIn;
 using Xunit;
@@ -52,6 +54,53 @@ namespace Enterprise.Tests
             Assert.True(copyClick.Cancel);
             Assert.False(refreshClick.Cancel);
             Assert.Equal(new[] { "不支持新增，请使用标准模型!", "不支持复制，请使用标准模型!" }, recorder.Errors);
+        }
+
+        // Answers every call of a proxied interface through one function (null or a default value where it gives none).
+        private sealed class Answer : IInterceptor
+        {
+            private readonly Func<IInvocation, object> answer;
+
+            public Answer(Func<IInvocation, object> answer)
+            {
+                this.answer = answer;
+            }
+
+            public void Intercept(IInvocation invocation)
+            {
+                object value = this.answer(invocation);
+                Type t = invocation.Method.ReturnType;
+                invocation.ReturnValue = value ?? (t.IsValueType && t != typeof(void) ? Activator.CreateInstance(t) : null);
+            }
+        }
+
+        [Fact]
+        public void AProgressTaskGetsEveryParameterEvenWhenTwoAreEqualAndThenItsTaskId()
+        {
+            ProxyGenerator generator = new ProxyGenerator();
+            ListRecorder quiet = new ListRecorder();
+            ProgressBar bar = new ProgressBar();
+            bar.Initializtion(generator.CreateInterfaceProxyWithoutTarget<IDynamicFormState>(quiet), null, generator.CreateInterfaceProxyWithoutTarget<IStyleManager>(quiet));
+            Context ctx = new Context();
+            IDynamicFormView parent = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormView>(new Answer(i => i.Method.Name == "get_Context" ? ctx : null));
+            IDynamicFormView view = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormView>(new Answer(i =>
+                i.Method.Name == "get_ParentFormView" ? parent : i.Method.Name == "GetControl" ? (object)bar : null));
+            AbstractDynamicFormPlugIn plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(
+                "IxbeNo.MFG.BusinessCommon.BillPlugIn.Common.ProgressFormCommonPlugIn, IxbeNo.MFG.BusinessCommon");
+            plugIn.SetContext(ctx, view);
+            object[] received = null;
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            IxbeNo.Core.MFG.Common.TaskProxyItem task = new IxbeNo.Core.MFG.Common.TaskProxyItem();
+            task.Parameters = new object[] { ctx, 5L, 5L, null, null };
+            task.BizActionCallback = o => { received = o; done.Set(); };
+            DynamicFormOpenParameter open = new DynamicFormOpenParameter("", "");
+            open.SetCustomParameter("__TaskProxyItem__", task);
+
+            plugIn.PreOpenForm(new PreOpenFormEventArgs(ctx, open));
+            plugIn.OnLoad(EventArgs.Empty);
+
+            Assert.True(done.Wait(10000));
+            Assert.Equal(new object[] { ctx, 5L, 5L, null, null, task.TaskId }, received);
         }
 
         /// <summary>

@@ -98,10 +98,9 @@ namespace IxbeNo.MFG.BusinessCommon.BillPlugIn.Common
                             // 执行任务列表
                             if (TaskProxyItem.BizActionCallback != null)
                             {
-                                // The task id is appended after the caller's parameters. Union
-                                // also drops duplicate values, so equal parameters reach the
-                                // callback only once.
-                                TaskProxyItem.BizActionCallback(((object[])TaskProxyItem.Parameters).Union(new object[] { this.TaskId }).ToArray());
+                                // The task id is appended after the caller's parameters, which
+                                // are all passed on, equal values included.
+                                TaskProxyItem.BizActionCallback(((object[])TaskProxyItem.Parameters).Concat(new object[] { this.TaskId }).ToArray());
                             }
                         }
                         catch (Exception ex)
