@@ -201,9 +201,11 @@ SELECT T1.FENTRYID,T1.FARCHIVEENTRYID,T.FDESTENTRYID,CASE WHEN ABS(T1.FEXECCREDI
         ELSE T.FEXECCREDITAMOUNT*T.FSIGN END AS FAMOUNT
 FROM {srcBillDetailTable} T1 
 JOIN T_CRE_SRCBILLEXECDATA T ON T.FSRCENTRYID = T1.FENTRYID and T.FARCHIVEENTRYID = T1.FARCHIVEENTRYID AND T.FSESSIONID='{sessionId}' ) TT 
-ON (LT.FSRCENTRYID = TT.FENTRYID and LT.FARCHIVEENTRYID = TT.FARCHIVEENTRYID and LT.FDESTENTRYID = TT.FDESTENTRYID)
+ON (LT.FSRCENTRYID = TT.FENTRYID and LT.FARCHIVEENTRYID = TT.FARCHIVEENTRYID and LT.FDESTENTRYID = TT.FDESTENTRYID and LT.FSESSIONID = @FSESSIONID)
 WHEN MATCHED THEN UPDATE SET LT.FEXECCREDITAMOUNT = TT.FAMOUNT";
-                        DBUtils.Execute(ctx, sql);
+                        // The parameter takes the session id as given, without the doubled quotes
+                        // of the spliced literals.
+                        DBUtils.Execute(ctx, sql, new SqlParam[] { new SqlParam("@FSESSIONID", KDDbType.String, sessionId.Replace("''", "'")) });
 
                         // 计算本次操作登记/扣减/退还信控额度
                         sql = $@"MERGE INTO {srcBillDetailTable} LT USING (
@@ -217,10 +219,10 @@ WHEN MATCHED THEN UPDATE SET LT.FEXECCREDITAMOUNT=LT.FEXECCREDITAMOUNT + TT.FEXE
                         // 计算目标单据已执行信控额度及来源单据
                         sql = $@"MERGE INTO {billDetailTable} LT USING (
 SELECT FSRCFORMID,FDESTENTRYID,FARCHIVEENTRYID,sum(FEXECCREDITAMOUNT * FORIENT) as FEXECCREDITAMOUNT 
-FROM T_CRE_SRCBILLEXECDATA 
+FROM T_CRE_SRCBILLEXECDATA WHERE FSESSIONID = @FSESSIONID
 GROUP BY FSRCFORMID,FDESTENTRYID,FARCHIVEENTRYID) TT ON (LT.FENTRYID = TT.FDESTENTRYID and LT.FARCHIVEENTRYID = TT.FARCHIVEENTRYID)
 WHEN MATCHED THEN UPDATE SET LT.FSRCCREDITAMOUNT=TT.FEXECCREDITAMOUNT,LT.FCREDITSRCFORMID=TT.FSRCFORMID";
-                        DBUtils.Execute(ctx, sql);
+                        DBUtils.Execute(ctx, sql, new SqlParam[] { new SqlParam("@FSESSIONID", KDDbType.String, sessionId.Replace("''", "'")) });
                     }
                 }
             }

@@ -10,6 +10,7 @@ using Kingdee.BOS.Orm.Metadata.DataEntity;
 using IxbeNo.SCM.App.Credit.Core;
 using IxbeNo.SCM.Core.CRE;
 using Xunit;
+using CreditSetting = IxbeNo.SCM.Common.BusinessEntity.Credit.CreditSetting;
 
 namespace Enterprise.Tests
 {
@@ -294,6 +295,57 @@ T_CRE_CUSTARCHIVESENTRY (FID BIGINT, FENTRYID BIGINT, FOBJECTID BIGINT)";
             Assert.Equal(4m, DBUtils.ExecuteScalar<decimal>(ctx, "SELECT SUM(FBASEUNITQTY) FROM T_CRE_TRACK WHERE FOUTENTRYID = 11 AND FOUTISPUSH = ' '", 0m));
             Assert.Equal(0, DBUtils.ExecuteScalar<int>(ctx, "SELECT COUNT(*) FROM T_CRE_TRACK WHERE FOUTENTRYID = 21", 0));
             Assert.Equal(1000m, DBUtils.ExecuteScalar<decimal>(ctx, "SELECT SUM(FBILLCREDITAMOUNT) FROM T_SAL_OUTSTOCKENTRY_CRE", 0m));
+        }
+
+        [Fact]
+        public void AnOutboundLinesSourceCreditCountsOnlyItsOwnSessionsRows()
+        {
+            FreshDomain.Run(SrcCreditOfOneSession);
+        }
+
+        static void SrcCreditOfOneSession()
+        {
+            var ctx = new Context();
+            string[] tables = { "T_CRE_TRACK (FID VARCHAR(36), FBASEUNITQTY DECIMAL(23,10), FSOENTRYID BIGINT, FSOPRICE DECIMAL(23,10), FOUTENTRYID BIGINT, FOUTSRCFORMID VARCHAR(255))",
+                "T_CRE_CUSTARCHIVESENTRY (FID BIGINT, FENTRYID BIGINT, FCHECKRULEID BIGINT)", "T_CRE_CHECKRULEENTRY (FID BIGINT, FBILLFORMID VARCHAR(36))",
+                "T_CRE_SRCBILLDATA (FID VARCHAR(36), FSESSIONID VARCHAR(100), FBILLENTRYID BIGINT, FARCHIVEENTRYID BIGINT, FCHECKRULEID BIGINT, FSRCALLFORMID VARCHAR(255), FCHARINDEX1 INT, FCHARINDEX2 INT, FCHARINDEX3 INT, FCHARINDEX4 INT, FCHARINDEX5 INT, FSRCFORMID VARCHAR(36), FSRCFORMID1 VARCHAR(36), FSRCFORMID2 VARCHAR(36), FSRCFORMID3 VARCHAR(36), FSRCFORMID4 VARCHAR(36), FSRCFORMID5 VARCHAR(36))",
+                "T_CRE_SRCBILLDATASIMPLE (FID VARCHAR(36), FSESSIONID VARCHAR(100), FBILLENTRYID BIGINT, FARCHIVEENTRYID BIGINT, FCHECKRULEID BIGINT, FSRCFORMID VARCHAR(36))",
+                "T_CRE_SRCBILLEXECDATA (FID VARCHAR(36), FSESSIONID VARCHAR(100), FSRCENTRYID BIGINT, FSRCBASEUNITQTY DECIMAL(23,10), FSRCCREDITAMOUNT DECIMAL(23,10), FDESTENTRYID BIGINT, FARCHIVEENTRYID BIGINT, FEXECBASEUNITQTY DECIMAL(23,10), FEXECCREDITAMOUNT DECIMAL(23,10), FSIGN INT, FORIENT INT, FSRCFORMID VARCHAR(36))",
+                "TM_P059_SOCRE (FENTRYID BIGINT, FARCHIVEENTRYID BIGINT, FEXECCREDITAMOUNT DECIMAL(23,10), FBILLCREDITAMOUNT DECIMAL(23,10), FORIENT VARCHAR(1), FBASEUNITQTY DECIMAL(23,10), FCREDITTARGETFORMID VARCHAR(36))",
+                "TM_P059_OUTCRE (FENTRYID BIGINT, FARCHIVEENTRYID BIGINT, FSRCCREDITAMOUNT DECIMAL(23,10), FCREDITSRCFORMID VARCHAR(36))" };
+            try
+            {
+                foreach (string table in tables)
+                {
+                    DBUtils.Execute(ctx, "CREATE TABLE " + table);
+                }
+                // SQL Server's charindex, which the statements use, for the local PostgreSQL.
+                DBUtils.Execute(ctx, "CREATE OR REPLACE FUNCTION charindex(f TEXT, s TEXT, st INT) RETURNS INT AS $f$ SELECT CASE WHEN strpos(substr(s, st), f) = 0 THEN 0 ELSE strpos(substr(s, st), f) + st - 1 END $f$ LANGUAGE SQL");
+                // Outbound line 31 took all 10 units (1000) of order line 11 on archive entry 5.
+                DBUtils.Execute(ctx, "INSERT INTO T_CRE_TRACK VALUES ('P059-T31', 10, 11, 100, 31, 'SAL_SaleOrder|')");
+                DBUtils.Execute(ctx, "INSERT INTO T_CRE_CUSTARCHIVESENTRY VALUES (50, 5, 9)");
+                DBUtils.Execute(ctx, "INSERT INTO T_CRE_CHECKRULEENTRY VALUES (9, 'SAL_SaleOrder')");
+                DBUtils.Execute(ctx, "INSERT INTO TM_P059_SOCRE VALUES (11, 5, 0, 1000, '+', 10, ' ')");
+                DBUtils.Execute(ctx, "INSERT INTO TM_P059_OUTCRE VALUES (31, 5, 0, ' ')");
+                // Another session's run over the same lines has its own execution row of 400.
+                DBUtils.Execute(ctx, "INSERT INTO T_CRE_SRCBILLEXECDATA VALUES ('P059-X', 'P059-OTHER', 11, 10, 1000, 31, 5, 4, 400, 1, 1, 'SAL_SaleOrder')");
+
+                var outSetting = new CreditSetting { BillFormId = "SAL_OUTSTOCK", BizType = "A", EntryIdField = "FOUTENTRYID", SrcFormIdField = "FOUTSRCFORMID", CreDetailTableName = "TM_P059_OUTCRE" };
+                var soSetting = new CreditSetting { BillFormId = "SAL_SaleOrder", EntryIdField = "FSOENTRYID", PriceField = "FSOPRICE", CreDetailTableName = "TM_P059_SOCRE" };
+                var sqlArray = new List<string>();
+                new CreditService().GetAndUpdateSrcDataSql(ctx, "SAL_OUTSTOCK", "TM_P059_OUTCRE", outSetting, new List<CreditSetting> { outSetting, soSetting }, "P059-S1", ref sqlArray);
+
+                Assert.Equal(1000m, DBUtils.ExecuteScalar<decimal>(ctx, "SELECT FSRCCREDITAMOUNT FROM TM_P059_OUTCRE WHERE FENTRYID = 31", 0m));
+                Assert.Equal(400m, DBUtils.ExecuteScalar<decimal>(ctx, "SELECT FEXECCREDITAMOUNT FROM T_CRE_SRCBILLEXECDATA WHERE FSESSIONID = 'P059-OTHER'", 0m));
+            }
+            finally
+            {
+                foreach (string table in tables)
+                {
+                    DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table.Substring(0, table.IndexOf(' ')));
+                }
+                DBUtils.Execute(ctx, "DROP FUNCTION IF EXISTS charindex(TEXT, TEXT, INT)");
+            }
         }
     }
 }
