@@ -209,5 +209,38 @@ namespace Enterprise.Tests
                 }
             }
         }
+
+        [Fact]
+        public void ReceivableEntriesWhoseInvoicedQuantityDiffersFromTheLinkedOneAreReported()
+        {
+            FreshDomain.Run(ReceivableQuantityChecks);
+        }
+
+        static void ReceivableQuantityChecks()
+        {
+            var ctx = CheckContext();
+            try
+            {
+                DBUtils.Execute(ctx, "CREATE TABLE T_AR_RECEIVABLE (FID BIGINT, FBILLNO VARCHAR(80), FDATE TIMESTAMP, FBILLTYPEID VARCHAR(36), FSETTLEORGID BIGINT, FDOCUMENTSTATUS CHAR(1), FBUSINESSTYPE VARCHAR(20), FSETACCOUNTTYPE CHAR(1), FBYVERIFY CHAR(1))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_AR_RECEIVABLEENTRY (FENTRYID BIGINT, FID BIGINT, FOPENQTY DECIMAL(23,10), FBUYIVBASICQTY DECIMAL(23,10), FPRICEQTY DECIMAL(23,10), FBUYIVQTY DECIMAL(23,10), FSPECIALQTY DECIMAL(23,10), FOPENSTATUS CHAR(1))");
+                DBUtils.Execute(ctx, "CREATE TABLE T_BAS_BILLTYPE (FBILLTYPEID VARCHAR(36), FBILLFORMID VARCHAR(36))");
+                DBUtils.Execute(ctx, "INSERT INTO T_BAS_BILLTYPE VALUES ('bt', 'AR_receivable')");
+                // AR001 has invoiced 5 but is linked to 3; AR002 is linked to what it invoiced.
+                DBUtils.Execute(ctx, "INSERT INTO T_AR_RECEIVABLE VALUES (1, 'AR001', '2026-02-01', 'bt', 100, 'C', 'BZ', '1', '0'), (2, 'AR002', '2026-02-02', 'bt', 100, 'C', 'BZ', '1', '0')");
+                DBUtils.Execute(ctx, "INSERT INTO T_AR_RECEIVABLEENTRY VALUES (11, 1, 5, 3, 5, 0, 0, 'B'), (21, 2, 5, 5, 5, 0, 0, 'C')");
+
+                var model = new PatCheckResult();
+                new CheckBillMatchQtyandLink().ExecutePatrolCheckItem(ctx, "FMACHTYPE=4|FBILLTYPE=AR_RECEIVABLE", model);
+                Assert.Equal(CheckResult.ERROR, model.CheckResult);
+                Assert.Equal(new[] { "AR001" }, BillNos(model));
+            }
+            finally
+            {
+                foreach (string table in new[] { "T_AR_RECEIVABLE", "T_AR_RECEIVABLEENTRY", "T_BAS_BILLTYPE" })
+                {
+                    DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table);
+                }
+            }
+        }
     }
 }

@@ -4,6 +4,8 @@ using System.Data;
 using System.Reflection;
 using Castle.DynamicProxy;
 using Kingdee.BOS;
+using Kingdee.BOS.Contracts;
+using Kingdee.BOS.Core.Bill;
 using Kingdee.BOS.Core.DynamicForm;
 using Kingdee.BOS.Core.DynamicForm.PlugIn;
 using Kingdee.BOS.Core.DynamicForm.PlugIn.Args;
@@ -12,9 +14,11 @@ using Kingdee.BOS.Core.List.PlugIn;
 using Kingdee.BOS.Core.List.PlugIn.Args;
 using Kingdee.BOS.Core.Metadata;
 using Kingdee.BOS.Core.Metadata.EntityElement;
+using Kingdee.BOS.Core.Metadata.FormElement;
 using Kingdee.BOS.Orm.DataEntity;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using IxbeNo.FIN.Business.PlugIn;
+using IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn;
 using IxbeNo.FIN.Business.PlugIn.Match;
 using IxbeNo.FIN.Core.Object.ARAP;
 using Xunit;
@@ -159,6 +163,90 @@ namespace Enterprise.Tests
             FilterArgs e = new FilterArgs { FilterString = "FBILLNO = 'A' OR FBILLNO = 'B'" };
             Assert.Equal("(FBILLNO = 'A' OR FBILLNO = 'B') AND  FOrgId in (1,2) ",
                 IxbeNo.FIN.Business.PlugIn.BaseFunction.GetFilterForBillListByAuthOrgs(e, "FOrgId", new List<long> { 1, 2 }));
+        }
+
+        // Parameters of the receipt: grouping by source off (ISNOTGROUPBYSRC), no linkage mode.
+        public class UngroupedReceiptParameters : SystemParameterStore, ISystemParameterService
+        {
+            DynamicObject ISystemParameterService.Load(Context ctx, long orgId, long acctBookId, string parameterObjId, long acctpolicyID, bool bIsRunTime)
+            {
+                DynamicObjectType type = new DynamicObjectType("CN_SystemParameter");
+                type.RegisterSimpleProperty("ISNOTGROUPBYSRC", typeof(bool));
+                DynamicObject parameters = new DynamicObject(type);
+                parameters["ISNOTGROUPBYSRC"] = true;
+                return parameters;
+            }
+        }
+
+        private sealed class ReceiptEdit : AbstractRecPayEdit { }
+
+        // A receipt bill's view and model: field values by key and row, detail rows for the entity query.
+        private sealed class ReceiptAnswers : IInterceptor
+        {
+            public readonly BusinessInfo Info = new BusinessInfo();
+            public readonly Dictionary<string, object> Values = new Dictionary<string, object>();
+            public DynamicObjectCollection DetailRows;
+
+            public void Intercept(IInvocation invocation)
+            {
+                object[] a = invocation.Arguments;
+                switch (invocation.Method.Name)
+                {
+                    case "get_BusinessInfo":
+                    case "get_BillBusinessInfo": invocation.ReturnValue = Info; return;
+                    case "get_Model": invocation.ReturnValue = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IBillModel>(this); return;
+                    case "get_DataObject": invocation.ReturnValue = new DynamicObject(new DynamicObjectType("Receipt")); return;
+                    case "GetEntryRowCount": invocation.ReturnValue = 2; return;
+                    case "GetEntityDataObject" when a.Length == 1: invocation.ReturnValue = DetailRows; return;
+                    case "GetValue" when a.Length == 2:
+                        object value;
+                        invocation.ReturnValue = Values.TryGetValue(a[0] + "#" + a[1], out value) ? value : null;
+                        return;
+                    case "SetValue" when a.Length == 3 && a[0] is string: Values[a[0] + "#" + a[2]] = a[1]; return;
+                }
+                Type t = invocation.Method.ReturnType;
+                invocation.ReturnValue = t.IsValueType && t != typeof(void) ? Activator.CreateInstance(t) : null;
+            }
+        }
+
+        [Fact]
+        public void AnOrderRowsNewAmountGoesToItsDetailRowWhereverThatRowStands()
+        {
+            FreshDomain.Run(OrderRowAmountToItsDetailRow);
+        }
+
+        static void OrderRowAmountToItsDetailRow()
+        {
+            ServiceFactory._mapServer.Add(typeof(ISystemParameterService).AssemblyQualifiedName, typeof(UngroupedReceiptParameters).FullName + "," + typeof(UngroupedReceiptParameters).Assembly.GetName().Name);
+            ReceiptAnswers form = new ReceiptAnswers();
+            form.Info.Add(new Form(Appearance.FORM_KEY) { Id = "AR_RECEIVEBILL", ElementType = 100, PkFieldName = "FID" });
+            // Source rows: 0 is a plain advance of 100, 1 is sales order SO1 line 7 (material 9), now 60.
+            form.Values["FREALRECAMOUNT#0"] = 100m;
+            form.Values["FREALRECAMOUNT#1"] = 60m;
+            form.Values["FORDERBILLNO#1"] = "SO1";
+            form.Values["FSRCORDERENTRYID#1"] = 7L;
+            form.Values["FSRCMATERIALID#1"] = 9L;
+            // Detail rows in the other order: 0 belongs to the order line, 1 to the advance.
+            form.Values["FSALEORDERNO#0"] = "SO1";
+            form.Values["FORDERENTRYID#0"] = 7L;
+            form.Values["FMATERIALID#0"] = 9L;
+            DynamicObjectType detailType = new DynamicObjectType("Detail");
+            detailType.RegisterSimpleProperty("FSALEORDERNO", typeof(string));
+            detailType.RegisterSimpleProperty("FORDERENTRYID", typeof(long));
+            detailType.RegisterSimpleProperty("FMATERIALID_id", typeof(long));
+            DynamicObject forOrder = new DynamicObject(detailType), forAdvance = new DynamicObject(detailType);
+            forOrder["FSALEORDERNO"] = "SO1";
+            forOrder["FORDERENTRYID"] = 7L;
+            forOrder["FMATERIALID_id"] = 9L;
+            forAdvance["FSALEORDERNO"] = " ";
+            form.DetailRows = new DynamicObjectCollection(detailType, null, new[] { forOrder, forAdvance });
+            ReceiptEdit plugIn = new ReceiptEdit();
+            plugIn.SetContext(new Context(), new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IBillView>(form));
+
+            plugIn.UpdateRecPayRefundTotalAmountFor(1);
+
+            Assert.Equal(60m, form.Values["FRECTOTALAMOUNTFOR#0"]);
+            Assert.False(form.Values.ContainsKey("FRECTOTALAMOUNTFOR#1"));
         }
     }
 }

@@ -19,8 +19,8 @@ namespace IxbeNo.FIN.AR.App.Core.ARCloudCheck
     public class CheckBillMatchQtyandLink : IPatrolMainService
     {
         /// <summary>
-        /// Runs the quantity consistency query, but both branches only call SetDefaultData, so the
-        /// rows found never reach the result.
+        /// Runs the quantity consistency query and reports each bill found as an error, one result
+        /// head per bill.
         /// </summary>
         public void ExecutePatrolCheckItem(Context ctx, string paramter, PatCheckResult model)
         {
@@ -55,7 +55,23 @@ namespace IxbeNo.FIN.AR.App.Core.ARCloudCheck
             }
             else
             {
-                model.SetDefaultData();
+                foreach (var obj in objs)
+                {
+                    PatCheckResultHead head = new PatCheckResultHead(0);
+                    head.AcctgOrgId = long.Parse(obj["FSETTLEORGID"].ToString());
+
+                    PatCheckResultEntry entry = new PatCheckResultEntry(0);
+                    entry.SrcBillNo = obj["FBILLNO"].ToString();
+                    entry.TryToSrcBillId(obj["FBILLID"]);
+                    entry.Detail = string.Format(ResManager.LoadKDString("业务日期为'{1}'单据编号为'{0}'的单据表体的核销数量与关联数量不一致。", "003184000039614", SubSystemType.FIN), obj["FBILLNO"], obj["FDATE"]);
+                    entry.OperSuggest = string.Format(ResManager.LoadKDString("修复单据'{0}'的核销信息,必要时请联系管理人员。", "003184000039579", SubSystemType.FIN), obj["FBILLNO"]);
+                    entry.CreateTime = AppServiceContext.GetSysDate(ctx);
+                    entry.SrcBillTypeId = obj["FFORMID"].ToString();
+
+                    head.CheckResultEntryList.Add(entry);
+                    model.CheckResultHeadList.Add(head);
+                }
+                model.CheckResult = CheckResult.ERROR;
             }
             model.EndTime = AppServiceContext.GetSysDate(ctx);
         }

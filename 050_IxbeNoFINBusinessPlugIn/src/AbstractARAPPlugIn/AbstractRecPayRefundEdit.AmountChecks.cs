@@ -326,8 +326,8 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 									if (!groupFlagBySysParam)
 									{
 										// When ungrouped, d is re-read each pass from row j of the
-										// source entry, so the amount copied depends on the detail
-										// index matching the source index.
+										// source entry, so rows without a material are copied by
+										// index; a row with one takes its own amount below.
 										d = Convert.ToDecimal(this.View.Model.GetValue(this.BillSourceInfo.CurrentBizAmount, j));
 									}
 									// Credit and borrowing-interest sources fill every detail row
@@ -354,6 +354,12 @@ namespace IxbeNo.FIN.Business.PlugIn.AbstractARAPPlugIn
 												{
 													if (detailOrderEntryId == srcorderEntryId && detailMaterialId == srcmaterId && StringUtils.EqualsIgnoreCase(detailOrderNo, orderno))
 													{
+														// The one detail row of an order material gets the
+														// edited row's amount, wherever it stands.
+														if (srcmaterId > 0L)
+														{
+															d = Convert.ToDecimal(this.View.Model.GetValue(this.BillSourceInfo.CurrentBizAmount, row));
+														}
 														this.View.Model.SetValue(this.BillMainDetailInfo.FBUSINESSAMOUNT, d, j);
 														// Stops once the detail row with the same index as
 														// the edited row has been updated. Earlier matching
