@@ -2,9 +2,15 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Web;
 using IxbeNo.Core.BD;
+using IxbeNo.Core.MFG.EntityHelper;
 using IxbeNo.Core.MFG.EntityHelper.SqlMeta;
 using IxbeNo.Core.MFG.FileCompress.GZip;
+using IxbeNo.Core.MFG.SFS.CloudMQ.Client;
+using IxbeNo.Core.MFG.SFS.CloudMQ.Factory;
+using IxbeNo.Core.Mobile;
+using IxbeNo.Core.Mobile.Utils;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -68,6 +74,33 @@ namespace Enterprise.Tests
 
             SqlVarItemCollection vars = new SqlVarItemCollection { new SqlVarItem(Kingdee.BOS.DatabaseType.MS_SQL_Server) { Name = "FSeqId" } };
             Assert.Equal("@FSeqId", vars["fseqid"].VarName);
+        }
+
+        /// <summary>More integer ids than the IN limit, with no parameter list to carry a table parameter, are written into the IN list.</summary>
+        [Fact]
+        public void ManyIdsWithoutAParameterListStayInTheInList()
+        {
+            string sql = Enumerable.Range(1, 150).ToList().GetMFGStringSqlWithCardinality(null, "t.FID");
+            Assert.Equal(" AND  t.FID IN (" + string.Join(",", Enumerable.Range(1, 150)) + ")", sql);
+        }
+
+        /// <summary>A print message is sent by the print client, which addresses the print receiver; others by the ordinary client.</summary>
+        [Fact]
+        public void PrintMessagesUseThePrintSendClient()
+        {
+            Assert.IsType<SFSMQPrintSendClient>(SFSCloudMQFactory.GetSFSMQSendClient(true));
+            Assert.IsNotType<SFSMQPrintSendClient>(SFSCloudMQFactory.GetSFSMQSendClient());
+        }
+
+        /// <summary>A mobile login failure is answered with code 101, next to the failure codes 102 to 108.</summary>
+        [Fact]
+        public void MobileLoginFailureAnswersCode101()
+        {
+            StringWriter writer = new StringWriter();
+            HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(writer));
+            HttpUtil.HandlerFailRespone(context, MobileEnums.HttpHandlerFailCode.LoginFail, "login");
+            context.Response.Flush();
+            Assert.Contains("\"Code\":101,", writer.ToString());
         }
 
         /// <summary>Numerals that start with the tens unit, and DataRow cells read as nullable or enum types.</summary>

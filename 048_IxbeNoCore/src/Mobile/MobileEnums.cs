@@ -230,7 +230,7 @@ namespace IxbeNo.Core.Mobile
             /// <summary>
             /// 帐号上下文错误
             /// </summary>
-            LoginFail = 476103,
+            LoginFail = 101,
 
             /// <summary>
             /// 单据保存操作出错
@@ -248,8 +248,7 @@ namespace IxbeNo.Core.Mobile
             ValidationOrExcetion = 104,
 
             /// <summary>
-            /// UnKnown keeps 105 inside the run from 102 to 108. LoginFail lies far outside that
-            /// run, so a range test over 102 to 108 will not include it.
+            /// UnKnown keeps 105 inside the run of failure codes from 101 to 108.
             /// </summary>
             UnKnown = 105,
 

@@ -188,8 +188,9 @@ namespace IxbeNo.Core.MFG.EntityHelper
                 numInCardinalityTmp = numInCardinalityStr;//因为varchar类型参数不能超过2000字符，而且参数本身长度不固定，因此string的in语句长度降低到2000/40=50;
             }
             // The size test uses the count before duplicates are removed, e.g. 120 entries with 60
-            // distinct still take the table path.
-            if (ids.Count() <= numInCardinalityTmp)//in在50或100之内
+            // distinct still take the table path. Without a caller's list there is nowhere to return
+            // the table parameter, so the ids stay in the IN list.
+            if (sqlParam == null || ids.Count() <= numInCardinalityTmp)//in在50或100之内
             {
                 // Type 2 quotes plain strings, type 1 writes bare numbers and any other type uses
                 // N'' Unicode literals; single quotes are doubled.
@@ -216,8 +217,7 @@ namespace IxbeNo.Core.MFG.EntityHelper
                 //使用临时内存表的方式
                 //***idArr不能为空
                 sqlParam = sqlParam ?? new List<SqlParam>();
-                // The parameter is appended to the caller's list; when the caller passed null, the
-                // new list is not returned and the parameter is lost.
+                // The parameter is appended to the caller's list.
                 sqlParam.Add(new SqlParam("@" + paramName, type switch
                 {
                     2 => KDDbType.udt_varchartable,

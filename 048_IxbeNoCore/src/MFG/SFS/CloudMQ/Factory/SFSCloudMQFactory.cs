@@ -19,7 +19,7 @@ namespace IxbeNo.Core.MFG.SFS.CloudMQ.Factory
         {
             if (isPrint == true)
             {
-                return AbstractMessageSendClient<SFSMQBaseSendClient>.GetInstance();
+                return AbstractMessageSendClient<SFSMQPrintSendClient>.GetInstance();
             }
             return AbstractMessageSendClient<SFSMQBaseSendClient>.GetInstance();
 
