@@ -151,6 +151,112 @@ namespace Enterprise.Tests
             Assert.Equal(2, subEntry["PickMtrlStatus"]);
         }
 
+        // A form view as its handlers see it: empty metadata, the given entity rows,
+        // each value written to a row recorded in order, and a shown form closed at once with success.
+        private sealed class EntityRecorder : IInterceptor
+        {
+            public DynamicObjectCollection Rows;
+            public readonly List<object> Written = new List<object>();
+            private object model;
+
+            public void Intercept(IInvocation invocation)
+            {
+                switch (invocation.Method.Name)
+                {
+                    case "get_BusinessInfo":
+                    case "get_BillBusinessInfo":
+                        invocation.ReturnValue = new Kingdee.BOS.Core.Metadata.BusinessInfo();
+                        return;
+                    case "get_Model":
+                        invocation.ReturnValue = this.model ?? (this.model = new ProxyGenerator().CreateInterfaceProxyWithoutTarget(invocation.Method.ReturnType, this));
+                        return;
+                    case "GetEntityDataObject":
+                        invocation.ReturnValue = this.Rows;
+                        return;
+                    case "SetValue":
+                        this.Written.Add(invocation.Arguments[2]);
+                        return;
+                    case "ShowForm":
+                        ((Action<FormResult>)invocation.Arguments[1])(new FormResult(new OperationResult { IsSuccess = true }));
+                        return;
+                }
+                Type t = invocation.Method.ReturnType;
+                invocation.ReturnValue = t.IsValueType && t != typeof(void) ? Activator.CreateInstance(t) : null;
+            }
+        }
+
+        [Fact]
+        public void AFirmQuantityRaisedFromZeroSetsEveryCoProductEvenOneWithoutAKeyQuantity()
+        {
+            // Own domain: the unit conversion goes through the service table, which touches System.Web.
+            FreshDomain.Run(CoProductsFromZero);
+        }
+
+        static void CoProductsFromZero()
+        {
+            DynamicObjectType materialType = new DynamicObjectType("Material");
+            materialType.RegisterSimpleProperty("msterID", typeof(long));
+            DynamicObjectType cobyType = new DynamicObjectType("PLCOBYENTRY");
+            foreach (string name in new[] { "MaterialId_Id", "BaseUnitID_Id", "UnitID_Id" })
+                cobyType.RegisterSimpleProperty(name, typeof(long));
+            foreach (string name in new[] { "BaseFirmQty", "KeyBaseQty", "CobyBaseQty" })
+                cobyType.RegisterSimpleProperty(name, typeof(decimal));
+            cobyType.RegisterSimpleProperty("MaterialId", typeof(DynamicObject));
+            DynamicObjectType billType = new DynamicObjectType("PlanOrder");
+            billType.RegisterSimpleProperty("Id", typeof(long));
+            billType.RegisterCollectionProperty("PLCOBYENTRY", cobyType);
+            // Two co-products in the base unit: one without a key quantity, one of 2 per key 10.
+            Func<DynamicObjectCollection, DynamicObjectCollection> fill = rows =>
+            {
+                rows.Add(Row(cobyType, "MaterialId_Id", 1L, "MaterialId", Row(materialType, "msterID", 1L), "KeyBaseQty", 0m, "CobyBaseQty", 2m));
+                rows.Add(Row(cobyType, "MaterialId_Id", 2L, "MaterialId", Row(materialType, "msterID", 2L), "KeyBaseQty", 10m, "CobyBaseQty", 2m));
+                return rows;
+            };
+            DataChangedEventArgs e = new DataChangedEventArgs(new Kingdee.BOS.Core.Metadata.FieldElement.QtyField { Key = "FBaseFirmQty" }, 0m, 50m, 0);
+
+            EntityRecorder edit = new EntityRecorder { Rows = fill(new DynamicObjectCollection(cobyType)) };
+            AbstractDynamicFormPlugIn plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>("IxbeNo.MFG.PLN.Business.PlugIn.Bill.PlanOrderEdit, IxbeNo.MFG.PLN.Business.PlugIn");
+            plugIn.SetContext(new Context(), new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IBillView>(edit));
+            plugIn.DataChanged(e);
+
+            EntityRecorder batch = new EntityRecorder();
+            DynamicObject bill = Row(billType, "Id", 9L);
+            fill((DynamicObjectCollection)bill["PLCOBYENTRY"]);
+            var batchPlugIn = (IxbeNo.MFG.BusinessCommon.BillPlugIn.Common.AbstractBatchEditPlugin)PlugIn("IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.PlBatchEditPlugIn");
+            batchPlugIn.SetContext(new Context(), new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IDynamicFormView>(batch));
+            batchPlugIn.TargetBusinessInfo = new Kingdee.BOS.Core.Metadata.BusinessInfo();
+            batchPlugIn.BillDataCache = new Dictionary<long, DynamicObject> { { 9L, bill } };
+            Call(batchPlugIn, "ResetCobyQtyFromBaseFirmQty", bill, e);
+
+            // Each co-product gets its base and unit quantity: none for no key, 2 / 10 * 50 for the other.
+            Assert.Equal(new object[] { 0m, 0m, 10m, 10m }, edit.Written.ToArray());
+            Assert.Equal(new object[] { 0m, 0m, 10m, 10m }, batch.Written.ToArray());
+        }
+
+        [Fact]
+        public void StepOneLeftForARangeWithoutOrdersLeavesNoOrderOfTheLastRangeToOffset()
+        {
+            // Own domain: the service table is changed for the test, and the container touches System.Web.
+            FreshDomain.Run(RangeWithoutOrders);
+        }
+
+        static void RangeWithoutOrders()
+        {
+            IxbeNo.MFG.Contracts.MFGServiceFactory._mapServer.Add(typeof(IxbeNo.MFG.Contracts.PLN.IWriteOffService),
+                typeof(WriteOffScopeStore).FullName + "," + typeof(WriteOffScopeStore).Assembly.GetName().Name);
+            DynamicObjectType soType = new DynamicObjectType("SoEntity");
+            soType.RegisterSimpleProperty("IsSelectSo", typeof(bool));
+            // The grid still holds a ticked order of the range chosen before.
+            EntityRecorder view = new EntityRecorder { Rows = new DynamicObjectCollection(soType) };
+            view.Rows.Add(Row(soType, "IsSelectSo", true));
+            object plugIn = PlugIn("IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm.WriteOffWizardPlugIn");
+            ((AbstractDynamicFormPlugIn)plugIn).SetContext(new Context(), new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IDynamicFormView>(view));
+
+            Call(plugIn, "IsFillSoEntity", true);
+
+            Assert.Empty(view.Rows);
+        }
+
         [Fact]
         public void ChangingADaysPlanQuantityChangesItsPlanOrdersByTheGapOnly()
         {
@@ -284,6 +390,20 @@ namespace Enterprise.Tests
             Assert.Single(rows);
             Assert.Equal(3L, rows[0]["SupplySeqNO"]);
             Assert.Equal(8m, rows[0]["BaseActSupplyQty"]);
+        }
+    }
+
+    // The offset service for a date range with no orders: its scope queries find none.
+    public class WriteOffScopeStore : IxbeNo.MFG.PLN.App.Core.WriteOffService
+    {
+        public override IOperationResult GetSoScope(Context ctx, IxbeNo.Core.MFG.PLN.ParamOption.WriteOffOption writeOffOption)
+        {
+            return new OperationResult { FuncResult = new List<DynamicObject>() };
+        }
+
+        public override IOperationResult GetFoScope(Context ctx, IxbeNo.Core.MFG.PLN.ParamOption.WriteOffOption writeOffOption)
+        {
+            return new OperationResult { FuncResult = new List<DynamicObject>() };
         }
     }
 }

@@ -394,9 +394,9 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.Bill
                                     // ratio to scale by, so the co-product quantity is rebuilt
                                     // from its own ratio. For example, a co-product base quantity
                                     // of 2 per key base quantity of 10 and a new base quantity of
-                                    // 50 gives 2 / 10 * 50 = 10. A zero KeyBaseQty on the row
-                                    // throws DivideByZeroException.
-                                    currFirmBaseQty = d2 / d * newBaseQty;
+                                    // 50 gives 2 / 10 * 50 = 10. A row with a zero KeyBaseQty has
+                                    // no ratio and gets 0.
+                                    currFirmBaseQty = d == 0m ? 0m : d2 / d * newBaseQty;
                                 }
                                 else
                                 {

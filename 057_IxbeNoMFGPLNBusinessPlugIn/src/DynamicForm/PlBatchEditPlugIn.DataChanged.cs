@@ -409,13 +409,13 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm
 							// With an old quantity of zero there is nothing to scale from, so the
 							// co-product base quantity comes from the row's own ratio, e.g.
 							// CobyBaseQty 2 over KeyBaseQty 10 with a new quantity of 50 gives 10.
-							// A KeyBaseQty of zero throws a decimal division error here.
+							// A KeyBaseQty of zero gives no ratio, and the row gets 0.
 							bool oldQtyIsZero = d == new decimal(0);
 							if (oldQtyIsZero)
 							{
 								decimal d5 = Convert.ToDecimal(current["KeyBaseQty"]);
 								decimal cobyBaseQty = Convert.ToDecimal(current["CobyBaseQty"]);
-								d3 = cobyBaseQty / d5 * d2;
+								d3 = d5 == new decimal(0) ? new decimal(0) : cobyBaseQty / d5 * d2;
 							}
 							else
 							{

@@ -504,12 +504,11 @@ namespace IxbeNo.MFG.PLN.Business.PlugIn.DynamicForm.WizardForm
             var lstData = (List<DynamicObject>)result.FuncResult;
             Entity curEntityObj = this.Model.BillBusinessInfo.GetEntryEntity(entityKey);
 
-            // When the service returns no rows the existing grid rows are kept rather than
-            // cleared.
+            // The grid is cleared first, so a range with no rows leaves no rows of the last range.
+            var curEntityData = this.Model.GetEntityDataObject(curEntityObj);
+            curEntityData.Clear();
             if (lstData != null && lstData.Count > 0)
             {
-                var curEntityData = this.Model.GetEntityDataObject(curEntityObj);
-                curEntityData.Clear();
                 foreach (var itemData in lstData)
                 {
                     curEntityData.Add(itemData);
