@@ -283,13 +283,9 @@ namespace Kingdee.BOS.WinForm.SoldeRelCtl
 
         private void lstBorderLine_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // Choosing a style alone does not mark the tab changed; the flag is set by toggling an
-            // edge or changing the colour. When nothing is selected (-1) it is set to true.
-            if (lstBorderLine.SelectedIndex != -1)
-            {
-                IsBorderTabChanged = false;
-            }
-            else
+            // Choosing a style alone does not mark the tab changed, nor clear a change already made by
+            // toggling an edge or changing the colour. When nothing is selected (-1) it is set to true.
+            if (lstBorderLine.SelectedIndex == -1)
             {
                 IsBorderTabChanged = true;
             }

@@ -4,6 +4,7 @@ using System.Runtime.Serialization;
 using Kingdee.BOS;
 using Kingdee.BOS.SyveDor.BusinessClass;
 using Kingdee.BOS.SyveDor.Entity;
+using Kingdee.BOS.WinForm.Ctrl;
 using Kingdee.BOS.WinForm.GARTEDOR20Lib;
 using Kingdee.BOS.WinForm.SoldeRelCtl;
 using Kingdee.BOS.WinForm.SoldeRelCtl.BusinessForm;
@@ -90,6 +91,21 @@ namespace Enterprise.Tests
             Assert.Equal("F(a,G(b,\"x\"),\"c\")", Call(form, "DealFormula", "F(a,G(b,x),c)"));
             Assert.Equal("F(G(a,\"b\"))", Call(form, "DealFormula", "F(G(a,b))"));
             Assert.Equal("F(a,\"b\",\"c\")", Call(form, "DealFormula", "F(a,b,c)"));
+        }
+
+        [Fact]
+        public void ABorderColourChangeStaysMarkedAfterAnotherLineStyleIsPicked()
+        {
+            var form = FormatterServices.GetUninitializedObject(typeof(frmCellFormate));
+            var lines = new KDListView();
+            typeof(frmCellFormate).GetField("lstBorderLine", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, lines);
+            typeof(frmCellFormate).GetField("borderLineColor", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, new KDColor { EditValue = System.Drawing.Color.Red });
+            Call(form, "InitLineType");
+            // The user picks a colour, then the dashed style.
+            Call(form, "borderLineColor_ColorChanged", null, EventArgs.Empty);
+            lines.SelectedIndex = 4;
+            Call(form, "lstBorderLine_SelectedIndexChanged", null, EventArgs.Empty);
+            Assert.True((bool)typeof(frmCellFormate).GetField("IsBorderTabChanged", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form));
         }
 
         [Fact]
