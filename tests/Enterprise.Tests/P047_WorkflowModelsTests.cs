@@ -1,7 +1,10 @@
 using System;
 using System.Linq;
 using Kingdee.BOS;
+using Kingdee.BOS.App.Data;
+using Kingdee.BOS.Orm;
 using Kingdee.BOS.Orm.DataEntity;
+using Kingdee.BOS.Orm.Drivers;
 using Kingdee.BOS.Orm.Metadata.DataEntity;
 using Kingdee.BOS.Workflow;
 using Kingdee.BOS.Workflow.Assignment;
@@ -12,6 +15,7 @@ using Kingdee.BOS.Workflow.Kernel;
 using Kingdee.BOS.Workflow.Models.Chart;
 using Kingdee.BOS.Workflow.Models.Mobile;
 using Kingdee.BOS.Workflow.Models.WFTest;
+using Kingdee.BOS.Workflow.Msg;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -84,6 +88,35 @@ namespace Enterprise.Tests
             Assert.Equal("PI1", readRun.Id);
             Assert.Equal(MapResult.Completed, readRun.Status);
             Assert.NotNull(readRun.ActivityInstances);
+        }
+
+        [Fact]
+        public void AUsersMessageClearingStatusIsSavedAndReadBack()
+        {
+            // KDDBConnectionString (App.config) names the local PostgreSQL database.
+            FreshDomain.Run(SaveAndReadMessageSetting);
+        }
+
+        static void SaveAndReadMessageSetting()
+        {
+            // This domain's copy of the type is pointed at a table of this run alone.
+            string table = "t_wf_msgset_" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            MessageSetting.MessageSettingType.GetCustomAttributes(typeof(DataEntityTypeAttribute), true).OfType<DataEntityTypeAttribute>().Single().Alias = table;
+            var ctx = new Context();
+            try
+            {
+                DBUtils.Execute(ctx, "CREATE TABLE " + table + " (FUSERID BIGINT PRIMARY KEY, FMSGPOLICYSTATUS CHAR(1), FMSGPOLICY INT, FMSGSAVEDAY BIGINT, FWARNMSGPOLICYSTATUS CHAR(1), FWARNMSGSAVEDAY BIGINT, FMSGCLEARPOLICY INT, FMSGCLEARPOLICYSTATUS CHAR(1), FMSGCLEARRANGE BIGINT, FSHOWFINISHEDTASK BOOLEAN, FSHOWWORKFLOWMES BOOLEAN, FSHOWWARNMSG BOOLEAN, FSHOWWORKFLOW BOOLEAN)");
+                IDataManager manager = DataManagerUtils.GetDataManager(MessageSetting.MessageSettingType, new OLEDbDriver(ctx));
+                manager.Save(new[] { new MessageSetting { UserId = 16394, MsgClearPolicy = 1, MsgClearPolicyStatus = true, MsgClearRange = 30 }.DataEntity });
+
+                MessageSetting read = manager.Read(new[] { 16394L }).Cast<DynamicObject>().Single();
+                Assert.True(read.MsgClearPolicyStatus);
+                Assert.Equal(30, read.MsgClearRange);
+            }
+            finally
+            {
+                DBUtils.Execute(ctx, "DROP TABLE IF EXISTS " + table);
+            }
         }
 
         [Fact]

@@ -23,7 +23,7 @@ namespace Kingdee.BOS.Workflow.Msg
 
         // -消息策略状态
         public static readonly DynamicProperty MsgPolicyStatusProperty = MessageSettingType.RegisterSimpleProperty("MsgPolicyStatus", typeof(bool), null, false,
-            new SimplePropertyAttribute(true) { Alias = "FMSGPOLICYSTATUS", DbType = DbType.StringFixedLength, Size = 1 });
+            new SimplePropertyAttribute() { Alias = "FMSGPOLICYSTATUS", DbType = DbType.StringFixedLength, Size = 1 });
 
         // -消息策略
         public static readonly DynamicProperty MsgPolicyProperty = MessageSettingType.RegisterSimpleProperty("MsgPolicy", typeof(int), null, false,
@@ -35,7 +35,7 @@ namespace Kingdee.BOS.Workflow.Msg
 
         // -预警消息策略状态
         public static readonly DynamicProperty WarnMsgPolicyStatusProperty = MessageSettingType.RegisterSimpleProperty("WarnMsgPolicyStatus", typeof(bool), null, false,
-            new SimplePropertyAttribute(true) { Alias = "FWARNMSGPOLICYSTATUS", DbType = DbType.StringFixedLength, Size = 1 });
+            new SimplePropertyAttribute() { Alias = "FWARNMSGPOLICYSTATUS", DbType = DbType.StringFixedLength, Size = 1 });
 
         // -预警消息保存天数
         public static readonly DynamicProperty WarnMsgSaveDayProperty = MessageSettingType.RegisterSimpleProperty("WarnMsgSaveDay", typeof(long), null, false,
@@ -47,7 +47,7 @@ namespace Kingdee.BOS.Workflow.Msg
 
         // -消息自动清理状态
         public static readonly DynamicProperty MsgClearPolicyStatusProperty = MessageSettingType.RegisterSimpleProperty("MsgClearPolicyStatus", typeof(bool), null, false,
-            new SimplePropertyAttribute() { Alias = "MSGCLEARPOLICYSTATUS", DbType = DbType.StringFixedLength, Size = 1 });
+            new SimplePropertyAttribute() { Alias = "FMSGCLEARPOLICYSTATUS", DbType = DbType.StringFixedLength, Size = 1 });
 
         // -消息自动清理间隔时间
         public static readonly DynamicProperty MsgClearRangeProperty = MessageSettingType.RegisterSimpleProperty("MsgClearRange", typeof(long), null, false,
