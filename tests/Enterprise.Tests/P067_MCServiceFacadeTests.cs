@@ -36,6 +36,8 @@ namespace Enterprise.Tests
                     ctx.Response.StatusCode = status;
                     ctx.Response.ContentType = "text/plain; charset=utf-8";
                     ctx.Response.ContentLength64 = data.Length;
+                    // Closed after the answer: Mono's listener may otherwise write to the kept-alive connection as it closes.
+                    ctx.Response.KeepAlive = false;
                     ctx.Response.OutputStream.Write(data, 0, data.Length);
                     ctx.Response.Close();
                     return (ctx.Request.Url.AbsolutePath, HttpUtility.ParseQueryString(body));
