@@ -86,7 +86,7 @@ namespace Enterprise.Tests
         }
 
         // Answers every call of a proxied interface through one function (null or a default value where it gives none).
-        private sealed class Answer : IInterceptor
+        internal sealed class Answer : IInterceptor
         {
             private readonly Func<IInvocation, object> answer;
 

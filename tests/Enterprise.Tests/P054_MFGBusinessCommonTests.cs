@@ -56,24 +56,6 @@ namespace Enterprise.Tests
             Assert.Equal(new[] { "不支持新增，请使用标准模型!", "不支持复制，请使用标准模型!" }, recorder.Errors);
         }
 
-        // Answers every call of a proxied interface through one function (null or a default value where it gives none).
-        private sealed class Answer : IInterceptor
-        {
-            private readonly Func<IInvocation, object> answer;
-
-            public Answer(Func<IInvocation, object> answer)
-            {
-                this.answer = answer;
-            }
-
-            public void Intercept(IInvocation invocation)
-            {
-                object value = this.answer(invocation);
-                Type t = invocation.Method.ReturnType;
-                invocation.ReturnValue = value ?? (t.IsValueType && t != typeof(void) ? Activator.CreateInstance(t) : null);
-            }
-        }
-
         [Fact]
         public void AProgressTaskGetsEveryParameterEvenWhenTwoAreEqualAndThenItsTaskId()
         {
@@ -82,8 +64,8 @@ namespace Enterprise.Tests
             ProgressBar bar = new ProgressBar();
             bar.Initializtion(generator.CreateInterfaceProxyWithoutTarget<IDynamicFormState>(quiet), null, generator.CreateInterfaceProxyWithoutTarget<IStyleManager>(quiet));
             Context ctx = new Context();
-            IDynamicFormView parent = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormView>(new Answer(i => i.Method.Name == "get_Context" ? ctx : null));
-            IDynamicFormView view = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormView>(new Answer(i =>
+            IDynamicFormView parent = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormView>(new P053_FINHSBusinessPlugInTests.Answer(i => i.Method.Name == "get_Context" ? ctx : null));
+            IDynamicFormView view = generator.CreateInterfaceProxyWithoutTarget<IDynamicFormView>(new P053_FINHSBusinessPlugInTests.Answer(i =>
                 i.Method.Name == "get_ParentFormView" ? parent : i.Method.Name == "GetControl" ? (object)bar : null));
             AbstractDynamicFormPlugIn plugIn = TypesContainer.CreateInstance<AbstractDynamicFormPlugIn>(
                 "IxbeNo.MFG.BusinessCommon.BillPlugIn.Common.ProgressFormCommonPlugIn, IxbeNo.MFG.BusinessCommon");
